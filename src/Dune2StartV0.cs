@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+using System.IO;
+/// <summary>
+/// Second dune start marker; only the base fields are stored.
+/// </summary>
+public class Dune2StartV0 : ActionV0
+{
+    public Dune2StartV0()
+    {
+
+    }
+    public override void Write(BinaryWriter writer)
+    {
+        base.Write(writer);
+    }
+
+    public override void Read(BinaryReader reader)
+    {
+        base.Read(reader);
+    }
+
+    public override void Dump()
+    {
+        // Logs the timestamp only, since this record carries no other fields.
+        Debug.Log("Dune 2 Start , Time = " + DateTime.FromOADate(Time) + " ");
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class IMRequestNews
+{
+	public string from;
+	public string to;
+}

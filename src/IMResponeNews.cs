@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+[System.Serializable]
+public class IMResponeNews
+{
+	public List<IMNews> news;
+
+	public string lastTime;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class IMUserNewsRead 
+{
+	public string newsID;
+
+}

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+
+/// <summary>
+/// Records a collected item: its position, then an Int32 item id.
+/// </summary>
+public class ItemCollectedV0 : ActionV0
+{
+	public Vector3 pos;
+	public int item;
+	
+    public ItemCollectedV0()
+    {
+    }
+    public override void Write(System.IO.BinaryWriter writer)
+    {
+        base.Write(writer);
+		
+		writer.Write(pos.x);
+		writer.Write(pos.y);
+		writer.Write(pos.z);
+		// The item id follows the position, and Read expects it there.
+		writer.Write(item);
+    }
+    public override void Read(System.IO.BinaryReader reader)
+    {
+        base.Read(reader);
+		
+		pos.x = reader.ReadSingle();
+		pos.y = reader.ReadSingle();
+		pos.z = reader.ReadSingle();
+		item = reader.ReadInt32();
+    }
+    public override int GetBytesSize()
+    {
+        int bytesize = base.GetBytesSize();
+
+		return bytesize 
+			+ 4 //pos.x
+			+ 4 //pos.y
+			+ 4; //pos.z
+    }
+    public override void Dump()
+    {
+        Debug.Log("Item Collected At , Time = " + DateTime.FromOADate(Time) + " pos = " + pos.x + " " + pos.y + " " + pos.z + " Item is " + item);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Command subtype with no members; all behavior comes from Command.
+/// </summary>
+public class ShowMessageInputTwoButtonsCommand : Command
+{
+}

@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+using System.IO;
+/// <summary>
+/// Snowman burst record that also stores a 2-byte count after the base fields.
+/// </summary>
+public class SnowManBurstedV0 : ActionV0
+{
+    public ushort count;
+
+    public SnowManBurstedV0()
+    {
+    }
+    public override void Write(BinaryWriter writer)
+    {
+        base.Write(writer);
+        writer.Write(count);
+    }
+
+    public override void Read(BinaryReader reader)
+    {
+        base.Read(reader);
+        // Must read 2 bytes here to match the ushort written in Write.
+        count = reader.ReadUInt16();
+    }
+
+    public override void Dump()
+    {
+        // Logs the converted timestamp together with the count.
+        Debug.Log("SnpwMan Burst , Time = " + DateTime.FromOADate(Time) + " count " + count);
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using UnityEngine;
+using System.IO;
+/// <summary>
+/// Tiger hit marker; only the base fields are stored.
+/// </summary>
+public class TigerHitsV0 : ActionV0
+{
+	public TigerHitsV0()
+    {
+    }
+    public override void Write(BinaryWriter writer)
+    {
+        base.Write(writer);
+    }
+
+    public override void Read(BinaryReader reader)
+    {
+        base.Read(reader);
+    }
+
+    public override int GetBytesSize()
+    {
+        int s = base.GetBytesSize();
+        return s;
+    }
+
+    public override void Dump()
+    {
+        // Logs the timestamp only, since this record carries no other fields.
+        Debug.Log("TigerHitsV0 , Time = " + DateTime.FromOADate(Time) + " ");
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class activePause : MonoBehaviour {
+	private GameObject pauseMenu;
+	// Use this for initialization
+	void Awake () {
+	
+				}
+	void Start () {
+	}
+	/// <summary>
+	/// Each click flips the pause menu between shown and hidden.
+	/// </summary>
+	void OnClick(){
+		pauseMenu.SetActive(!pauseMenu.activeSelf);
+		
+	}
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
