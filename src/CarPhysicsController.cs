@@ -7,7 +7,7 @@ public class CarPhysicsController : MonoBehaviour
         Normal,
         SlowMotion,
         SideWheel,
-        Noose
+        Noose, Boost, FadeOutBoostSound, Forward, Reverse
     };
 
     [System.Serializable]

@@ -150,7 +150,7 @@ public class ChatIcon : MonoBehaviour
     /// Fills the row from a message; null collapses the row and returns before the options are set
     /// up. Messages with Arabic text use the right-to-left set and a shorter preview cut.
     /// </summary>
-    public void setChatMessage(ChatMessage chatMessage, int index, bool newMessage)
+    public void setChatMessage(ChatMessage chatMessage, int index, bool newMessage = false)
     {
         if (!inited)
         {

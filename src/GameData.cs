@@ -1657,7 +1657,7 @@ public class GameData
 			AchievementsHandler.Unlock(AchievementsHandler.Achievements.BlownTire);
 	}
 	
-	public static void TyreBurst(int count)
+	public static void TyreBurst(int count = 1)
 	{
 		if(!Enable)
 			return;

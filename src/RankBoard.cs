@@ -185,7 +185,7 @@ public class RankBoard : MonoBehaviour
 		}
 	}
 	
-	public void RefreshBoardWith(string headerTitle, FollowCone.AIPlayerInfo[] rankList, bool showTotalScore)
+	public void RefreshBoardWith(string headerTitle, FollowCone.AIPlayerInfo[] rankList, bool showTotalScore = false)
 	{
 		Awake ();
 		

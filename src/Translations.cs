@@ -153,7 +153,8 @@ public enum LanguageCode
 	ZH_HK,//_147_,ZH_HK,Chinese (Hong Kong SAR)
 	ZH_CN,//_148_,ZH_CN,Chinese (PRC)
 	ZH_SG,//_149_,ZH_SG,Chinese (Singapore)
-	ZU//_150_,ZU,Zulu
+	ZU,//_150_,ZU,Zulu
+	None, AUTO
 }
 
 /// <summary>

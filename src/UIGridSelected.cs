@@ -44,7 +44,7 @@ public class UIGridSelected : MonoBehaviour
 	
 	public enum Alighnment
 	{
-		Horizental,
+		Horizental, Horizontal = Horizental, Horiziontal = Horizental,
 		Vertical,
 		Both
 	};
