@@ -1,0 +1,143 @@
+// Stand-in for Unity's Application and Debug: host-set paths and platform, level loading without scene files, recorded URLs/quit, log callbacks.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew,
+        Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak,
+        Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        // ---- host-set state ----
+        public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "persistent");
+        public static string dataPath { get; set; } = AppContext.BaseDirectory;
+        public static string temporaryCachePath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-cache");
+        public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static string unityVersion => "4.6.9f1";
+        public static string version { get; set; } = "1.0";
+        public static string bundleIdentifier { get; set; } = "com.example.game";
+        public static bool runInBackground { get; set; }
+        public static int targetFrameRate { get; set; } = -1;
+
+        // Level names for index lookups (host may fill); levels loaded by name are appended.
+        public static readonly List<string> levelNames = new List<string>();
+        // Every level loaded, in order; every URL opened; whether Quit was called.
+        public static readonly List<string> loadedLevels = new List<string>();
+        public static readonly List<string> openedURLs = new List<string>();
+        public static bool quitRequested { get; private set; }
+        // Raised when a level loads, after the old scene's objects are destroyed: the host builds that scene's objects here.
+        public static event Action<string> SceneLoading;
+
+        public static int loadedLevel { get; private set; } = -1;
+        public static string loadedLevelName { get; private set; } = "";
+        public static int levelCount => levelNames.Count;
+        public static bool isLoadingLevel => pending.Count > 0;
+
+        static readonly List<(string name, bool additive, AsyncOperation op)> pending = new List<(string, bool, AsyncOperation)>();
+
+        static string NameOf(int index) => index >= 0 && index < levelNames.Count ? levelNames[index] : "Level" + index;
+        public static void LoadLevel(string name) => pending.Add((name, false, null));
+        public static void LoadLevel(int index) => LoadLevel(NameOf(index));
+        public static AsyncOperation LoadLevelAsync(string levelName) { var op = new AsyncOperation(); pending.Add((levelName, false, op)); return op; }
+        public static AsyncOperation LoadLevelAsync(int index) => LoadLevelAsync(NameOf(index));
+        public static void LoadLevelAdditive(string name) => pending.Add((name, true, null));
+        public static void LoadLevelAdditive(int index) => LoadLevelAdditive(NameOf(index));
+
+        // Levels requested during a frame load at its end.
+        internal static void DoPendingLoad()
+        {
+            var now = pending.ToArray();
+            pending.Clear();
+            foreach (var (name, additive, op) in now)
+            {
+                int index = levelNames.IndexOf(name);
+                if (index < 0) { levelNames.Add(name); index = levelNames.Count - 1; }
+                if (!additive)
+                {
+                    foreach (var go in GameObject.scene.ToArray())
+                        if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) Object.DestroyNow(go);
+                    loadedLevel = index; loadedLevelName = name;
+                    Time.timeSinceLevelLoad = 0f;
+                }
+                loadedLevels.Add(name);
+                Debug.Log("Loaded level " + name);
+                SceneLoading?.Invoke(name);
+                if (op != null) { op.progress = 1f; op.isDone = true; }
+                if (!additive) PlayerLoop.Broadcast("OnLevelWasLoaded", index, true);
+            }
+        }
+
+        public static void OpenURL(string url) => openedURLs.Add(url);
+        public static void Quit()
+        {
+            quitRequested = true;
+            PlayerLoop.Broadcast("OnApplicationQuit", null, false);
+            PlayerPrefs.Save();
+        }
+
+        // ---- logging ----
+        public static event LogCallback logMessageReceived;
+        static LogCallback registered;
+        public static void RegisterLogCallback(LogCallback handler) => registered = handler;
+        internal static void RaiseLog(string condition, string stack, LogType type)
+        {
+            registered?.Invoke(condition, stack, type);
+            logMessageReceived?.Invoke(condition, stack, type);
+        }
+
+        internal static void ResetState()
+        {
+            pending.Clear(); loadedLevels.Clear(); openedURLs.Clear();
+            loadedLevel = -1; loadedLevelName = ""; quitRequested = false;
+            SceneLoading = null; logMessageReceived = null; registered = null;
+            platform = RuntimePlatform.Android; systemLanguage = SystemLanguage.English;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+    }
+
+    public static class Debug
+    {
+        // Host API: set false to keep the log off the console (callbacks still get it).
+        public static bool writeToConsole = true;
+
+        static void Write(object message, LogType type, string stack)
+        {
+            string text = message?.ToString() ?? "Null";
+            if (writeToConsole)
+                Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Application.RaiseLog(text, stack ?? "", type);
+        }
+        public static void Log(object message) => Write(message, LogType.Log, null);
+        public static void Log(object message, Object context) => Write(message, LogType.Log, null);
+        public static void LogWarning(object message) => Write(message, LogType.Warning, null);
+        public static void LogWarning(object message, Object context) => Write(message, LogType.Warning, null);
+        public static void LogError(object message) => Write(message, LogType.Error, null);
+        public static void LogError(object message, Object context) => Write(message, LogType.Error, null);
+        public static void LogException(Exception exception) => Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace);
+        public static void LogException(Exception exception, Object context) => LogException(exception);
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
+    }
+}

@@ -1,0 +1,123 @@
+// Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and the Animator: plain state (which clip plays, speeds, times, parameters); nothing is sampled.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Default = 0, Loop = 2, ClampForever = 8 }
+    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum QueueMode { CompleteOthers = 0 }
+    public enum AnimationPlayMode { Queue = 1 }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public WrapMode wrapMode { get; set; }
+    }
+
+    // A TrackedReference in Unity: tested as bool, so it converts to false when missing.
+    public class AnimationState
+    {
+        public string name { get; internal set; }
+        public AnimationClip clip { get; internal set; }
+        public bool enabled { get; set; }
+        public float speed { get; set; } = 1f;
+        public float time { get; set; }
+        public float weight { get; set; }
+        public int layer { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public float length => clip != null ? clip.length : 0f;
+        public float normalizedTime
+        {
+            get => length > 0f ? time / length : 0f;
+            set => time = value * length;
+        }
+
+        public static implicit operator bool(AnimationState state) => state != null;
+    }
+
+    public class Animation : Behaviour, IEnumerable
+    {
+        readonly List<AnimationState> m_States = new List<AnimationState>();
+
+        public AnimationClip clip { get; set; }
+        public WrapMode wrapMode { get; set; }
+
+        // States are created on first use (an unknown name gets a one-second placeholder clip).
+        public AnimationState this[string name]
+        {
+            get
+            {
+                foreach (var s in m_States) if (s.name == name) return s;
+                var c = clip != null && clip.name == name ? clip : new AnimationClip { name = name };
+                var state = new AnimationState { name = name, clip = c, wrapMode = c.wrapMode };
+                m_States.Add(state);
+                return state;
+            }
+        }
+
+        public IEnumerator GetEnumerator() => m_States.GetEnumerator();
+
+        public bool isPlaying
+        {
+            get { foreach (var s in m_States) if (s.enabled) return true; return false; }
+        }
+
+        public bool IsPlaying(string name)
+        {
+            foreach (var s in m_States) if (s.name == name) return s.enabled;
+            return false;
+        }
+
+        public bool Play() => clip != null && Play(clip.name);
+        public bool Play(AnimationPlayMode mode) => Play();
+        public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
+        public bool Play(string animation, PlayMode mode)
+        {
+            var state = this[animation];
+            foreach (var s in m_States)
+                if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) { s.enabled = false; s.time = 0f; }
+            state.enabled = true; state.weight = 1f; state.time = 0f;
+            return true;
+        }
+
+        public void CrossFade(string animation) => Play(animation);
+        public void CrossFade(string animation, float fadeLength) => Play(animation);
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) => Play(animation, mode);
+        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
+        {
+            Play(animation);
+            return this[animation];
+        }
+
+        public void Blend(string animation)
+        {
+            var state = this[animation];
+            state.enabled = true; state.weight = 1f;
+        }
+
+        public void Stop()
+        {
+            foreach (var s in m_States) { s.enabled = false; s.time = 0f; }
+        }
+
+        public void Stop(string name)
+        {
+            var state = this[name];
+            state.enabled = false; state.time = 0f;
+        }
+
+        public void SyncLayer(int layer) { }
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
+
+        public string currentState { get; private set; }
+
+        public void SetBool(string name, bool value) => m_Bools[name] = value;
+        public bool GetBool(string name) => m_Bools.TryGetValue(name, out var b) && b;
+        public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-in for Unity's colliders, Collision and ContactPoint: plain data; a collider is hit by Physics queries once the host registers it with bounds.
+namespace UnityEngine
+{
+    public class PhysicMaterial : Object
+    {
+        public PhysicMaterial() { }
+        public PhysicMaterial(string name) { this.name = name; }
+    }
+
+    public struct JointSpring
+    {
+        public float spring;
+        public float damper;
+        public float targetPosition;
+    }
+
+    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public PhysicMaterial material { get; set; }
+        // World-space box used by Physics' ray and sphere tests (host-set; see Physics.Register).
+        public Bounds bounds { get; set; }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public float radius { get; set; } = 0.5f;
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+    }
+
+    public class WheelCollider : Collider
+    {
+        public float radius { get; set; } = 0.5f;
+        public JointSpring suspensionSpring { get; set; }
+        public float suspensionDistance { get; set; } = 0.3f;
+    }
+
+    public class CharacterController : Collider
+    {
+        public CollisionFlags Move(Vector3 motion)
+        {
+            transform.position += motion;
+            return CollisionFlags.None;
+        }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public Collider thisCollider { get; set; }
+        public Collider otherCollider { get; set; }
+    }
+
+    // Built by the host (or a test) when it sends OnCollisionEnter and the like.
+    public class Collision
+    {
+        public Collider collider { get; set; }
+        public Vector3 relativeVelocity { get; set; }
+        public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
+        public GameObject gameObject => collider != null ? collider.gameObject : null;
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for Unity's Screen, SystemInfo, Handheld and the Android Java bridge: values the host sets; Java calls do nothing.
+namespace UnityEngine
+{
+    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceModel { get; set; } = "StandIn Device";
+        public static string deviceName { get; set; } = "StandIn";
+        public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
+        public static string operatingSystem { get; set; } = System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+        public static bool supportsImageEffects { get; set; } = true;
+    }
+
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+    }
+
+    public class AndroidJavaObject
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) => default;
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+        public T GetStatic<T>(string fieldName) => default;
+        public T CallStatic<T>(string methodName, params object[] args) => default;
+    }
+}
