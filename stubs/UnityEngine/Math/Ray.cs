@@ -16,6 +16,5 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 }

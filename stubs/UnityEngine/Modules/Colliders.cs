@@ -40,6 +40,7 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public JointSpring suspensionSpring { get; set; }
         public float suspensionDistance { get; set; } = 0.3f;
+        public float steerAngle { get; set; }
     }
 
     public class CharacterController : Collider

@@ -20,7 +20,11 @@ namespace UnityEngine
 
     public class HostData
     {
+        public string gameName { get; set; } = "";
         public string comment { get; set; } = "";
+        public string[] ip { get; set; } = new string[0];
+        public int connectedPlayers { get; set; }
+        public int playerLimit { get; set; }
     }
 
     public static class Network

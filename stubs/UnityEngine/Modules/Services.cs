@@ -42,5 +42,8 @@ namespace UnityEngine.Cloud.Analytics
     }
 }
 
-// `using UnityEngine.UI;` must compile; no type from it is used.
-namespace UnityEngine.UI { }
+// `using UnityEngine.UI;` must compile; no type from it is used, but a namespace only exists in an assembly through a type.
+namespace UnityEngine.UI
+{
+    internal static class NamespaceAnchor { }
+}

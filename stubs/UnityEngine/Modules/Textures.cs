@@ -140,6 +140,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public static RenderTexture active { get; set; }
+        public bool Create() => true;
     }
 
     public class Cubemap : Texture { }
