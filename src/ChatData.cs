@@ -4,6 +4,12 @@ using LitJson;
 
 public class ChatMessage : MessageClass
 {
+    /// <summary>Values of Type (see ChatMessageType).</summary>
+    public static class MsgType
+    {
+        public const int Join = ChatMessageType.JoinGameMessage;
+    }
+
     public string TimeInSeconds;
     public int linesCount;
     public int previewsLines;

@@ -69,7 +69,10 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(go)) list.Add(go);
                 foreach (var c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
             }
-            return list.ToArray();
+            // Typed as the asked type, as Unity's is, so `FindObjectsOfType(typeof(X)) as X[]` works.
+            var typed = (Object[])Array.CreateInstance(type, list.Count);
+            list.CopyTo(typed);
+            return typed;
         }
 
         // ---- instantiate ----

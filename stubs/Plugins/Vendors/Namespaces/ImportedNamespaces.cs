@@ -1,0 +1,20 @@
+// Stand-in for the namespaces src imports without using a type (Prime31 P31RestKit, ootii, I2 Localization and unknown ones): each holds only a marker so the using lines resolve.
+namespace P31RestKit { internal static class NamespaceMarker { } }
+namespace P31RestKit.Service { internal static class NamespaceMarker { } }
+namespace P31RestKit.Framework { internal static class NamespaceMarker { } }
+namespace com.ootii.Messages { internal static class NamespaceMarker { } }
+namespace com.ootii.Input { internal static class NamespaceMarker { } }
+namespace com.ootii.Helpers { internal static class NamespaceMarker { } }
+namespace com.ootii.Geometry { internal static class NamespaceMarker { } }
+namespace com.ootii.Cameras { internal static class NamespaceMarker { } }
+namespace com.ootii.Actors { internal static class NamespaceMarker { } }
+namespace com.ootii.Actors.AnimationControllers { internal static class NamespaceMarker { } }
+namespace I2.Loc { internal static class NamespaceMarker { } }
+namespace Gui { internal static class NamespaceMarker { } }
+namespace Engine.Utility { internal static class NamespaceMarker { } }
+namespace utils { internal static class NamespaceMarker { } }
+namespace photonview { internal static class NamespaceMarker { } }
+namespace SAFERSystem { internal static class NamespaceMarker { } }
+namespace PokerEngine { internal static class NamespaceMarker { } }
+namespace DriftClubSimple { internal static class NamespaceMarker { } }
+namespace Chat { internal static class NamespaceMarker { } }
