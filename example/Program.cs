@@ -1,4 +1,22 @@
+// The start: runs the game server stand-in on this machine and boots the game until it opens the garage.
+using System;
+using System.IO;
+using UnityEngine;
+
 public static class Program
 {
-    public static void Main() { }
+    public static int Main()
+    {
+        using var server = GameServer.Server.Start();
+        Host.Reset(server.Url, Path.Combine(Path.GetTempPath(), "drift-game-data"));
+        Application.SceneLoading += level => Console.WriteLine("== scene loaded: " + level);
+        Host.Start();
+        PlayerLoop.Frame();
+        // On the first run the game asks for a language: the player picks English.
+        foreach (LanguageButton button in UnityEngine.Object.FindObjectsOfType<LanguageButton>())
+            if (button.name == "English") button.SendMessage("OnClick");
+        bool garage = PlayerLoop.RunUntil(() => NetworkChecker.IsGarage(Application.loadedLevelName), 60);
+        Console.WriteLine(garage ? "== garage open, player " + ConfigFile.UserId : "== the garage did not open");
+        return garage ? 0 : 1;
+    }
 }

@@ -169,7 +169,7 @@ public class ItemsDesc : MonoBehaviour
 				// When locators exist, a mesh point raised 0.075 units replaces the random spawn
 				// position and normal.
 				if(ConeLocator.all.Count>0){
-					ConeLocator.GetPointOnMesh(out point, out normal);
+					ConeLocator.GetPointOnMesh(ref point, ref normal);
 					point.y += 0.075f;
 				}
 				

@@ -163,7 +163,7 @@ public class UserInfo : MonoBehaviour {
 		winloseRatio.text =  mathUtiles.ToInt(wl) + " %";
 		winlooseProgress.progress = Mathf.RoundToInt(wl);
 		ratedGames.text = ratedGamesCount.ToString();
-		float rate = (profileInfo.rating / 5f) * 100f;
+		float rate = (float)(profileInfo.rating / 5f) * 100f;
 		ratingsProgress.progress = Mathf.RoundToInt(rate);
 		averageRatings.text = profileInfo.rating.ToString("0.0");
 		totalRatingCounts.text = profileInfo.rating_count.ToString();
@@ -221,7 +221,7 @@ public class UserInfo : MonoBehaviour {
 	{
 		if(string.IsNullOrEmpty(reply.error))
 		{
-			float rate = (reply.rating / 5f) * 100f;
+			float rate = (float)(reply.rating / 5f) * 100f;
 			ratingsProgress.progress = Mathf.RoundToInt(rate);
 			averageRatings.text = reply.rating.ToString("0.0");
 			totalRatingCounts.text = reply.rating_count.ToString();

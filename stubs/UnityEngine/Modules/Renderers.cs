@@ -75,6 +75,7 @@ namespace UnityEngine
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
         public Bounds bounds { get; set; }
+        public int subMeshCount { get; set; } = 1;
 
         public void Clear()
         {

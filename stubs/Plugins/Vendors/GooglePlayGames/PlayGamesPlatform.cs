@@ -30,7 +30,7 @@ namespace GooglePlayGames
     public class PlayGamesPlatform : ISocialPlatform
     {
         // The host's part: who signs in.
-        public static string LocalPlayerId = "local-player";
+        public static string LocalPlayerId = "g0000000001";
         public static string LocalPlayerName = "Player";
 
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();

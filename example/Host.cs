@@ -1,0 +1,37 @@
+// The host's part of the start, as Unity would do it: builds the objects each scene holds and runs frames.
+using System.IO;
+using UnityEngine;
+
+public static class Host
+{
+    // A fresh engine whose game data lives in dataPath and whose server is serverUrl.
+    public static void Reset(string serverUrl, string dataPath)
+    {
+        PlayerLoop.Reset();
+        PhotonCloud.Reset();
+        Application.persistentDataPath = dataPath;
+        Directory.CreateDirectory(dataPath);
+        Application.SceneLoading += BuildScene;
+        PlayerPrefs.SetString("ServerUrl", serverUrl);
+    }
+
+    // The first scene: it holds CheckLanguage.
+    public static void Start()
+    {
+        new GameObject("CheckLanguage").AddComponent<CheckLanguage>();
+    }
+
+    // What the scene file of each level would hold.
+    public static void BuildScene(string level)
+    {
+        if (level == "SplashScene")
+        {
+            GameObject go = new GameObject("Manager");
+            go.AddComponent<Manager>();
+            go.AddComponent<GuiManager>();
+            go.AddComponent<ConfigManager>();
+            new GameObject("GetToken").AddComponent<GetToken>();
+            new GameObject("NetworkChecker").AddComponent<NetworkChecker>();
+        }
+    }
+}
