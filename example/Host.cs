@@ -9,6 +9,8 @@ public static class Host
     {
         PlayerLoop.Reset();
         PhotonCloud.Reset();
+        GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+        Social.Active = null;
         Application.persistentDataPath = dataPath;
         Directory.CreateDirectory(dataPath);
         Application.SceneLoading += BuildScene;
@@ -28,7 +30,16 @@ public static class Host
         {
             GameObject go = new GameObject("Manager");
             go.AddComponent<Manager>();
-            go.AddComponent<GuiManager>();
+            GuiManager gui = go.AddComponent<GuiManager>();
+            // The message label sits under the GUI camera, three levels down.
+            Transform parent = new GameObject("GUI Camera", typeof(Camera)).transform;
+            foreach (string name in new[] { "Anchor", "Panel", "Message" })
+            {
+                Transform child = new GameObject(name).transform;
+                child.parent = parent;
+                parent = child;
+            }
+            gui.message = parent.gameObject.AddComponent<UILabelDynamic>();
             go.AddComponent<ConfigManager>();
             new GameObject("GetToken").AddComponent<GetToken>();
             new GameObject("NetworkChecker").AddComponent<NetworkChecker>();

@@ -73,6 +73,7 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             if (componentType == typeof(Transform)) return tr;
             var c = (Component)Activator.CreateInstance(componentType, true);
+            if (c is MonoBehaviour) Object.FillSerialized(c, 0);
             c.go = this;
             components.Add(c);
             c.Refresh();

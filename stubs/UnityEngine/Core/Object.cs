@@ -142,6 +142,26 @@ namespace UnityEngine
             }
         }
 
+        // As Unity's serializer does for a script: serialized strings, arrays, lists and [Serializable] classes are never null.
+        internal static void FillSerialized(object obj, int depth)
+        {
+            for (var type = obj.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f) || f.GetValue(obj) != null) continue;
+                    var ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(obj, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
+                    else if (depth < 7 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        var v = Activator.CreateInstance(ft);
+                        f.SetValue(obj, v);
+                        FillSerialized(v, depth + 1);
+                    }
+                }
+        }
+
         internal static bool Serialized(FieldInfo f) =>
             !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
