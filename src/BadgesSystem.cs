@@ -33,9 +33,9 @@ public class BadgesSystem : MonoBehaviour {
         Instance = this;
     }
     
-	// Use this for initialization
+	// Loads the player's badges once the inbox has signed in (LoadBadges waits for it).
 	void Start () {
-	
+		LoadBadges();
 	}
 
     public void LoadBadges(Action onSuccess = null, Action<string> onError = null)

@@ -70,7 +70,7 @@ public partial class CarInformations : MonoBehaviour {
 	public  bool unlocked {
 		get {
 			string s = PlayerPrefsWrapper.GetString(carName + "_locked_status", "true"); 
-			return s == "true";
+			return s != "true";
 		}
 	}
 	

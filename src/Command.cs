@@ -79,6 +79,7 @@ public class Command : MonoBehaviour {
             Debug.LogError("Please run game from splash");
             return;
         }
+        Init();
         
         if (trigger == TriggerType.OnAwake) {
             Do();
@@ -123,8 +124,8 @@ public class Command : MonoBehaviour {
             return;
         }
 
-        // The manager property is only set on clones or by assignment; a scene command whose
-        // manager was never set changes its state here but is not queued.
+        // Awake sets the manager; a command made before the manager existed changes its state
+        // here but is not queued.
         if (manager) {
             // The clone, not this component, goes to stack, history and DoingCommand, so undo acts
             // on the clone.

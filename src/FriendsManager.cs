@@ -149,8 +149,8 @@ public class FriendsManager : MonoBehaviour
 				LastUpdated = NetworkLobby.ServerTime.ToString()
 			};
 			MyFriends.Add(friend.Sender, value);
-			// Throws when no handler is subscribed, which stops the row from being created.
-			OnFriendAdded(friend.Sender);
+			if (OnFriendAdded != null)
+				OnFriendAdded(friend.Sender);
 			Setup(friend.Sender);
 			Debug.Log("Added friend : " + friend.Sender + " in friend list");
 		}
@@ -166,8 +166,8 @@ public class FriendsManager : MonoBehaviour
 		if (MyFriends.TryGetValue(friendId, out value))
 		{
 			MyFriends.Remove(friendId);
-			// Same as OnFriendAdded: with no subscriber this throws and the button remains.
-			OnFriendRemoved(friendId);
+			if (OnFriendRemoved != null)
+				OnFriendRemoved(friendId);
 			Remove(friendId);
 			Debug.Log("Remove " + friendId + " in friend list");
 		}

@@ -168,6 +168,10 @@ public class GameSession : Photon.MonoBehaviour
 
 	public float recordInterval = 0.1f;
 
+	private float lastRecordTime;
+
+	private float lastTyreRecordTime;
+
 	internal bool IsReplay;
 
 	internal CarMain carMain;
@@ -1127,6 +1131,22 @@ public class GameSession : Photon.MonoBehaviour
 		deltaTime = Mathf.Clamp01(CurrentTime - lastCurrentTime);
 		CurrentTime += Time.deltaTime;
 		lastCurrentTime = CurrentTime;
+		// Samples every car and ball each recordInterval and the tyres each recordTyreHealthInterval
+		// for the replay; a clock set back by a new round starts the sampling again.
+		if (CurrentTime < lastRecordTime || CurrentTime - lastRecordTime >= recordInterval)
+		{
+			lastRecordTime = CurrentTime;
+			foreach (NetworkRigidbody car in cars)
+				if (car != null)
+					recordCarState(car);
+			foreach (NetworkBall ball in allBalls)
+				recordBallState(ball);
+		}
+		if (CurrentTime < lastTyreRecordTime || CurrentTime - lastTyreRecordTime >= recordTyreHealthInterval)
+		{
+			lastTyreRecordTime = CurrentTime;
+			recordTyreHealth();
+		}
 		if (!(rigidbody == null))
 		{
 			if (lastDonut > 0f)
@@ -1617,6 +1637,8 @@ public class GameSession : Photon.MonoBehaviour
 		// file there is overwritten.
 		string path = Application.persistentDataPath + "/replay" + slot + ".dat";
 		File.WriteAllBytes(path, replay.Write());
+		// The saved data now stands for this slot, so the list can delete or overwrite it.
+		replay.slot = slot;
 	}
 
 	internal void UpdateLookAtTarget()

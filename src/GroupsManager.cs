@@ -127,7 +127,8 @@ public class GroupsManager : MonoBehaviour {
 			
 			MyGroups.Add(group.GroupId, group);
 			// Listeners hear about the group before its button exists.
-			OnGroupAdded(group.GroupId);
+			if (OnGroupAdded != null)
+				OnGroupAdded(group.GroupId);
 
 			Setup(group.GroupId);
 		} else {
@@ -144,7 +145,8 @@ public class GroupsManager : MonoBehaviour {
 			// Order is dictionary, then button, then the removal event.
 			MyGroups.Remove(group.GroupId);
 			Remove(group.GroupId);
-			OnGroupRemoved(group.GroupId);
+			if (OnGroupRemoved != null)
+				OnGroupRemoved(group.GroupId);
 		} else {
 			Debug.Log("Remove Group : " + group.GroupId + " doesn't exist");
 		}

@@ -215,7 +215,7 @@ public class NetworkLobby : Photon.MonoBehaviour
 	#region rooms
 	/// <summary>
 	/// Creates a room on the track with the settings the create screen saved, connecting first when
-	/// needed; ends once the room is joined or the creation failed.
+	/// needed; ends once the creation is requested.
 	/// </summary>
 	public IEnumerator Create_Room(string track)
 	{
@@ -255,10 +255,9 @@ public class NetworkLobby : Photon.MonoBehaviour
 		bool requested = PhotonNetwork.CreateRoom(null, true, true, race ? racers + watcherPlaces : racers, props, new string[] { "playerName", "Country", "version", "gameTrack", "gameIsPlaying", "RoomType", "room_password", "proMode", "hasClub", "sessionIsBlocked", "MaxPlayers", "PlayersCount" });
 		if (!requested)
 			yield break;
-		while (PhotonNetwork.connectionStateDetailed == ClientState.Joining)
-			yield return null;
-		if (PhotonNetwork.inRoom)
-			guiState = "CreateRoom";
+		// Ends with the request sent, as RoomJoiner does after JoinRoom: the room's screen the
+		// caller opens then gets OnJoinedRoom like every room member.
+		guiState = "CreateRoom";
 	}
 
 	/// <summary>The player's identity as the other players read it from the room.</summary>

@@ -69,6 +69,7 @@ public class PlayerHeartbeat : MonoBehaviour
 	void Start()
 	{
 		DontDestroyOnLoad(this.gameObject);
+		StartCoroutine(wwwHeartBeat());
 	}
 
 	IEnumerator wwwHeartBeat()
@@ -95,6 +96,12 @@ public class PlayerHeartbeat : MonoBehaviour
 					if(string.IsNullOrEmpty(reply.error))
 					{
 						refreshPeriod = reply.refresh;
+						// The same reply carries the player's ban state.
+						PlayerConfigReply ban = JsonMapper.ToObject<PlayerConfigReply>(www.text);
+						PlayerConfig.isBanned = ban.banned;
+						PlayerConfig.message = ban.message;
+						PlayerConfig.timeRemaining = ban.banned ? long.Parse(ban.timeRemain) : 0;
+						PlayerConfig.startTime = DateTime.Now;
 					}
 				}
 			}

@@ -34,7 +34,7 @@ namespace GameServer
         public string Field(string name) { return Fields.TryGetValue(name, out var v) ? v : null; }
     }
 
-    public sealed class Server : IDisposable
+    public sealed partial class Server : IDisposable
     {
         public string Url { get; private set; }
         public int Port { get; private set; }
@@ -124,7 +124,8 @@ namespace GameServer
                 HttpListenerContext ctx;
                 try { ctx = await l.GetContextAsync(); }
                 catch (Exception) { return; }
-                _ = Task.Run(() => Handle(ctx));
+                if (ctx.Request.IsWebSocketRequest && ctx.Request.Url.AbsolutePath.TrimEnd('/').EndsWith("/inbox")) _ = Task.Run(() => InboxSession(ctx)); // Inbox.cs
+                else _ = Task.Run(() => Handle(ctx));
             }
         }
 
@@ -354,7 +355,14 @@ namespace GameServer
                 ["verify_id.jsp"] = VerifyId,
                 ["update_info.jsp"] = r => { var p = P(F(r, "userID")); p.DeviceModel = F(r, "deviceModel", p.DeviceModel); p.Ip = r.RemoteAddress; p.LastOnline = NowS(); return Text("OK"); },
                 ["update_name.jsp"] = r => { P(F(r, "userID")).Name = F(r, "name"); return Text("OK"); },
-                ["heart_beat.jsp"] = r => { P(F(r, "userID")).LastOnline = NowS(); return Ok(new { refresh = SV("HeartbeatRefresh", 60) }); },
+                ["get_server_time.jsp"] = r => Ok(new { serverTime = NowMs().ToString() }),
+                ["heart_beat.jsp"] = r =>
+                {
+                    var p = P(F(r, "userID"));
+                    p.LastOnline = NowS();
+                    long left = p.PmBan ? Math.Max(0, p.PmBanUntil - NowMs()) : 0;
+                    return Ok(new { refresh = SV("HeartbeatRefresh", 60), banned = left > 0, message = left > 0 ? p.PmBanReason : "", timeRemain = left.ToString() });
+                },
                 // ads (AdManager, NetworkChecker)
                 ["get_ad_priority.jsp"] = r => Ok(Copy("AdPriority", new JsonArray())),
                 ["get_splash_ad.jsp"] = r => Ok(Copy("SplashAd", new JsonObject { ["release"] = false })),

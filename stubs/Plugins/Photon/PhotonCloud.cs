@@ -39,15 +39,15 @@ public static class PhotonCloud
         return r;
     }
 
-    /// <summary>A remote player joins the local player's room; the room gets OnPhotonPlayerConnected.</summary>
-    public static PhotonPlayer AddRemotePlayer(string name, Hashtable customProperties = null)
+    /// <summary>A remote player joins the local player's room (or the given listed room); the local player's room gets OnPhotonPlayerConnected.</summary>
+    public static PhotonPlayer AddRemotePlayer(string name, Hashtable customProperties = null, Room room = null)
     {
-        Room r = PhotonNetwork.currentRoom;
+        Room r = room ?? PhotonNetwork.currentRoom;
         if (r == null) throw new System.InvalidOperationException("The local player is not in a room.");
         PhotonPlayer p = new PhotonPlayer(false, r.nextActorNr++, name);
         p.customProperties.Merge(customProperties);
         r.players.Add(p);
-        PhotonNetwork.Enqueue(() => PhotonNetwork.SendMonoMessage("OnPhotonPlayerConnected", p));
+        if (r == PhotonNetwork.currentRoom) PhotonNetwork.Enqueue(() => PhotonNetwork.SendMonoMessage("OnPhotonPlayerConnected", p));
         return p;
     }
 

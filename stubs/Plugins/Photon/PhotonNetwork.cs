@@ -103,7 +103,7 @@ public static class PhotonNetwork
         if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
         ClientState back = state;
         state = ClientState.Joining;
-        Enqueue(() =>
+        EnqueueAfterRoundTrip(() =>
         {
             if (PhotonCloud.FindRoom(roomName) != null)
             {
@@ -129,7 +129,7 @@ public static class PhotonNetwork
         }
         ClientState back = state;
         state = ClientState.Joining;
-        Enqueue(() =>
+        EnqueueAfterRoundTrip(() =>
         {
             Room r = PhotonCloud.FindRoom(roomName);
             string error = r == null ? "Game does not exist" : !r.open ? "Game closed" : r.playerCount >= r.maxPlayers && r.maxPlayers > 0 ? "Game full" : null;
@@ -336,6 +336,15 @@ public static class PhotonNetwork
             handler = go.AddComponent<PhotonHandler>();
         }
         queue.Add(a);
+    }
+
+    /// <summary>Room operations go on to the game server and back: they answer after two round trips (PhotonCloud.Ping).</summary>
+    static void EnqueueAfterRoundTrip(Action a)
+    {
+        float due = Time.realtimeSinceStartup + 2 * PhotonCloud.Ping / 1000f;
+        Action wait = null;
+        wait = () => { if (Time.realtimeSinceStartup >= due) a(); else queue.Add(wait); };
+        Enqueue(wait);
     }
 
     internal static void Dispatch()

@@ -76,6 +76,7 @@ namespace UnityEngine
             }
             RunStarts();
             Each("Update");
+            Animation.TickAll(Time.dt);
             RunInvokes();
             Resume(Phase.Update);
             Each("LateUpdate");

@@ -1,4 +1,6 @@
 // Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and the Animator: plain state (which clip plays, speeds, times, parameters); nothing is sampled.
+// Playing states advance each frame after Update by deltaTime * speed (Loop wraps, ClampForever holds the end, Default/Once stops at the end);
+// playAutomatically plays the default clip on the first frame the component is live.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -42,6 +44,36 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
+        public bool playAutomatically { get; set; } = true;
+        bool autoPlayed;
+
+        // Called by PlayerLoop after Update for every live, enabled Animation.
+        internal static void TickAll(float dt)
+        {
+            foreach (var go in GameObject.scene.ToArray())
+            {
+                if (!go.Live) continue;
+                foreach (var c in go.components.ToArray())
+                    if (c is Animation a && a.isEnabled) a.Tick(dt);
+            }
+        }
+
+        void Tick(float dt)
+        {
+            if (!autoPlayed) { autoPlayed = true; if (playAutomatically && clip != null && !isPlaying) Play(); }
+            foreach (var s in m_States.ToArray())
+            {
+                if (!s.enabled || s.length <= 0f) continue;
+                s.time += dt * s.speed;
+                var mode = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
+                if (mode == WrapMode.Loop) { s.time %= s.length; if (s.time < 0f) s.time += s.length; }
+                else if (s.time > s.length || s.time < 0f)
+                {
+                    s.time = Mathf.Clamp(s.time, 0f, s.length);
+                    if (mode != WrapMode.ClampForever) { s.enabled = false; s.time = 0f; }
+                }
+            }
+        }
 
         // States are created on first use (an unknown name gets a one-second placeholder clip).
         public AnimationState this[string name]

@@ -9,7 +9,8 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0, Return = 13, Escape = 27, Space = 32,
-        A = 97, D = 100, P = 112, R = 114, S = 115, T = 116, W = 119,
+        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
+        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
         Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277,
         RightShift = 303, LeftShift = 304, Menu = 319, Mouse0 = 323
     }

@@ -19,14 +19,14 @@ namespace Prime31
     {
         static readonly HashSet<string> s_Paid = new HashSet<string>();
 
-        // Test-only: a later purchase of this product succeeds with a receipt.
+        // Test-only: the next purchase of this product succeeds with a receipt (one payment, one purchase).
         public static void TestMarkPaid(string sku) { s_Paid.Add(sku); }
 
         public static void purchaseProduct(string sku) { purchaseProduct(sku, string.Empty); }
 
         public static void purchaseProduct(string sku, string developerPayload)
         {
-            bool paid = s_Paid.Contains(sku);
+            bool paid = s_Paid.Remove(sku);
             SdkCallbacks.Later(() =>
             {
                 if (paid)

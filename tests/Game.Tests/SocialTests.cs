@@ -1,0 +1,404 @@
+using System.Collections.Generic;
+using System.Text;
+using ExitGames.Client.Photon.Chat;
+using LitJson;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J59-J68: chat, inbox and friends, gifts, groups, clubs, leaderboards, competitions, profile, badges and admin, captcha.
+public class SocialTests : GameTest
+{
+    public SocialTests()
+    {
+        GuiManager.ClearGui();
+        ConfigFile.UserId = "me1";
+        ConfigFile.UserToken = "tok-me1";
+        PlayerPrefsWrapper.SetString("playerName", "Me");
+        Application.logMessageReceived += (text, stack, type) =>
+        {
+            if (type == LogType.Exception || type == LogType.Error) System.IO.File.AppendAllText("/tmp/social/log.txt", type + " " + text + "\n" + stack + "\n");
+        };
+    }
+
+    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
+
+    // Types into the dialog's first input and presses its button, as NGUI does.
+    static void Answer(Message m, string text, int button = 0)
+    {
+        m.Inputs[0].Text = text;
+        m.Buttons[button].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.AddComponent<T>();
+    }
+
+    // Another player's chat app, connected to the same chat cloud (the host's part).
+    class RemoteChatter : IChatClientListener
+    {
+        public readonly ChatClient Client;
+        public readonly List<ChatMessageV2> Received = new List<ChatMessageV2>();
+        public RemoteChatter(string id) { Client = new ChatClient(this); Client.Connect("app", "1", id); Client.Service(); }
+        public void Say(string channel, ChatMessageV2 m) => Client.PublishMessage(channel, Encoding.UTF8.GetBytes(JsonMapper.ToJson(m)));
+        public void Tell(string to, ChatMessageV2 m) => Client.SendPrivateMessage(to, Encoding.UTF8.GetBytes(JsonMapper.ToJson(m)));
+        void Add(object m) => Received.Add(JsonMapper.ToObject<ChatMessageV2>(Encoding.UTF8.GetString((byte[])m)));
+        public void OnDisconnected() { }
+        public void OnConnected() { }
+        public void OnChatStateChange(ChatState state) { }
+        public void OnGetMessages(string channelName, string[] senders, object[] messages) { foreach (var m in messages) Add(m); }
+        public void OnPrivateMessage(string sender, object message, string channelName) { if (sender != Client.UserId) Add(message); }
+        public void OnSubscribed(string[] channels, bool[] results) { }
+        public void OnUnsubscribed(string[] channels) { }
+        public void OnStatusUpdate(string user, int status, bool gotMessage, object message) { }
+    }
+
+    static ChatManager Chat()
+    {
+        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
+        return chat;
+    }
+
+    static ChatMessageV2 Said(string from, string text, string to = null) => new ChatMessageV2
+    {
+        SenderId = from, SenderName = from.ToUpperInvariant(), Message = text, ReceiverId = to, Time = NetworkLobby.ServerTime.ToString(),
+    };
+
+    // The texts the chat rows show.
+    static List<string> Shown(ChatView view) => view.children.Where(c => c.currentChatMessage != null)
+        .Select(c => c.LeftToRight.messageName.text).ToList();
+
+    [Fact]
+    public void J59_Chat_SendsAndHidesMutedAndOthersPrivate()
+    {
+        var chat = Chat();
+        var f1 = new RemoteChatter("f1");
+        f1.Client.Subscribe(new[] { "Global" });
+        var room = ((GameObject)Object.Instantiate(Resources.Load("GlobalChatRoom"))).GetComponent<ChatRoom>();
+        PlayerLoop.Run(0.5f);
+        Assert.Equal("Global", room.selectedChannelName);
+        f1.Client.Service();
+
+        f1.Say("Global", Said("f1", "hello all"));
+        f1.Say("Global", Said("f1", "psst", "f2"));
+        room.userInput.text = "hi there";
+        room.sendButton.SendMessage("OnClick");
+        Assert.True(RunUntil(() => { f1.Client.Service(); return f1.Received.Any(m => m.Message == "hi there"); }));
+        PlayerLoop.Frame();
+        var shown = Shown(room.chatView);
+        Assert.Contains(shown, t => t.EndsWith(" : hello all"));
+        Assert.Contains(shown, t => t.EndsWith(" : hi there"));
+        Assert.DoesNotContain(shown, t => t.Contains("psst"));
+
+        room.muteBtn.SendMessage("OnClick");
+        var row = room.chatView.children.First(c => c.currentChatMessage?.SenderId == "f1");
+        Assert.True(row.LeftToRight.mute.activeSelf);
+        row.LeftToRight.mute.SendMessage("OnClick");
+        Dialog("Messages/MutePlayer").Buttons[0].SendMessage("OnPress", true);
+        Assert.Contains("f1", PlayerPrefsWrapper.GetString("MutedFriends", ""));
+        f1.Say("Global", Said("f1", "spam"));
+        PlayerLoop.Run(0.5f);
+        Assert.DoesNotContain(Shown(room.chatView), t => t.Contains("spam"));
+    }
+
+    // The groups bar: a UITable of group buttons made from the button prefab.
+    static GroupsManager GroupsBar()
+    {
+        var prefab = new GameObject("GroupButton");
+        Child<UILabel>(prefab, "label");
+        Child<UITextureDynamic>(prefab, "texture");
+        var bar = new GameObject("Groups").AddComponent<UITable>().gameObject.AddComponent<GroupsManager>();
+        bar.GroupPrefab = prefab;
+        PlayerLoop.Frame();
+        return bar;
+    }
+
+    [Fact]
+    public void J62_Groups_CreateSelectInviteAndSave()
+    {
+        var chat = Chat();
+        var friend = new RemoteChatter("f1");
+        var groups = GroupsBar();
+        var create = new GameObject("CreateGroup").AddComponent<CreateGroup>();
+        create.inputLabel = create.gameObject.AddComponent<UILabelDynamic>();
+        create.inputLabel.TextKey = "Crew";
+        create.SendMessage("DoCreate");
+
+        var button = groups.Table.transform.Find("me1_Crew").gameObject;
+        Assert.Equal("Crew", button.transform.Find("label").GetComponent<UILabel>().text);
+        chat.doingPrivateChat = true;
+        button.SendMessage("OnClick");
+        Assert.Equal("GoldBlackButtoonL _d", button.transform.Find("texture").GetComponent<UITextureDynamic>().File);
+        Assert.False(chat.doingPrivateChat);
+
+        var select = new GameObject("SelectGroup").AddComponent<SelectGroup>();
+        select.PopupList = select.gameObject.AddComponent<UIPopupList>();
+        select.Setup("f1");
+        Assert.Equal(new[] { "Crew" }, select.PopupList.items);
+        select.SendMessage("DoSelect");
+        Assert.True(RunUntil(() => { friend.Client.Service(); return friend.Received.Count == 1; }));
+        Assert.Equal("me1_Crew", JsonMapper.ToObject<Group>(friend.Received[0].Message).GroupId);
+
+        Object.Destroy(groups.gameObject);
+        PlayerLoop.Frame();
+        var saved = JsonMapper.ToObject<Dictionary<string, Group>>(PlayerPrefsWrapper.GetString("MyGroups", ""));
+        Assert.Equal(new[] { "me1", "f1" }, saved["me1_Crew"].Members);
+    }
+
+    static T Open<T>(string view) where T : Component => ((GameObject)Object.Instantiate(Resources.Load(view))).GetComponent<T>();
+
+    [Fact]
+    public void J63_Club_NotCreatedUnpaid_PrivateJoinNeedsPin()
+    {
+        Server.WithState(s => s.Clubs.Add(new GameServer.Club
+        {
+            ID = 77, Name = "Kings", OwnerId = "owner1", IsPublic = false, Password = "4321",
+            Members = { new GameServer.ClubMember { ProfileID = "owner1", Name = "Boss" } },
+        }));
+        new GameObject("Store").AddComponent<ToggleUnlockButton>();
+        var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
+        DriftClubManager.boughtClub = false;
+        var create = Open<CreateClub>("CreateClub");
+        PlayerLoop.Frame();
+        Assert.True(create.registerationInfoPage.activeSelf);
+        var buy = create.registerationInfoPage.transform.Find("Buy").gameObject;
+        buy.SendMessage("OnClick");
+        PlayerLoop.Run(1);
+        Assert.True(buy.activeSelf);
+        Assert.False(create.createClubPage.activeSelf);
+        Assert.Empty(Server.RequestsTo("club_create.jsp"));
+        Object.Destroy(create.gameObject);
+
+        var join = Open<JoinClub>("JoinClub");
+        Assert.True(RunUntil(() => join.clubs.Count == 1));
+        var row = join.GetComponentsInChildren<ClubItem>().Single(r => r.name.text == "Kings");
+        Assert.Equal("lock", row.locker.File);
+        row.joinButton.SendMessage("OnClick");
+        Answer(Dialog("Messages/EnterPassword"), "0000");
+        Assert.True(RunUntil(() => Dialog("Messages/WrongPassMessage") != null));
+        Assert.Single(Server.WithState(s => s.Clubs[0].Members.ToList()));
+
+        row.joinButton.SendMessage("OnClick");
+        Answer(Dialog("Messages/EnterPassword"), "4321");
+        Assert.True(RunUntil(() => clubs.joinedClub?.club_info.name == "Kings"));
+        Assert.Contains(Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToList()), id => id == "me1");
+    }
+
+    // Alice is a friend who wrote "yo", Bob asks to be a friend, Carl is blocked.
+    void SeedFriends()
+    {
+        Server.GetPlayer("f1").Name = "Alice";
+        Server.GetPlayer("f2").Name = "Bob";
+        Server.GetPlayer("f3").Name = "Carl";
+        Server.WithState(s =>
+        {
+            Server.Inbox.Friendships.Add(new GameServer.Friendship { A = "f1", B = "me1" });
+            Server.Inbox.Friendships.Add(new GameServer.Friendship { A = "f2", B = "me1", Status = "request" });
+            Server.Inbox.Friendships.Add(new GameServer.Friendship { A = "me1", B = "f3", Status = "blocked" });
+            Server.Inbox.Messages.Add(new GameServer.InboxMessage { userID = "f1", name = "Alice", to = "me1", message = "yo", time = NetworkLobby.ServerTime.ToString() });
+        });
+    }
+
+    static InboxManager InboxConnected(int friends)
+    {
+        var inbox = new GameObject("InboxManager").AddComponent<InboxManager>();
+        Assert.True(RunUntil(() => inbox.authenticated && inbox.friends.Count == friends));
+        return inbox;
+    }
+
+    static GameObject RowButton(Component page, string friendName, string button) =>
+        page.GetComponentsInChildren<InboxItem>().Single(r => r.friend?.name == friendName).transform.Find(button).gameObject;
+
+    [Fact]
+    public void J60_Inbox_TabsChatDeleteAcceptUnblockProfile()
+    {
+        SeedFriends();
+        var inbox = InboxConnected(3);
+        InboxUIHandler.isVisible = false;
+        var ui = Open<InboxUIHandler>("Inbox");
+        ui.Show();
+        PlayerLoop.Frame();
+        Assert.True(ui.inbox.gameObject.activeSelf);
+        var alice = ui.inbox.GetComponentsInChildren<InboxItem>().Single(r => r.friend?.name == "Alice");
+        Assert.Equal("1", alice.unreadCount.text);
+        Assert.Equal("yo", alice.shortMsg.text);
+
+        RowButton(ui.inbox, "Alice", "chat").SendMessage("OnClick");
+        Assert.True(ui.chatRoom.gameObject.activeSelf);
+        Assert.Contains(Shown(ui.chatRoom.chatView), t => t.EndsWith(" : yo"));
+        ui.chatRoom.userInput.text = "hey Alice";
+        ui.chatRoom.transform.Find("Send").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Messages.Any(m => m.to == "f1" && m.message == "hey Alice") && Server.Inbox.Messages[0].read)));
+        ui.OnBack();
+        Assert.True(ui.inbox.gameObject.activeSelf);
+
+        RowButton(ui.inbox, "Alice", "deleteButton").SendMessage("OnClick");
+        Dialog("Messages/DeleteChat").Buttons[0].SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Messages[0].DeletedFor.Contains("me1"))));
+
+        ui.friendsReqButton.SendMessage("OnClick");
+        RowButton(ui.friends, "Bob", "accept").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Friendships.Single(f => f.A == "f2").Status == "friends")));
+        ui.tabs.Find("SettingsTab").SendMessage("OnClick");
+        RowButton(ui.settings, "Carl", "deleteButton").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Server.WithState(s => !Server.Inbox.Friendships.Any(f => f.B == "f3"))));
+        Assert.True(RunUntil(() => string.Join(",", inbox.friends.Select(f => f.name).OrderBy(n => n)) == "Alice,Bob"));
+
+        ui.inboxButton.SendMessage("OnClick");
+        RowButton(ui.inbox, "Alice", "profile").SendMessage("OnClick");
+        var profile = Object.FindObjectOfType<UserInfo>();
+        Assert.True(RunUntil(() => profile.PlayerName.text == "Alice"));
+    }
+
+    [Fact]
+    public void J61_Gifts_SendToFriendAndAcceptReceived()
+    {
+        SeedFriends();
+        Server.WithState(s =>
+        {
+            Server.Inbox.ItemsOf("me1")["car_lc"] = 1;
+            Server.Inbox.Gifts.Add(new GameServer.Gift { id = 50, from = "f2", fromName = "Bob", to = "me1", toName = "Me", productID = "car_x", time = NetworkLobby.ServerTime.ToString() });
+        });
+        var inbox = InboxConnected(3);
+        var gifting = Open<GiftingPage>("GiftingPage");
+        Assert.True(RunUntil(() => inbox.gifts.Count == 1 && inbox.items.Count == 1));
+        PlayerLoop.Frame();
+        var received = gifting.GetComponentsInChildren<GiftRequestIcon>().Single(r => r.gift != null);
+        Assert.Equal("Bob", received.nameLabel.text);
+        Assert.True(received.acceptButton.activeSelf);
+        received.acceptButton.SendMessage("OnClick");
+        Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Gifts[0].status == 1 && Server.Inbox.ItemsOf("me1").ContainsKey("car_x"))));
+        Assert.True(RunUntil(() => inbox.items.Any(i => i.produdctID == "car_x")));
+        Assert.Equal("gift_accepted_icon", received.status.File);
+        Assert.False(received.acceptButton.activeSelf);
+
+        var tile = new GameObject("car_lc").AddComponent<GiftCarButton>();
+        tile.CarId = "car_lc";
+        tile.grid = gifting.carsGrid.GetComponent<UIGridSelected>();
+        gifting.SendMessage("OnSelect", tile);
+        InboxUIHandler.isVisible = false;
+        var ui = Open<InboxUIHandler>("Inbox");
+        ui.Show();
+        PlayerLoop.Frame();
+        RowButton(ui.inbox, "Alice", "giftButton").SendMessage("OnClick");
+        Dialog("Messages/GiftSendConfirmation").Buttons[0].SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Gifts.Any(g => g.from == "me1" && g.to == "f1" && g.productID == "car_lc" && g.status == 0))));
+        Assert.True(RunUntil(() => gifting.IsGiftPending("f1") && inbox.gifts.Count == 2));
+    }
+
+    // The reviews panel as the garage scene holds it: ReviewSystem with its ReviewPage.
+    static ReviewPage ReviewPanel()
+    {
+        var system = new GameObject("ReviewSystem").AddComponent<ReviewSystem>();
+        var page = Child<ReviewPage>(system.gameObject, "ReviewPage");
+        page.betterList = Child<BetterList>(page.gameObject, "List");
+        page.betterList.UpdateItemsTarget = page.gameObject;
+        page.WriteAReview = new GameObject("WriteAReview");
+        page.WriteAReview.transform.parent = page.transform;
+        page.noReview = new GameObject("NoReview");
+        page.noReview.transform.parent = page.transform;
+        page.writeReviewStars = Child<StarsHandler>(page.WriteAReview, "Stars");
+        page.writeReviewStars.interactable = true;
+        page.writeReviewInput = Child<UIInput>(page.WriteAReview, "Input");
+        system.gui = page;
+        PlayerLoop.Frame();
+        return page;
+    }
+
+    [Fact]
+    public void J66_Review_RefusedWhileReviewBanned()
+    {
+        Server.GetPlayer("me1").ReviewBan = true;
+        var page = ReviewPanel();
+        ReviewSystem.Instance.Load("f1");
+        Assert.True(RunUntil(() => Server.RequestsTo("get_review.jsp").Count == 1 && page.noReview.activeSelf));
+        Assert.True(page.WriteAReview.activeSelf);
+
+        page.writeReviewStars.SendMessage("SetStars", "4");
+        page.writeReviewInput.text = "Great drifter";
+        page.SendMessage("OnReviewSubmit");
+        Assert.True(RunUntil(() => Server.RequestsTo("add_review.jsp").Count == 1));
+        PlayerLoop.Run(0.5f);
+        Assert.Empty(Server.WithState(s => s.Reviews.ToList()));
+        Assert.Equal("Great drifter", page.writeReviewInput.text);
+
+        Server.GetPlayer("me1").ReviewBan = false;
+        page.SendMessage("OnReviewSubmit");
+        Assert.True(RunUntil(() => Server.RequestsTo("get_review.jsp").Count == 2 && !page.noReview.activeSelf));
+        Assert.Equal("Great drifter", ReviewSystem.Instance.allReviews.Single().review);
+        Assert.Equal(4, Server.WithState(st => st.Reviews.Single(r => r.to == "f1" && r.userID == "me1").rating));
+    }
+
+    // A friend's profile page, opened as InboxItem.OnViewProfile opens it.
+    static UserInfo FriendProfile(string id)
+    {
+        var info = GuiManager.PushGui("FriendsProfile").GetComponent<UserInfo>();
+        info.LoadProfile(id);
+        PlayerLoop.Frame();
+        return info;
+    }
+
+    void LoadBadges()
+    {
+        BadgesSystem.isAdmin = false;
+        var badges = new GameObject("BadgesSystem").AddComponent<BadgesSystem>();
+        Assert.True(RunUntil(() => Server.RequestsTo("get_badge.jsp").Count == 1));
+        PlayerLoop.Run(0.2f);
+    }
+
+    [Fact]
+    public void J67_AdminPanel_OpensForAdminAndBans()
+    {
+        Server.GetPlayer("me1").Badges.Add("admin");
+        Server.GetPlayer("bad1").Name = "Bad Guy";
+        LoadBadges();
+        Assert.True(BadgesSystem.isAdmin);
+
+        var profile = FriendProfile("bad1");
+        Assert.True(RunUntil(() => profile.PlayerName.text == "Bad Guy"));
+        Assert.True(profile.adminInspectButton.activeSelf);
+        profile.adminInspectButton.SendMessage("OnClick");
+        var panel = Object.FindObjectOfType<AdminPanel>();
+        Assert.True(RunUntil(() => panel.name.text == "Bad Guy"));
+
+        panel.reviewBanBtn.SendMessage("OnClick");
+        Assert.True(RunUntil(() => Server.GetPlayer("bad1").ReviewBan));
+        Assert.True(panel.reviewBanBtn.transform.Find("enable").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J67_AdminPanel_HiddenWithoutAdminBadge()
+    {
+        Server.GetPlayer("me1").Badges.Add("Admin");
+        LoadBadges();
+        Assert.False(BadgesSystem.isAdmin);
+        var profile = FriendProfile("bad1");
+        Assert.False(profile.adminInspectButton.activeSelf);
+    }
+
+    [Fact]
+    public void J68_Captcha_ExactCodePassesOtherRefused()
+    {
+        var results = new List<bool>();
+        var captcha = new GameObject("Captcha").AddComponent<Captcha>();
+        PlayerLoop.Frame();
+        captcha.Show(ok => results.Add(ok));
+        var dialog = Dialog("Messages/Captcha");
+        string code = dialog.Captions[1].Text;
+        Assert.Equal(5, code.Length);
+
+        Answer(dialog, code.ToUpperInvariant() == code ? code.ToLowerInvariant() + "x" : code.ToUpperInvariant());
+        PlayerLoop.Run(1.5f);
+        Assert.Empty(results);
+        dialog = Dialog("Messages/Captcha");
+        Assert.Equal(code, dialog.Captions[1].Text);
+
+        Answer(dialog, code);
+        Assert.Equal(new[] { true }, results);
+    }
+}

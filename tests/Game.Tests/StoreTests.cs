@@ -1,0 +1,348 @@
+using System.Linq;
+using GameServer;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// J06-J10: browse cars, purchases through ToggleUnlockButton and the billing stand-in, restore,
+// receipts and consumables, race token.
+public class StoreTests : GameTest
+{
+    const string User = "g777";
+
+    GameObject grid, lockSign, unlockedSign, cruiserGo, nissanGo;
+    ToggleUnlockButton unlock;
+    CarInformationSetter info;
+
+    public StoreTests()
+    {
+        ConfigFile.UserId = User;
+        InAppRecieptManager.IsInAppVerificationEnabled = true;
+        DriftClubManager.boughtClub = false;
+        PlayerPrefsWrapper.SetString("car_body_model", "");
+    }
+
+    static GameObject Go(string name, Transform parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.parent = parent;
+        go.SetActive(active);
+        return go;
+    }
+
+    static CarInformations Car(Transform parent, string id, string name, float x, int handling)
+    {
+        CarInformations car = Go(name, parent).AddComponent<CarInformations>();
+        car.transform.localPosition = new Vector3(x, 0, 0);
+        car.carID = id;
+        car.carName = name;
+        car.coloredName = "[ffcc00]" + name;
+        car.handling = handling;
+        car.topSpeed = 70;
+        car.acceleration = 60;
+        car.carModelHIAsset = car.carModelLOWAsset = "GarageCars/" + name;
+        car.bodyMeshName = "body";
+        car.allBodyTexturesNames = new[] { name + "_white", name + "_red", name + "_black" };
+        return car;
+    }
+
+    // The garage scene: receipt manager, camera rig, the cars grid forwarding its selection to the
+    // stats panel and the unlock button, and one grid button per car.
+    void BuildGarage()
+    {
+        Go("InAppRecieptManager").AddComponent<InAppRecieptManager>();
+
+        GameObject rig = Go("CameraRig", null, false);
+        GameObject holder = Go("CameraHolder", rig.transform);
+        holder.AddComponent<Animation>();
+        holder.AddComponent<Camera>();
+        CameraRotate rotate = rig.AddComponent<CameraRotate>();
+        rotate.guiObject = Go("GarageGUI");
+
+        GameObject panel = Go("CarInfo");
+        info = panel.AddComponent<CarInformationSetter>();
+        info.name = Go("Name", panel.transform).AddComponent<UILabel>();
+        info.handling = Go("Handling", panel.transform).AddComponent<progressBarGUI>();
+        info.topSpeed = Go("TopSpeed", panel.transform).AddComponent<progressBarGUI>();
+        info.acceleration = Go("Acceleration", panel.transform).AddComponent<progressBarGUI>();
+
+        GameObject unlockGo = Go("UnlockButton", null, false);
+        unlock = unlockGo.AddComponent<ToggleUnlockButton>();
+        lockSign = Go("Lock", unlockGo.transform);
+        unlockedSign = Go("Drive", unlockGo.transform);
+        unlock.showIfLocked = new[] { lockSign };
+        unlock.showIfUnlocked = new[] { unlockedSign };
+        rotate.UnlockButton = unlock;
+
+        GameObject cars = Go("cars");
+        cruiserGo = Car(cars.transform, "landcruiser", "LandCruiser", 0, 40).gameObject;
+        nissanGo = Car(cars.transform, "patrol", "Patrol", 10, 80).gameObject;
+
+        grid = Go("CarsCamera", Go("Garage").transform, false);
+        grid.AddComponent<Camera>();
+        UIGridSelected selector = grid.AddComponent<UIGridSelected>();
+        selector.nodesParent = cars;
+        selector.addSpring = false;
+        selector.forwardOnSelect = new[] { panel, unlockGo };
+
+        unlockGo.SetActive(true);
+        rig.SetActive(true);
+        grid.SetActive(true);
+        PlayerLoop.Frame();
+    }
+
+    CarButton Button(string carId)
+    {
+        GameObject b = Go("CarButton_" + carId, null, false);
+        CarButton button = b.AddComponent<CarButton>();
+        button.CarId = carId;
+        button.grid = grid.GetComponent<UIGridSelected>();
+        button.icon = b.AddComponent<UITextureDynamic>();
+        b.SetActive(true);
+        return button;
+    }
+
+    void ServerKnows(string productId, int status, string message = "")
+    {
+        Server.WithState(s => Server.GetPlayer(User).Receipts.Add(new Receipt { ProductID = productId, Status = status, Message = message }));
+    }
+
+    InAppRecieptV1 Stored(string productId)
+    {
+        InAppReciepts all = JsonMapper.ToObject<InAppReciepts>(PlayerPrefsWrapper.GetString(User + "_InAppReciepts", "{\"Reciepts\":[]}"));
+        return all.Reciepts.FirstOrDefault(r => r.ProductID == productId);
+    }
+
+    static bool Locked(string carName) => PlayerPrefsWrapper.GetString(carName + "_locked_status", "true") == "true";
+
+    [Fact]
+    public void J06_BrowseCars_SelectedCarSavedStatsAndLockShownTextureCycled()
+    {
+        PlayerPrefsWrapper.SetString("LandCruiser_locked_status", "false");
+        BuildGarage();
+        CarButton patrolButton = Button("patrol");
+        PlayerLoop.Frame();
+
+        patrolButton.SendMessage("OnClick");
+        Assert.True(RunUntil(() => PlayerPrefsWrapper.GetString("car_body_model", "") == "GarageCars/Patrol"));
+
+        Assert.Same(nissanGo, grid.GetComponent<UIGridSelected>().Selected);
+        Assert.Equal("[ffcc00]Patrol", info.name.text);
+        Assert.Equal(80, info.handling.progress);
+        Assert.True(lockSign.activeSelf);
+        Assert.False(unlockedSign.activeSelf);
+        Assert.Equal(new Color(1, 1, 1, 0.4f), patrolButton.icon.TextureColor);
+        Assert.Equal("patrol", CarInformations.GetSelectedCarID());
+
+        GameObject body = nissanGo.GetComponentInChildren<SetTextureFromPlayerPref>().gameObject;
+        Assert.Equal("Patrol_white", PlayerPrefsWrapper.GetString("Patrol_bodyTexture"));
+        nissanGo.SendMessage("NextBodyTexture");
+        Assert.Equal("Patrol_red", PlayerPrefsWrapper.GetString("Patrol_bodyTexture"));
+        Assert.Equal("Patrol_red", body.renderer.materials[0].mainTexture.name);
+
+        Button("landcruiser").SendMessage("OnClick");
+        PlayerLoop.Frame();
+        Assert.Equal("[ffcc00]LandCruiser", info.name.text);
+        Assert.False(lockSign.activeSelf);
+        Assert.True(unlockedSign.activeSelf);
+    }
+
+    [Fact]
+    public void J06_CarSelector2_UnknownSavedCarFallsBackAndChangeCyclesOncePerSecond()
+    {
+        PlayerPrefsWrapper.SetString("car_body_model", "Gone");
+        GameObject go = Go("CarSelector", null, false);
+        CarSelector2 selector = go.AddComponent<CarSelector2>();
+        selector.carPrefabs = new[] { Resources.Load<GameObject>("GarageCars/LandCruiser"), Resources.Load<GameObject>("GarageCars/Patrol") };
+        go.SetActive(true);
+        PlayerLoop.Frame();
+        Assert.Equal("LandCruiser", PlayerPrefsWrapper.GetString("car_body_model"));
+
+        PlayerLoop.Run(1.2f);
+        go.SendMessage("Change");
+        go.SendMessage("Change");
+        Assert.Equal("Patrol", PlayerPrefsWrapper.GetString("car_body_model"));
+        PlayerLoop.Run(1.2f);
+        go.SendMessage("Change");
+        Assert.Equal("LandCruiser", PlayerPrefsWrapper.GetString("car_body_model"));
+        Assert.NotNull(selector.car.GetComponent<ForwardOnMouseDown>());
+    }
+
+    // The soccer arena's buy tile (BuyArena), as the create-game screen holds it.
+    BuyArena ArenaTile(out GameObject locked, out GameObject owned)
+    {
+        GameObject tile = Go("SoccerDrift", null, false);
+        BuyArena arena = tile.AddComponent<BuyArena>();
+        arena.locked = locked = Go("Locked", tile.transform);
+        arena.unlocked = owned = Go("Owned", tile.transform);
+        tile.SetActive(true);
+        return arena;
+    }
+
+    [Fact]
+    public void J07_BuyCarArenaNos_StayLockedWhenStoreAnswersUnpaid()
+    {
+        ToggleUnlockButton.SoccerArena = false;
+        BuildGarage();
+        GameObject rewards = Go("Rewards", null, false);
+        rewards.AddComponent<RewardsChecker>().carsGrid = grid.GetComponent<UIGridSelected>();
+        rewards.SetActive(true);
+        BuyCarButton buyCar = Go("BuyCar").AddComponent<BuyCarButton>();
+        buyCar.Car = "patrol";
+        BuyArena arena = ArenaTile(out GameObject arenaLocked, out GameObject arenaOwned);
+        int arenaCallbacks = 0;
+        BuyArena.OnBuyArenaCallback = () => arenaCallbacks++;
+        PlayerLoop.Frame();
+
+        buyCar.SendMessage("OnClick");
+        arena.SendMessage("OnBuy");
+        GameObject.Find("CameraRig").SendMessage("OnNosBuy");
+        PlayerLoop.Run(2);
+
+        Assert.Same(nissanGo, grid.GetComponent<UIGridSelected>().Selected);
+        Assert.True(Locked("Patrol"));
+        Assert.True(lockSign.activeSelf);
+        Assert.True(buyCar.gameObject.activeSelf);
+        Assert.False(ToggleUnlockButton.SoccerArena);
+        Assert.True(arenaLocked.activeSelf);
+        Assert.False(arenaOwned.activeSelf);
+        Assert.Equal(0, arenaCallbacks);
+        Assert.Equal(0, PlayerPrefsWrapper.GetInt("NOS"));
+        Assert.Empty(Server.RequestsTo("VerifyReceipts"));
+        Assert.Empty(Server.RequestsTo("get_consumable.jsp"));
+        Assert.Null(Stored("patrol"));
+    }
+
+    [Fact]
+    public void J07_PaidPurchase_UnlocksOnlyAfterServerVerifiesReceipt()
+    {
+        ToggleUnlockButton.SoccerArena = false;
+        BuildGarage();
+        Button("patrol").SendMessage("OnClick");
+        BuyArena arena = ArenaTile(out GameObject arenaLocked, out GameObject arenaOwned);
+        int arenaCallbacks = 0;
+        BuyArena.OnBuyArenaCallback = () => arenaCallbacks++;
+        Prime31.GoogleIAB.TestMarkPaid("patrol");
+        Prime31.GoogleIAB.TestMarkPaid(InAppProducts.SoccerArenaInApp);
+        PlayerLoop.Frame();
+
+        // Paid in the store, but the server does not know the receipt: invalid, nothing unlocks.
+        unlock.OnBuy();
+        Assert.True(RunUntil(() => Stored("patrol")?.Status == (int)VerificationStatus.Invalid));
+        PlayerLoop.Run(1);
+        Assert.True(Locked("Patrol"));
+        Assert.True(lockSign.activeSelf);
+        Assert.Contains("patrol", Server.RequestsTo("VerifyReceipts").Single().Field("receipts"));
+
+        // The server has the purchase: the car and the arena unlock and the handlers run.
+        ServerKnows("patrol", (int)VerificationStatus.Verified, "Verified");
+        ServerKnows(InAppProducts.SoccerArenaInApp, (int)VerificationStatus.Verified, "Verified");
+        Prime31.GoogleIAB.TestMarkPaid("patrol");
+        unlock.OnBuy();
+        Assert.True(RunUntil(() => !Locked("Patrol")));
+        PlayerLoop.Frame();
+        Assert.False(lockSign.activeSelf);
+        Assert.True(unlockedSign.activeSelf);
+        Assert.Equal(0, arenaCallbacks);
+
+        arena.SendMessage("OnBuy");
+        Assert.True(RunUntil(() => arenaCallbacks == 1));
+        Assert.True(ToggleUnlockButton.SoccerArena);
+        Assert.True(arenaOwned.activeSelf);
+        Assert.False(arenaLocked.activeSelf);
+    }
+
+    [Fact]
+    public void J08_RestorePurchases_RestoresNothing()
+    {
+        BuildGarage();
+        GameObject restore = Go("Restore");
+        restore.AddComponent<RestoreInApp>();
+        int raised = 0;
+        ToggleUnlockButton.InAppVerificationComplete handler = () => raised++;
+        ToggleUnlockButton.OnInAppVerificationComplete += handler;
+        try
+        {
+            PlayerLoop.Frame();
+            Assert.False(restore.activeSelf);
+            restore.SetActive(true);
+
+            restore.SendMessage("OnClick");
+            PlayerLoop.Run(2);
+
+            Assert.True(Locked("Patrol"));
+            Assert.True(Locked("LandCruiser"));
+            Assert.Equal(0, raised);
+            Assert.Empty(Server.RequestsTo("VerifyReceipts"));
+            Assert.Null(Stored("patrol"));
+        }
+        finally { ToggleUnlockButton.OnInAppVerificationComplete -= handler; }
+    }
+
+    [Fact]
+    public void J09_ServerReceipts_MergeIntoProfileAndSetLocks()
+    {
+        PlayerPrefsWrapper.SetString("LandCruiser_locked_status", "false");
+        ServerKnows("patrol", (int)VerificationStatus.Verified, "Verified");
+        ServerKnows("helmet_gold", (int)VerificationStatus.Gift, "Gift");
+        ServerKnows("landcruiser", (int)VerificationStatus.Invalid, "Canceled Or Refunded");
+        BuildGarage();
+
+        unlock.GetCarsFromServer();
+        Assert.True(RunUntil(() => !Locked("Patrol")));
+
+        Assert.Equal(User, Server.RequestsTo("GetListOfCars").Single().Field("userID"));
+        Assert.Equal((int)VerificationStatus.Verified, Stored("patrol").Status);
+        Assert.Equal((int)VerificationStatus.Gift, Stored("helmet_gold").Status);
+        Assert.Equal((int)VerificationStatus.Invalid, Stored("landcruiser").Status);
+        Assert.False(Locked("helmet_gold"));
+        Assert.True(Locked("LandCruiser"));
+    }
+
+    [Fact]
+    public void J09_VerifiedConsumable_CountsAndClubFlagsComeFromServer()
+    {
+        PlayerPrefsWrapper.SetInt("ConsumedNos", 2);
+        Player p = Server.GetPlayer(User);
+        Server.WithState(s => { p.Items["Nos"] = 5; p.Items["Smoke"] = 1; p.Items["DriftClub"] = 1; });
+        ServerKnows(InAppProducts.NosInApp, (int)VerificationStatus.Verified, "Verified");
+        Prime31.GoogleIAB.TestMarkPaid(InAppProducts.NosInApp);
+        BuildGarage();
+
+        GameObject.Find("CameraRig").SendMessage("OnNosBuy");
+        Assert.True(RunUntil(() => Server.RequestsTo("get_consumable.jsp").Count == 1 && PlayerPrefsWrapper.GetInt("NOS") == 3));
+
+        Assert.Equal("2", Server.RequestsTo("get_consumable.jsp").Single().Field("consumedNos"));
+        Assert.Equal(0, PlayerPrefsWrapper.GetInt("ConsumedNos"));
+        Assert.Equal(1, PlayerPrefsWrapper.GetInt("SMOKE"));
+        Assert.True(DriftClubManager.boughtClub);
+        Assert.False(DriftClubManager.boughtEventGold);
+    }
+
+    [Fact]
+    public void J10_RaceToken_InvalidCarRefusedVerifiedCarGetsServerToken()
+    {
+        ServerKnows("patrol", (int)VerificationStatus.Invalid, "Canceled Or Refunded");
+        ServerKnows("landcruiser", (int)VerificationStatus.Verified, "Verified");
+        BuildGarage();
+        unlock.GetCarsFromServer();
+        Assert.True(RunUntil(() => Stored("landcruiser") != null));
+        InAppRecieptManager manager = InAppRecieptManager.Instance;
+
+        TokenReply reply = null;
+        PlayerPrefsWrapper.SetString("car_body_model", "GarageCars/Patrol");
+        manager.StartCoroutine(manager.GetToken(t => reply = t, ""));
+        Assert.True(RunUntil(() => reply != null));
+        Assert.Equal("Car is invalid!", reply.Error);
+        Assert.Null(reply.Token);
+        Assert.Empty(Server.RequestsTo("token_request_3.jsp"));
+
+        reply = null;
+        PlayerPrefsWrapper.SetString("car_body_model", "GarageCars/LandCruiser");
+        manager.StartCoroutine(manager.GetToken(t => reply = t, ""));
+        Assert.True(RunUntil(() => reply != null));
+        Assert.Null(reply.Error);
+        Assert.Equal("landcruiser", Server.RequestsTo("token_request_3.jsp").Single().Field("car"));
+        Assert.True(Server.WithState(s => s.Tokens.ContainsKey(reply.Token) && s.Tokens[reply.Token] == User));
+    }
+}
