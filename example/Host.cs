@@ -28,19 +28,9 @@ public static class Host
     {
         if (level == "SplashScene")
         {
-            GameObject go = new GameObject("Manager");
-            go.AddComponent<Manager>();
-            GuiManager gui = go.AddComponent<GuiManager>();
-            // The message label sits under the GUI camera, three levels down.
-            Transform parent = new GameObject("GUI Camera", typeof(Camera)).transform;
-            foreach (string name in new[] { "Anchor", "Panel", "Message" })
-            {
-                Transform child = new GameObject(name).transform;
-                child.parent = parent;
-                parent = child;
-            }
-            gui.message = parent.gameObject.AddComponent<UILabelDynamic>();
-            go.AddComponent<ConfigManager>();
+            // The game's manager prefab: Manager, GuiManager and its message label.
+            Object.Instantiate(Resources.Load("manager", typeof(GameObject)));
+            new GameObject("ConfigManager").AddComponent<ConfigManager>();
             new GameObject("GetToken").AddComponent<GetToken>();
             new GameObject("NetworkChecker").AddComponent<NetworkChecker>();
         }
