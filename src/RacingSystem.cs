@@ -76,6 +76,10 @@ public class RacingSystem : MonoBehaviour {
 		else
 			carControl.enabled=false;
 		
+		// The AI opponents are the scene's other AI-driven cars.
+		foreach(AI4EdyVehiclePhysics phy in FindObjectsOfType<AI4EdyVehiclePhysics>()){
+			if(phy.gameObject!=carObject)aiCars.Add(phy.gameObject);
+		}
 		foreach(GameObject ai in aiCars){
 			CarControl c=ai.GetComponent<CarControl>();
 			c.enabled=false;

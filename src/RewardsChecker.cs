@@ -288,14 +288,14 @@ public class RewardsChecker : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Compares against CarInformations in the loaded scene, ignoring case; returns the car's
-	/// "_locked_status" pref (default "true"), and false if no car matches.
+	/// Compares against CarInformations in the loaded scene, ignoring case; true when the car's
+	/// "_locked_status" pref reads "false" (unlocked), and false if no car matches.
 	/// </summary>
 	private bool IHaveCar(string carId) {
 		CarInformations [] cars = GameObject.FindObjectsOfType<CarInformations>();
 		for (int i = 0; i < cars.Length; i++) {
 			if (cars[i].carID.ToLower() == carId.ToLower()) {
-				return PlayerPrefsWrapper.GetString(cars[i].carName + "_locked_status", "true") == "true" ? true : false;
+				return PlayerPrefsWrapper.GetString(cars[i].carName + "_locked_status", "true") == "false";
 			}
 		}
 		

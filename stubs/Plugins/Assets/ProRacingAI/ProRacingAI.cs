@@ -79,6 +79,7 @@ public class ProRacingAI
     // Projects the car on the nearest segment of the line; a wrap past the first waypoint counts a lap (backward wraps undo it).
     float Track()
     {
+        if (racingLine == null) racingLine = UnityEngine.Object.FindObjectOfType<BaseRacingLine>(); // unset: the scene's racing line
         Transform[] points = racingLine != null ? racingLine.Waypoints : null;
         if (points == null || points.Length < 2 || m_Body == null) return Mathf.Max(m_LastFraction, 0f);
         Vector3 pos = m_Body.transform.position;
