@@ -1439,6 +1439,11 @@ public class GameSession : Photon.MonoBehaviour
 			Time.timeScale = 1f;
 			InitCar();
 		}
+		else
+		{
+			StartCoroutine(refreshPortalMulti());
+			StartCoroutine(refreshSupply());
+		}
 		// Slot 0 of CarMain always holds the local player's car control, and it is disabled before
 		// selection.
 		carMain.Cars[0] = carControl;

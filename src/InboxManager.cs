@@ -7,7 +7,7 @@ using WebSocketSharp;
 
 /// <summary>
 /// The inbox: a socket to the game server's inbox service (ws://<server>/inbox) carrying
-/// "Type:json" lines. After IMAuthenticate the server answers IMWelcome, then the friend list
+/// "Type:json" lines. After IMAuthenticate the server answers IMWelcome (with the account's bans), then the friend list
 /// (friends, requests, blocked users), the private messages, news and gifts; new messages, friends
 /// coming online and server-time replies arrive while connected. Lives on a scene object that
 /// stays across scenes; reconnects every 5 s while signed in.
@@ -52,7 +52,7 @@ public class InboxManager : MonoBehaviour
 
 	#region protocol
 	public class Authenticate { public string userID; public string accessToken; public string name; public string bundle; }
-	public class WelcomeReply { public string serverTime; public string error; }
+	public class WelcomeReply { public string serverTime; public string error; public bool reviewBan; public bool avatarBan; public bool giftBan; }
 	public class FriendsReply { public List<IMResponeFriend> friends; }
 	public class MessagesReply { public List<IMMessage> messages; }
 	public class GiftsReply { public List<GiftRequest> gifts; public List<InventoryItem> items; }
@@ -243,6 +243,10 @@ public class InboxManager : MonoBehaviour
 			return;
 		}
 		SetServerTime(reply.serverTime);
+		// The account's bans as the server keeps them (set by an admin's player_inspect_action).
+		PlayerConfig.reviewBan = reply.reviewBan;
+		PlayerConfig.avatarBan = reply.avatarBan;
+		PlayerConfig.giftBan = reply.giftBan;
 		authenticated = true;
 		WelcomeReceived = true;
 		string[] waiting = pending.ToArray();

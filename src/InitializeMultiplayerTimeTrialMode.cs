@@ -258,9 +258,23 @@ public class InitializeMultiplayerTimeTrialMode : Photon.MonoBehaviour
 	}
 
 	[PunRPC]
-	void CreateRemoteCar(string prefab, int carId, Vector3 pos, Vector3 forward, string playerName, string country, string npArea, string npCode, string npNumber, string body, string helmet, string flag)
+	void CreateRemoteCar(string prefab, int carId, Vector3 pos, Vector3 forward, string playerName, string country, string npArea, string npCode, string npNumber, string body, string helmet, string flag, PhotonMessageInfo info)
 	{
-		Session.CreateCar(prefab, carId, pos, forward, false, playerName, country, npArea, npCode, npNumber, body, helmet, flag, string.Empty);
+		CreateCarAction action = Session.CreateCar(prefab, carId, pos, forward, false, playerName, country, npArea, npCode, npNumber, body, helmet, flag, string.Empty);
+		if (action != null)
+		{
+			StartCoroutine(OwnRemoteCar(action, info.sender));
+		}
+	}
+
+	/// <summary>The replica belongs to the player who sent it: NetworkRigidbody.Get finds it and it lives while its owner is in the room.</summary>
+	private IEnumerator OwnRemoteCar(CreateCarAction action, PhotonPlayer sender)
+	{
+		while (action.car == null)
+		{
+			yield return null;
+		}
+		action.car.owner = sender;
 	}
 
 	void OnPhotonPlayerConnected(PhotonPlayer player)

@@ -148,7 +148,8 @@ public class RadioChanger : MonoBehaviour
 	
 	public void Mute()
 	{
-		if(!isMute)
+		// From playing a click only loops the track, so clicks go on until the radio is muted.
+		while(!isMute)
 		{
 			OnClick();
 		}

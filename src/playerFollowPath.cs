@@ -196,7 +196,14 @@ public class playerFollowPath : MonoBehaviour {
             score.x * 100, score.y * 100);
         InitializeSystem initSystem = GameObject.Find("MAIN").GetComponent<InitializeSystem>();
         GameObject newPath = this.switchPath(path);
-        if (initSystem != null)
+        // The path HUD that scores and unlocks is pathFollowGUI; InitializeSystem's versions only log.
+        pathFollowGUI gui = FindObjectOfType<pathFollowGUI>();
+        if (gui != null)
+        {
+            gui.showFinalScore(score*100, path);
+            gui.unlockPath(newPath);
+        }
+        else if (initSystem != null)
         {
             initSystem.showFinalScore(score*100, path);
             initSystem.unlockPath(newPath);
@@ -233,7 +240,13 @@ public class playerFollowPath : MonoBehaviour {
         
   
         
-        if (initSystem != null)
+        pathFollowGUI gui = FindObjectOfType<pathFollowGUI>();
+        if (gui != null)
+        {
+            result.x = result.x * 100;
+            gui.showCurrentScore(result);
+        }
+        else if (initSystem != null)
         {
             result.x = result.x * 100;
             initSystem.showCurrentScore(result);

@@ -140,7 +140,7 @@ namespace GameServer
                 if (S("name").Length > 0) p.Name = S("name");
                 p.LastOnline = NowS();
                 client.UserId = id;
-                outgoing.Add((client, Line("IMWelcome", new { serverTime = NowMs().ToString() })));
+                outgoing.Add((client, Line("IMWelcome", new { serverTime = NowMs().ToString(), reviewBan = p.ReviewBan, avatarBan = p.AvatarBan, giftBan = p.GiftBan })));
                 outgoing.AddRange(OnlineNotice(id, true));
                 return outgoing;
             }

@@ -355,7 +355,7 @@ namespace GameServer
                 ["verify_id.jsp"] = VerifyId,
                 ["update_info.jsp"] = r => { var p = P(F(r, "userID")); p.DeviceModel = F(r, "deviceModel", p.DeviceModel); p.Ip = r.RemoteAddress; p.LastOnline = NowS(); return Text("OK"); },
                 ["update_name.jsp"] = r => { P(F(r, "userID")).Name = F(r, "name"); return Text("OK"); },
-                ["get_server_time.jsp"] = r => Ok(new { serverTime = NowMs().ToString() }),
+                ["get_server_time.jsp"] = r => Ok(new { serverTime = (NowMs() + SV("ClockOffsetMs", 0L)).ToString() }),   // "ClockOffsetMs" sets the server clock apart
                 ["heart_beat.jsp"] = r =>
                 {
                     var p = P(F(r, "userID"));

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +15,30 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        RestoreGameStatics();
         Host.Reset(Server.Url, DataPath);
+    }
+
+    // A test is a fresh start of the game: its static fields holding plain values or objects start as they did.
+    static List<(FieldInfo field, object value)> statics;
+    static void RestoreGameStatics()
+    {
+        if (statics == null)
+        {
+            statics = new List<(FieldInfo, object)>();
+            foreach (Type type in typeof(GameSession).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters || type.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)) continue;
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.IsLiteral || field.IsInitOnly) continue;
+                    Type t = field.FieldType;
+                    if (!(t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t))) continue;
+                    try { statics.Add((field, field.GetValue(null))); } catch (TypeInitializationException) { }
+                }
+            }
+        }
+        foreach ((FieldInfo field, object value) in statics) field.SetValue(null, value);
     }
 
     public virtual void Dispose()

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using ExitGames.Client.Photon.Chat;
 using LitJson;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -15,10 +15,10 @@ public class SocialTests : GameTest
         ConfigFile.UserId = "me1";
         ConfigFile.UserToken = "tok-me1";
         PlayerPrefsWrapper.SetString("playerName", "Me");
-        Application.logMessageReceived += (text, stack, type) =>
-        {
-            if (type == LogType.Exception || type == LogType.Error) System.IO.File.AppendAllText("/tmp/social/log.txt", type + " " + text + "\n" + stack + "\n");
-        };
+        PlayerConfig.reviewBan = PlayerConfig.giftBan = PlayerConfig.avatarBan = PlayerConfig.isBanned = false;
+        ChatManager.enableChat = ChatManager.showChat = true;
+        InboxUIHandler.isVisible = LeaderBoardView2.Visible = false;
+        NetworkLobby.UseWebRooms = false;
     }
 
     static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
@@ -45,7 +45,6 @@ public class SocialTests : GameTest
         public readonly List<ChatMessageV2> Received = new List<ChatMessageV2>();
         public RemoteChatter(string id) { Client = new ChatClient(this); Client.Connect("app", "1", id); Client.Service(); }
         public void Say(string channel, ChatMessageV2 m) => Client.PublishMessage(channel, Encoding.UTF8.GetBytes(JsonMapper.ToJson(m)));
-        public void Tell(string to, ChatMessageV2 m) => Client.SendPrivateMessage(to, Encoding.UTF8.GetBytes(JsonMapper.ToJson(m)));
         void Add(object m) => Received.Add(JsonMapper.ToObject<ChatMessageV2>(Encoding.UTF8.GetString((byte[])m)));
         public void OnDisconnected() { }
         public void OnConnected() { }
@@ -291,6 +290,171 @@ public class SocialTests : GameTest
         Assert.True(RunUntil(() => gifting.IsGiftPending("f1") && inbox.gifts.Count == 2));
     }
 
+    [Fact]
+    public void J65_Competition_RankCountdownAndBoard()
+    {
+        foreach (var (id, name, score) in new[] { ("f1", "Alice", 500), ("me1", "Me", 300), ("f2", "Bob", 100) })
+        {
+            var p = Server.GetPlayer(id);
+            p.Name = name;
+            p.Scores["competition_score"] = score;
+        }
+        var button = new GameObject("CompetitionButton");
+        button.SetActive(false);
+        var competition = button.AddComponent<CompetitionManager>();
+        competition.rankLabel = Child<UILabel>(button, "Rank");
+        competition.infoLabel = Child<UILabel>(button, "Info");
+        competition.competetionImage = Child<UITexture>(button, "Image");
+        button.SetActive(true);
+        Assert.True(RunUntil(() => competition.rankLabel.text == "Rank:2"));
+        PlayerLoop.Frame();
+        Assert.Matches(@"^ \d+d \d+h \d+m \d+s$", competition.infoLabel.text);
+
+        button.SendMessage("OnClick");
+        var board = Object.FindObjectOfType<CompetitionBoard>();
+        PlayerLoop.Run(0.5f);
+        var rows = board.GetComponentsInChildren<LeaderBoardItemIcon>()
+            .Select(r => r.transform.Find("idLabel").GetComponent<UILabel>().text + " " + r.transform.Find("playerlabel").GetComponent<UILabel>().text).ToArray();
+        Assert.Equal(new[] { "1 Alice", "2 Me", "3 Bob" }, rows);
+        Assert.Equal("2", board.rankLabel.TextKey);
+        Assert.True(board.prizeButton.activeSelf);
+    }
+
+    static string[] BoardRows(Component view, string page) => view.transform.Find("Pages/" + page).GetComponentsInChildren<LeaderBoardItemIcon>()
+        .Select(r => string.Join(" ", new[] { "idLabel", "playerlabel", "scoreLabel" }.Select(l => r.transform.Find(l).GetComponent<UILabel>().text))).ToArray();
+
+    [Fact]
+    public void J64_Leaderboard_PollsScoresTabsAndEditions()
+    {
+        foreach (var (id, name, score, day) in new[] { ("f1", "Alice", 900, 50), ("me1", "Me", 600, 80), ("f2", "Bob", 300, 0) })
+        {
+            var p = Server.GetPlayer(id);
+            p.Name = name;
+            p.Scores["score"] = score;
+            p.Scores["day_score"] = day;
+        }
+        Chat();
+        LeaderBoardView2.Visible = false;
+        new GameObject("LeaderboardButton").AddComponent<MultiplayerLeaderboard2>().SendMessage("OnClick");
+        var view = Object.FindObjectOfType<LeaderBoardView2>();
+        Assert.True(RunUntil(() => BoardRows(view, "Overall")[0].StartsWith("1 ")));
+        Assert.Equal(new[] { "1 Alice 900", "2 Me 600", "3 Bob 300", "- - -" }, BoardRows(view, "Overall"));
+        Assert.Equal(new[] { "1 Me 80", "2 Alice 50", "- - -", "- - -" }, BoardRows(view, "Daily"));
+        Assert.Equal("1", view.rankLabel.TextKey);
+
+        view.SendMessage("OnSelectItem", view.transform.Find("Pages/Overall").gameObject);
+        Assert.Equal("2", view.rankLabel.TextKey);
+        Assert.True(view.transform.Find("Tabs/Overall/selected").gameObject.activeSelf);
+
+        Assert.True(RunUntil(() => Server.RequestsTo("GetScore5").Count >= 2));
+        view.ddgButton.SendMessage("OnClick");
+        Assert.True(RunUntil(() => Server.RequestsTo("GetScore5").Any(r => r.Field("bundle") == "com.norvotor.driftwars")));
+        Assert.True(view.ddgButton.transform.Find("selected").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ChatFilter_ReplacesListedWordsAndKeepsList()
+    {
+        Server.Settings["WordFilter"] = new System.Text.Json.Nodes.JsonObject { ["darn"] = "****" };
+        new GameObject("ChatFilter").AddComponent<ChatFilter>();
+        Assert.True(RunUntil(() => System.IO.File.Exists(DataPath + "/filter_list.txt")));
+        var chat = Chat();
+        var f1 = new RemoteChatter("f1");
+        f1.Client.Subscribe(new[] { "Global" });
+        f1.Client.Service();
+        chat.DoSend("Global", "Darn this car");
+        Assert.True(RunUntil(() => { f1.Client.Service(); return f1.Received.Count == 1; }));
+        Assert.Equal("**** this car", f1.Received[0].Message);
+    }
+
+    [Fact]
+    public void FriendsManager_AddOpenPrivateChatAndRemove()
+    {
+        var chat = Chat();
+        var f1 = new RemoteChatter("f1");
+        var prefab = new GameObject("FriendButton");
+        Child<UILabel>(prefab, "label");
+        var friends = new GameObject("Friends").AddComponent<UITable>().gameObject.AddComponent<FriendsManager>();
+        friends.FriendPrefab = prefab;
+        PlayerLoop.Frame();
+        friends.AddFriend(new AddFriendMessage { Sender = "f1", ChannelName = "me1:f1" });
+        var button = friends.Table.transform.Find("f1");
+        Assert.Equal("f1", button.Find("label").GetComponent<UILabel>().text);
+
+        button.SendMessage("OnClick");
+        chat.DoSend("Global", "just you");
+        Assert.True(RunUntil(() => { f1.Client.Service(); return f1.Received.Count == 1; }));
+        Assert.Equal("f1", f1.Received[0].ReceiverId);
+
+        friends.RemoveFriend("f1");
+        PlayerLoop.Frame();
+        Assert.Null(friends.Table.transform.Find("f1"));
+        Object.Destroy(friends.gameObject);
+        PlayerLoop.Frame();
+        Assert.Equal("{}", PlayerPrefsWrapper.GetString("MyFriends", ""));
+    }
+
+    [Fact]
+    public void Bans_FromInboxWelcome_StopReviewsAndGifts()
+    {
+        var me = Server.GetPlayer("me1");
+        me.ReviewBan = me.GiftBan = true;
+        InboxConnected(0);
+        Assert.True(PlayerConfig.reviewBan && PlayerConfig.giftBan);
+
+        FriendProfile("f1").SendMessage("LoadReviews");
+        Assert.NotNull(Dialog("Messages/BanMessageReview"));
+        Assert.Empty(Server.RequestsTo("get_review.jsp"));
+
+        var gifting = Open<GiftingPage>("GiftingPage");
+        gifting.SendGift(new GiftRequest { to = "f1", toName = "Alice", productID = "car_lc" });
+        Assert.NotNull(Dialog("Messages/BanMessageGift"));
+        PlayerLoop.Run(0.5f);
+        Assert.DoesNotContain(Server.WithState(s => Server.Inbox.Received.Select(l => l.Value).ToList()), l => l.StartsWith("IMSendGift"));
+    }
+
+    [Fact]
+    public void Club_CreatedOncePaid_PrivateShowsPin()
+    {
+        Server.WithState(st =>
+        {
+            var me = Server.GetPlayer("me1");
+            me.Receipts.Add(new GameServer.Receipt { ProductID = InAppProducts.DriftClubInApp, Status = 1, Message = "Verified" });
+            me.Items["DriftClub"] = 1;
+        });
+        new GameObject("Receipts").AddComponent<InAppRecieptManager>();
+        new GameObject("Store").AddComponent<ToggleUnlockButton>();
+        var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
+        DriftClubManager.boughtClub = false;
+        var create = Open<CreateClub>("CreateClub");
+        PlayerLoop.Frame();
+        Prime31.GoogleIAB.TestMarkPaid(InAppProducts.DriftClubInApp);
+        create.registerationInfoPage.transform.Find("Buy").SendMessage("OnClick");
+        Assert.True(RunUntil(() => create.createClubPage.activeSelf));
+        Assert.True(DriftClubManager.boughtClub);
+
+        create.nameInput.text = "Night Owls";
+        create.isPublic.isChecked = false;
+        create.createClubPage.transform.Find("Submit").SendMessage("OnClick");
+        Assert.True(RunUntil(() => clubs.ownedClub != null));
+        string pin = Server.WithState(st => st.Clubs.Single(c => c.Name == "Night Owls").Password);
+        Assert.EndsWith("Your Password is : " + pin, Dialog("Messages/OKMessage").Captions[0].Text);
+    }
+
+    [Fact]
+    public void Inbox_RefusedWithoutToken_LoadsNothingAndBadgesWait()
+    {
+        SeedFriends();
+        ConfigFile.UserToken = "";
+        var inbox = new GameObject("InboxManager").AddComponent<InboxManager>();
+        var badges = new GameObject("BadgesSystem").AddComponent<BadgesSystem>();
+        Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Received.Any(l => l.Value.StartsWith("IMAuthenticate:")))));
+        PlayerLoop.Run(1);
+        Assert.False(inbox.authenticated);
+        Assert.Empty(inbox.friends);
+        Assert.Empty(Server.RequestsTo("get_badge.jsp"));
+    }
+
     // The reviews panel as the garage scene holds it: ReviewSystem with its ReviewPage.
     static ReviewPage ReviewPanel()
     {
@@ -372,7 +536,7 @@ public class SocialTests : GameTest
     }
 
     [Fact]
-    public void J67_AdminPanel_HiddenWithoutAdminBadge()
+    public void AdminPanel_HiddenWithoutAdminBadge()
     {
         Server.GetPlayer("me1").Badges.Add("Admin");
         LoadBadges();
