@@ -1131,16 +1131,14 @@ public class GameSession : Photon.MonoBehaviour
 		deltaTime = Mathf.Clamp01(CurrentTime - lastCurrentTime);
 		CurrentTime += Time.deltaTime;
 		lastCurrentTime = CurrentTime;
-		// Samples every car and ball each recordInterval and the tyres each recordTyreHealthInterval
-		// for the replay; a clock set back by a new round starts the sampling again.
+		// Samples every car each recordInterval and the tyres each recordTyreHealthInterval for the
+		// replay (balls sample themselves); a clock set back by a new round starts again.
 		if (CurrentTime < lastRecordTime || CurrentTime - lastRecordTime >= recordInterval)
 		{
 			lastRecordTime = CurrentTime;
 			foreach (NetworkRigidbody car in cars)
 				if (car != null)
 					recordCarState(car);
-			foreach (NetworkBall ball in allBalls)
-				recordBallState(ball);
 		}
 		if (CurrentTime < lastTyreRecordTime || CurrentTime - lastTyreRecordTime >= recordTyreHealthInterval)
 		{

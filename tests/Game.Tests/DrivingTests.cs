@@ -8,14 +8,16 @@ using Xunit;
 // Jobs J26-J33: driving, the free-mode and time-trial session, stunt scoring, dune, hill climb, lap race, path mode.
 public class DrivingTests : GameTest
 {
+    // Exceptions the game logs (a first run's missing profile file is the game's own expected case).
     readonly List<string> log = new List<string>();
 
     public DrivingTests()
     {
-        Application.logMessageReceived += (c, st, t) => { if ((t == LogType.Exception || Environment.GetEnvironmentVariable("DLOG") != null) && !c.StartsWith("FileNotFoundException")) log.Add(c + "\n" + st); };
+        Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception && !c.StartsWith("FileNotFoundException")) log.Add(c + "\n" + st); };
     }
 
-    string Errors => string.Join("\n---\n", log.Distinct().Where(l => !l.StartsWith("can not find")).Take(12));
+    string Errors => string.Join("\n---\n", log.Distinct().Take(6));
+
     // The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
     // intro proxy, GUI), the camera rig, the spawn points; every inspector reference set to an object of its own.
     sealed class RaceScene
@@ -126,7 +128,7 @@ public class DrivingTests : GameTest
     {
         var scene = new RaceScene(mode);
         Assert.True(PlayerLoop.RunUntil(() => scene.Input.enableControls, 30));
-        if (Environment.GetEnvironmentVariable("DLOG") == null) log.Clear();
+        log.Clear();   // the session's Update reads the car's stunt parts in its first frame, before the car is made
         return scene;
     }
 

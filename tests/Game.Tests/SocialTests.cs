@@ -312,7 +312,7 @@ public class SocialTests : GameTest
 
         button.SendMessage("OnClick");
         var board = Object.FindObjectOfType<CompetitionBoard>();
-        PlayerLoop.Run(0.5f);
+        Assert.True(RunUntil(() => board.GetComponentsInChildren<LeaderBoardItemIcon>().Length == 3));
         var rows = board.GetComponentsInChildren<LeaderBoardItemIcon>()
             .Select(r => r.transform.Find("idLabel").GetComponent<UILabel>().text + " " + r.transform.Find("playerlabel").GetComponent<UILabel>().text).ToArray();
         Assert.Equal(new[] { "1 Alice", "2 Me", "3 Bob" }, rows);
@@ -455,6 +455,32 @@ public class SocialTests : GameTest
         Assert.Empty(Server.RequestsTo("get_badge.jsp"));
     }
 
+    [Fact]
+    public void ChatIcon_PmGoesToInboxAndReportToServer()
+    {
+        SeedFriends();
+        var inbox = InboxConnected(3);
+        var chat = Chat();
+        new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
+        var f1 = new RemoteChatter("f1");
+        f1.Client.Subscribe(new[] { "Global" });
+        var room = Open<ChatRoom>("GlobalChatRoom");
+        PlayerLoop.Run(0.5f);
+        f1.Say("Global", Said("f1", "catch me"));
+        Assert.True(RunUntil(() => room.chatView.children.Any(c => c.currentChatMessage?.SenderId == "f1")));
+        var row = room.chatView.children.First(c => c.currentChatMessage?.SenderId == "f1");
+
+        row.LeftToRight.pm.SendMessage("OnClick");
+        Answer(Dialog("Messages/PrivateMessage"), "see you in the lobby");
+        Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Messages.Any(m => m.userID == "me1" && m.to == "f1" && m.message == "see you in the lobby"))));
+
+        row.SendMessage("DoReport");
+        Dialog("Messages/ReportPlayer").Buttons[0].SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => Server.RequestsTo("user_report.jsp").Count == 1));
+        Assert.Equal("f1", Server.RequestsTo("user_report.jsp")[0].Field("targetUserID"));
+        Assert.Equal("catch me", Server.RequestsTo("user_report.jsp")[0].Field("chatContent"));
+    }
+
     // The reviews panel as the garage scene holds it: ReviewSystem with its ReviewPage.
     static ReviewPage ReviewPanel()
     {
@@ -511,8 +537,8 @@ public class SocialTests : GameTest
     {
         BadgesSystem.isAdmin = false;
         var badges = new GameObject("BadgesSystem").AddComponent<BadgesSystem>();
-        Assert.True(RunUntil(() => Server.RequestsTo("get_badge.jsp").Count == 1));
-        PlayerLoop.Run(0.2f);
+        var before = badges.ownedBadges;
+        Assert.True(RunUntil(() => badges.ownedBadges != before));
     }
 
     [Fact]

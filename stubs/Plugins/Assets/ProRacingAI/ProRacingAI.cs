@@ -1,4 +1,4 @@
-// Stand-in for the Pro Racing AI asset: the racing line is a loop of waypoints; ProRacingAI finds the car's place along it (lap number and fraction of the lap) and steers toward the next waypoint.
+// Stand-in for the Pro Racing AI asset: the racing line is a loop of waypoints (the scene's racing line when none is set); ProRacingAI finds the car's place along it (lap number and fraction of the lap) and steers toward the next waypoint.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
