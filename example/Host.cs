@@ -32,6 +32,10 @@ public static class Host
             Object.Instantiate(Resources.Load("manager", typeof(GameObject)));
             new GameObject("ConfigManager").AddComponent<ConfigManager>();
             new GameObject("GetToken").AddComponent<GetToken>();
+            new GameObject("InAppRecieptManager").AddComponent<InAppRecieptManager>();
+            new GameObject("AdManager").AddComponent<AdManager>();
+            new GameObject("InternetReachableChecker").AddComponent<InternetReachableChecker>();
+            new GameObject("PlayerHeartbeat").AddComponent<PlayerHeartbeat>();
             new GameObject("NetworkChecker").AddComponent<NetworkChecker>();
         }
     }

@@ -1,0 +1,522 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jobs J34-J41: football, power-ups, portal and supply, style events, replay, cameras, game over, radio.
+public class ModesTests : GameTest
+{
+    // The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
+    // intro proxy), the GUI, the camera rig and the spawn points; every inspector reference set to an
+    // object of its own.
+    sealed class RaceScene
+    {
+        public GameObject Main, Rig, Gui;
+        public GameSession Session;
+        public RelayGUIInput Input;
+
+        readonly List<string> log = new List<string>();
+        string Errors() => string.Join("\n---\n", log.Distinct().Take(6));
+
+        public RaceScene(string gameMode, Action<GameObject> extra = null)
+        {
+            Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) log.Add(c + "\n" + st); };
+            GameManager.gameType = "single player";
+            GameManager.gameMode = gameMode;
+            GameManager.gameDifficulty = "Easy";
+            GameData.Enable = true;
+            ConfigFile.UserId = "modes" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+            var roots = new List<GameObject>();
+            GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
+
+            Root("carSpawnPoint");
+            Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
+
+            Rig = Root("CameraRig");
+            Rig.AddComponent<InteriorSwitch>();
+            var fixTo = Rig.AddComponent<CamFixTo>();
+            var chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
+            var control = Rig.AddComponent<CameraControl>();
+            var cam = new GameObject("MainCamera");
+            cam.transform.parent = Rig.transform;
+            cam.AddComponent<Camera>();
+            var look = cam.AddComponent<LookAtTheTarget>();
+            fixTo.Pos = cam.transform;
+
+            Gui = Root("GUI");
+            var gui = Gui.AddComponent<GUIManager>();
+            Wire(gui);
+            gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };   // the HUD the director hides
+
+            Main = Root("MAIN");
+            Input = Main.AddComponent<RelayGUIInput>();
+            Main.AddComponent<CarMain>();
+            var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
+            var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
+            Main.AddComponent<InstantiatePrefab>();
+            var proxy = Main.AddComponent<PlayMakerProxy>();
+            Session = Main.AddComponent<GameSession>();
+            Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
+            Session.cameraControl = control;
+            Session.camLookAt = chase;
+            Session.smLookAt = look;
+            Session.mainCamera = cam;
+            Wire(Input);
+            Wire(proxy);
+            Wire(Session);
+            Wire(time);
+            Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
+            extra?.Invoke(Main);
+            foreach (var g in roots) g.SetActive(true);
+        }
+
+        // Sets each unset inspector reference (an object or a component) to a child object of that name.
+        public static void Wire(MonoBehaviour owner)
+        {
+            foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (f.GetValue(owner) as UnityEngine.Object != null) continue;
+                if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
+                var child = new GameObject(f.Name);
+                child.transform.parent = owner.transform;
+                if (f.FieldType == typeof(GameObject)) { child.AddComponent<Collider>(); f.SetValue(owner, child); }
+                else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                {
+                    if (f.FieldType == typeof(TimedObject) || f.FieldType == typeof(ProgressButton))
+                        Style(child);
+                    var c = (Component)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
+                    f.SetValue(owner, c);
+                    if (c is ProgressButton pb) { child.AddComponent<Collider>(); Wire(pb); }
+                }
+                else UnityEngine.Object.Destroy(child);
+            }
+        }
+
+        // A style banner: sound, animation, label and picture.
+        static void Style(GameObject g)
+        {
+            g.AddComponent<AudioSource>();
+            g.AddComponent<Animation>();
+            var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
+            var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
+        }
+
+        // Runs the session until the 3-2-1-Go is over and the player drives.
+        public void Started()
+        {
+            Assert.True(PlayerLoop.RunUntil(() => Session.gameStarted && Input.enableControls, 30), Errors());
+        }
+    }
+
+    static string Label(ProgressButton b) => b.label.TextKey;
+
+    readonly List<string> log = new List<string>();
+
+    public ModesTests()
+    {
+        GameManager.IsFullReplay = false;
+        Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) log.Add(c + "\n" + st); };
+    }
+
+    string Errors => string.Join("\n---\n", log.Distinct().Where(l => !l.StartsWith("can not find")).TakeLast(12));
+
+    // Drives the player car along z at 10 units a second of session time.
+    static void Drive(GameSession s, float seconds)
+    {
+        for (float t = 0; t < seconds; t += Time.deltaTime > 0 ? Time.deltaTime : 0.02f)
+        {
+            s.PlayerCar.transform.position = new Vector3(0, 0, 10 * s.CurrentTime);
+            PlayerLoop.Frame();
+        }
+    }
+
+    static bool RealTime(Func<bool> done, float maxSeconds)
+    {
+        var sw = System.Diagnostics.Stopwatch.StartNew();
+        while (!done())
+        {
+            if (sw.Elapsed.TotalSeconds > maxSeconds) return false;
+            PlayerLoop.Frame();
+            System.Threading.Thread.Sleep((int)(PlayerLoop.FrameStep * 1000));
+        }
+        return true;
+    }
+
+    static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    // Names the replay in the enter-name dialog and presses OK.
+    static void EnterName(string name)
+    {
+        Find<MessageInput>().SendMessage("OnInput", name);
+        Find<Message>().Buttons[0].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
+    }
+
+    [Fact]
+    public void J35_Nos_UsesOneChargeDrainsAndRefillsTheGauge()
+    {
+        PlayerPrefs.SetInt("NOS", 3);
+        PlayerPrefs.SetInt("ConsumedNos", 1);
+        var scene = new RaceScene("Free Mode");
+        scene.Started();
+        GameSession s = scene.Session;
+        Assert.Equal("2", Label(s.nosButton));
+
+        scene.Main.SendMessage("NosButtonClicked");
+        PlayerLoop.Frame();
+        Assert.Equal("1", Label(s.nosButton));
+        PlayerLoop.Run(1f);
+        Assert.InRange(s.ppGuiNos.progress, 40, 60);   // drains over 2 s
+        PlayerLoop.Run(1f);
+        Assert.InRange(s.ppGuiNos.progress, 0, 10);
+        PlayerLoop.Run(1.25f);
+        Assert.InRange(s.ppGuiNos.progress, 40, 60);   // refills over 2.5 s
+        PlayerLoop.Run(2f);
+        Assert.Equal(100, s.ppGuiNos.progress);
+        Assert.True(s.nosButton.icon.enabled);
+    }
+
+    // The stock is purchased less consumed; a use is allowed down to none left, but at quit
+    // RegisterStats keeps an item's usage only while it stays within what was bought.
+    [Fact]
+    public void J35_RegisterStats_KeepsOnlyUsageWithinWhatWasBought()
+    {
+        PlayerPrefs.SetInt("NOS", 1);
+        PlayerPrefs.SetInt("ConsumedNos", 1);
+        PlayerPrefs.SetInt("SMOKE", 2);
+        var scene = new RaceScene("Free Mode");
+        var quit = new GameObject("QuitButton").AddComponent<GoToFirstScene>();
+        scene.Started();
+        GameSession s = scene.Session;
+        Assert.Equal("0", Label(s.nosButton));
+        Assert.Equal("2", Label(s.smokeButton));
+
+        scene.Main.SendMessage("SmokeButtonClicked");    // smoke waits while a boost runs, so first
+        scene.Main.SendMessage("NosButtonClicked");
+        PlayerLoop.Frame();
+        Assert.Equal("1", Label(s.smokeButton));
+        quit.SendMessage("OnPress", true);
+
+        Assert.Equal(1, PlayerPrefs.GetInt("ConsumedNos"));    // 2 used of 1 bought: discarded
+        Assert.Equal(1, PlayerPrefs.GetInt("ConsumedSmoke"));  // 1 of 2: kept
+        Assert.True(RunUntil(() => Application.loadedLevelName == NetworkChecker.sceneToLoad));
+    }
+
+    [Fact]
+    public void J40_GameOver_RegistersStatsAndPostsThemToTheServer()
+    {
+        Social.localUser.Authenticate(null);
+        PlayerPrefs.SetInt("EFFECT", 2);
+        var items = new GameObject("itemsDesc").AddComponent<ItemsDesc>();   // the level's cone catalogue
+        items.items = new[] { new ItemsDesc.allItems { name = "Easy", itemObject = new GameObject("ConeModel"), itemkeyValue = 2 } };
+        var scene = new RaceScene("Time Trial");
+        scene.Started();
+        scene.Main.SendMessage("EffectButtonClicked");
+        PlayerLoop.Frame();
+        Assert.Equal("1", Label(scene.Session.effectsButton));
+
+        Assert.True(RunUntil(() => scene.Session.gameOverLabel.gameObject.activeSelf, 60), Errors);
+        Assert.Equal(1, PlayerPrefs.GetInt("ConsumedEffect"));
+        // from here frames run at the pace of real time, as on a device, so the game's log writer
+        // thread (which works in real time) has written the session before the upload reads it
+        Assert.True(RealTime(() => Server.RequestsTo("PostGameData").Count == 1, 10), Errors);
+        Assert.Equal(ConfigFile.UserId, Server.RequestsTo("PostGameData")[0].Field("user"));
+    }
+
+    [Fact]
+    public void J38_Replay_SavedToASlotReadsBackAndSeeksTheCar()
+    {
+        RaceScene scene = null;
+        Application.SceneLoading += level => { if (level == "Arena1") scene = new RaceScene("Free Mode"); };
+        Application.LoadLevel("Arena1");
+        PlayerLoop.Frame();
+        scene.Started();
+        GameSession s = scene.Session;
+        float t0 = s.CurrentTime;
+        Drive(s, 2f);
+
+        var open = new GameObject("ReplayButton").AddComponent<CreateGuiButton>();
+        open.gui = "ReplayHistory";
+        open.SendMessage("OnClick");
+        PlayerLoop.Frame();
+        ReplayHistoryItem slot0 = Find<ReplayHistory>().items[1];   // row 0 is the list's top spacer
+        slot0.SendMessage("Replace");
+        EnterName("First run");
+        GameSessionData recorded = s.Snapshot;
+        recorded.name = "First run";
+
+        GameSessionData saved = GameManager.GetReplaies()[0];
+        Assert.Equal("First run", saved.name);
+        Assert.Equal(recorded.Write(), saved.Write());
+        Assert.NotNull(saved.GetFirstAction<CarStateAction>());
+        Assert.True(saved.GetPeriod() > s.CurrentTime - 0.1f);
+        Assert.Equal("First run", slot0.replayName.text);
+
+        // overwrite asks first, then takes the new name; delete empties the slot
+        Drive(s, 0.5f);
+        slot0.SendMessage("Replace");
+        Find<Message>().Buttons[0].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
+        EnterName("Second run");
+        Assert.Equal(new[] { "Second run" }, GameManager.GetReplaies().Where(r => r != null).Select(r => r.name));
+        slot0.SendMessage("OnDelete");
+        Find<Message>().Buttons[0].SendMessage("OnPress", true);
+        Assert.All(GameManager.GetReplaies(), r => Assert.Null(r));
+        Assert.False(File.Exists(Path.Combine(DataPath, "replay0.dat")));
+
+        // full playback in the replay's own scene, sought forward and back
+        GameManager.Instance.ShowFullReplay(saved);
+        Assert.True(RunUntil(() => scene.Session != s && scene.Session.PlayerCar != null, 5));
+        GameSession r = scene.Session;
+        GameManager.Seek(t0 + 1.5f);
+        Assert.Equal(10 * (t0 + 1.5f), r.PlayerCar.transform.position.z, 0.5f);
+        GameManager.Seek(t0 + 0.6f);
+        Assert.Equal(10 * (t0 + 0.6f), r.PlayerCar.transform.position.z, 0.5f);
+    }
+
+    [Fact]
+    public void J36_Portal_ReadyButtonPlacesAPairThatTeleportsTheCar()
+    {
+        PlayerPrefs.SetString("car_body_model", "ShowCar");
+        var scene = new RaceScene("Free Mode", main => new GameObject("PortalSpawner").AddComponent<PortalSpawner>());
+        scene.Started();
+        GameSession s = scene.Session;
+        PlayerLoop.Run(1.1f);
+        Assert.True(s.portalButton.activeSelf);
+        Assert.Equal("Ready", s.portalLabel.text);
+        Assert.Equal(100, s.portalProgress.progress);
+
+        scene.Main.SendMessage("TogglePortal");
+        PlayerLoop.Run(1.1f);
+        var enter = Find<PortalEnter>();
+        var exit = Find<PortalExit>();
+        Assert.NotNull(enter);
+        Assert.Equal("", s.portalLabel.text);                // busy while a portal stands
+        Assert.False(s.portalButton.collider.enabled);
+
+        enter.SendMessage("OnTriggerEnter", s.PlayerCar.transform.Find("Body/carcolider").GetComponent<Collider>());
+        Assert.Equal(exit.spawnPoint.position, s.PlayerCar.transform.position);
+        PlayerLoop.Run(1.1f);
+        Assert.Null(Find<PortalEnter>());
+        Assert.Equal("Ready", s.portalLabel.text);
+    }
+
+    // Online, the portal refills over portalRefillTime from its last use; when the clock says it is
+    // full the server's time is fetched again, and a server that disagrees keeps it locked.
+    [Fact]
+    public void PortalAndSupplyCooldowns_AreCheckedAgainstTheServerTime()
+    {
+        PlayerPrefs.SetString("car_body_model", "ShowCar");
+        long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        PlayerPrefs.SetString("portal_last_use", (now - (GameSession.portalRefillTime + 60) * 1000L).ToString());
+        PlayerPrefs.SetString("supply_last_use", now.ToString());
+        Server.Settings["ClockOffsetMs"] = -3600000L;   // the server is an hour behind this device
+        PhotonNetwork.ConnectUsingSettings("1");
+        Assert.True(RunUntil(() => PhotonNetwork.connected));
+        PhotonNetwork.CreateRoom("room1", true, true, 4, new ExitGames.Client.Photon.Hashtable(), new string[0]);
+        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
+        var log = new List<string>();
+        Application.logMessageReceived += (c, st, t) => log.Add(c);
+        var scene = new RaceScene("Free Mode", main => { main.AddComponent<PhotonView>(); main.AddComponent<InitializeMultiplayerTimeTrialMode>(); new GameObject("PortalSpawner").AddComponent<PortalSpawner>(); new GameObject("SupplyPoint").AddComponent<SupplySpawnPoint>(); });
+        GameSession s = scene.Session;
+        // the device clock says the portal is full, so the server is asked before it opens
+        Assert.True(RunUntil(() => log.Contains("Hack detected"), 10), Errors);
+        Assert.Single(Server.RequestsTo("get_server_time.jsp"));
+        PlayerLoop.Run(1.1f);
+        Assert.StartsWith("0:59:", s.portalLabel.text);    // an hour left by the server's clock
+        Assert.False(s.portalButton.collider.enabled);
+        // a supply used now by the device is still ahead of the server's clock: it counts down
+        Assert.StartsWith("8:59:", s.supplyLabel.text);
+        Assert.False(s.supplyButton.collider.enabled);
+
+        // once the server's clock passes the last use the supply is ready (its check compares the
+        // progress with zero, not with a full refill)
+        Server.Settings["ClockOffsetMs"] = 0L;
+        s.StartCoroutine(NetworkLobby.getServerTime());
+        Assert.True(RunUntil(() => Math.Abs(NetworkLobby.ServerTime - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())< 60000));
+        PlayerLoop.Run(1.1f);
+        Assert.Equal("Ready", s.supplyLabel.text);
+        Assert.True(s.supplyButton.collider.enabled);
+    }
+
+    [Fact]
+    public void J41_Radio_CyclesLoopMuteNextSavedAndTheCarSpeakerTakesOver()
+    {
+        Application.LoadLevel("Arena1");
+        PlayerLoop.Frame();
+        var radioGo = new GameObject("Radio");
+        radioGo.SetActive(false);
+        var music = radioGo.AddComponent<AudioSource>();
+        var icon = new GameObject("Icon"); icon.transform.parent = radioGo.transform;
+        var iconTex = icon.AddComponent<UITextureDynamic>();
+        var radio = radioGo.AddComponent<RadioChanger>();
+        radio.audios = new[] { "Song1", "Song2" };
+        radioGo.SetActive(true);
+        PlayerLoop.Frame();
+        Assert.True(music.isPlaying);
+        Assert.Equal("Song1", music.clip.name);
+
+        radioGo.SendMessage("OnClick");                    // playing -> loop
+        PlayerLoop.Frame();
+        Assert.True(music.loop);
+        Assert.Equal("music_loop", iconTex.File);
+        Assert.Equal(1, PlayerPrefs.GetInt("SelectedRadio_Loop"));
+        radioGo.SendMessage("OnClick");                    // loop -> mute
+        PlayerLoop.Frame();
+        Assert.False(music.isPlaying);
+        Assert.Equal("MuteIcon", iconTex.File);
+        Assert.Equal(1, PlayerPrefs.GetInt("SelectedRadio_Mute"));
+        radioGo.SendMessage("OnClick");                    // mute -> next track
+        PlayerLoop.Frame();
+        Assert.Equal("Song2", music.clip.name);
+        Assert.Equal(1, PlayerPrefs.GetInt("SelectedRadio"));
+        Assert.Equal(0, PlayerPrefs.GetInt("SelectedRadio_Mute"));
+
+        // the car's speaker: a tap plays its next song and mutes the radio; another tap stops it
+        var car = new GameObject("Car");
+        var speakerGo = new GameObject("Speaker"); speakerGo.transform.parent = car.transform;
+        speakerGo.AddComponent<Collider>();
+        var slam = speakerGo.AddComponent<SlamJam>();
+        slam.audios = new[] { "dubstep", "house" };
+        slam.audiosrc = speakerGo.AddComponent<AudioSource>();
+        PlayerLoop.Frame();
+        Assert.False(slam.audiosrc.isPlaying);
+        speakerGo.SendMessage("OnMouseDown");
+        PlayerLoop.Frame();
+        Assert.Equal("house", slam.audiosrc.clip.name);
+        Assert.True(slam.audiosrc.isPlaying);
+        Assert.Equal(1, PlayerPrefs.GetInt("SelectedSlam"));
+        Assert.False(music.isPlaying);
+        Assert.Equal(1, PlayerPrefs.GetInt("SelectedRadio_Mute"));
+        speakerGo.SendMessage("OnMouseDown");
+        PlayerLoop.Frame();
+        Assert.False(slam.audiosrc.isPlaying);
+    }
+
+    [Fact]
+    public void J37_StyleEvents_BulbAndTigerShowBannersAndCountInGameData()
+    {
+        PlayerPrefs.SetString("car_body_model", "ShowCar");
+        var scene = new RaceScene("Free Mode");
+        scene.Started();
+        GameSession s = scene.Session;
+        var banner = s.styleGui.label;
+        var picture = s.styleGui.texture;
+
+        var bulb = new GameObject("Bulb").AddComponent<CollidableFXObject>();
+        bulb.VibrateOnCollision = false;
+        PlayerLoop.Frame();
+        bulb.SendMessage("OnTriggerEnter", s.PlayerCar.transform.Find("Body/carcolider").GetComponent<Collider>());
+        PlayerLoop.Frame();
+        Assert.Equal("x1", banner.text);
+        Assert.Equal("bulbburst", picture.File);
+        Assert.Null(Find<CollidableFXObject>());
+
+        PlayerLoop.Run(2.5f);
+        int xp = GameData.Current.MYXP;
+        var window = s.PlayerCar.transform.Find("Tiger/LeftWindow").gameObject;
+        window.SendMessage("OnMouseDown");
+        Assert.Equal("tigerhits", picture.File);
+        Assert.Equal(xp + 500, GameData.Current.MYXP);          // the first tiger ever is worth 500 XP
+        Assert.Equal(new[] { "left_window_clicked" }, s.PlayerCar.GetComponentInChildren<Tiger>().Events);
+        s.PlayerCar.transform.Find("Tiger/RightWindow").gameObject.SendMessage("OnMouseDown");
+        Assert.Equal(xp + 500, GameData.Current.MYXP);          // once a round
+    }
+
+    // Joins a room of its own as its master, as the lobby leaves the player before a race.
+    void InARoom()
+    {
+        PhotonNetwork.ConnectUsingSettings("1");
+        Assert.True(RunUntil(() => PhotonNetwork.connected));
+        PhotonNetwork.CreateRoom("room1", true, true, 4, new ExitGames.Client.Photon.Hashtable(), new string[0]);
+        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
+    }
+
+    [Fact]
+    public void J34_Football_GoalScoresForTheOtherTeamAndTheBallGoesBackToTheCentre()
+    {
+        PlayerPrefs.SetString("car_body_model", "ShowCar");
+        InARoom();
+        FootballGoal goal = null;
+        GameObject goalFx = null, area = null;
+        UILabel red = null, blue = null;
+        var scene = new RaceScene("Free Mode", main =>
+        {
+            main.AddComponent<PhotonView>();
+            main.AddComponent<InitializeMultiplayerTimeTrialMode>();
+            var pitch = new GameObject("FootballGameController");
+            var football = pitch.AddComponent<FootballGameController>();
+            football.Players = new List<NetworkRigidbody>();
+            football.CenterSpawn = new GameObject("CenterSpawn").transform;
+            football.CenterSpawn.position = new Vector3(0, 0, 50);
+            football.ScoreCard = new GameObject("ScoreCard");
+            red = new GameObject("RedScore").AddComponent<UILabel>(); red.transform.parent = football.ScoreCard.transform;
+            blue = new GameObject("BlueScore").AddComponent<UILabel>(); blue.transform.parent = football.ScoreCard.transform;
+            goalFx = new GameObject("GoalEffect"); goalFx.SetActive(false);
+            var g = new GameObject("RedGoal"); g.transform.position = new Vector3(0, 0, 100);
+            goal = g.AddComponent<FootballGoal>();
+            goal.Team = FootballTeam.Red; goal.goalEffect = goalFx; goal.disableGoalEffectAfter = 3;
+            football.redGoal = goal;
+            area = new GameObject("FootballArea");
+            area.AddComponent<FootballAreaTrigger>();
+        });
+        GameSession s = scene.Session;
+        Assert.True(RunUntil(() => s.PlayerCar != null && NetworkBall.MyBall != null), Errors);
+        PlayerLoop.Frame();
+        var ball = NetworkBall.MyBall;
+        Assert.Equal(new Vector3(0, 0, 50), ball.transform.position);
+        Assert.True(PhotonNetwork.player.customProperties.ContainsKey("FootballTeam"));
+        var carCollider = s.PlayerCar.transform.Find("Body/carcolider").GetComponent<Collider>();
+
+        area.SendMessage("OnTriggerEnter", carCollider);          // the car drives onto the pitch
+        Assert.True(FootballGameController.Instance.Players.Count == 1, Errors);
+        ball.SendMessage("OnCollisionEnter", new Collision { collider = carCollider });
+        goal.SendMessage("OnTriggerEnter", ball.GetComponent<Collider>());
+        PlayerLoop.Frame();
+        Assert.Equal(1, (int)PhotonNetwork.room.customProperties["BlueTeamScore"]);   // in the red goal: blue scores
+        Assert.Equal("1", blue.text);
+        Assert.Equal("0", red.text);
+        Assert.Equal("goalscore", s.styleGui.texture.File);
+        Assert.True(goalFx.activeSelf);
+        Assert.False(ball.renderer.enabled);
+
+        PlayerLoop.Run(4.2f);                                       // effect time, then a second more
+        Assert.False(goalFx.activeSelf);
+        Assert.True(ball.renderer.enabled);
+        Assert.Equal(new Vector3(0, 0, 50), ball.transform.position);
+    }
+
+    [Fact]
+    public void J39_Director_PausesFreesTheCameraPlaysSlowAndGivesItBack()
+    {
+        var scene = new RaceScene("Free Mode");
+        scene.Started();
+        GameSession s = scene.Session;
+        var hud = GUIManager.instance.restoreObjects;
+
+        scene.Main.SendMessage("ToggleDirectorMode");            // the director button
+        PlayerLoop.Frame();
+        Director director = Director.instance;
+        Assert.NotNull(director);
+        Assert.True(Director.IsVisible);
+        Assert.True(Time.timeScale == 0f, Errors);               // offline the game stands still
+        Assert.NotNull(scene.Rig.GetComponent<Rigidbody>());      // the camera flies free
+        Assert.False(hud[0].activeSelf);
+
+        director.SendMessage("ToggleTimeX");                       // half speed
+        director.SendMessage("TogglePlayPause");
+        Assert.Equal(0.5f, Time.timeScale);
+        Assert.True(hud[0].activeSelf);
+
+        scene.Main.SendMessage("ToggleDirectorMode");
+        PlayerLoop.Frame();
+        Assert.False(Director.IsVisible);
+        Assert.True(Director.instance == null);                  // destroyed
+        Assert.True(scene.Rig.GetComponent<Rigidbody>() == null);
+    }
+}
