@@ -125,31 +125,20 @@ public class InitializeMultiplayerTimeTrialMode : Photon.MonoBehaviour
 		s.SessionStart();
 	}
 
-	/// <summary>Runs from SessionStartAction: the 3-2-1-Go countdown, then the session's startGame.</summary>
+	/// <summary>
+	/// Runs from SessionStartAction: the intro ends as offline (PlayMakerProxy.StopFlyBy puts the
+	/// camera back on the car and runs the 3-2-1-Go, which calls the session's startGame).
+	/// </summary>
 	public void StartMultiGame()
-	{
-		StopCoroutine("Countdown");
-		StartCoroutine("Countdown");
-	}
-
-	private IEnumerator Countdown()
 	{
 		PlayMakerProxy proxy = PlayMakerProxy.Instance;
 		if (proxy != null)
 		{
-			proxy.ShowCounter3();
-			yield return new WaitForSeconds(1f);
-			proxy.ShowCounter2();
-			yield return new WaitForSeconds(1f);
-			proxy.ShowCounter1();
-			yield return new WaitForSeconds(1f);
-			proxy.ShowCounterGo();
+			proxy.StopFlyBy();
 		}
-		Session.startGame();
-		yield return new WaitForSeconds(1f);
-		if (proxy != null)
+		else
 		{
-			proxy.HideCounters();
+			Session.startGame();
 		}
 	}
 

@@ -144,4 +144,46 @@ public class MyClub : MonoBehaviour
 			DriftClubManager.instance.GetEventResult();
 		ReloadLeaderboard();
 	}
+
+	/// <summary>NGUI: leave the club, once the player confirms (_DoLeaveOK).</summary>
+	void OnLeaveClub()
+	{
+		GuiManager.PushGui(GuiManager.ShowLeaveClubConfirmation(gameObject), "(DriftClub)");
+	}
+
+	void _DoLeaveOK()
+	{
+		DriftClubManager.instance.LeaveClub();
+	}
+
+	/// <summary>NGUI: report the club, once the player confirms (_DoReportOK).</summary>
+	void OnReportClub()
+	{
+		GuiManager.PushGui(GuiManager.ShowReportClubConfirmation(gameObject), "(DriftClub)");
+	}
+
+	void _DoReportOK()
+	{
+		DriftClub club = DriftClubManager.instance.joinedClub.club_info;
+		DriftClubManager.instance.Report(ConfigFile.UserId, ReportType.Club, club.ownerId, club.ID.ToString(), null);
+	}
+
+	/// <summary>NGUI: the owner's lock button makes the club private or public again.</summary>
+	void OnLockClub()
+	{
+		DriftClubManager.instance.ToggleLockClub();
+	}
+
+	/// <summary>NGUI: the owner's kick button removes the members checked in the settings view.</summary>
+	void OnKickSelected()
+	{
+		string[] ids = members.Where(m => m.selected).Select(m => m.profileID).ToArray();
+		if (ids.Length == 0)
+		{
+			GuiManager.ShowNoMemberSelected();
+			return;
+		}
+		stopRefresh = true;
+		DriftClubManager.instance.ClubKick(ConfigFile.UserId, ids);
+	}
 }

@@ -47,8 +47,7 @@ public class SupplyButtonAction : GameAction
 	}
 
 	/// <summary>
-	/// The loop does not yield, so it only ends if CurrentTime changes outside this coroutine's
-	/// frame; Update01 receives t as the fraction of the action's duration.
+	/// Steps once a frame until TimeEnd; Update01 receives t as the fraction of the action's duration.
 	/// </summary>
 	public override IEnumerator Apply(GameSession session, bool invokedByUser = false)
 	{
@@ -58,6 +57,7 @@ public class SupplyButtonAction : GameAction
 		{
 			var t = (session.CurrentTime - TimeStart) / (TimeEnd - TimeStart);
 			Update01(session, true, t);
+			yield return null;
 		}
 
 		End(session, true);

@@ -51,6 +51,7 @@ public class SupplySpawnPoint : MonoBehaviour {
 		}
 		else{
 			created = PhotonNetwork.Instantiate(prefab, transform.position, transform.rotation, 0);
+			createdItems = utiles.getAllComponents<SupplySupportItem>(created);
 			
 			// Destroy the pickup after x seconds if needed
 			if (destroyAfter != -1){
@@ -67,7 +68,7 @@ public class SupplySpawnPoint : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Only valid after a replay spawn; until then createdItems is null.
+	/// Only valid after a spawn; until then createdItems is null.
 	/// </summary>
 	internal void SetElapsed(float t){
 		elapsed = t;

@@ -18,12 +18,8 @@ public class ModesTests : GameTest
         public GameSession Session;
         public RelayGUIInput Input;
 
-        readonly List<string> log = new List<string>();
-        string Errors() => string.Join("\n---\n", log.Distinct().Take(6));
-
         public RaceScene(string gameMode, Action<GameObject> extra = null)
         {
-            Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) log.Add(c + "\n" + st); };
             GameManager.gameType = "single player";
             GameManager.gameMode = gameMode;
             GameManager.gameDifficulty = "Easy";
@@ -105,12 +101,12 @@ public class ModesTests : GameTest
             var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
             var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
         }
+    }
 
-        // Runs the session until the 3-2-1-Go is over and the player drives.
-        public void Started()
-        {
-            Assert.True(PlayerLoop.RunUntil(() => Session.gameStarted && Input.enableControls, 30), Errors());
-        }
+    // Runs the session until the 3-2-1-Go is over and the player drives.
+    void Started(RaceScene scene)
+    {
+        Assert.True(RunUntil(() => scene.Session.gameStarted && scene.Input.enableControls, 30), Errors);
     }
 
     static string Label(ProgressButton b) => b.label.TextKey;
@@ -163,7 +159,7 @@ public class ModesTests : GameTest
         PlayerPrefs.SetInt("NOS", 3);
         PlayerPrefs.SetInt("ConsumedNos", 1);
         var scene = new RaceScene("Free Mode");
-        scene.Started();
+        Started(scene);
         GameSession s = scene.Session;
         Assert.Equal("2", Label(s.nosButton));
 
@@ -184,14 +180,14 @@ public class ModesTests : GameTest
     // The stock is purchased less consumed; a use is allowed down to none left, but at quit
     // RegisterStats keeps an item's usage only while it stays within what was bought.
     [Fact]
-    public void J35_RegisterStats_KeepsOnlyUsageWithinWhatWasBought()
+    public void RegisterStats_KeepsOnlyUsageWithinWhatWasBought()
     {
         PlayerPrefs.SetInt("NOS", 1);
         PlayerPrefs.SetInt("ConsumedNos", 1);
         PlayerPrefs.SetInt("SMOKE", 2);
         var scene = new RaceScene("Free Mode");
         var quit = new GameObject("QuitButton").AddComponent<GoToFirstScene>();
-        scene.Started();
+        Started(scene);
         GameSession s = scene.Session;
         Assert.Equal("0", Label(s.nosButton));
         Assert.Equal("2", Label(s.smokeButton));
@@ -215,7 +211,7 @@ public class ModesTests : GameTest
         var items = new GameObject("itemsDesc").AddComponent<ItemsDesc>();   // the level's cone catalogue
         items.items = new[] { new ItemsDesc.allItems { name = "Easy", itemObject = new GameObject("ConeModel"), itemkeyValue = 2 } };
         var scene = new RaceScene("Time Trial");
-        scene.Started();
+        Started(scene);
         scene.Main.SendMessage("EffectButtonClicked");
         PlayerLoop.Frame();
         Assert.Equal("1", Label(scene.Session.effectsButton));
@@ -235,7 +231,7 @@ public class ModesTests : GameTest
         Application.SceneLoading += level => { if (level == "Arena1") scene = new RaceScene("Free Mode"); };
         Application.LoadLevel("Arena1");
         PlayerLoop.Frame();
-        scene.Started();
+        Started(scene);
         GameSession s = scene.Session;
         float t0 = s.CurrentTime;
         Drive(s, 2f);
@@ -284,7 +280,7 @@ public class ModesTests : GameTest
     {
         PlayerPrefs.SetString("car_body_model", "ShowCar");
         var scene = new RaceScene("Free Mode", main => new GameObject("PortalSpawner").AddComponent<PortalSpawner>());
-        scene.Started();
+        Started(scene);
         GameSession s = scene.Session;
         PlayerLoop.Run(1.1f);
         Assert.True(s.portalButton.activeSelf);
@@ -316,16 +312,11 @@ public class ModesTests : GameTest
         PlayerPrefs.SetString("portal_last_use", (now - (GameSession.portalRefillTime + 60) * 1000L).ToString());
         PlayerPrefs.SetString("supply_last_use", now.ToString());
         Server.Settings["ClockOffsetMs"] = -3600000L;   // the server is an hour behind this device
-        PhotonNetwork.ConnectUsingSettings("1");
-        Assert.True(RunUntil(() => PhotonNetwork.connected));
-        PhotonNetwork.CreateRoom("room1", true, true, 4, new ExitGames.Client.Photon.Hashtable(), new string[0]);
-        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
-        var log = new List<string>();
-        Application.logMessageReceived += (c, st, t) => log.Add(c);
+        InARoom();
         var scene = new RaceScene("Free Mode", main => { main.AddComponent<PhotonView>(); main.AddComponent<InitializeMultiplayerTimeTrialMode>(); new GameObject("PortalSpawner").AddComponent<PortalSpawner>(); new GameObject("SupplyPoint").AddComponent<SupplySpawnPoint>(); });
         GameSession s = scene.Session;
         // the device clock says the portal is full, so the server is asked before it opens
-        Assert.True(RunUntil(() => log.Contains("Hack detected"), 10), Errors);
+        Assert.True(RunUntil(() => log.Any(l => l.StartsWith("Hack detected")), 10), Errors);
         Assert.Single(Server.RequestsTo("get_server_time.jsp"));
         PlayerLoop.Run(1.1f);
         Assert.StartsWith("0:59:", s.portalLabel.text);    // an hour left by the server's clock
@@ -403,7 +394,7 @@ public class ModesTests : GameTest
     {
         PlayerPrefs.SetString("car_body_model", "ShowCar");
         var scene = new RaceScene("Free Mode");
-        scene.Started();
+        Started(scene);
         GameSession s = scene.Session;
         var banner = s.styleGui.label;
         var picture = s.styleGui.texture;
@@ -495,7 +486,7 @@ public class ModesTests : GameTest
     public void J39_Director_PausesFreesTheCameraPlaysSlowAndGivesItBack()
     {
         var scene = new RaceScene("Free Mode");
-        scene.Started();
+        Started(scene);
         GameSession s = scene.Session;
         var hud = GUIManager.instance.restoreObjects;
 

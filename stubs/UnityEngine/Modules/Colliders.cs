@@ -66,7 +66,9 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector3 relativeVelocity { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
+        // As in Unity: the body that was hit (the collider's rigidbody, found up its parents) else the collider itself.
+        public Rigidbody rigidbody => collider != null ? collider.GetComponentInParent<Rigidbody>() : null;
+        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null;
+        public Transform transform => gameObject != null ? gameObject.transform : null;
     }
 }

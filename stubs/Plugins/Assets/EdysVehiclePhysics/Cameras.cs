@@ -51,6 +51,9 @@ public class CameraControl : MonoBehaviour
 
     public void SwitchToDefaultCam() { SwitchTo(defaultCamera); }
 
+    // Message of the camera button (sent to the camera rig): the next camera, after the last the first.
+    public void Next() { if (cameras.Length > 0) SwitchTo((m_currCamera + 1) % cameras.Length); }
+
     // Message sent by the game.
     public void SwitchToDashCam() { SwitchTo(2); }
 

@@ -1,0 +1,124 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J63 (rest): the joined club's page (MyClub) - lock, kick, rename, event results, report, leave - and club info polling.
+public class ClubTests : GameTest
+{
+    public ClubTests()
+    {
+        GuiManager.ClearGui();
+        ConfigFile.UserId = "me1";
+        ConfigFile.UserToken = "tok-me1";
+        PlayerPrefsWrapper.SetString("playerName", "Me");
+        ChatManager.enableChat = ChatManager.showChat = true;
+        NetworkLobby.UseWebRooms = false;
+        NetworkChecker.SignInCallBack = null;
+        Server.Settings["ClubRefreshInterval"] = "3000";
+    }
+
+    static GameServer.ClubMember Member(string id, string name, int xp) => new GameServer.ClubMember { ProfileID = id, Name = name, Xp = xp };
+
+    void SeedClub(string owner) => Server.WithState(s => s.Clubs.Add(new GameServer.Club
+    {
+        ID = 77, Name = "Kings", OwnerId = owner, IsPublic = true, Point = 900,
+        Members = { Member("me1", "Me", 50), Member("m2", "Bob", 300), Member("m3", "Carl", 100) },
+    }));
+
+    static T Open<T>(string view) where T : Component => ((GameObject)Object.Instantiate(Resources.Load(view))).GetComponent<T>();
+
+    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
+
+    // Chat and the club manager are up; sign-in fetches the player's club; the hub then shows the club page.
+    static (DriftClubManager, MyClub) OpenMyClub()
+    {
+        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
+        var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
+        PlayerLoop.Frame();
+        NetworkChecker.SignInCallBack();
+        Assert.True(RunUntil(() => clubs.joinedClub != null && !clubs.isCooking()));
+        var page = Open<MyClub>("MyClub");
+        PlayerLoop.Frame();
+        return (clubs, page);
+    }
+
+    // The member names the page's rows show, top row first.
+    static string[] Rows(MyClub page) => page.GetComponentsInChildren<MemberItem>()
+        .Where(r => r.transform.localScale.y > 0).Select(r => r.name.text).ToArray();
+
+    static MemberItem Row(MyClub page, string name) => page.GetComponentsInChildren<MemberItem>().Single(r => r.transform.localScale.y > 0 && r.name.text == name);
+
+    static void Click(MyClub page, string button) => page.transform.Find(button).SendMessage("OnClick");
+
+    [Fact]
+    public void J63_ClubOwner_LocksKicksRenamesSeesResultsAndLeaves()
+    {
+        SeedClub("me1");
+        var (clubs, page) = OpenMyClub();
+        Assert.Equal("Kings", page.clubName.text);
+        Assert.Equal(new[] { "Bob", "Carl", "Me" }, Rows(page));
+
+        Click(page, "Lock");
+        Assert.True(RunUntil(() => !Server.WithState(s => s.Clubs[0].IsPublic) && clubs.joinedClub.club_info.isPublic == false && !clubs.isCooking()));
+
+        Click(page, "Settings");
+        Assert.True(page.showClubSettings);
+        PlayerLoop.Frame();
+        Assert.False(Row(page, "Me").select.gameObject.activeSelf);
+        Row(page, "Carl").select.SendMessage("OnClick");
+        Click(page, "Kick");
+        Assert.True(RunUntil(() => Dialog("Messages/OKMessage")?.Captions[0].Text == "1 member(s) removed"));
+        Assert.Equal(new[] { "me1", "m2" }, Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToArray()));
+        Assert.True(RunUntil(() => Rows(page).SequenceEqual(new[] { "Bob", "Me" }) && !clubs.isCooking()));
+
+        // The name is changed on the profile page; the club page's poll brings it back.
+        var profile = Open<UserInfo>("FriendsProfile");
+        profile.SendMessage("EditPlayerName");
+        var edit = Dialog("Messages/EditPlayerName");
+        edit.Inputs[0].Text = "Drifter";
+        edit.Buttons[0].SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => Rows(page).Contains("Drifter"), 20));
+        Assert.Equal("Drifter", Server.WithState(s => s.Clubs[0].Members.Single(m => m.ProfileID == "me1").Name));
+
+        Click(page, "Results");
+        Assert.True(RunUntil(() => Server.RequestsTo("get_score_event.jsp").Count == 1 && clubs.eventResults.Count == 2 && !clubs.isCooking()));
+        Assert.Equal(new[] { "Bob", "Drifter" }, Rows(page));
+        Assert.Equal("300", Row(page, "Bob").points.TextKey);
+        Assert.False(Row(page, "Bob").statusON.gameObject.activeSelf || Row(page, "Bob").statusOff.gameObject.activeSelf);
+        Click(page, "Results");
+
+        Click(page, "Leave");
+        Dialog("Messages/LeaveClubConfirmation").Buttons[0].SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => clubs.joinedClub == null && !clubs.isCooking()));
+        Assert.Equal(new[] { "m2" }, Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToArray()));
+        Assert.Empty(Rows(page));
+        Assert.Equal("Kings", clubs.ownedClub.club_info.name);
+    }
+
+    [Fact]
+    public void Club_MemberCannotKickOrLock_ButReportsTheClub()
+    {
+        SeedClub("m2");
+        var (clubs, page) = OpenMyClub();
+
+        Click(page, "Settings");
+        Assert.False(page.showClubSettings);
+        Assert.All(Rows(page), n => Assert.False(Row(page, n).select.gameObject.activeSelf));
+        Click(page, "Kick");
+        Assert.NotNull(Dialog("Messages/NoMemberSelected"));
+
+        Click(page, "Lock");
+        Assert.True(RunUntil(() => Dialog("Messages/OKMessage")?.Captions[0].Text == "Only the club owner can do this" && !clubs.isCooking()));
+        Assert.True(Server.WithState(s => s.Clubs[0].IsPublic));
+        Assert.Empty(Server.RequestsTo("club_kick.jsp"));
+        Assert.Equal(3, Server.WithState(s => s.Clubs[0].Members.Count));
+
+        Click(page, "Report");
+        Dialog("Messages/ReportClubConfirmation").Buttons[0].SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => Server.RequestsTo("user_report.jsp").Count == 1));
+        var report = Server.RequestsTo("user_report.jsp")[0];
+        Assert.Equal(("1", "77", "m2"), (report.Field("type"), report.Field("clubID"), report.Field("targetUserID")));
+        Assert.True(RunUntil(() => Dialog("Messages/OKMessage")?.Captions[0].Text.StartsWith("Thank you") == true));
+    }
+}
