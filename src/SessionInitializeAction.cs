@@ -156,6 +156,7 @@ public class SessionInitializeAction : GameAction
         session.currentDifficulty = GameDifficulty;
         session.gameModeStr = GameMode;
         session.roomType = RoomType;
+        session.isWatcher = IsWatcher;
         session.effectToUse = EffectToUse;
         session.availableSmoke = AvailableSmoke;
         session.availableNos = AvailableNos;
