@@ -95,4 +95,16 @@ public class NetworkHostsFiller : MonoBehaviour
     void DoFilling(NetworkLobby lobby)
     {
     }
+
+    // Started and stopped by name in OnEnable/OnDisable: refills the hosts once a second while shown.
+    IEnumerator DoFill()
+    {
+        while (true)
+        {
+            NetworkLobby lobby = FindObjectOfType(typeof(NetworkLobby)) as NetworkLobby;
+            if (lobby && hostsAreChanged(lobby))
+                DoFilling(lobby);
+            yield return new WaitForSeconds(1);
+        }
+    }
 }
