@@ -128,11 +128,12 @@ public class InitializeMultiplayerTimeTrialMode : Photon.MonoBehaviour
 	/// <summary>
 	/// Runs from SessionStartAction: the intro ends as offline (PlayMakerProxy.StopFlyBy puts the
 	/// camera back on the car and runs the 3-2-1-Go, which calls the session's startGame).
+	/// A watcher has no car to put the camera on: the round starts for him at once.
 	/// </summary>
 	public void StartMultiGame()
 	{
 		PlayMakerProxy proxy = PlayMakerProxy.Instance;
-		if (proxy != null)
+		if (proxy != null && !Session.isWatcher)
 		{
 			proxy.StopFlyBy();
 		}

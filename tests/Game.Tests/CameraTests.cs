@@ -9,125 +9,6 @@ using Xunit;
 // Job J39 (cameras): the camera button, the nitro's camera, spectating other cars (ChangeTarget).
 public class CameraTests : GameTest
 {
-    // The race scene as its scene file holds it (after ModesTests.RaceScene): MAIN, the GUI with its
-    // spectate button and label, and the camera rig with Edy's cameras (0 follow, 1 look-at,
-    // 2 fixed-to-car, 3 street), the interior switch, and on the main camera the nitro's BoostCamera.
-    sealed class RaceScene
-    {
-        public GameObject Main, Rig, Gui, Cam;
-        public GameSession Session;
-        public RelayGUIInput Input;
-        public CameraControl Control;
-        public CamSmoothLookAtFromPos Chase;
-        public GameObject CameraButton;
-
-        public RaceScene(string gameMode, Action<GameObject> extra = null)
-        {
-            GameManager.gameType = "single player";
-            GameManager.gameMode = gameMode;
-            GameManager.gameDifficulty = "Easy";
-            GameData.Enable = true;
-            ConfigFile.UserId = "cams" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-            var roots = new List<GameObject>();
-            GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-
-            Root("carSpawnPoint");
-            Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-
-            Rig = Root("CameraRig");
-            Control = Rig.AddComponent<CameraControl>();
-            var follow = Rig.AddComponent<CamSmoothFollow>();
-            Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
-            var fixTo = Rig.AddComponent<CamFixTo>();
-            var street = Rig.AddComponent<CamSmoothLookAtFromPosOverride>();
-            Control.cameras = new Behaviour[] { follow, Chase, fixTo, street };
-            Rig.AddComponent<InteriorSwitch>();
-            Cam = new GameObject("MainCamera");
-            Cam.transform.parent = Rig.transform;
-            Cam.AddComponent<Camera>();
-            var look = Cam.AddComponent<LookAtTheTarget>();
-            var boost = Cam.AddComponent<BoostCamera>();
-            fixTo.Pos = Cam.transform;
-
-            Gui = Root("GUI");
-            var gui = Gui.AddComponent<GUIManager>();
-            var spectate = new GameObject("ChangeTargetButton");
-            spectate.transform.parent = Gui.transform;
-            gui.ChangeTargetButton = spectate.AddComponent<ChangeTarget>();
-            gui.ChangeTargetButton.camLookAt = Chase;
-            var name = new GameObject("TargetName"); name.transform.parent = spectate.transform;
-            gui.ChangeTargetButton.targetName = name.AddComponent<UILabel>();
-            var power = new GameObject("LaunchPower");                     // the launch power panel
-            power.transform.parent = Gui.transform;
-            gui.acceleratePowerLabel = new GameObject("Label").AddComponent<UILabel>();
-            gui.acceleratePowerLabel.transform.parent = power.transform;
-            Wire(gui);
-            gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };
-
-            Main = Root("MAIN");
-            Input = Main.AddComponent<RelayGUIInput>();
-            gui.ChangeTargetButton.rInput = Input;
-            Main.AddComponent<CarMain>();
-            var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
-            var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-            Main.AddComponent<InstantiatePrefab>();
-            var proxy = Main.AddComponent<PlayMakerProxy>();
-            CameraButton = new GameObject("Camera Button");              // NGUI button message to the rig
-            CameraButton.transform.parent = Gui.transform;
-            var message = CameraButton.AddComponent<UIButtonMessage>();
-            message.target = Rig;
-            message.functionName = "Next";
-            proxy.CameraButton = CameraButton;
-            Session = Main.AddComponent<GameSession>();
-            Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
-            Session.cameraControl = Control;
-            Session.camLookAt = Chase;
-            Session.smLookAt = look;
-            Session.mainCamera = Cam;
-            Session.boostCamera = boost;
-            Wire(Input);
-            Wire(proxy);
-            Wire(Session);
-            Wire(time);
-            Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
-            extra?.Invoke(Main);
-            foreach (var g in roots) g.SetActive(true);
-        }
-
-        // Sets each unset inspector reference (an object or a component) to a child object of that name.
-        public static void Wire(MonoBehaviour owner)
-        {
-            foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(owner) as UnityEngine.Object != null) continue;
-                if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
-                var child = new GameObject(f.Name);
-                child.transform.parent = owner.transform;
-                if (f.FieldType == typeof(GameObject)) { child.AddComponent<Collider>(); f.SetValue(owner, child); }
-                else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                {
-                    if (f.FieldType == typeof(TimedObject) || f.FieldType == typeof(ProgressButton))
-                        Style(child);
-                    var c = (Component)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
-                    f.SetValue(owner, c);
-                    if (c is ProgressButton pb) { child.AddComponent<Collider>(); Wire(pb); }
-                }
-                else UnityEngine.Object.Destroy(child);
-            }
-        }
-
-        // A style banner: sound, animation, label and picture.
-        static void Style(GameObject g)
-        {
-            g.AddComponent<AudioSource>();
-            g.AddComponent<Animation>();
-            var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-            var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
-        }
-    }
-
     readonly List<string> log = new List<string>();
 
     public CameraTests()
@@ -138,15 +19,6 @@ public class CameraTests : GameTest
 
     string Errors => string.Join("\n---\n", log.Distinct().TakeLast(8));
 
-    // Joins a room of its own as its master, as the lobby leaves the player before a race.
-    void InARoom()
-    {
-        PhotonNetwork.ConnectUsingSettings("1");
-        Assert.True(RunUntil(() => PhotonNetwork.connected));
-        PhotonNetwork.CreateRoom("room1", true, true, 4, new Hashtable { ["RoomType"] = "Free" }, new string[0]);   // a hangout
-        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
-    }
-
     static bool On(Behaviour b) => b.enabled;
 
     [Fact]
@@ -154,13 +26,13 @@ public class CameraTests : GameTest
     {
         PlayerPrefs.SetInt("NOS", 1);
         PlayerPrefs.SetInt("ConsumedNos", 0);
-        InARoom();
+        RaceTest.InARoom(new Hashtable { ["RoomType"] = "Free" });   // a hangout
         var scene = new RaceScene("Free Mode", main =>
         {
             main.AddComponent<PhotonView>();
             main.AddComponent<InitializeMultiplayerTimeTrialMode>();
             new GameObject("NetworkLobby").AddComponent<NetworkLobby>();   // kept from the lobby scene
-        });
+        }, "cams", cameras: true);
         GameSession s = scene.Session;
         CameraControl control = scene.Control;
         Assert.True(RunUntil(() => s.gameStarted && s.PlayerCar != null && control.Target == s.PlayerCar.transform, 30), Errors);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TrackWiring;
 
 // Jobs J26-J33: driving, the free-mode and time-trial session, stunt scoring, dune, hill climb, lap race, path mode.
 public class DrivingTests : GameTest
@@ -43,13 +44,7 @@ public class DrivingTests : GameTest
             Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
 
             Rig = Root("CameraRig");
-            Rig.AddComponent<InteriorSwitch>();
-            Rig.AddComponent<CamFixTo>();
-            var control = Rig.AddComponent<CameraControl>();
-            var cam = new GameObject("MainCamera");
-            cam.transform.parent = Rig.transform;
-            cam.AddComponent<Camera>();
-            var look = cam.AddComponent<LookAtTheTarget>();
+            var (control, cam, look) = CameraRig(Rig);
 
             Gui = Root("GUI");
             var gui = Gui.AddComponent<GUIManager>();
@@ -77,47 +72,6 @@ public class DrivingTests : GameTest
             Wire(time);
             Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
             foreach (var g in roots) g.SetActive(true);
-        }
-
-        // Sets each unset inspector reference (an object or a component) to a child object of that name;
-        // the game's own components placed so get their references set the same way.
-        public static void Wire(MonoBehaviour owner, int depth = 0)
-        {
-            foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(owner) as UnityEngine.Object != null) continue;
-                if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
-                if (f.FieldType == typeof(NetworkRigidbody) || f.FieldType == typeof(NetworkBall) || f.FieldType == typeof(CarControl)) continue;
-                var child = new GameObject(f.Name);
-                child.transform.parent = owner.transform;
-                if (f.FieldType == typeof(GameObject))
-                {
-                    new GameObject("Label").transform.parent = child.transform;
-                    f.SetValue(owner, child);
-                }
-                else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                {
-                    if (f.FieldType == typeof(TimedObject)) Style(child);
-                    var c = child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType);
-                    f.SetValue(owner, c);
-                    if (c is MonoBehaviour mb && f.FieldType.Assembly == typeof(GameSession).Assembly && depth < 2)
-                    {
-                        child.AddComponent<SphereCollider>();
-                        Wire(mb, depth + 1);
-                    }
-                }
-                else UnityEngine.Object.Destroy(child);
-            }
-        }
-
-        // A style banner: sound, animation, label and picture.
-        public static void Style(GameObject g)
-        {
-            g.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sounds/style");
-            g.AddComponent<Animation>();
-            var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-            var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
         }
     }
 
@@ -279,11 +233,11 @@ public class DrivingTests : GameTest
         var go = new GameObject(name);
         go.SetActive(false);
         T manager = go.AddComponent<T>();
-        RaceScene.Wire(manager);
+        Wire(manager);
         foreach (string f in new[] { "dunesGui", "raceGui" })
         {
             var banner = typeof(T).GetField(f)?.GetValue(manager) as TimedObject;
-            if (banner != null) RaceScene.Style(banner.gameObject);
+            if (banner != null) Style(banner.gameObject);
         }
         foreach (string f in new[] { "highscoreLabel", "nameLabel" })
         {
@@ -473,7 +427,7 @@ public class DrivingTests : GameTest
         hud.racingSystem = rs;
         hud.shakingObjects = new GameObject[0];
         hud.speedoMaxSpeed = 200;
-        RaceScene.Wire(hud);
+        Wire(hud);
         new GameObject("SelectedCar").AddComponent<SelectedCar2>();
         // Two AI opponents: one parked on the first straight, one running 60 m ahead of the player.
         GameObject parked = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("RaceCar"));
@@ -722,7 +676,7 @@ public class DrivingTests : GameTest
         var hud = hudGo.AddComponent<pathFollowGUI>();
         hud.player = follow;
         var scene = new RaceScene("Free Mode");
-        RaceScene.Wire(hud);
+        Wire(hud);
         follower.SetActive(true);
         hudGo.SetActive(true);
         Assert.True(PlayerLoop.RunUntil(() => scene.Input.enableControls, 30));

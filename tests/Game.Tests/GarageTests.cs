@@ -4,6 +4,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
+using static GarageScene;
 
 // J11-J18: driver and car look, ad and share unlocks, rewards, achievements, tutorial, garage scenes, photo mode.
 public class GarageTests : GameTest
@@ -25,29 +26,7 @@ public class GarageTests : GameTest
         GameData.Enable = true;
     }
 
-    static GameObject Go(string name, GameObject parent = null, bool active = true)
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent.transform;
-        go.SetActive(active);
-        return go;
-    }
-
-    static T Add<T>(string name, GameObject parent = null) where T : Component => Go(name, parent).AddComponent<T>();
-
     static string Locked(string carName) => PlayerPrefsWrapper.GetString(carName + "_locked_status", "true");
-
-    // A garage car of the cars grid.
-    static CarInformations Car(string id, string name)
-    {
-        var go = Go(name, null, false);
-        var car = go.AddComponent<CarInformations>();
-        car.carID = id;
-        car.carName = name;
-        car.HideGuiObjectsIfLocked = new GameObject[0];
-        go.SetActive(true);
-        return car;
-    }
 
     class AdGarage
     {
@@ -94,19 +73,6 @@ public class GarageTests : GameTest
         // The cars grid forwards the selected car to the toggle.
         g.toggle.gameObject.SendMessage("OnSelectItem", g.car.gameObject);
         return g;
-    }
-
-    // The garage camera rig (its height animation below it, the garage GUI it shows).
-    static CameraRotate CameraRig()
-    {
-        var root = Go("CameraRig", null, false);
-        var upDown = Go("UpDown", root);
-        upDown.AddComponent<Animation>();
-        Add<Camera>("Camera", upDown);
-        var rotate = root.AddComponent<CameraRotate>();
-        rotate.guiObject = Go("GarageGui");
-        root.SetActive(true);
-        return rotate;
     }
 
     static bool MessageShown(string name) => UnityEngine.Object.FindObjectsOfType<Message>().Any(m => m.name == name);

@@ -11,75 +11,8 @@ static class HashtableExtensions
 }
 
 // J54-J58: the Photon lobby, creating and joining rooms, the room itself and racing online.
-public class LobbyTests : GameTest
+public class LobbyTests : LobbyTest
 {
-    public LobbyTests()
-    {
-        NetworkLobby.version = 1;
-        NetworkLobby.UseWebRooms = false;
-        NetworkLobby.isPro = false;
-        NetworkLobby.Instance = null;
-        GameManager.gameType = string.Empty;
-        GameManager.roomType = string.Empty;
-        GuiManager.gui_stack.Clear();
-        ConfigFile.UserId = "g77";
-    }
-
-    // The game statics these jobs set are put back for the tests that follow.
-    public override void Dispose()
-    {
-        GuiManager.gui_stack.Clear();
-        NetworkLobby.version = -1;
-        NetworkLobby.isPro = false;
-        GameManager.gameType = string.Empty;
-        GameManager.roomType = string.Empty;
-        base.Dispose();
-    }
-
-    static void SignIn()
-    {
-        GooglePlayGames.PlayGamesPlatform.LocalPlayerId = "g77";
-        GooglePlayGames.PlayGamesPlatform.LocalPlayerName = "Driver";
-        GooglePlayGames.PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate(ok => { });
-    }
-
-    // The garage's multiplayer objects: the managers, the lobby, the camera rig and the menu buttons.
-    static PhotonStartMultiPlayer BuildGarage()
-    {
-        Object.Instantiate(Resources.Load("manager"));
-        new GameObject("NetworkLobby").AddComponent<NetworkLobby>();
-        GameObject rig = new GameObject("CameraRig");
-        GameObject height = new GameObject("Height");
-        height.transform.parent = rig.transform;
-        height.AddComponent<Animation>();
-        height.AddComponent<Camera>();
-        height.AddComponent<DrawFocuseArea>();
-        GameObject rigGui = new GameObject("GarageGui");
-        rigGui.transform.parent = rig.transform;
-        rig.AddComponent<CameraRotate>().guiObject = rigGui;
-        new GameObject("ShowAllRooms").AddComponent<PhotonShowAllRoomsButton>();
-        GameObject car = new GameObject("LandCruiser");
-        car.SetActive(false);
-        CarInformations info = car.AddComponent<CarInformations>();
-        info.carID = "car_landcruiser";
-        info.carName = "LandCruiser";
-        info.carModelHIAsset = "LandCruiser";
-        info.HideGuiObjectsIfLocked = new GameObject[0];
-        car.SetActive(true);
-        PlayerPrefsWrapper.SetString("car_body_model", "LandCruiser");
-        return new GameObject("Multiplayer").AddComponent<PhotonStartMultiPlayer>();
-    }
-
-    static Hashtable RoomProps(string host, string track, double version, bool blocked = false)
-    {
-        return new Hashtable { ["playerName"] = host, ["gameTrack"] = track, ["version"] = version, ["gameIsPlaying"] = false, ["sessionIsBlocked"] = blocked };
-    }
-
-    static bool Shown(string view) => Object.FindObjectsOfType<Transform>().Any(t => t.name == view);
-
-    static PhotonHostIcon[] Rows() => GameObject.Find("photon_multiplayer_hosts").GetComponentsInChildren<PhotonHostIcon>();
-
     [Fact]
     public void J54_Lobby_ListsRoomsSortedAndFilteredShowingOnlyJoinableOnes()
     {
@@ -136,29 +69,6 @@ public class LobbyTests : GameTest
         Assert.Null(GameObject.Find("photon_multiplayer_menu"));
         Assert.False(PhotonNetwork.connected);
     }
-
-    // The lobby opened from the garage, as the player does before creating or joining.
-    PhotonStartMultiPlayer OpenLobby()
-    {
-        SignIn();
-        PlayerPrefsWrapper.SetString("playerName", "Driver");
-        new GameObject("InAppRecieptManager").AddComponent<InAppRecieptManager>();
-        PhotonStartMultiPlayer button = BuildGarage();
-        PlayerLoop.Frame();
-        button.SendMessage("OnClick");
-        Assert.True(RunUntil(() => Shown("photon_multiplayer_hosts")));
-        return button;
-    }
-
-    static PhotonCreateGame OpenCreateGame()
-    {
-        new GameObject("CreateHost").AddComponent<PhotonCreateHostButton>().SendMessage("OnPress", true);
-        Assert.True(RunUntil(() => Object.FindObjectOfType<PhotonCreateGame>() != null));
-        PlayerLoop.Frame();
-        return Object.FindObjectOfType<PhotonCreateGame>();
-    }
-
-    static void Pick(UIGridSelected grid, string item) => grid.Selected = grid.transform.Find(item).gameObject;
 
     [Fact]
     public void J55_CreateRoom_PrivateRoomOnChosenTrackOpensThePlayersList()
@@ -408,103 +318,6 @@ public class LobbyTests : GameTest
         PhotonCloud.RemovePlayer(PhotonNetwork.playerList.First(p => !p.isLocal));
         Assert.True(RunUntil(() => Application.loadedLevelName == "track1"));
         Assert.True(PhotonNetwork.isMasterClient);
-    }
-
-
-    // The online track as its scene file holds it: MAIN (session, input, mode initializers with their
-    // PhotonView, intro proxy, GUI), the camera rig, the spawn points; inspector references set to
-    // objects of their own.
-    static void BuildOnlineTrack()
-    {
-        var roots = new List<GameObject>();
-        GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-        Root("carSpawnPoint").transform.position = new Vector3(0, 0, 0);
-        Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-        Root("cars");
-        GameObject rig = Root("CameraRig");
-        rig.AddComponent<InteriorSwitch>();
-        rig.AddComponent<CamFixTo>();
-        var control = rig.AddComponent<CameraControl>();
-        var cam = new GameObject("MainCamera");
-        cam.transform.parent = rig.transform;
-        cam.AddComponent<Camera>();
-        var look = cam.AddComponent<LookAtTheTarget>();
-        GameObject guiRoot = Root("GUI");
-        var gui = guiRoot.AddComponent<GUIManager>();
-        Wire(gui);
-        gui.restoreObjects = new GameObject[0];
-        var xp = new GameObject("Xpcount"); xp.transform.parent = gui.xpAnimation.transform; xp.AddComponent<UILabel>();
-        GameObject main = Root("MAIN");
-        main.AddComponent<Rigidbody>();
-        main.AddComponent<PhotonView>().viewID = 2;
-        var input = main.AddComponent<RelayGUIInput>();
-        main.AddComponent<CarMain>();
-        main.AddComponent<InitializeFreeMode>().enabled = false;
-        var time = main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-        main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
-        main.AddComponent<InstantiatePrefab>();
-        var proxy = main.AddComponent<PlayMakerProxy>();
-        var session = main.AddComponent<GameSession>();
-        session.interiorCam = rig.GetComponent<InteriorSwitch>();
-        session.cameraControl = control;
-        session.smLookAt = look;
-        session.mainCamera = cam;
-        Wire(input);
-        Wire(proxy);
-        Wire(session);
-        Wire(time);
-        foreach (UIAnchor board in new[] { session.rankObject, session.rankObject2 })
-        {
-            RankBoard rank = board.gameObject.AddComponent<RankBoard>();
-            Wire(rank);
-            rank.rankRows = Enumerable.Range(1, 3).Select(i =>
-            {
-                var row = new GameObject("Row" + i);
-                row.transform.parent = board.transform;
-                RankItem item = row.AddComponent<RankItem>();
-                Wire(item);
-                return item;
-            }).ToArray();
-        }
-        foreach (var g in roots) g.SetActive(true);
-    }
-
-    static void Wire(MonoBehaviour owner, int depth = 0)
-    {
-        foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (f.GetValue(owner) as Object != null) continue;
-            if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
-            if (f.FieldType == typeof(NetworkRigidbody) || f.FieldType == typeof(NetworkBall) || f.FieldType == typeof(CarControl)) continue;
-            var child = new GameObject(f.Name);
-            child.transform.parent = owner.transform;
-            if (f.FieldType == typeof(GameObject))
-            {
-                new GameObject("Label").transform.parent = child.transform;
-                f.SetValue(owner, child);
-            }
-            else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
-            else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-            {
-                if (f.FieldType == typeof(TimedObject)) Style(child);
-                var c = child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType);
-                f.SetValue(owner, c);
-                if (c is MonoBehaviour mb && f.FieldType.Assembly == typeof(GameSession).Assembly && depth < 2)
-                {
-                    child.AddComponent<SphereCollider>();
-                    Wire(mb, depth + 1);
-                }
-            }
-            else Object.Destroy(child);
-        }
-    }
-
-    static void Style(GameObject g)
-    {
-        g.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sounds/style");
-        g.AddComponent<Animation>();
-        var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-        var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
     }
 
     [Fact]

@@ -7,120 +7,8 @@ using UnityEngine;
 using Xunit;
 
 // Jobs J34-J41: football, power-ups, portal and supply, style events, replay, cameras, game over, radio.
-public class ModesTests : GameTest
+public class ModesTests : RaceTest
 {
-    // The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
-    // intro proxy), the GUI, the camera rig and the spawn points; every inspector reference set to an
-    // object of its own.
-    sealed class RaceScene
-    {
-        public GameObject Main, Rig, Gui;
-        public GameSession Session;
-        public RelayGUIInput Input;
-
-        public RaceScene(string gameMode, Action<GameObject> extra = null)
-        {
-            GameManager.gameType = "single player";
-            GameManager.gameMode = gameMode;
-            GameManager.gameDifficulty = "Easy";
-            GameData.Enable = true;
-            ConfigFile.UserId = "modes" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-            var roots = new List<GameObject>();
-            GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-
-            Root("carSpawnPoint");
-            Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-
-            Rig = Root("CameraRig");
-            Rig.AddComponent<InteriorSwitch>();
-            var fixTo = Rig.AddComponent<CamFixTo>();
-            var chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
-            var control = Rig.AddComponent<CameraControl>();
-            var cam = new GameObject("MainCamera");
-            cam.transform.parent = Rig.transform;
-            cam.AddComponent<Camera>();
-            var look = cam.AddComponent<LookAtTheTarget>();
-            fixTo.Pos = cam.transform;
-
-            Gui = Root("GUI");
-            var gui = Gui.AddComponent<GUIManager>();
-            Wire(gui);
-            gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };   // the HUD the director hides
-
-            Main = Root("MAIN");
-            Input = Main.AddComponent<RelayGUIInput>();
-            Main.AddComponent<CarMain>();
-            var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
-            var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-            Main.AddComponent<InstantiatePrefab>();
-            var proxy = Main.AddComponent<PlayMakerProxy>();
-            Session = Main.AddComponent<GameSession>();
-            Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
-            Session.cameraControl = control;
-            Session.camLookAt = chase;
-            Session.smLookAt = look;
-            Session.mainCamera = cam;
-            Wire(Input);
-            Wire(proxy);
-            Wire(Session);
-            Wire(time);
-            Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
-            extra?.Invoke(Main);
-            foreach (var g in roots) g.SetActive(true);
-        }
-
-        // Sets each unset inspector reference (an object or a component) to a child object of that name.
-        public static void Wire(MonoBehaviour owner)
-        {
-            foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(owner) as UnityEngine.Object != null) continue;
-                if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
-                var child = new GameObject(f.Name);
-                child.transform.parent = owner.transform;
-                if (f.FieldType == typeof(GameObject)) { child.AddComponent<Collider>(); f.SetValue(owner, child); }
-                else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                {
-                    if (f.FieldType == typeof(TimedObject) || f.FieldType == typeof(ProgressButton))
-                        Style(child);
-                    var c = (Component)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
-                    f.SetValue(owner, c);
-                    if (c is ProgressButton pb) { child.AddComponent<Collider>(); Wire(pb); }
-                }
-                else UnityEngine.Object.Destroy(child);
-            }
-        }
-
-        // A style banner: sound, animation, label and picture.
-        static void Style(GameObject g)
-        {
-            g.AddComponent<AudioSource>();
-            g.AddComponent<Animation>();
-            var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-            var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
-        }
-    }
-
-    // Runs the session until the 3-2-1-Go is over and the player drives.
-    void Started(RaceScene scene)
-    {
-        Assert.True(RunUntil(() => scene.Session.gameStarted && scene.Input.enableControls, 30), Errors);
-    }
-
-    static string Label(ProgressButton b) => b.label.TextKey;
-
-    readonly List<string> log = new List<string>();
-
-    public ModesTests()
-    {
-        GameManager.IsFullReplay = false;
-        Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) log.Add(c + "\n" + st); };
-    }
-
-    string Errors => string.Join("\n---\n", log.Distinct().Where(l => !l.StartsWith("can not find")).TakeLast(12));
-
     // Drives the player car along z at 10 units a second of session time.
     static void Drive(GameSession s, float seconds)
     {
@@ -142,8 +30,6 @@ public class ModesTests : GameTest
         }
         return true;
     }
-
-    static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     // Names the replay in the enter-name dialog and presses OK.
     static void EnterName(string name)
@@ -417,15 +303,6 @@ public class ModesTests : GameTest
         Assert.Equal(new[] { "left_window_clicked" }, s.PlayerCar.GetComponentInChildren<Tiger>().Events);
         s.PlayerCar.transform.Find("Tiger/RightWindow").gameObject.SendMessage("OnMouseDown");
         Assert.Equal(xp + 500, GameData.Current.MYXP);          // once a round
-    }
-
-    // Joins a room of its own as its master, as the lobby leaves the player before a race.
-    void InARoom()
-    {
-        PhotonNetwork.ConnectUsingSettings("1");
-        Assert.True(RunUntil(() => PhotonNetwork.connected));
-        PhotonNetwork.CreateRoom("room1", true, true, 4, new ExitGames.Client.Photon.Hashtable(), new string[0]);
-        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
     }
 
     [Fact]

@@ -6,91 +6,18 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 // J56 (joining as a watcher, from the leaderboard) and J58 (auto-restart, cycling maps, liking the winner)
-// on the Photon stand-in; the scene-building helpers follow LobbyTests.
-public class OnlineTests : GameTest
+// on the Photon stand-in; the scene-building helpers are LobbyTest's (Scenes.cs).
+public class OnlineTests : LobbyTest
 {
     public OnlineTests()
     {
-        NetworkLobby.version = 1;
-        NetworkLobby.UseWebRooms = false;
-        NetworkLobby.isPro = false;
-        NetworkLobby.Instance = null;
         NetworkLobby.guiState = string.Empty;
-        GameManager.gameType = string.Empty;
-        GameManager.roomType = string.Empty;
-        GuiManager.gui_stack.Clear();
-        ConfigFile.UserId = "g77";
-    }
-
-    public override void Dispose()
-    {
-        GuiManager.gui_stack.Clear();
-        NetworkLobby.version = -1;
-        NetworkLobby.isPro = false;
-        GameManager.gameType = string.Empty;
-        GameManager.roomType = string.Empty;
-        base.Dispose();
-    }
-
-    static void SignIn()
-    {
-        GooglePlayGames.PlayGamesPlatform.LocalPlayerId = "g77";
-        GooglePlayGames.PlayGamesPlatform.LocalPlayerName = "Driver";
-        GooglePlayGames.PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate(ok => { });
-    }
-
-    // The garage's multiplayer objects: the managers, the lobby, the camera rig and the menu button.
-    static PhotonStartMultiPlayer BuildGarage()
-    {
-        Object.Instantiate(Resources.Load("manager"));
-        new GameObject("NetworkLobby").AddComponent<NetworkLobby>();
-        GameObject rig = new GameObject("CameraRig");
-        GameObject height = new GameObject("Height");
-        height.transform.parent = rig.transform;
-        height.AddComponent<Animation>();
-        height.AddComponent<Camera>();
-        height.AddComponent<DrawFocuseArea>();
-        GameObject rigGui = new GameObject("GarageGui");
-        rigGui.transform.parent = rig.transform;
-        rig.AddComponent<CameraRotate>().guiObject = rigGui;
-        new GameObject("ShowAllRooms").AddComponent<PhotonShowAllRoomsButton>();
-        GameObject car = new GameObject("LandCruiser");
-        car.SetActive(false);
-        CarInformations info = car.AddComponent<CarInformations>();
-        info.carID = "car_landcruiser";
-        info.carName = "LandCruiser";
-        info.carModelHIAsset = "LandCruiser";
-        info.HideGuiObjectsIfLocked = new GameObject[0];
-        car.SetActive(true);
-        PlayerPrefsWrapper.SetString("car_body_model", "LandCruiser");
-        return new GameObject("Multiplayer").AddComponent<PhotonStartMultiPlayer>();
-    }
-
-    static Hashtable RoomProps(string host, string track, bool playing = false)
-    {
-        return new Hashtable { ["playerName"] = host, ["gameTrack"] = track, ["version"] = 1.0, ["gameIsPlaying"] = playing, ["sessionIsBlocked"] = false };
     }
 
     static Hashtable Props(Hashtable h, params (string key, object value)[] more)
     {
         foreach (var (key, value) in more) h[key] = value;
         return h;
-    }
-
-    static bool Shown(string view) => Object.FindObjectsOfType<Transform>().Any(t => t.name == view);
-
-    static PhotonHostIcon[] Rows() => GameObject.Find("photon_multiplayer_hosts").GetComponentsInChildren<PhotonHostIcon>();
-
-    static void OpenLobby()
-    {
-        SignIn();
-        PlayerPrefsWrapper.SetString("playerName", "Driver");
-        new GameObject("InAppRecieptManager").AddComponent<InAppRecieptManager>();
-        PhotonStartMultiPlayer button = BuildGarage();
-        PlayerLoop.Frame();
-        button.SendMessage("OnClick");
-        Assert.True(RunUntil(() => Shown("photon_multiplayer_hosts")));
     }
 
     static UILabel Label(GameObject parent, string name)
@@ -104,8 +31,8 @@ public class OnlineTests : GameTest
     public void J56_JoinRoom_AsWatcherFromTheLobbyAndFromTheLeaderboard()
     {
         // Ali's race counts 8 of its 8 racers (Photon keeps places for watchers); Bob's is marked full.
-        PhotonCloud.AddRemoteRoom("r-ali", 12, Props(RoomProps("Ali", "track1", true), ("PlayersCount", 8), ("MaxPlayers", 8)), 8);
-        PhotonCloud.AddRemoteRoom("r-bob", 12, Props(RoomProps("Bob", "Marina", true), ("Full", true)), 3);
+        PhotonCloud.AddRemoteRoom("r-ali", 12, Props(RoomProps("Ali", "track1", playing: true), ("PlayersCount", 8), ("MaxPlayers", 8)), 8);
+        PhotonCloud.AddRemoteRoom("r-bob", 12, Props(RoomProps("Bob", "Marina", playing: true), ("Full", true)), 3);
         OpenLobby();
         Assert.True(RunUntil(() => Rows().Count(r => r.hostLabel.text != "") == 2));
 
@@ -150,121 +77,10 @@ public class OnlineTests : GameTest
         Assert.Null(PhotonNetwork.player.customProperties["watcher"]);
     }
 
-    static PhotonCreateGame OpenCreateGame()
-    {
-        new GameObject("CreateHost").AddComponent<PhotonCreateHostButton>().SendMessage("OnPress", true);
-        Assert.True(RunUntil(() => Object.FindObjectOfType<PhotonCreateGame>() != null));
-        PlayerLoop.Frame();
-        return Object.FindObjectOfType<PhotonCreateGame>();
-    }
-
-    static void Pick(UIGridSelected grid, string item) => grid.Selected = grid.transform.Find(item).gameObject;
-
-    // The online track as its scene file holds it (as LobbyTests builds it), with the result screen's
-    // like and restart buttons sending their messages to the session.
-    static void BuildOnlineTrack()
-    {
-        var roots = new List<GameObject>();
-        GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-        Root("carSpawnPoint").transform.position = new Vector3(0, 0, 0);
-        Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-        Root("cars");
-        GameObject rig = Root("CameraRig");
-        rig.AddComponent<InteriorSwitch>();
-        rig.AddComponent<CamFixTo>();
-        var control = rig.AddComponent<CameraControl>();
-        var cam = new GameObject("MainCamera");
-        cam.transform.parent = rig.transform;
-        cam.AddComponent<Camera>();
-        var look = cam.AddComponent<LookAtTheTarget>();
-        GameObject guiRoot = Root("GUI");
-        var gui = guiRoot.AddComponent<GUIManager>();
-        Wire(gui);
-        gui.restoreObjects = new GameObject[0];
-        var xp = new GameObject("Xpcount"); xp.transform.parent = gui.xpAnimation.transform; xp.AddComponent<UILabel>();
-        GameObject main = Root("MAIN");
-        main.AddComponent<Rigidbody>();
-        main.AddComponent<PhotonView>().viewID = 2;
-        var input = main.AddComponent<RelayGUIInput>();
-        main.AddComponent<CarMain>();
-        main.AddComponent<InitializeFreeMode>().enabled = false;
-        var time = main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-        main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
-        main.AddComponent<InstantiatePrefab>();
-        var proxy = main.AddComponent<PlayMakerProxy>();
-        var session = main.AddComponent<GameSession>();
-        session.interiorCam = rig.GetComponent<InteriorSwitch>();
-        session.cameraControl = control;
-        session.smLookAt = look;
-        session.mainCamera = cam;
-        Wire(input);
-        Wire(proxy);
-        Wire(session);
-        Wire(time);
-        foreach (UIAnchor board in new[] { session.rankObject, session.rankObject2 })
-        {
-            RankBoard rank = board.gameObject.AddComponent<RankBoard>();
-            Wire(rank);
-            rank.rankRows = Enumerable.Range(1, 3).Select(i =>
-            {
-                var row = new GameObject("Row" + i);
-                row.transform.parent = board.transform;
-                RankItem item = row.AddComponent<RankItem>();
-                Wire(item);
-                return item;
-            }).ToArray();
-        }
-        var like = session.resultLikeButton.AddComponent<UIButtonMessage>();
-        like.target = main;
-        like.functionName = "OnResultLike";
-        var restart = session.restartButton.gameObject.AddComponent<UIButtonMessage>();
-        restart.target = main;
-        restart.functionName = "sendRestartGameRPC";
-        foreach (var g in roots) g.SetActive(true);
-    }
-
-    static void Wire(MonoBehaviour owner, int depth = 0)
-    {
-        foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (f.GetValue(owner) as Object != null) continue;
-            if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
-            if (f.FieldType == typeof(NetworkRigidbody) || f.FieldType == typeof(NetworkBall) || f.FieldType == typeof(CarControl)) continue;
-            var child = new GameObject(f.Name);
-            child.transform.parent = owner.transform;
-            if (f.FieldType == typeof(GameObject))
-            {
-                new GameObject("Label").transform.parent = child.transform;
-                f.SetValue(owner, child);
-            }
-            else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
-            else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-            {
-                if (f.FieldType == typeof(TimedObject)) Style(child);
-                var c = child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType);
-                f.SetValue(owner, c);
-                if (c is MonoBehaviour mb && f.FieldType.Assembly == typeof(GameSession).Assembly && depth < 2)
-                {
-                    child.AddComponent<SphereCollider>();
-                    Wire(mb, depth + 1);
-                }
-            }
-            else Object.Destroy(child);
-        }
-    }
-
-    static void Style(GameObject g)
-    {
-        g.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sounds/style");
-        g.AddComponent<Animation>();
-        var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-        var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
-    }
-
     // The master creates a room on Marina (maps cycling or not), Bob joins, and the race starts.
     static PhotonPlayer StartRace(bool cycleMaps)
     {
-        Application.SceneLoading += level => { if (level == "Marina" || level == "track1") BuildOnlineTrack(); };
+        Application.SceneLoading += level => { if (level == "Marina" || level == "track1") BuildOnlineTrack(resultButtons: true); };
         OpenLobby();
         PhotonCreateGame create = OpenCreateGame();
         if (create.cycleMaps.isChecked != cycleMaps) create.cycleMaps.SendMessage("OnClick");

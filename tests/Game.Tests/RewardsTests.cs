@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GarageScene;
 using ZenbelixCore;
 
 // J14 rewards (RewardsChecker, RewardClaimGui, DailyXPReward, GetMonthlyReturnCars) and J16 garage tutorial and shutter.
@@ -19,42 +20,13 @@ public class RewardsTests : GameTest
         Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuGarage" && ConfigFile.UserId == User));
     }
 
-    static GameObject Go(string name, GameObject parent = null, bool active = true)
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent.transform;
-        go.SetActive(active);
-        return go;
-    }
-
-    static T Add<T>(string name, GameObject parent = null) where T : Component => Go(name, parent).AddComponent<T>();
-
     // The garage cars grid holding these cars (id, name).
     static UIGridSelected CarsGrid(params (string id, string name)[] cars)
     {
         var grid = Add<UIGridSelected>("CarsGrid", Go("CarsPanel"));
         grid.nodesParent = grid.gameObject;
-        foreach (var (id, name) in cars)
-        {
-            var go = Go(name, grid.gameObject, false);
-            var car = go.AddComponent<CarInformations>();
-            car.carID = id;
-            car.carName = name;
-            car.HideGuiObjectsIfLocked = new GameObject[0];
-            go.SetActive(true);
-        }
+        foreach (var (id, name) in cars) Car(id, name, grid.gameObject);
         return grid;
-    }
-
-    // The garage camera rig (car buttons answer clicks only when it is there).
-    static void CameraRig()
-    {
-        var root = Go("CameraRig", null, false);
-        var upDown = Go("UpDown", root);
-        upDown.AddComponent<Animation>();
-        Add<Camera>("Camera", upDown);
-        root.AddComponent<CameraRotate>().guiObject = Go("GarageGui");
-        root.SetActive(true);
     }
 
     // The garage's rewards checker as the scene holds it: cars grid, buy toggle, "check my rewards" button.

@@ -6,119 +6,32 @@ using UnityEngine;
 using Xunit;
 
 // Job J37 (the style events not covered in ModesTests: hats, snowman, eagle/falcon, windscreen).
-public class StyleTests : GameTest
+public class StyleTests : RaceTest
 {
-    // The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
-    // intro proxy), the GUI, the camera rig and the spawn points; every inspector reference set to an
-    // object of its own.
-    sealed class RaceScene
+    // On the track: a snowman (its base, its hat), a snowman pickup in the level's item catalogue and the
+    // desert eagle.
+    static (HatTrigger hat, pickableObject snowman, Eagle eagle) SnowmanAndEagle(bool animatedEagle)
     {
-        public GameObject Main, Rig, Gui;
-        public GameSession Session;
-        public RelayGUIInput Input;
+        var snowmanRoot = new GameObject("SnowMan");
+        new GameObject("SnowManBase").transform.parent = snowmanRoot.transform;
+        var hatObject = new GameObject("Hat");
+        hatObject.transform.parent = snowmanRoot.transform;
+        hatObject.AddComponent<SphereCollider>();
+        var hat = hatObject.AddComponent<HatTrigger>();
 
-        public RaceScene(string gameMode, Action<GameObject> extra = null)
-        {
-            GameManager.gameType = "single player";
-            GameManager.gameMode = gameMode;
-            GameManager.gameDifficulty = "Easy";
-            GameData.Enable = true;
-            ConfigFile.UserId = "style" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        var items = new GameObject("itemsDesc").AddComponent<ItemsDesc>();
+        items.items = new[] { new ItemsDesc.allItems { name = "Snowman", itemObject = new GameObject("SnowmanModel") } };
+        var pickup = new GameObject("SnowmanPickup");
+        pickup.AddComponent<MeshRenderer>();
+        pickup.AddComponent<SphereCollider>();
+        var snowman = pickup.AddComponent<pickableObject>();
+        snowman.itemName = "Snowman";
 
-            var roots = new List<GameObject>();
-            GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-
-            Root("carSpawnPoint");
-            Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-
-            Rig = Root("CameraRig");
-            Rig.AddComponent<InteriorSwitch>();
-            var fixTo = Rig.AddComponent<CamFixTo>();
-            var chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
-            var control = Rig.AddComponent<CameraControl>();
-            var cam = new GameObject("MainCamera");
-            cam.transform.parent = Rig.transform;
-            cam.AddComponent<Camera>();
-            var look = cam.AddComponent<LookAtTheTarget>();
-            fixTo.Pos = cam.transform;
-
-            Gui = Root("GUI");
-            var gui = Gui.AddComponent<GUIManager>();
-            Wire(gui);
-            gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };   // the HUD the director hides
-
-            Main = Root("MAIN");
-            Input = Main.AddComponent<RelayGUIInput>();
-            Main.AddComponent<CarMain>();
-            var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
-            var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-            Main.AddComponent<InstantiatePrefab>();
-            var proxy = Main.AddComponent<PlayMakerProxy>();
-            Session = Main.AddComponent<GameSession>();
-            Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
-            Session.cameraControl = control;
-            Session.camLookAt = chase;
-            Session.smLookAt = look;
-            Session.mainCamera = cam;
-            Wire(Input);
-            Wire(proxy);
-            Wire(Session);
-            Wire(time);
-            Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
-            extra?.Invoke(Main);
-            foreach (var g in roots) g.SetActive(true);
-        }
-
-        // Sets each unset inspector reference (an object or a component) to a child object of that name.
-        public static void Wire(MonoBehaviour owner)
-        {
-            foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(owner) as UnityEngine.Object != null) continue;
-                if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
-                var child = new GameObject(f.Name);
-                child.transform.parent = owner.transform;
-                if (f.FieldType == typeof(GameObject)) { child.AddComponent<Collider>(); f.SetValue(owner, child); }
-                else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                {
-                    if (f.FieldType == typeof(TimedObject) || f.FieldType == typeof(ProgressButton))
-                        Style(child);
-                    var c = (Component)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
-                    f.SetValue(owner, c);
-                    if (c is ProgressButton pb) { child.AddComponent<Collider>(); Wire(pb); }
-                }
-                else UnityEngine.Object.Destroy(child);
-            }
-        }
-
-        // A style banner: sound, animation, label and picture.
-        static void Style(GameObject g)
-        {
-            g.AddComponent<AudioSource>();
-            g.AddComponent<Animation>();
-            var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-            var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
-        }
-    }
-
-    readonly List<string> log = new List<string>();
-
-    public StyleTests()
-    {
-        GameManager.IsFullReplay = false;
-        Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) log.Add(c + "\n" + st); };
-    }
-
-    string Errors => string.Join("\n---\n", log.Distinct().Where(l => !l.StartsWith("can not find")).TakeLast(12));
-
-    // Joins a room of its own as its master, as the lobby leaves the player before a race.
-    static void InARoom()
-    {
-        PhotonNetwork.ConnectUsingSettings("1");
-        Assert.True(RunUntil(() => PhotonNetwork.connected));
-        PhotonNetwork.CreateRoom("room1", true, true, 4, new ExitGames.Client.Photon.Hashtable(), new string[0]);
-        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
+        var bird = new GameObject("Eagle");
+        bird.transform.position = new Vector3(0, 30, 0);
+        bird.AddComponent<SphereCollider>();
+        if (animatedEagle) bird.AddComponent<Animation>();
+        return (hat, snowman, bird.AddComponent<Eagle>());
     }
 
     // An online free ride on a track holding a snowman (its base, its hat), a snowman pickup in the
@@ -135,27 +48,8 @@ public class StyleTests : GameTest
         {
             main.AddComponent<PhotonView>();
             main.AddComponent<InitializeMultiplayerTimeTrialMode>();
-            var snowmanRoot = new GameObject("SnowMan");
-            new GameObject("SnowManBase").transform.parent = snowmanRoot.transform;
-            var hatObject = new GameObject("Hat");
-            hatObject.transform.parent = snowmanRoot.transform;
-            hatObject.AddComponent<SphereCollider>();
-            hat = hatObject.AddComponent<HatTrigger>();
-
-            var items = new GameObject("itemsDesc").AddComponent<ItemsDesc>();
-            items.items = new[] { new ItemsDesc.allItems { name = "Snowman", itemObject = new GameObject("SnowmanModel") } };
-            var pickup = new GameObject("SnowmanPickup");
-            pickup.AddComponent<MeshRenderer>();
-            pickup.AddComponent<SphereCollider>();
-            snowman = pickup.AddComponent<pickableObject>();
-            snowman.itemName = "Snowman";
-
-            var bird = new GameObject("Eagle");
-            bird.transform.position = new Vector3(0, 30, 0);
-            bird.AddComponent<SphereCollider>();
-            bird.AddComponent<Animation>();
-            eagle = bird.AddComponent<Eagle>();
-        });
+            (hat, snowman, eagle) = SnowmanAndEagle(animatedEagle: true);
+        }, "style");
         GameSession s = scene.Session;
         Assert.True(RunUntil(() => s.PlayerCar != null && s.gameStarted, 30), Errors);
         var banner = s.styleGui.label;
@@ -230,24 +124,8 @@ public class StyleTests : GameTest
         Eagle eagle = null;
         var scene = new RaceScene("Free Mode", main =>
         {
-            var snowmanRoot = new GameObject("SnowMan");
-            new GameObject("SnowManBase").transform.parent = snowmanRoot.transform;
-            var hatObject = new GameObject("Hat");
-            hatObject.transform.parent = snowmanRoot.transform;
-            hatObject.AddComponent<SphereCollider>();
-            hat = hatObject.AddComponent<HatTrigger>();
-            var items = new GameObject("itemsDesc").AddComponent<ItemsDesc>();
-            items.items = new[] { new ItemsDesc.allItems { name = "Snowman", itemObject = new GameObject("SnowmanModel") } };
-            var pickup = new GameObject("SnowmanPickup");
-            pickup.AddComponent<MeshRenderer>();
-            pickup.AddComponent<SphereCollider>();
-            snowman = pickup.AddComponent<pickableObject>();
-            snowman.itemName = "Snowman";
-            var bird = new GameObject("Eagle");
-            bird.transform.position = new Vector3(0, 30, 0);
-            bird.AddComponent<SphereCollider>();
-            eagle = bird.AddComponent<Eagle>();
-        });
+            (hat, snowman, eagle) = SnowmanAndEagle(animatedEagle: false);
+        }, "style");
         GameSession s = scene.Session;
         Assert.True(RunUntil(() => s.PlayerCar != null && s.gameStarted && scene.Input.enableControls, 30), Errors);
         var picture = s.styleGui.texture;

@@ -303,7 +303,8 @@ public static class PhotonNetwork
                         if (parameters[i] != null ? !ps[i].ParameterType.IsInstanceOfType(parameters[i]) : ps[i].ParameterType.IsValueType) match = false;
                     if (!match) continue;
                     object[] args = withInfo ? parameters.Concat(new object[] { new PhotonMessageInfo(sender, time, view) }).ToArray() : parameters;
-                    m.Invoke(mb, args);
+                    // As PUN does, an RPC that returns an IEnumerator runs as a coroutine of its component.
+                    if (m.Invoke(mb, args) is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
                     found = true;
                 }
             }

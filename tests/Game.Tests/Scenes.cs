@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+// The scene-building helpers several test classes share.
+
+// The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
+// intro proxy), the GUI, the camera rig and the spawn points; every inspector reference set to an
+// object of its own. With cameras (CameraTests): the GUI's spectate button and label, the camera rig
+// with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street), the interior switch, and on the
+// main camera the nitro's BoostCamera.
+public sealed class RaceScene
+{
+    public GameObject Main, Rig, Gui, Cam;
+    public GameSession Session;
+    public RelayGUIInput Input;
+    public CameraControl Control;
+    public CamSmoothLookAtFromPos Chase;
+    public GameObject CameraButton;
+
+    public RaceScene(string gameMode, Action<GameObject> extra = null, string user = "modes", bool cameras = false)
+    {
+        GameManager.gameType = "single player";
+        GameManager.gameMode = gameMode;
+        GameManager.gameDifficulty = "Easy";
+        GameData.Enable = true;
+        ConfigFile.UserId = user + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        var roots = new List<GameObject>();
+        GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
+
+        Root("carSpawnPoint");
+        Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
+
+        Rig = Root("CameraRig");
+        CamFixTo fixTo;
+        if (cameras)
+        {
+            Control = Rig.AddComponent<CameraControl>();
+            var follow = Rig.AddComponent<CamSmoothFollow>();
+            Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
+            fixTo = Rig.AddComponent<CamFixTo>();
+            var street = Rig.AddComponent<CamSmoothLookAtFromPosOverride>();
+            Control.cameras = new Behaviour[] { follow, Chase, fixTo, street };
+            Rig.AddComponent<InteriorSwitch>();
+        }
+        else
+        {
+            Rig.AddComponent<InteriorSwitch>();
+            fixTo = Rig.AddComponent<CamFixTo>();
+            Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
+            Control = Rig.AddComponent<CameraControl>();
+        }
+        Cam = new GameObject("MainCamera");
+        Cam.transform.parent = Rig.transform;
+        Cam.AddComponent<Camera>();
+        var look = Cam.AddComponent<LookAtTheTarget>();
+        var boost = cameras ? Cam.AddComponent<BoostCamera>() : null;
+        fixTo.Pos = Cam.transform;
+
+        Gui = Root("GUI");
+        var gui = Gui.AddComponent<GUIManager>();
+        if (cameras)
+        {
+            var spectate = new GameObject("ChangeTargetButton");
+            spectate.transform.parent = Gui.transform;
+            gui.ChangeTargetButton = spectate.AddComponent<ChangeTarget>();
+            gui.ChangeTargetButton.camLookAt = Chase;
+            var name = new GameObject("TargetName"); name.transform.parent = spectate.transform;
+            gui.ChangeTargetButton.targetName = name.AddComponent<UILabel>();
+            var power = new GameObject("LaunchPower");                     // the launch power panel
+            power.transform.parent = Gui.transform;
+            gui.acceleratePowerLabel = new GameObject("Label").AddComponent<UILabel>();
+            gui.acceleratePowerLabel.transform.parent = power.transform;
+        }
+        Wire(gui);
+        gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };   // the HUD the director hides
+
+        Main = Root("MAIN");
+        Input = Main.AddComponent<RelayGUIInput>();
+        if (cameras) gui.ChangeTargetButton.rInput = Input;
+        Main.AddComponent<CarMain>();
+        var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
+        var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
+        Main.AddComponent<InstantiatePrefab>();
+        var proxy = Main.AddComponent<PlayMakerProxy>();
+        if (cameras)
+        {
+            CameraButton = new GameObject("Camera Button");              // NGUI button message to the rig
+            CameraButton.transform.parent = Gui.transform;
+            var message = CameraButton.AddComponent<UIButtonMessage>();
+            message.target = Rig;
+            message.functionName = "Next";
+            proxy.CameraButton = CameraButton;
+        }
+        Session = Main.AddComponent<GameSession>();
+        Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
+        Session.cameraControl = Control;
+        Session.camLookAt = Chase;
+        Session.smLookAt = look;
+        Session.mainCamera = Cam;
+        if (cameras) Session.boostCamera = boost;
+        Wire(Input);
+        Wire(proxy);
+        Wire(Session);
+        Wire(time);
+        Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
+        extra?.Invoke(Main);
+        foreach (var g in roots) g.SetActive(true);
+    }
+
+    // Sets each unset inspector reference (an object or a component) to a child object of that name.
+    public static void Wire(MonoBehaviour owner)
+    {
+        foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (f.GetValue(owner) as UnityEngine.Object != null) continue;
+            if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
+            var child = new GameObject(f.Name);
+            child.transform.parent = owner.transform;
+            if (f.FieldType == typeof(GameObject)) { child.AddComponent<Collider>(); f.SetValue(owner, child); }
+            else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
+            else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+            {
+                if (f.FieldType == typeof(TimedObject) || f.FieldType == typeof(ProgressButton))
+                    Style(child);
+                var c = (Component)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
+                f.SetValue(owner, c);
+                if (c is ProgressButton pb) { child.AddComponent<Collider>(); Wire(pb); }
+            }
+            else UnityEngine.Object.Destroy(child);
+        }
+    }
+
+    // A style banner: sound, animation, label and picture.
+    static void Style(GameObject g)
+    {
+        g.AddComponent<AudioSource>();
+        g.AddComponent<Animation>();
+        var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
+        var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
+    }
+}
+
+// The test classes of the race jobs on RaceScene (ModesTests, PowerUpTests, StyleTests): the warnings and
+// errors the game logs, for the failure messages.
+public abstract class RaceTest : GameTest
+{
+    protected readonly List<string> log = new List<string>();
+
+    protected RaceTest()
+    {
+        GameManager.IsFullReplay = false;
+        Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) log.Add(c + "\n" + st); };
+    }
+
+    protected string Errors => string.Join("\n---\n", log.Distinct().Where(l => !l.StartsWith("can not find")).TakeLast(12));
+
+    // Runs the session until the 3-2-1-Go is over and the player drives.
+    protected void Started(RaceScene scene)
+    {
+        Assert.True(RunUntil(() => scene.Session.gameStarted && scene.Input.enableControls, 30), Errors);
+    }
+
+    protected static string Label(ProgressButton b) => b.label.TextKey;
+
+    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    // Joins a room of its own (with these room properties) as its master, as the lobby leaves the player before a race.
+    internal static void InARoom(Hashtable properties = null)
+    {
+        PhotonNetwork.ConnectUsingSettings("1");
+        Assert.True(RunUntil(() => PhotonNetwork.connected));
+        PhotonNetwork.CreateRoom("room1", true, true, 4, properties ?? new Hashtable(), new string[0]);
+        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
+    }
+}
+
+// The wiring and camera rig of DrivingTests' race scene and of the online track (LobbyTests, OnlineTests).
+static class TrackWiring
+{
+    // Sets each unset inspector reference (an object or a component) to a child object of that name;
+    // the game's own components placed so get their references set the same way.
+    public static void Wire(MonoBehaviour owner, int depth = 0)
+    {
+        foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (f.GetValue(owner) as UnityEngine.Object != null) continue;
+            if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
+            if (f.FieldType == typeof(NetworkRigidbody) || f.FieldType == typeof(NetworkBall) || f.FieldType == typeof(CarControl)) continue;
+            var child = new GameObject(f.Name);
+            child.transform.parent = owner.transform;
+            if (f.FieldType == typeof(GameObject))
+            {
+                new GameObject("Label").transform.parent = child.transform;
+                f.SetValue(owner, child);
+            }
+            else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
+            else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+            {
+                if (f.FieldType == typeof(TimedObject)) Style(child);
+                var c = child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType);
+                f.SetValue(owner, c);
+                if (c is MonoBehaviour mb && f.FieldType.Assembly == typeof(GameSession).Assembly && depth < 2)
+                {
+                    child.AddComponent<SphereCollider>();
+                    Wire(mb, depth + 1);
+                }
+            }
+            else UnityEngine.Object.Destroy(child);
+        }
+    }
+
+    // The camera rig's interior switch, camera fixed to the car and camera control, and its main camera.
+    public static (CameraControl control, GameObject cam, LookAtTheTarget look) CameraRig(GameObject rig)
+    {
+        rig.AddComponent<InteriorSwitch>();
+        rig.AddComponent<CamFixTo>();
+        var control = rig.AddComponent<CameraControl>();
+        var cam = new GameObject("MainCamera");
+        cam.transform.parent = rig.transform;
+        cam.AddComponent<Camera>();
+        return (control, cam, cam.AddComponent<LookAtTheTarget>());
+    }
+
+    // A style banner: sound, animation, label and picture.
+    public static void Style(GameObject g)
+    {
+        g.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sounds/style");
+        g.AddComponent<Animation>();
+        var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
+        var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
+    }
+}
+
+// The test classes of the Photon lobby jobs (LobbyTests, OnlineTests): the garage the lobby opens from,
+// the lobby itself and the online track a race loads.
+public abstract class LobbyTest : GameTest
+{
+    protected LobbyTest()
+    {
+        NetworkLobby.version = 1;
+        NetworkLobby.UseWebRooms = false;
+        NetworkLobby.isPro = false;
+        NetworkLobby.Instance = null;
+        GameManager.gameType = string.Empty;
+        GameManager.roomType = string.Empty;
+        GuiManager.gui_stack.Clear();
+        ConfigFile.UserId = "g77";
+    }
+
+    // The game statics these jobs set are put back for the tests that follow.
+    public override void Dispose()
+    {
+        GuiManager.gui_stack.Clear();
+        NetworkLobby.version = -1;
+        NetworkLobby.isPro = false;
+        GameManager.gameType = string.Empty;
+        GameManager.roomType = string.Empty;
+        base.Dispose();
+    }
+
+    protected static void SignIn()
+    {
+        GooglePlayGames.PlayGamesPlatform.LocalPlayerId = "g77";
+        GooglePlayGames.PlayGamesPlatform.LocalPlayerName = "Driver";
+        GooglePlayGames.PlayGamesPlatform.Activate();
+        Social.localUser.Authenticate(ok => { });
+    }
+
+    // The garage's multiplayer objects: the managers, the lobby, the camera rig and the menu buttons.
+    protected static PhotonStartMultiPlayer BuildGarage()
+    {
+        UnityEngine.Object.Instantiate(Resources.Load("manager"));
+        new GameObject("NetworkLobby").AddComponent<NetworkLobby>();
+        GameObject rig = new GameObject("CameraRig");
+        GameObject height = new GameObject("Height");
+        height.transform.parent = rig.transform;
+        height.AddComponent<Animation>();
+        height.AddComponent<Camera>();
+        height.AddComponent<DrawFocuseArea>();
+        GameObject rigGui = new GameObject("GarageGui");
+        rigGui.transform.parent = rig.transform;
+        rig.AddComponent<CameraRotate>().guiObject = rigGui;
+        new GameObject("ShowAllRooms").AddComponent<PhotonShowAllRoomsButton>();
+        GameObject car = new GameObject("LandCruiser");
+        car.SetActive(false);
+        CarInformations info = car.AddComponent<CarInformations>();
+        info.carID = "car_landcruiser";
+        info.carName = "LandCruiser";
+        info.carModelHIAsset = "LandCruiser";
+        info.HideGuiObjectsIfLocked = new GameObject[0];
+        car.SetActive(true);
+        PlayerPrefsWrapper.SetString("car_body_model", "LandCruiser");
+        return new GameObject("Multiplayer").AddComponent<PhotonStartMultiPlayer>();
+    }
+
+    protected static Hashtable RoomProps(string host, string track, double version = 1.0, bool blocked = false, bool playing = false)
+    {
+        return new Hashtable { ["playerName"] = host, ["gameTrack"] = track, ["version"] = version, ["gameIsPlaying"] = playing, ["sessionIsBlocked"] = blocked };
+    }
+
+    protected static bool Shown(string view) => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == view);
+
+    protected static PhotonHostIcon[] Rows() => GameObject.Find("photon_multiplayer_hosts").GetComponentsInChildren<PhotonHostIcon>();
+
+    // The lobby opened from the garage, as the player does before creating or joining.
+    protected static PhotonStartMultiPlayer OpenLobby()
+    {
+        SignIn();
+        PlayerPrefsWrapper.SetString("playerName", "Driver");
+        new GameObject("InAppRecieptManager").AddComponent<InAppRecieptManager>();
+        PhotonStartMultiPlayer button = BuildGarage();
+        PlayerLoop.Frame();
+        button.SendMessage("OnClick");
+        Assert.True(RunUntil(() => Shown("photon_multiplayer_hosts")));
+        return button;
+    }
+
+    protected static PhotonCreateGame OpenCreateGame()
+    {
+        new GameObject("CreateHost").AddComponent<PhotonCreateHostButton>().SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<PhotonCreateGame>() != null));
+        PlayerLoop.Frame();
+        return UnityEngine.Object.FindObjectOfType<PhotonCreateGame>();
+    }
+
+    protected static void Pick(UIGridSelected grid, string item) => grid.Selected = grid.transform.Find(item).gameObject;
+
+    // The online track as its scene file holds it: MAIN (session, input, mode initializers with their
+    // PhotonView, intro proxy, GUI), the camera rig, the spawn points; inspector references set to
+    // objects of their own. With resultButtons (OnlineTests), the result screen's like and restart buttons
+    // send their messages to the session.
+    protected static void BuildOnlineTrack(bool resultButtons = false)
+    {
+        var roots = new List<GameObject>();
+        GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
+        Root("carSpawnPoint").transform.position = new Vector3(0, 0, 0);
+        Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
+        Root("cars");
+        GameObject rig = Root("CameraRig");
+        var (control, cam, look) = TrackWiring.CameraRig(rig);
+        GameObject guiRoot = Root("GUI");
+        var gui = guiRoot.AddComponent<GUIManager>();
+        TrackWiring.Wire(gui);
+        gui.restoreObjects = new GameObject[0];
+        var xp = new GameObject("Xpcount"); xp.transform.parent = gui.xpAnimation.transform; xp.AddComponent<UILabel>();
+        GameObject main = Root("MAIN");
+        main.AddComponent<Rigidbody>();
+        main.AddComponent<PhotonView>().viewID = 2;
+        var input = main.AddComponent<RelayGUIInput>();
+        main.AddComponent<CarMain>();
+        main.AddComponent<InitializeFreeMode>().enabled = false;
+        var time = main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
+        main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
+        main.AddComponent<InstantiatePrefab>();
+        var proxy = main.AddComponent<PlayMakerProxy>();
+        var session = main.AddComponent<GameSession>();
+        session.interiorCam = rig.GetComponent<InteriorSwitch>();
+        session.cameraControl = control;
+        session.smLookAt = look;
+        session.mainCamera = cam;
+        TrackWiring.Wire(input);
+        TrackWiring.Wire(proxy);
+        TrackWiring.Wire(session);
+        TrackWiring.Wire(time);
+        foreach (UIAnchor board in new[] { session.rankObject, session.rankObject2 })
+        {
+            RankBoard rank = board.gameObject.AddComponent<RankBoard>();
+            TrackWiring.Wire(rank);
+            rank.rankRows = Enumerable.Range(1, 3).Select(i =>
+            {
+                var row = new GameObject("Row" + i);
+                row.transform.parent = board.transform;
+                RankItem item = row.AddComponent<RankItem>();
+                TrackWiring.Wire(item);
+                return item;
+            }).ToArray();
+        }
+        if (resultButtons)
+        {
+            var like = session.resultLikeButton.AddComponent<UIButtonMessage>();
+            like.target = main;
+            like.functionName = "OnResultLike";
+            var restart = session.restartButton.gameObject.AddComponent<UIButtonMessage>();
+            restart.target = main;
+            restart.functionName = "sendRestartGameRPC";
+        }
+        foreach (var g in roots) g.SetActive(true);
+    }
+}
+
+// The garage objects GarageTests and RewardsTests build.
+static class GarageScene
+{
+    public static GameObject Go(string name, GameObject parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.parent = parent.transform;
+        go.SetActive(active);
+        return go;
+    }
+
+    public static T Add<T>(string name, GameObject parent = null) where T : Component => Go(name, parent).AddComponent<T>();
+
+    // A garage car (of the cars grid: below it).
+    public static CarInformations Car(string id, string name, GameObject parent = null)
+    {
+        var go = Go(name, parent, false);
+        var car = go.AddComponent<CarInformations>();
+        car.carID = id;
+        car.carName = name;
+        car.HideGuiObjectsIfLocked = new GameObject[0];
+        go.SetActive(true);
+        return car;
+    }
+
+    // The garage camera rig (its height animation below it, the garage GUI it shows; car buttons answer
+    // clicks only when it is there).
+    public static CameraRotate CameraRig()
+    {
+        var root = Go("CameraRig", null, false);
+        var upDown = Go("UpDown", root);
+        upDown.AddComponent<Animation>();
+        Add<Camera>("Camera", upDown);
+        var rotate = root.AddComponent<CameraRotate>();
+        rotate.guiObject = Go("GarageGui");
+        root.SetActive(true);
+        return rotate;
+    }
+}
