@@ -48,7 +48,7 @@ namespace UnityEngine
             {
                 if (sw.Elapsed.TotalSeconds > maxRealSeconds) return false;
                 Frame();
-                Thread.Sleep(3);
+                Thread.Sleep(WWW.inFlight > 0 ? (int)(FrameStep * 1000) : 3);
             }
             return true;
         }

@@ -52,6 +52,8 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         volatile bool done;
+        // Requests still on the wire: while any is, the host's RunUntil keeps game time to real time.
+        internal static int inFlight;
         byte[] body = new byte[0];
         long received;
 
@@ -73,6 +75,7 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
+            System.Threading.Interlocked.Increment(ref inFlight);
             Task.Run(() => Fetch(postData, headers));
         }
 
@@ -102,7 +105,7 @@ namespace UnityEngine
                 if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
             }
             catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
-            finally { done = true; }
+            finally { done = true; System.Threading.Interlocked.Decrement(ref inFlight); }
         }
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
