@@ -79,7 +79,9 @@ public class ReplayGUI : MonoBehaviour {
 	}
 
 	void Pause () {
-
+		session.speed = 0.0f;
+		pauseButton.SetActive (false);
+		playButton.SetActive (true);
 	}
 
 	void ForwardPlay () {

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static DownloadSetup;
 
 // J49 (news read from the inbox: NewsItem -> NewsDetails) and J53 (LeaderBoardItemIcon avatars through the DownloadManager queue).
 public class NewsTests : GameTest
@@ -116,31 +117,17 @@ public class NewsTests : GameTest
         Assert.Equal(2, ReadMarksSent());
     }
 
-    static void EnsureDownloadManager()
-    {
-        if (DownloadManager.instance == null && Object.FindObjectOfType<DownloadManager>() == null)
-            new GameObject("DownloadManager").AddComponent<DownloadManager>();   // kept across scenes in the game
-    }
-
     static Texture AvatarOf(LeaderBoardView2 view, string page, string name) => view.transform.Find("Pages/" + page).GetComponentsInChildren<LeaderBoardItemIcon>()
         .Single(r => r.transform.Find("playerlabel").GetComponent<UILabel>().text == name).avatar.GetComponent<UITexture>().material.mainTexture;
 
     [Fact]
     public void J53_LeaderBoardItemIcon_DownloadsAvatarsThroughQueueOncePerPlayer()
     {
-        foreach (var (id, name, score, day) in new[] { ("f1", "Alice", 900, 50), ("me1", "Me", 600, 80), ("f2", "Bob", 300, 0) })
+        var view = LeaderboardScene.Open(Server, () =>
         {
-            var p = Server.GetPlayer(id);
-            p.Name = name;
-            p.Scores["score"] = score;
-            p.Scores["day_score"] = day;
-            p.Avatar = id == "me1" ? null : new byte[] { 1, 2, 3, (byte)id[1] };   // "Me" has no picture
-        }
-        EnsureDownloadManager();
-        new GameObject("ChatManager").AddComponent<ChatManager>();
-        LeaderBoardView2.Visible = false;
-        new GameObject("LeaderboardButton").AddComponent<MultiplayerLeaderboard2>().SendMessage("OnClick");
-        var view = Object.FindObjectOfType<LeaderBoardView2>();
+            EnsureDownloadManager();
+            new GameObject("ChatManager").AddComponent<ChatManager>();
+        }, avatars: true);
         Assert.True(RunUntil(() => DownloadManager.succeed.Count(d => d.url.StartsWith(Server.Url + "/avatar")) == 2));
         var alice = DownloadManager.succeed.Single(d => d.url == Server.Url + "/avatar?userID=f1");
         var bob = DownloadManager.succeed.Single(d => d.url == Server.Url + "/avatar?userID=f2");

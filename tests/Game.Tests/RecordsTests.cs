@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static DownloadSetup;
 using Object = UnityEngine.Object;
 
 public class RecordsTests : GameTest
@@ -436,12 +437,6 @@ public class RecordsTests : GameTest
         Assert.Equal("7", Server.RequestsTo("getimage").Single().Field("game_id"));
         Assert.True(File.Exists(Path.Combine(DataPath, "Desert Rally.png")));
         Assert.True(EncryptedPlayerPrefs.GetInt("Desert Rally_w") > 0);
-    }
-
-    static void EnsureDownloadManager()
-    {
-        if (DownloadManager.instance == null && Object.FindObjectOfType<DownloadManager>() == null)
-            new GameObject("DownloadManager").AddComponent<DownloadManager>();   // kept across scenes in the game
     }
 
     [Fact]

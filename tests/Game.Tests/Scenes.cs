@@ -12,7 +12,9 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 // intro proxy), the GUI, the camera rig and the spawn points; every inspector reference set to an
 // object of its own. With cameras (CameraTests): the GUI's spectate button and label, the camera rig
 // with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street), the interior switch, and on the
-// main camera the nitro's BoostCamera.
+// main camera the nitro's BoostCamera. With launch (WatcherTests): between rig and main camera the launch
+// camera with its shake, and the held launch button's messages to MAIN. With watcher (WatcherTests): the
+// GUI's player controls and the spectator panel (WatcherGui). gameType: "multi player" for an online race.
 public sealed class RaceScene
 {
     public GameObject Main, Rig, Gui, Cam;
@@ -21,10 +23,15 @@ public sealed class RaceScene
     public CameraControl Control;
     public CamSmoothLookAtFromPos Chase;
     public GameObject CameraButton;
+    public CamSmoothFollow Follow;
+    public LaunchCam Launch;
+    public GameObject PlayerControls, WatcherPanel;
+    public WatcherGui Watcher;
 
-    public RaceScene(string gameMode, Action<GameObject> extra = null, string user = "modes", bool cameras = false)
+    public RaceScene(string gameMode, Action<GameObject> extra = null, string user = "modes", bool cameras = false,
+        string gameType = "single player", bool launch = false, bool watcher = false)
     {
-        GameManager.gameType = "single player";
+        GameManager.gameType = gameType;
         GameManager.gameMode = gameMode;
         GameManager.gameDifficulty = "Easy";
         GameData.Enable = true;
@@ -32,6 +39,7 @@ public sealed class RaceScene
 
         var roots = new List<GameObject>();
         GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
+        GameObject Child(GameObject parent, string name) { var g = new GameObject(name); g.transform.parent = parent.transform; return g; }
 
         Root("carSpawnPoint");
         Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
@@ -42,6 +50,7 @@ public sealed class RaceScene
         {
             Control = Rig.AddComponent<CameraControl>();
             var follow = Rig.AddComponent<CamSmoothFollow>();
+            Follow = follow;
             Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
             fixTo = Rig.AddComponent<CamFixTo>();
             var street = Rig.AddComponent<CamSmoothLookAtFromPosOverride>();
@@ -55,8 +64,18 @@ public sealed class RaceScene
             Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
             Control = Rig.AddComponent<CameraControl>();
         }
+        Transform camParent = Rig.transform;
+        if (launch)
+        {
+            var launchCam = Child(Rig, "LaunchCam");
+            Launch = launchCam.AddComponent<LaunchCam>();
+            Launch.driftCam = Follow;
+            Launch.anim = Child(launchCam, "Shake").AddComponent<Animator>();
+            Launch.anim.enabled = false;
+            camParent = launchCam.transform;
+        }
         Cam = new GameObject("MainCamera");
-        Cam.transform.parent = Rig.transform;
+        Cam.transform.parent = camParent;
         Cam.AddComponent<Camera>();
         var look = Cam.AddComponent<LookAtTheTarget>();
         var boost = cameras ? Cam.AddComponent<BoostCamera>() : null;
@@ -79,6 +98,16 @@ public sealed class RaceScene
         }
         Wire(gui);
         gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };   // the HUD the director hides
+        if (watcher)
+        {
+            PlayerControls = Child(Gui, "PlayerControls");
+            gui.playerGUI = new[] { PlayerControls };
+            WatcherPanel = Child(Gui, "WatcherControls");
+            WatcherPanel.SetActive(false);
+            Watcher = WatcherPanel.AddComponent<WatcherGui>();
+            BuildWatcher(Watcher);
+            gui.watcherGUI = new[] { WatcherPanel };
+        }
 
         Main = Root("MAIN");
         Input = Main.AddComponent<RelayGUIInput>();
@@ -109,8 +138,39 @@ public sealed class RaceScene
         Wire(Session);
         Wire(time);
         Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
+        if (launch)   // the launch button is held: press sends LaunchPress to MAIN, release LaunchRelease
+            foreach (var (trigger, function) in new[] { (UIButtonMessage.Trigger.OnPress, "LaunchPress"), (UIButtonMessage.Trigger.OnRelease, "LaunchRelease") })
+            {
+                var m = Session.launchButton.gameObject.AddComponent<UIButtonMessage>();
+                m.target = Main; m.trigger = trigger; m.functionName = function;
+            }
         extra?.Invoke(Main);
         foreach (var g in roots) g.SetActive(true);
+    }
+
+    // The spectator panel: its buttons (NGUI button messages to the panel), target label, like
+    // button, effect buttons with their two icons, and the gesture tips.
+    static void BuildWatcher(WatcherGui w)
+    {
+        GameObject Child(GameObject parent, string name) { var g = new GameObject(name); g.transform.parent = parent.transform; return g; }
+        GameObject Icons(GameObject g) { Child(g, "icon"); Child(g, "icon_d"); return g; }
+        foreach (FieldInfo f in typeof(WatcherGui).GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (f.FieldType != typeof(GameObject) || f.Name == "Target" || f.Name.EndsWith("Tip")) continue;
+            var g = Child(w.gameObject, f.Name);
+            g.AddComponent<Collider>();
+            f.SetValue(w, g);
+        }
+        Icons(w.linkButton);
+        w.defaultEffects = new[] { Icons(Child(w.effectsPanel, "focus")), Icons(Child(w.effectsPanel, "blur")) };
+        foreach (var tip in new[] { "swipe", "rotate", "zoom" }) Child(w.mobileTips, tip);
+        w.TargetLabel = Child(w.gameObject, "TargetLabel").AddComponent<UILabel>();
+        w.toggleGestureIcon = Child(w.gameObject, "GestureIcon").AddComponent<UITextureDynamic>();
+        foreach (var (button, function) in new[] { (w.playpauseButton, "TogglePlayPause"), (w.LikeButton, "LikeClicked") })
+        {
+            var m = button.AddComponent<UIButtonMessage>();
+            m.target = w.gameObject; m.functionName = function;
+        }
     }
 
     // Sets each unset inspector reference (an object or a component) to a child object of that name.
@@ -431,5 +491,37 @@ static class GarageScene
         rotate.guiObject = Go("GarageGui");
         root.SetActive(true);
         return rotate;
+    }
+}
+
+// The multiplayer leaderboard as J64 (SocialTests) and J53 (NewsTests) open it: Alice, Me and Bob with
+// overall and daily scores on the server (with avatars: pictures for Alice and Bob, none for Me), the
+// chat as the test sets it up, then the board opened from its button.
+static class LeaderboardScene
+{
+    public static LeaderBoardView2 Open(GameServer.Server server, Action chat, bool avatars = false)
+    {
+        foreach (var (id, name, score, day) in new[] { ("f1", "Alice", 900, 50), ("me1", "Me", 600, 80), ("f2", "Bob", 300, 0) })
+        {
+            var p = server.GetPlayer(id);
+            p.Name = name;
+            p.Scores["score"] = score;
+            p.Scores["day_score"] = day;
+            if (avatars) p.Avatar = id == "me1" ? null : new byte[] { 1, 2, 3, (byte)id[1] };   // "Me" has no picture
+        }
+        chat();
+        LeaderBoardView2.Visible = false;
+        new GameObject("LeaderboardButton").AddComponent<MultiplayerLeaderboard2>().SendMessage("OnClick");
+        return UnityEngine.Object.FindObjectOfType<LeaderBoardView2>();
+    }
+}
+
+// The download queue RecordsTests and NewsTests load pictures through.
+static class DownloadSetup
+{
+    public static void EnsureDownloadManager()
+    {
+        if (DownloadManager.instance == null && UnityEngine.Object.FindObjectOfType<DownloadManager>() == null)
+            new GameObject("DownloadManager").AddComponent<DownloadManager>();   // kept across scenes in the game
     }
 }

@@ -326,17 +326,7 @@ public class SocialTests : GameTest
     [Fact]
     public void J64_Leaderboard_PollsScoresTabsAndEditions()
     {
-        foreach (var (id, name, score, day) in new[] { ("f1", "Alice", 900, 50), ("me1", "Me", 600, 80), ("f2", "Bob", 300, 0) })
-        {
-            var p = Server.GetPlayer(id);
-            p.Name = name;
-            p.Scores["score"] = score;
-            p.Scores["day_score"] = day;
-        }
-        Chat();
-        LeaderBoardView2.Visible = false;
-        new GameObject("LeaderboardButton").AddComponent<MultiplayerLeaderboard2>().SendMessage("OnClick");
-        var view = Object.FindObjectOfType<LeaderBoardView2>();
+        var view = LeaderboardScene.Open(Server, () => Chat());
         Assert.True(RunUntil(() => BoardRows(view, "Overall")[0].StartsWith("1 ")));
         Assert.Equal(new[] { "1 Alice 900", "2 Me 600", "3 Bob 300", "- - -" }, BoardRows(view, "Overall"));
         Assert.Equal(new[] { "1 Me 80", "2 Alice 50", "- - -", "- - -" }, BoardRows(view, "Daily"));

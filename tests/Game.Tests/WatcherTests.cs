@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
@@ -9,165 +8,16 @@ using Xunit;
 // Job J39 (cameras), the rest: the spectator's screen (WatcherGui) and the launch camera (LaunchCam).
 public class WatcherTests : GameTest
 {
-    // The online race scene as its scene file holds it (after CameraTests.RaceScene): MAIN with its
-    // Photon view and multiplayer mode, the GUI with the player's and the spectator's controls, and
-    // the camera rig with Edy's cameras, the interior switch and, between rig and main camera, the
-    // launch camera with its shake.
-    sealed class RaceScene
+    // The online race scene as its scene file holds it (RaceScene with cameras): MAIN with its Photon
+    // view and multiplayer mode, the GUI with the player's and the spectator's controls, and the camera
+    // rig with Edy's cameras, the interior switch and, between rig and main camera, the launch camera
+    // with its shake.
+    static RaceScene OnlineRace(string gameMode) => new RaceScene(gameMode, main =>
     {
-        public GameObject Main, Rig, Gui, Cam, CameraButton, PlayerControls, WatcherPanel;
-        public GameSession Session;
-        public CameraControl Control;
-        public CamSmoothFollow Follow;
-        public LaunchCam Launch;
-        public WatcherGui Watcher;
-
-        public RaceScene(string gameMode)
-        {
-            GameManager.gameType = "multi player";
-            GameManager.gameMode = gameMode;
-            GameManager.gameDifficulty = "Easy";
-            GameData.Enable = true;
-            ConfigFile.UserId = "watch" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-            var roots = new List<GameObject>();
-            GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-            GameObject Child(GameObject parent, string name) { var g = new GameObject(name); g.transform.parent = parent.transform; return g; }
-
-            Root("carSpawnPoint");
-            Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-
-            Rig = Root("CameraRig");
-            Control = Rig.AddComponent<CameraControl>();
-            Follow = Rig.AddComponent<CamSmoothFollow>();
-            var chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
-            var fixTo = Rig.AddComponent<CamFixTo>();
-            var street = Rig.AddComponent<CamSmoothLookAtFromPosOverride>();
-            Control.cameras = new Behaviour[] { Follow, chase, fixTo, street };
-            Rig.AddComponent<InteriorSwitch>();
-            var launch = Child(Rig, "LaunchCam");
-            Launch = launch.AddComponent<LaunchCam>();
-            Launch.driftCam = Follow;
-            Launch.anim = Child(launch, "Shake").AddComponent<Animator>();
-            Launch.anim.enabled = false;
-            Cam = Child(launch, "MainCamera");
-            Cam.AddComponent<Camera>();
-            var look = Cam.AddComponent<LookAtTheTarget>();
-            var boost = Cam.AddComponent<BoostCamera>();
-            fixTo.Pos = Cam.transform;
-
-            Gui = Root("GUI");
-            var gui = Gui.AddComponent<GUIManager>();
-            var spectate = Child(Gui, "ChangeTargetButton");
-            gui.ChangeTargetButton = spectate.AddComponent<ChangeTarget>();
-            gui.ChangeTargetButton.camLookAt = chase;
-            gui.ChangeTargetButton.targetName = Child(spectate, "TargetName").AddComponent<UILabel>();
-            var power = Child(Gui, "LaunchPower");
-            gui.acceleratePowerLabel = Child(power, "Label").AddComponent<UILabel>();
-            Wire(gui);
-            gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };
-            PlayerControls = Child(Gui, "PlayerControls");
-            gui.playerGUI = new[] { PlayerControls };
-            WatcherPanel = Child(Gui, "WatcherControls");
-            WatcherPanel.SetActive(false);
-            Watcher = WatcherPanel.AddComponent<WatcherGui>();
-            BuildWatcher(Watcher);
-            gui.watcherGUI = new[] { WatcherPanel };
-
-            Main = Root("MAIN");
-            var input = Main.AddComponent<RelayGUIInput>();
-            gui.ChangeTargetButton.rInput = input;
-            Main.AddComponent<CarMain>();
-            var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
-            var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-            Main.AddComponent<InstantiatePrefab>();
-            var proxy = Main.AddComponent<PlayMakerProxy>();
-            CameraButton = Child(Gui, "Camera Button");
-            var message = CameraButton.AddComponent<UIButtonMessage>();
-            message.target = Rig;
-            message.functionName = "Next";
-            proxy.CameraButton = CameraButton;
-            Session = Main.AddComponent<GameSession>();
-            Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
-            Session.cameraControl = Control;
-            Session.camLookAt = chase;
-            Session.smLookAt = look;
-            Session.mainCamera = Cam;
-            Session.boostCamera = boost;
-            Wire(input);
-            Wire(proxy);
-            Wire(Session);
-            Wire(time);
-            Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
-            // The launch button is held: press sends LaunchPress to MAIN, release LaunchRelease.
-            foreach (var (trigger, function) in new[] { (UIButtonMessage.Trigger.OnPress, "LaunchPress"), (UIButtonMessage.Trigger.OnRelease, "LaunchRelease") })
-            {
-                var m = Session.launchButton.gameObject.AddComponent<UIButtonMessage>();
-                m.target = Main; m.trigger = trigger; m.functionName = function;
-            }
-            Main.AddComponent<PhotonView>();
-            Main.AddComponent<InitializeMultiplayerTimeTrialMode>();
-            new GameObject("NetworkLobby").AddComponent<NetworkLobby>();   // kept from the lobby scene
-            foreach (var g in roots) g.SetActive(true);
-        }
-
-        // The spectator panel: its buttons (NGUI button messages to the panel), target label, like
-        // button, effect buttons with their two icons, and the gesture tips.
-        static void BuildWatcher(WatcherGui w)
-        {
-            GameObject Child(GameObject parent, string name) { var g = new GameObject(name); g.transform.parent = parent.transform; return g; }
-            GameObject Icons(GameObject g) { Child(g, "icon"); Child(g, "icon_d"); return g; }
-            foreach (FieldInfo f in typeof(WatcherGui).GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.FieldType != typeof(GameObject) || f.Name == "Target" || f.Name.EndsWith("Tip")) continue;
-                var g = Child(w.gameObject, f.Name);
-                g.AddComponent<Collider>();
-                f.SetValue(w, g);
-            }
-            Icons(w.linkButton);
-            w.defaultEffects = new[] { Icons(Child(w.effectsPanel, "focus")), Icons(Child(w.effectsPanel, "blur")) };
-            foreach (var tip in new[] { "swipe", "rotate", "zoom" }) Child(w.mobileTips, tip);
-            w.TargetLabel = Child(w.gameObject, "TargetLabel").AddComponent<UILabel>();
-            w.toggleGestureIcon = Child(w.gameObject, "GestureIcon").AddComponent<UITextureDynamic>();
-            foreach (var (button, function) in new[] { (w.playpauseButton, "TogglePlayPause"), (w.LikeButton, "LikeClicked") })
-            {
-                var m = button.AddComponent<UIButtonMessage>();
-                m.target = w.gameObject; m.functionName = function;
-            }
-        }
-
-        // Sets each unset inspector reference (an object or a component) to a child object of that name.
-        public static void Wire(MonoBehaviour owner)
-        {
-            foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.GetValue(owner) as UnityEngine.Object != null) continue;
-                if (f.Name == "tutorialObject" || f.Name == "AnimationObject") continue;
-                var child = new GameObject(f.Name);
-                child.transform.parent = owner.transform;
-                if (f.FieldType == typeof(GameObject)) { child.AddComponent<Collider>(); f.SetValue(owner, child); }
-                else if (f.FieldType == typeof(Transform)) f.SetValue(owner, child.transform);
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                {
-                    if (f.FieldType == typeof(TimedObject) || f.FieldType == typeof(ProgressButton))
-                        Style(child);
-                    var c = (Component)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
-                    f.SetValue(owner, c);
-                    if (c is ProgressButton pb) { child.AddComponent<Collider>(); Wire(pb); }
-                }
-                else UnityEngine.Object.Destroy(child);
-            }
-        }
-
-        // A style banner: sound, animation, label and picture.
-        static void Style(GameObject g)
-        {
-            g.AddComponent<AudioSource>();
-            g.AddComponent<Animation>();
-            var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-            var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
-        }
-    }
+        main.AddComponent<PhotonView>();
+        main.AddComponent<InitializeMultiplayerTimeTrialMode>();
+        new GameObject("NetworkLobby").AddComponent<NetworkLobby>();   // kept from the lobby scene
+    }, "watch", cameras: true, gameType: "multi player", launch: true, watcher: true);
 
     readonly List<string> log = new List<string>();
 
@@ -205,7 +55,7 @@ public class WatcherTests : GameTest
         PlayerPrefsWrapper.SetInt("watcher_PinchTip", 0);
         PlayerPrefsWrapper.SetInt("watcher_PanTip", 0);
 
-        var scene = new RaceScene("Drift Race");
+        var scene = OnlineRace("Drift Race");
         GameSession s = scene.Session;
         PhotonView main = scene.Main.GetComponent<PhotonView>();
         // the master's cone, sent when the watcher joined, arrives as the race scene is loaded
@@ -293,7 +143,7 @@ public class WatcherTests : GameTest
         Connect();
         PhotonNetwork.CreateRoom("room1", true, true, 4, new Hashtable { ["RoomType"] = "Free" }, new string[0]);   // a hangout
         Assert.True(RunUntil(() => PhotonNetwork.inRoom));
-        var scene = new RaceScene("Free Mode");
+        var scene = OnlineRace("Free Mode");
         GameSession s = scene.Session;
         Assert.True(RunUntil(() => s.gameStarted && s.PlayerCar != null && scene.Control.Target == s.PlayerCar.transform, 30), Errors);
         var car = s.PlayerCar.GetComponent<CarControl>();
