@@ -152,9 +152,10 @@ public class InitializeMultiplayerTimeTrialMode : Photon.MonoBehaviour
 		s.SetTime(s.gameTime);
 		if (FootballGameController.Instance != null)
 		{
-			s.updateTeamRank();
+			s.updateTeamRank();   // football shows the team boards, not the player ranking
+			return;
 		}
-		else if (PhotonNetwork.isMasterClient && !s.isFreeMode)
+		if (PhotonNetwork.isMasterClient && !s.isFreeMode)
 		{
 			SpawnNextCone();
 		}
