@@ -27,12 +27,18 @@ public class FriendsPage : MonoBehaviour
 		Refresh();
 	}
 
+	/// <summary>Which friends this tab lists.</summary>
+	protected virtual bool Shows(IMResponeFriend friend)
+	{
+		return friend.isRequest;
+	}
+
 	public void Refresh()
 	{
 		if (InboxManager.instance == null)
 			return;
 		InboxManager inbox = InboxManager.instance;
-		shown = inbox.friends.Where(f => f.isRequest).OrderBy(f => f.name).ToList();
+		shown = inbox.friends.Where(Shows).OrderBy(f => f.name).ToList();
 		list.DoFilling(shown.Count);
 	}
 
