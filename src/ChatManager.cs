@@ -49,7 +49,7 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 	string privateFriendId;
 	string privateChannelName;
 
-	/// <summary>Chat user id: the account id, with the bundle suffix on Drift Wars as the views expect.</summary>
+	/// <summary>Chat user id: the account id, with the bundle suffix on the other edition as the views expect.</summary>
 	public static string MyChatId
 	{
 		get

@@ -130,7 +130,7 @@ public class ConfigFile
 
 	public static string AppName
 	{
-		get { return "Dubai Drift"; }
+		get { return "Drift"; }
 	}
 
 	/// <summary>Country code of the flag shown when a player's country is unknown.</summary>
@@ -146,7 +146,7 @@ public class ConfigFile
 
 	public static string FBUrl
 	{
-		get { return "https://www.facebook.com/DubaiDriftGame/"; }
+		get { return "https://www.facebook.com/"; }
 	}
 
 	public static string TwitterUrl

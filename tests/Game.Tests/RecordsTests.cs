@@ -170,7 +170,7 @@ public class RecordsTests : GameTest
         var manager = new GameObject("Manager").AddComponent<Manager>();
         var util = new AppEngineUtility();
         manager.StartCoroutine(util.UploadStats(new System.Collections.Generic.Dictionary<string, string> { ["cars"] = "3" }));
-        manager.StartCoroutine(util.UploadMultiplayerStats("Dubai", "4", "120", "tilt", "en"));
+        manager.StartCoroutine(util.UploadMultiplayerStats("track1", "4", "120", "tilt", "en"));
         manager.StartCoroutine(util.UploadPackageInfo("p1", "vip", "car", "5000"));
         Assert.True(RunUntil(() => Server.RequestsTo("gamestats").Count + Server.RequestsTo("multistats").Count + Server.RequestsTo("packagestats").Count == 3));
         Assert.Equal("3", Server.RequestsTo("gamestats").Single().Field("cars"));
