@@ -12,6 +12,7 @@ public class StoreTests : GameTest
 
     GameObject grid, lockSign, unlockedSign, cruiserGo, nissanGo;
     ToggleUnlockButton unlock;
+    BuyNos nosButton;
     CarInformationSetter info;
 
     public StoreTests()
@@ -20,6 +21,7 @@ public class StoreTests : GameTest
         InAppRecieptManager.IsInAppVerificationEnabled = true;
         DriftClubManager.boughtClub = false;
         PlayerPrefsWrapper.SetString("car_body_model", "");
+        GuiManager.gui_stack.Clear();
     }
 
     static GameObject Go(string name, Transform parent = null, bool active = true)
@@ -56,6 +58,7 @@ public class StoreTests : GameTest
         GameObject holder = Go("CameraHolder", rig.transform);
         holder.AddComponent<Animation>();
         holder.AddComponent<Camera>();
+        holder.AddComponent<DrawFocuseArea>();
         CameraRotate rotate = rig.AddComponent<CameraRotate>();
         rotate.guiObject = Go("GarageGUI");
 
@@ -73,6 +76,8 @@ public class StoreTests : GameTest
         unlock.showIfLocked = new[] { lockSign };
         unlock.showIfUnlocked = new[] { unlockedSign };
         rotate.UnlockButton = unlock;
+        nosButton = Go("NosButton").AddComponent<BuyNos>();
+        nosButton.cameraObj = rig;
 
         GameObject cars = Go("cars");
         cruiserGo = Car(cars.transform, "landcruiser", "LandCruiser", 0, 40).gameObject;
@@ -89,6 +94,26 @@ public class StoreTests : GameTest
         rig.SetActive(true);
         grid.SetActive(true);
         PlayerLoop.Frame();
+    }
+
+    // The NOS shop the garage's NOS button opens, and its buy button pressed.
+    UILabel BuyNos()
+    {
+        nosButton.SendMessage("OnClick");
+        GameObject view = GameObject.Find("BuyNos");
+        view.transform.Find("BuyButton").SendMessage("OnClick");
+        return view.transform.Find("NosCount").GetComponent<UILabel>();
+    }
+
+    // The buy button the garage holds for a car, answering once the rewards' cars grid is there.
+    BuyCarButton BuyCar(string carId)
+    {
+        GameObject rewards = Go("Rewards", null, false);
+        rewards.AddComponent<RewardsChecker>().carsGrid = grid.GetComponent<UIGridSelected>();
+        rewards.SetActive(true);
+        BuyCarButton buyCar = Go("BuyCar").AddComponent<BuyCarButton>();
+        buyCar.Car = carId;
+        return buyCar;
     }
 
     CarButton Button(string carId)
@@ -183,12 +208,10 @@ public class StoreTests : GameTest
     public void J07_BuyCarArenaNos_StayLockedWhenStoreAnswersUnpaid()
     {
         ToggleUnlockButton.SoccerArena = false;
+        PlayerPrefsWrapper.SetInt("NOS", 3);
+        PlayerPrefsWrapper.SetInt("ConsumedNos", 1);
         BuildGarage();
-        GameObject rewards = Go("Rewards", null, false);
-        rewards.AddComponent<RewardsChecker>().carsGrid = grid.GetComponent<UIGridSelected>();
-        rewards.SetActive(true);
-        BuyCarButton buyCar = Go("BuyCar").AddComponent<BuyCarButton>();
-        buyCar.Car = "patrol";
+        BuyCarButton buyCar = BuyCar("patrol");
         BuyArena arena = ArenaTile(out GameObject arenaLocked, out GameObject arenaOwned);
         int arenaCallbacks = 0;
         BuyArena.OnBuyArenaCallback = () => arenaCallbacks++;
@@ -196,7 +219,7 @@ public class StoreTests : GameTest
 
         buyCar.SendMessage("OnClick");
         arena.SendMessage("OnBuy");
-        GameObject.Find("CameraRig").SendMessage("OnNosBuy");
+        UILabel nosCount = BuyNos();
         PlayerLoop.Run(2);
 
         Assert.Same(nissanGo, grid.GetComponent<UIGridSelected>().Selected);
@@ -207,7 +230,8 @@ public class StoreTests : GameTest
         Assert.True(arenaLocked.activeSelf);
         Assert.False(arenaOwned.activeSelf);
         Assert.Equal(0, arenaCallbacks);
-        Assert.Equal(0, PlayerPrefsWrapper.GetInt("NOS"));
+        Assert.Equal("2", nosCount.text);
+        Assert.Equal(3, PlayerPrefsWrapper.GetInt("NOS"));
         Assert.Empty(Server.RequestsTo("VerifyReceipts"));
         Assert.Empty(Server.RequestsTo("get_consumable.jsp"));
         Assert.Null(Stored("patrol"));
@@ -218,7 +242,7 @@ public class StoreTests : GameTest
     {
         ToggleUnlockButton.SoccerArena = false;
         BuildGarage();
-        Button("patrol").SendMessage("OnClick");
+        BuyCarButton buyCar = BuyCar("patrol");
         BuyArena arena = ArenaTile(out GameObject arenaLocked, out GameObject arenaOwned);
         int arenaCallbacks = 0;
         BuyArena.OnBuyArenaCallback = () => arenaCallbacks++;
@@ -227,7 +251,7 @@ public class StoreTests : GameTest
         PlayerLoop.Frame();
 
         // Paid in the store, but the server does not know the receipt: invalid, nothing unlocks.
-        unlock.OnBuy();
+        buyCar.SendMessage("OnClick");
         Assert.True(RunUntil(() => Stored("patrol")?.Status == (int)VerificationStatus.Invalid));
         PlayerLoop.Run(1);
         Assert.True(Locked("Patrol"));
@@ -238,7 +262,7 @@ public class StoreTests : GameTest
         ServerKnows("patrol", (int)VerificationStatus.Verified, "Verified");
         ServerKnows(InAppProducts.SoccerArenaInApp, (int)VerificationStatus.Verified, "Verified");
         Prime31.GoogleIAB.TestMarkPaid("patrol");
-        unlock.OnBuy();
+        buyCar.SendMessage("OnClick");
         Assert.True(RunUntil(() => !Locked("Patrol")));
         PlayerLoop.Frame();
         Assert.False(lockSign.activeSelf);
@@ -309,7 +333,7 @@ public class StoreTests : GameTest
         Prime31.GoogleIAB.TestMarkPaid(InAppProducts.NosInApp);
         BuildGarage();
 
-        GameObject.Find("CameraRig").SendMessage("OnNosBuy");
+        BuyNos();
         Assert.True(RunUntil(() => Server.RequestsTo("get_consumable.jsp").Count == 1 && PlayerPrefsWrapper.GetInt("NOS") == 3));
 
         Assert.Equal("2", Server.RequestsTo("get_consumable.jsp").Single().Field("consumedNos"));
