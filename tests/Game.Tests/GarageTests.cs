@@ -341,8 +341,8 @@ public class GarageTests : GameTest
     {
         var carsGrid = Grid("CarsGrid");
         carsGrid.nodesParent = carsGrid.gameObject;
-        var a = Car("car_a", "CarA");
-        var b = Car("car_b", "CarB");
+        var a = Car("landcruiser", "LandCruiser");
+        var b = Car("patrol", "Patrol");
         a.transform.parent = carsGrid.transform;
         b.transform.parent = carsGrid.transform;
         var checkerGo = Go("RewardsChecker", null, false);
@@ -350,37 +350,24 @@ public class GarageTests : GameTest
         checker.carsGrid = carsGrid;
         checker.checkRewardsButton = Go("CheckRewards");
         checkerGo.SetActive(true);
-
-        GarageCarIcon Icon(string level, string prefs, bool free, out GameObject buy)
-        {
-            var go = Go(level + "Icon", null, false);
-            var icon = go.AddComponent<GarageCarIcon>();
-            icon.icon = Add<UITextureDynamic>("icon", go);
-            icon.level = level;
-            icon.prefs = prefs;
-            icon.isFree = free;
-            icon.cars = new[] { "car_a", "car_b" };
-            icon.buyButton = buy = Go("Buy", go);
-            go.SetActive(true);
-            return icon;
-        }
-        var burj = Icon("MainMenuBurjAlArab", "BurjAlArab_Garage_Unlocked", false, out GameObject burjBuy);
-        var airplane = Icon("MainmenuAirplane", "MainmenuAirplane_Unlocked", true, out GameObject airplaneBuy);
+        Add<GarageIcon>("GarageIcon").SendMessage("OnClick");
         PlayerLoop.Frame();
-        Assert.True(burjBuy.activeSelf);
-        Assert.False(airplaneBuy.activeSelf);
+        Transform garages = GameObject.Find("Garages").transform;
+        GameObject burj = garages.Find("BurjAlArab").gameObject, airplane = garages.Find("Airplane").gameObject;
+        Assert.True(burj.transform.Find("Buy").gameObject.activeSelf);
+        Assert.False(airplane.transform.Find("Buy").gameObject.activeSelf);
 
         // Locked garage: each click shows the next of its cars.
-        burj.gameObject.SendMessage("OnClick");
+        burj.SendMessage("OnClick");
         Assert.Same(a.gameObject, carsGrid.Selected);
-        burj.gameObject.SendMessage("OnClick");
+        burj.SendMessage("OnClick");
         Assert.Same(b.gameObject, carsGrid.Selected);
-        burj.gameObject.SendMessage("OnClick");
+        burj.SendMessage("OnClick");
         Assert.Same(a.gameObject, carsGrid.Selected);
         Assert.Empty(Application.loadedLevels);
 
         // Unlocked garage: the click makes it the garage to start in and loads it.
-        airplane.gameObject.SendMessage("OnClick");
+        airplane.SendMessage("OnClick");
         Assert.Equal("MainmenuAirplane", NetworkChecker.sceneToLoad);
         Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuAirplane"));
     }
