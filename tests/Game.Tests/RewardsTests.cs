@@ -176,18 +176,14 @@ public class RewardsTests : GameTest
         popupGo.SendMessage("Close");
         Assert.False(camera.activeSelf);
 
-        // The returning-player popup: its car slots show the server's reward cars, the rest hidden.
-        var monthlyGo = Go("MonthlyReturnCars", null, false);
-        var monthly = monthlyGo.AddComponent<GetMonthlyReturnCars>();
-        for (int i = 0; i < 3; i++)
-        {
-            var slot = Go("Slot" + i, monthlyGo);
-            slot.transform.localPosition = new Vector3(i * 200, 0, 0);
-            var b = slot.AddComponent<CarButton1>();
-            b.icon = Add<UITextureDynamic>("icon", slot);
-            monthly.cars.Add(b);
-        }
-        monthlyGo.SetActive(true);
+        // The returning-player cars the garage's reward meter opens: its car slots show the server's reward cars, the rest hidden.
+        var meterGo = Go("RewardMeter", null, false);
+        var meter = meterGo.AddComponent<RewardMeter>();
+        meter.pbLabel_MonthlyReturn = Add<UILabelDynamic>("Days", meterGo);
+        meter.pbGui_MonthlyReturn = Add<progressBarGUI>("Bar", meterGo);
+        meterGo.SetActive(true);
+        meterGo.SendMessage("OnClick");
+        var monthly = UnityEngine.Object.FindObjectOfType<GetMonthlyReturnCars>();
         Assert.All(monthly.cars, c => Assert.False(c.gameObject.activeSelf));
         Assert.True(RunUntil(() => monthly.cars[0].gameObject.activeSelf));
         Assert.Equal("car_m3", monthly.cars[0].CarId);
