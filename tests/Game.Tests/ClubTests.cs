@@ -73,8 +73,13 @@ public class ClubTests : GameTest
         Assert.True(RunUntil(() => Rows(page).SequenceEqual(new[] { "Bob", "Me" }) && !clubs.isCooking()));
 
         // The name is changed on the profile page; the club page's poll brings it back.
-        var profile = Open<UserInfo>("FriendsProfile");
-        profile.SendMessage("EditPlayerName");
+        GooglePlayGames.PlayGamesPlatform.LocalPlayerId = "me1";
+        GooglePlayGames.PlayGamesPlatform.Activate();
+        Social.localUser.Authenticate(ok => { });
+        var profileButton = new GameObject("ProfileButton").AddComponent<LoadPrefab>();
+        profileButton.name = "ProfilePage";
+        profileButton.SendMessage("OnClick");
+        GameObject.Find("ProfilePage").transform.Find("EditName").SendMessage("OnClick");
         var edit = Dialog("Messages/EditPlayerName");
         edit.Inputs[0].Text = "Drifter";
         edit.Buttons[0].SendMessage("OnPress", true);

@@ -299,6 +299,7 @@ public class SocialTests : GameTest
             p.Name = name;
             p.Scores["competition_score"] = score;
         }
+        Server.Settings["Competitions"][0]["Rewards"] = new System.Text.Json.Nodes.JsonArray("nos_5", "smoke_5");
         var button = new GameObject("CompetitionButton");
         button.SetActive(false);
         var competition = button.AddComponent<CompetitionManager>();
@@ -318,6 +319,11 @@ public class SocialTests : GameTest
         Assert.Equal(new[] { "1 Alice", "2 Me", "3 Bob" }, rows);
         Assert.Equal("2", board.rankLabel.TextKey);
         Assert.True(board.prizeButton.activeSelf);
+
+        board.prizeButton.SendMessage("OnClick");
+        var prizes = Object.FindObjectOfType<PrizeRulesCompetition>();
+        PlayerLoop.Frame();
+        Assert.Equal(new[] { "NOS_Win", "Wheel_Win" }, prizes.cars.Where(c => c.gameObject.activeSelf).Select(c => c.icon.File));
     }
 
     static string[] BoardRows(Component view, string page) => view.transform.Find("Pages/" + page).GetComponentsInChildren<LeaderBoardItemIcon>()
