@@ -571,6 +571,7 @@ public class AdManager : MonoBehaviour
     {
         if (isUnityAdsAvailable())
         {
+            Instance.Reset();
             Instance.nosReward = true;
             ShowOptions options = new ShowOptions();
             // Colons in the user id are replaced with underscores before it is used as the gamer

@@ -63,9 +63,15 @@ public class EveryplayManager : MonoBehaviour
 		Everyplay.StartRecording();
 	}
 
+	/// <summary>
+	/// A finished recording counts towards the record-video achievement.
+	/// </summary>
 	public static void StopRecord()
 	{
 		if (Everyplay.IsRecording())
+		{
 			Everyplay.StopRecording();
+			GameData.VideoRecorded();
+		}
 	}
 }

@@ -3015,10 +3015,8 @@ public class GameSession : Photon.MonoBehaviour
 		bool ready = false;
 		while (true)
 		{
-			// supplyRefillProgress is compared with 0, not 100, so any non-negative elapsed time
-			// shows the button as ready.
 			float supplyRefillProgress = (float)(NetworkLobby.ServerTime - lastSupplyUseTime) / 1000f / (float)staytime * 100f;
-			if (supplyRefillProgress >= 0f)
+			if (supplyRefillProgress >= 100f)
 			{
 				supplyRefillProgress = 100f;
 				utiles.enableChildrenByName(supplyButton.transform, true, "icon");

@@ -110,20 +110,7 @@ public class GarageTests : GameTest
         var g = BuildAdGarage("car_gtr", "GTR");
         CameraRig();
         Assert.Equal(10f, AdManager.MinAdDuration);
-
-        // "Watch a video, get a NOS" (Unity Ads, played to the end).
-        var nosGo = Go("FreeNos", null, false);
-        var content = Go("Content", nosGo);
-        nosGo.AddComponent<SphereCollider>();
-        nosGo.AddComponent<LoadAd>().content = content;
-        nosGo.SetActive(true);
-        Assert.True(content.activeSelf);
         int nos = PlayerPrefsWrapper.GetInt("NOS");
-        nosGo.SendMessage("OnClick");
-        Assert.True(RunUntil(() => PlayerPrefsWrapper.GetInt("NOS") == nos + 1));
-        Assert.True(MessageShown("Messages/YouGotNosFromVideoAd"));
-        PlayerLoop.Run(1);
-        Assert.Equal(nos + 1, PlayerPrefsWrapper.GetInt("NOS"));
 
         // The car's ad comes from AdMob, whose interstitial is closed at once: a skip, not a view.
         Assert.True(g.watchButton.activeSelf);
@@ -134,7 +121,19 @@ public class GarageTests : GameTest
         PlayerLoop.Run(1);
         Assert.Equal(0, Watched("car_gtr"));
         Assert.Equal("true", Locked("GTR"));
+
+        // "Watch a video, get a NOS" (Unity Ads, played to the end) then gives a NOS, not the car's view.
+        var nosGo = Go("FreeNos", null, false);
+        var content = Go("Content", nosGo);
+        nosGo.AddComponent<SphereCollider>();
+        nosGo.AddComponent<LoadAd>().content = content;
+        nosGo.SetActive(true);
+        Assert.True(content.activeSelf);
+        nosGo.SendMessage("OnClick");
+        Assert.True(RunUntil(() => MessageShown("Messages/YouGotNosFromVideoAd")));
+        PlayerLoop.Run(1);
         Assert.Equal(nos + 1, PlayerPrefsWrapper.GetInt("NOS"));
+        Assert.Equal(0, Watched("car_gtr"));
     }
 
     // A social-reward button as the garage's achievements panel holds it.
@@ -188,9 +187,13 @@ public class GarageTests : GameTest
         Assert.Equal(500, PlayerPrefsWrapper.GetInt("TotalXP"));
         Assert.Equal(1, PlayerPrefsWrapper.GetInt("facebook_like"));
 
-        // A game achievement (a recorded video) reaches the signed-in player's Play Games achievements.
+        // A game achievement (a video recorded with the record button) reaches the signed-in player's Play Games achievements.
         BootToGarage();
-        GameData.VideoRecorded();
+        var record = Go("RecordButton");
+        record.AddComponent<SphereCollider>();
+        record.AddComponent<EveryplayManager>();
+        record.SendMessage("OnClick");
+        record.SendMessage("OnClick");
         Assert.Equal(100.0, GooglePlayGames.PlayGamesPlatform.Instance.achievements["YOUR_ACHIEVEMENT_ID_RECORD_VIDEO"]);
     }
 

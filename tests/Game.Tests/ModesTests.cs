@@ -211,11 +211,16 @@ public class ModesTests : RaceTest
         Assert.StartsWith("8:59:", s.supplyLabel.text);
         Assert.False(s.supplyButton.collider.enabled);
 
-        // once the server's clock passes the last use the supply is ready (its check compares the
-        // progress with zero, not with a full refill)
-        Server.Settings["ClockOffsetMs"] = 0L;
+        // the supply is ready only once a full refill has passed on the server's clock
+        Server.Settings["ClockOffsetMs"] = GameSession.supplyRefillTime * 1000L - 60000L;
         s.StartCoroutine(NetworkLobby.getServerTime());
-        Assert.True(RunUntil(() => Math.Abs(NetworkLobby.ServerTime - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())< 60000));
+        Assert.True(RunUntil(() => NetworkLobby.ServerTime - now > 3600000L));
+        PlayerLoop.Run(1.1f);
+        Assert.StartsWith("0:", s.supplyLabel.text);
+        Assert.False(s.supplyButton.collider.enabled);
+        Server.Settings["ClockOffsetMs"] = GameSession.supplyRefillTime * 1000L;
+        s.StartCoroutine(NetworkLobby.getServerTime());
+        Assert.True(RunUntil(() => NetworkLobby.ServerTime - now >= GameSession.supplyRefillTime * 1000L));
         PlayerLoop.Run(1.1f);
         Assert.Equal("Ready", s.supplyLabel.text);
         Assert.True(s.supplyButton.collider.enabled);
