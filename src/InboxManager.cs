@@ -273,7 +273,7 @@ public class InboxManager : MonoBehaviour
 	{
 		SetServerTime(serverTime);
 		if (speedHacker)
-			SpeedHackChecker.speedHackDetected = true;
+			GuiManager.ShowSpeedHackDetected();
 		if (second)
 			SpeedHackChecker.lastPostedMesg2Time = Time.realtimeSinceStartup;
 		else

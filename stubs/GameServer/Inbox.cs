@@ -1,5 +1,6 @@
 // Stand-in for the game's inbox service: a websocket at /inbox carrying "Type:json" lines (the protocol of src/InboxManager.cs).
-// It keeps friendships, private messages, news reads and car gifts, and pushes what changed to the players connected.
+// It keeps friendships, private messages, news reads and car gifts, pushes what changed to the players connected, and answers
+// server-time requests, flagging a client whose clocks run ahead of the server's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,6 +60,8 @@ namespace GameServer
             public WebSocket Socket;
             public string UserId;
             public readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
+            /// <summary>Per server-time request kind: the server's clock and the client's clocks at its last request.</summary>
+            public readonly Dictionary<string, (long server, long tick, double time)> Clocks = new Dictionary<string, (long, long, double)>();
         }
 
         private readonly List<InboxClient> inboxClients = new List<InboxClient>();
@@ -205,6 +208,10 @@ namespace GameServer
                         outgoing.AddRange(FriendsLines(me));
                         break;
                     }
+                case "IMGetServerTime":
+                case "IMGetServerTime2":
+                    outgoing.Add((client, Line(type + "Reply", new { serverTime = NowMs().ToString(), speedHacker = SpeedHacker(client, type, data), message = "" })));
+                    break;
                 case "IMRequestGifts": outgoing.Add((client, GiftsLine(me))); break;
                 case "IMSendGift":
                     {
@@ -228,6 +235,25 @@ namespace GameServer
                     }
             }
             return outgoing;
+        }
+
+        /// <summary>
+        /// How far the client's clocks moved since its last request of this kind, against the server's own clock: its tick
+        /// count, its local time, and its frame clock, which waits 30 s (60 s for the second kind) after a reply before asking
+        /// again. Clocks that ran more than a quarter ahead (past 2 s of network slack) mark a speed hacker.
+        /// </summary>
+        private static bool SpeedHacker(InboxClient client, string type, JsonObject data)
+        {
+            long now = Environment.TickCount64, tick = data["clientTick"]?.GetValue<long>() ?? 0;
+            double time = data["clientTime"]?.GetValue<double>() ?? 0;
+            bool hacker = false;
+            if (client.Clocks.TryGetValue(type, out var last))
+            {
+                double moved = Math.Max(Math.Max(unchecked((int)tick - (int)last.tick), (time - last.time) * 86400000.0), type == "IMGetServerTime2" ? 60000 : 30000);
+                hacker = moved > (now - last.server) * 1.25 + 2000;
+            }
+            client.Clocks[type] = (now, tick, time);
+            return hacker;
         }
 
         private object MessageJson(InboxMessage m) { return new { m.userID, m.name, m.to, m.message, m.time, m.type }; }

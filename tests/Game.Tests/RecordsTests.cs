@@ -195,27 +195,50 @@ public class RecordsTests : GameTest
         Assert.Equal("shop", PlayerPrefsWrapper.GetString("AppEngineLogs"));
     }
 
+    // Frames paced to the real clock, as an honest device runs them.
+    static bool RunRealTime(Func<bool> done, double maxSeconds)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        double last = 0;
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > maxSeconds) return false;
+            System.Threading.Thread.Sleep(30);
+            double now = clock.Elapsed.TotalSeconds;
+            PlayerLoop.Frame((float)(now - last));
+            last = now;
+        }
+        return true;
+    }
+
+    int ServerTimeRequests() => Server.WithState(s => Server.Inbox.Received.Count(l => l.Value.StartsWith("IMGetServerTime:")));
+
     [Fact]
-    public void J46_SpeedHack_OnceDetectedGameStaysFrozenAndPhotonDropped()
+    public void J46_SpeedHack_FastClockDetectedByTheServerFreezesTheGameAndDropsPhoton()
     {
         try
         {
+            NewUser("j46");
             var go = new GameObject("Manager");
             go.AddComponent<Manager>();
             var gui = go.AddComponent<GuiManager>();
             var message = new GameObject("Message");
             message.transform.parent = go.transform;
             gui.message = message.AddComponent<UILabelDynamic>();
-            new GameObject("SpeedHackChecker").AddComponent<SpeedHackChecker>();
+            new GameObject("InboxManager").AddComponent<InboxManager>();
+            var checker = new GameObject("SpeedHackChecker").AddComponent<SpeedHackChecker>();
             PhotonNetwork.ConnectUsingSettings("1");
-            Assert.True(RunUntil(() => PhotonNetwork.connected));
 
-            GuiManager.ShowSpeedHackDetected();
-            PlayerLoop.Frame();
-            Assert.NotNull(GameObject.Find("SpeedHackDetected"));
+            // An honest clock: the server answers each request, and the one 30 s later is not flagged.
+            Assert.True(RunRealTime(() => ServerTimeRequests() == 2 && !checker.waitServerReply, 45));
+            Assert.True(PhotonNetwork.connected);
+            Assert.Null(GameObject.Find("SpeedHackDetected"));
+
+            // The device's clock now runs fast (frames come quicker than real time): the next answer flags it.
+            Assert.True(RunUntil(() => GameObject.Find("SpeedHackDetected") != null));
             Assert.False(gui.enabled);
-            Assert.Equal(0f, Time.timeScale);
             Assert.True(RunUntil(() => !PhotonNetwork.connected));
+            Assert.Equal(0f, Time.timeScale);
 
             // A new scene, a time setting and a new connection do not lift it.
             Application.LoadLevel("MainmenuGarage");
