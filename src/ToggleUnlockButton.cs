@@ -172,9 +172,9 @@ public class ToggleUnlockButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Buys the selected car.
+	/// Buys the selected car; onSuccess runs once the server has verified the purchase.
 	/// </summary>
-	public void OnBuy()
+	public void OnBuy(PurchaseCallback onSuccess = null)
 	{
 		if (_currentCar == null)
 		{
@@ -183,7 +183,7 @@ public class ToggleUnlockButton : MonoBehaviour
 		}
 		if (!IsLocked(_currentCar))
 			return;
-		Purchase(PurchaseKind.Car, CarProductId(_currentCar.carID), null);
+		Purchase(PurchaseKind.Car, CarProductId(_currentCar.carID), onSuccess);
 	}
 
 	public void OnBundleBuy(string bundleId, PurchaseCallback onSuccess)

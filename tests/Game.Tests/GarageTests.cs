@@ -340,52 +340,46 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void J17_GarageCarIcon_LockedCyclesPreviewCarsUnlockedLoadsGarage()
+    public void J17_Garages_LockedGarageCyclesItsCarsBoughtGarageLoads()
     {
-        var carsGrid = Grid("CarsGrid");
+        ConfigFile.UserId = User;
+        Go("InAppRecieptManager").AddComponent<InAppRecieptManager>();
+        var toggle = Add<ToggleUnlockButton>("BuyCar");
+        var carsGrid = Grid("CarsGrid", toggle.gameObject);
         carsGrid.nodesParent = carsGrid.gameObject;
-        var a = Car("car_a", "CarA");
-        var b = Car("car_b", "CarB");
-        a.transform.parent = carsGrid.transform;
-        b.transform.parent = carsGrid.transform;
+        var patrol = Car("patrol", "Patrol", carsGrid.gameObject);
+        var cruiser = Car("landcruiser", "LandCruiser", carsGrid.gameObject);
         var checkerGo = Go("RewardsChecker", null, false);
         var checker = checkerGo.AddComponent<RewardsChecker>();
         checker.carsGrid = carsGrid;
         checker.checkRewardsButton = Go("CheckRewards");
         checkerGo.SetActive(true);
-
-        GarageCarIcon Icon(string level, string prefs, bool free, out GameObject buy)
-        {
-            var go = Go(level + "Icon", null, false);
-            var icon = go.AddComponent<GarageCarIcon>();
-            icon.icon = Add<UITextureDynamic>("icon", go);
-            icon.level = level;
-            icon.prefs = prefs;
-            icon.isFree = free;
-            icon.cars = new[] { "car_a", "car_b" };
-            icon.buyButton = buy = Go("Buy", go);
-            go.SetActive(true);
-            return icon;
-        }
-        var burj = Icon("MainMenuBurjAlArab", "BurjAlArab_Garage_Unlocked", false, out GameObject burjBuy);
-        var airplane = Icon("MainmenuAirplane", "MainmenuAirplane_Unlocked", true, out GameObject airplaneBuy);
+        Add<GarageIcon>("GarageIcon").SendMessage("OnClick");
         PlayerLoop.Frame();
-        Assert.True(burjBuy.activeSelf);
-        Assert.False(airplaneBuy.activeSelf);
+        var burj = GameObject.Find("Garages").transform.Find("MainMenuBurjAlArab").gameObject;
+        var buy = burj.transform.Find("Buy").gameObject;
+        Assert.True(buy.activeSelf);
 
         // Locked garage: each click shows the next of its cars.
-        burj.gameObject.SendMessage("OnClick");
-        Assert.Same(a.gameObject, carsGrid.Selected);
-        burj.gameObject.SendMessage("OnClick");
-        Assert.Same(b.gameObject, carsGrid.Selected);
-        burj.gameObject.SendMessage("OnClick");
-        Assert.Same(a.gameObject, carsGrid.Selected);
+        burj.SendMessage("OnClick");
+        Assert.Same(patrol.gameObject, carsGrid.Selected);
+        burj.SendMessage("OnClick");
+        Assert.Same(cruiser.gameObject, carsGrid.Selected);
+        burj.SendMessage("OnClick");
+        Assert.Same(patrol.gameObject, carsGrid.Selected);
         Assert.Empty(Application.loadedLevels);
 
+        // Buying it buys its next car; once the server verifies the purchase the garage is unlocked.
+        Server.WithState(st => Server.GetPlayer(User).Receipts.Add(new GameServer.Receipt { ProductID = "landcruiser", Status = (int)VerificationStatus.Verified }));
+        Prime31.GoogleIAB.TestMarkPaid("landcruiser");
+        buy.SendMessage("OnClick");
+        Assert.True(RunUntil(() => !buy.activeSelf));
+        Assert.Equal(1, PlayerPrefsWrapper.GetInt("BurjAlArab_Garage_Unlocked"));
+
         // Unlocked garage: the click makes it the garage to start in and loads it.
-        airplane.gameObject.SendMessage("OnClick");
-        Assert.Equal("MainmenuAirplane", NetworkChecker.sceneToLoad);
-        Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuAirplane"));
+        burj.SendMessage("OnClick");
+        Assert.Equal("MainMenuBurjAlArab", NetworkChecker.sceneToLoad);
+        Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenuBurjAlArab"));
     }
 
     [Fact]
