@@ -372,6 +372,8 @@ public class DriftClubManager : MonoBehaviour
                     ownedClub = reply.club_own.Copy();
                 if (reply.club_join != null)
                     joinedClub = reply.club_join.Copy();
+                if (joinedClub != null && joinedClub.club_info.active && ChatManager.Instance != null)
+                    ChatManager.Instance.JoinChannel(joinedClub.club_info.name);
 
                 if (joinedClub != null && joinedClub.club_event != null)
                 {

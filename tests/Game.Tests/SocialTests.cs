@@ -159,6 +159,8 @@ public class SocialTests : GameTest
             ID = 77, Name = "Kings", OwnerId = "owner1", IsPublic = false, Password = "4321",
             Members = { new GameServer.ClubMember { ProfileID = "owner1", Name = "Boss" } },
         }));
+        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
         var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
         DriftClubManager.boughtClub = false;
@@ -186,6 +188,8 @@ public class SocialTests : GameTest
         Answer(Dialog("Messages/EnterPassword"), "4321");
         Assert.True(RunUntil(() => clubs.joinedClub?.club_info.name == "Kings"));
         Assert.Contains(Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToList()), id => id == "me1");
+        // The chat, up since before the join, takes the club's channel.
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains("Kings")));
     }
 
     // Alice is a friend who wrote "yo", Bob asks to be a friend, Carl is blocked.
