@@ -196,7 +196,7 @@ public class GarageCarIcon : MonoBehaviour {
     public void OnBuy() {
         // Selects the car, or loads the level, before the purchase starts.
         OnClick();
-        ToggleUnlockButton.Instance.OnBuy(() => PlayerPrefsWrapper.SetInt(prefs, 1));
+        ToggleUnlockButton.Instance.OnBuy(() => { PlayerPrefsWrapper.SetInt(prefs, 1); PlayerPrefsWrapper.Save(); });
     }
 
 
