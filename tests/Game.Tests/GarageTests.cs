@@ -110,20 +110,7 @@ public class GarageTests : GameTest
         var g = BuildAdGarage("car_gtr", "GTR");
         CameraRig();
         Assert.Equal(10f, AdManager.MinAdDuration);
-
-        // "Watch a video, get a NOS" (Unity Ads, played to the end).
-        var nosGo = Go("FreeNos", null, false);
-        var content = Go("Content", nosGo);
-        nosGo.AddComponent<SphereCollider>();
-        nosGo.AddComponent<LoadAd>().content = content;
-        nosGo.SetActive(true);
-        Assert.True(content.activeSelf);
         int nos = PlayerPrefsWrapper.GetInt("NOS");
-        nosGo.SendMessage("OnClick");
-        Assert.True(RunUntil(() => PlayerPrefsWrapper.GetInt("NOS") == nos + 1));
-        Assert.True(MessageShown("Messages/YouGotNosFromVideoAd"));
-        PlayerLoop.Run(1);
-        Assert.Equal(nos + 1, PlayerPrefsWrapper.GetInt("NOS"));
 
         // The car's ad comes from AdMob, whose interstitial is closed at once: a skip, not a view.
         Assert.True(g.watchButton.activeSelf);
@@ -134,7 +121,19 @@ public class GarageTests : GameTest
         PlayerLoop.Run(1);
         Assert.Equal(0, Watched("car_gtr"));
         Assert.Equal("true", Locked("GTR"));
+
+        // "Watch a video, get a NOS" (Unity Ads, played to the end) then gives a NOS, not the car's view.
+        var nosGo = Go("FreeNos", null, false);
+        var content = Go("Content", nosGo);
+        nosGo.AddComponent<SphereCollider>();
+        nosGo.AddComponent<LoadAd>().content = content;
+        nosGo.SetActive(true);
+        Assert.True(content.activeSelf);
+        nosGo.SendMessage("OnClick");
+        Assert.True(RunUntil(() => MessageShown("Messages/YouGotNosFromVideoAd")));
+        PlayerLoop.Run(1);
         Assert.Equal(nos + 1, PlayerPrefsWrapper.GetInt("NOS"));
+        Assert.Equal(0, Watched("car_gtr"));
     }
 
     // A social-reward button as the garage's achievements panel holds it.
@@ -188,9 +187,13 @@ public class GarageTests : GameTest
         Assert.Equal(500, PlayerPrefsWrapper.GetInt("TotalXP"));
         Assert.Equal(1, PlayerPrefsWrapper.GetInt("facebook_like"));
 
-        // A game achievement (a recorded video) reaches the signed-in player's Play Games achievements.
+        // A game achievement (a video recorded with the record button) reaches the signed-in player's Play Games achievements.
         BootToGarage();
-        GameData.VideoRecorded();
+        var record = Go("RecordButton");
+        record.AddComponent<SphereCollider>();
+        record.AddComponent<EveryplayManager>();
+        record.SendMessage("OnClick");
+        record.SendMessage("OnClick");
         Assert.Equal(100.0, GooglePlayGames.PlayGamesPlatform.Instance.achievements["YOUR_ACHIEVEMENT_ID_RECORD_VIDEO"]);
     }
 
@@ -337,14 +340,15 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void J17_GarageCarIcon_LockedCyclesPreviewCarsUnlockedLoadsGarage()
+    public void J17_Garages_LockedGarageCyclesItsCarsBoughtGarageLoads()
     {
-        var carsGrid = Grid("CarsGrid");
+        ConfigFile.UserId = User;
+        Go("InAppRecieptManager").AddComponent<InAppRecieptManager>();
+        var toggle = Add<ToggleUnlockButton>("BuyCar");
+        var carsGrid = Grid("CarsGrid", toggle.gameObject);
         carsGrid.nodesParent = carsGrid.gameObject;
-        var a = Car("landcruiser", "LandCruiser");
-        var b = Car("patrol", "Patrol");
-        a.transform.parent = carsGrid.transform;
-        b.transform.parent = carsGrid.transform;
+        var cruiser = Car("landcruiser", "LandCruiser", carsGrid.gameObject);
+        var patrol = Car("patrol", "Patrol", carsGrid.gameObject);
         var checkerGo = Go("RewardsChecker", null, false);
         var checker = checkerGo.AddComponent<RewardsChecker>();
         checker.carsGrid = carsGrid;
@@ -352,24 +356,30 @@ public class GarageTests : GameTest
         checkerGo.SetActive(true);
         Add<GarageIcon>("GarageIcon").SendMessage("OnClick");
         PlayerLoop.Frame();
-        Transform garages = GameObject.Find("Garages").transform;
-        GameObject burj = garages.Find("BurjAlArab").gameObject, airplane = garages.Find("Airplane").gameObject;
-        Assert.True(burj.transform.Find("Buy").gameObject.activeSelf);
-        Assert.False(airplane.transform.Find("Buy").gameObject.activeSelf);
+        var burj = GameObject.Find("Garages").transform.Find("BurjAlArab").gameObject;
+        var buy = burj.transform.Find("Buy").gameObject;
+        Assert.True(buy.activeSelf);
 
         // Locked garage: each click shows the next of its cars.
         burj.SendMessage("OnClick");
-        Assert.Same(a.gameObject, carsGrid.Selected);
+        Assert.Same(cruiser.gameObject, carsGrid.Selected);
         burj.SendMessage("OnClick");
-        Assert.Same(b.gameObject, carsGrid.Selected);
+        Assert.Same(patrol.gameObject, carsGrid.Selected);
         burj.SendMessage("OnClick");
-        Assert.Same(a.gameObject, carsGrid.Selected);
+        Assert.Same(cruiser.gameObject, carsGrid.Selected);
         Assert.Empty(Application.loadedLevels);
 
+        // Buying it buys its next car; once the server verifies the purchase the garage is unlocked.
+        Server.WithState(st => Server.GetPlayer(User).Receipts.Add(new GameServer.Receipt { ProductID = "patrol", Status = (int)VerificationStatus.Verified }));
+        Prime31.GoogleIAB.TestMarkPaid("patrol");
+        buy.SendMessage("OnClick");
+        Assert.True(RunUntil(() => !buy.activeSelf));
+        Assert.Equal(1, PlayerPrefsWrapper.GetInt("BurjAlArab_Garage_Unlocked"));
+
         // Unlocked garage: the click makes it the garage to start in and loads it.
-        airplane.SendMessage("OnClick");
-        Assert.Equal("MainmenuAirplane", NetworkChecker.sceneToLoad);
-        Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuAirplane"));
+        burj.SendMessage("OnClick");
+        Assert.Equal("MainMenuBurjAlArab", NetworkChecker.sceneToLoad);
+        Assert.True(RunUntil(() => Application.loadedLevelName == "MainMenuBurjAlArab"));
     }
 
     [Fact]
