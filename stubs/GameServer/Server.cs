@@ -483,6 +483,9 @@ namespace GameServer
             p.Ip = r.RemoteAddress;
             p.LastOnline = NowS();
             State.GameDataUploads.Add(Keep(r));
+            var shares = p.Achivements["share_clicked"] as JsonObject;
+            foreach (var a in ActionLog.Read(r.Files.TryGetValue("actions", out var log) ? log : null))
+                if (a.Id == ActionLog.Share) shares[(string)a.Values[0]] = (shares[(string)a.Values[0]]?.GetValue<int>() ?? 0) + 1;
             var o = new JsonObject();
             foreach (var key in new[] { "score", "day_score", "week_score", "month_score", "easy_score", "hard_score", "medium_score", "multi_score",
                 "competition_score", "gold_medals", "silver_medals", "bronze_medals", "ad_video_watched_max" })

@@ -418,5 +418,11 @@ public class GarageTests : GameTest
         string code = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(User + ";car_m3;" + GameConfig.bundleIdentifier));
         Assert.EndsWith("?data=" + code, NPBinding.Sharing.Shown.Last().URL);
         Assert.True(RunUntil(() => GameData.Current.TotalActionsWritten > written));
+
+        // The next start uploads the log; the server counts the share and the offer shows it.
+        Add<ValidateScores>("ValidateScores");
+        Assert.True(RunUntil(() => Server.RequestsTo("PostGameData").Count == 1 && !GameData.Current.Uploading));
+        toggleGo.SendMessage("OnSelectItem", car.gameObject);
+        Assert.Equal("1/5", share.buttonLabel.text);
     }
 }
