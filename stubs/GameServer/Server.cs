@@ -656,6 +656,14 @@ namespace GameServer
             var claimed = p.WinRewards.Where(w => ids.Any(i => i?.GetValue<int>() == w.ID)).ToList();
             if (claimed.Count == 0) return Ok(new { Error = "Nothing to claim" });
             foreach (var w in claimed) p.WinRewards.Remove(w);
+            // A prize car (not a NOS/smoke/effect amount) becomes the player's: a receipt GetListOfCars answers.
+            var currency = new System.Text.RegularExpressions.Regex(@"^(dws_)?(nos|smoke|effect)_\d+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            foreach (var product in (JsonNode.Parse(F(r, "products", "[]")) as JsonArray ?? new JsonArray()).Select(x => x?.GetValue<string>() ?? ""))
+            {
+                if (currency.IsMatch(product) || !claimed.Any(w => w.Rewards.Contains(product))) continue;
+                p.Receipts.RemoveAll(x => x.ProductID == product);
+                p.Receipts.Add(new Receipt { ProductID = product, Status = 1, Message = "Reward" });
+            }
             State.Claims.Add(Keep(r));
             return Ok(new { Message = "Claimed" });
         }

@@ -29,9 +29,10 @@ public class RewardsTests : GameTest
         return grid;
     }
 
-    // The garage's rewards checker as the scene holds it: cars grid, buy toggle, "check my rewards" button.
+    // The garage's rewards checker as the scene holds it: receipt manager, cars grid, buy toggle, "check my rewards" button.
     RewardsChecker RewardsGarage(params (string id, string name)[] cars)
     {
+        Add<InAppRecieptManager>("InAppRecieptManager");
         var grid = CarsGrid(cars);
         CameraRig();
         var toggleGo = Go("BuyCar", null, false);
@@ -110,6 +111,8 @@ public class RewardsTests : GameTest
         Assert.Null(ClaimScreen());
         Assert.False(checker.checkRewardsButton.activeSelf);
         Assert.Empty(Server.WithState(_ => p.WinRewards.ToList()));
+        // The claimed M3 is the player's: the list of cars the server answers unlocks it.
+        Assert.True(RunUntil(() => Server.RequestsTo("GetListOfCars").Any() && PlayerPrefsWrapper.GetString("M3_locked_status", "true") == "false"));
     }
 
     [Fact]

@@ -107,6 +107,22 @@ public class StoreTests : GameTest
         Server.WithState(s => Server.GetPlayer(User).Receipts.Add(new Receipt { ProductID = productId, Status = status, Message = message }));
     }
 
+    // The garage's rewards checker as the scene holds it, offering the prize the player won; the player claims it.
+    void ClaimPrize(string product)
+    {
+        Server.WithState(s => Server.GetPlayer(User).WinRewards.Add(new WinReward { ID = 1, Type = "Score", Rewards = { product } }));
+        GameObject go = Go("RewardsChecker", null, false);
+        RewardsChecker checker = go.AddComponent<RewardsChecker>();
+        checker.carsGrid = grid.GetComponent<UIGridSelected>();
+        checker.unlockToggleButton = unlock;
+        checker.checkRewardsButton = Go("CheckRewards");
+        go.SetActive(true);
+        Assert.True(RunUntil(() => Object.FindObjectOfType<RewardClaimGui>() != null));
+        Object.FindObjectOfType<RewardClaimGui>().cars[0].gameObject.SendMessage("OnClick");
+        Message confirm = Object.FindObjectsOfType<Message>().Single(m => m.name == "Messages/ClaimItemConfirmation");
+        confirm.transform.Find("Yes").gameObject.SendMessage("OnPress", true);
+    }
+
     InAppRecieptV1 Stored(string productId)
     {
         InAppReciepts all = JsonMapper.ToObject<InAppReciepts>(PlayerPrefsWrapper.GetString(User + "_InAppReciepts", "{\"Reciepts\":[]}"));
@@ -283,12 +299,11 @@ public class StoreTests : GameTest
     public void J09_ServerReceipts_MergeIntoProfileAndSetLocks()
     {
         PlayerPrefsWrapper.SetString("LandCruiser_locked_status", "false");
-        ServerKnows("patrol", (int)VerificationStatus.Verified, "Verified");
         ServerKnows("helmet_gold", (int)VerificationStatus.Gift, "Gift");
         ServerKnows("landcruiser", (int)VerificationStatus.Invalid, "Canceled Or Refunded");
         BuildGarage();
 
-        unlock.GetCarsFromServer();
+        ClaimPrize("patrol");
         Assert.True(RunUntil(() => !Locked("Patrol")));
 
         Assert.Equal(User, Server.RequestsTo("GetListOfCars").Single().Field("userID"));
@@ -323,9 +338,8 @@ public class StoreTests : GameTest
     public void J10_RaceToken_InvalidCarRefusedVerifiedCarGetsServerToken()
     {
         ServerKnows("patrol", (int)VerificationStatus.Invalid, "Canceled Or Refunded");
-        ServerKnows("landcruiser", (int)VerificationStatus.Verified, "Verified");
         BuildGarage();
-        unlock.GetCarsFromServer();
+        ClaimPrize("landcruiser");
         Assert.True(RunUntil(() => Stored("landcruiser") != null));
         InAppRecieptManager manager = InAppRecieptManager.Instance;
 
