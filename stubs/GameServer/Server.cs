@@ -518,21 +518,26 @@ namespace GameServer
             var me = P(F(r, "userID"));
             var all = (S("Competitions") as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
             long now = NowMs();
+            Func<JsonObject, string, long> time = (c, key) => long.Parse(c[key].GetValue<string>());
+            var running = all.FirstOrDefault(c => time(c, "Start") <= now && now <= time(c, "End"));
             JsonObject detail;
             if (r.Field("id") != null) detail = all.FirstOrDefault(c => c["ID"]?.GetValue<int>() == FI(r, "id"));
-            else detail = all.FirstOrDefault(c => long.Parse(c["Start"].GetValue<string>()) <= now && now <= long.Parse(c["End"].GetValue<string>()));
+            else detail = running;
             if (r.Field("id") != null && detail == null) return Ok(new { Error = "No such competition" });
-            var ranked = Ranked("competition_score");
+            // The running competition's board is "competition_score"; an ended one keeps its own, "competition_<ID>".
+            string key = detail == null || detail == running ? "competition_score" : "competition_" + detail["ID"].GetValue<int>();
+            var ranked = Ranked(key);
             var top = ranked.Take(SV("CompetitionTop", 20)).Select(p => new
             {
-                name = p.Name, score = (int)p.Score("competition_score"), guid = p.Id, country_code = p.CountryCode,
+                name = p.Name, score = (int)p.Score(key), guid = p.Id, country_code = p.CountryCode,
                 image_url = AvatarUrl(p), update_time = p.LastOnline.ToString(),
             }).ToList();
+            // "list": the ended competitions, oldest first (the game adds the running one after them).
+            var ended = all.Where(c => time(c, "End") < now).OrderBy(c => time(c, "Start")).Select(c => c["ID"].GetValue<int>()).ToList();
             return Ok(new
             {
                 Detail = detail?.DeepClone() ?? new JsonObject { ["Start"] = "-1", ["End"] = "-1" },
-                Now = now.ToString(), Top = top, list = all.Select(c => c["ID"].GetValue<int>()).ToList(),
-                Rank = RankOf(ranked, me), Score = (int)me.Score("competition_score"),
+                Now = now.ToString(), Top = top, list = ended, Rank = RankOf(ranked, me), Score = (int)me.Score(key),
             });
         }
 

@@ -19,8 +19,9 @@ namespace GameServer
         public long JoinDate;    // unix seconds
         public long LastOnline;  // unix seconds
         /// <summary>Board values by key: score, day_score, week_score, month_score, easy_score, medium_score,
-        /// hard_score, multi_score, competition_score, like_score, goal_score, gold_medals, silver_medals,
-        /// bronze_medals, ad_video_watched_max (sent back by PostGameData), race, race2, race3, dune, dune2.</summary>
+        /// hard_score, multi_score, competition_score (the running competition; competition_ID an ended one), like_score,
+        /// goal_score, gold_medals, silver_medals, bronze_medals, ad_video_watched_max (sent back by PostGameData), race, race2,
+        /// race3, dune, dune2.</summary>
         public Dictionary<string, double> Scores = new Dictionary<string, double>();
         /// <summary>The "achivements" object PostGameData answers with.</summary>
         public JsonObject Achivements = new JsonObject();

@@ -293,11 +293,16 @@ public class SocialTests : GameTest
     [Fact]
     public void J65_Competition_RankCountdownAndBoard()
     {
-        foreach (var (id, name, score) in new[] { ("f1", "Alice", 500), ("me1", "Me", 300), ("f2", "Bob", 100) })
+        // Starting data: the running competition and an ended one (ID 0), each with its own standings.
+        var ended = Server.Settings["Competitions"][0].DeepClone();
+        ended["ID"] = 0; ended["Start"] = "1600000000000"; ended["End"] = "1700000000000";
+        Server.Settings["Competitions"].AsArray().Insert(0, ended);
+        foreach (var (id, name, score, before) in new[] { ("f1", "Alice", 500, 0), ("me1", "Me", 300, 200), ("f2", "Bob", 100, 700) })
         {
             var p = Server.GetPlayer(id);
             p.Name = name;
             p.Scores["competition_score"] = score;
+            p.Scores["competition_0"] = before;
         }
         var button = new GameObject("CompetitionButton");
         button.SetActive(false);
@@ -318,6 +323,12 @@ public class SocialTests : GameTest
         Assert.Equal(new[] { "1 Alice", "2 Me", "3 Bob" }, rows);
         Assert.Equal("2", board.rankLabel.TextKey);
         Assert.True(board.prizeButton.activeSelf);
+
+        // The previous competition's board is its own.
+        board.prevButton.SendMessage("OnClick");
+        Assert.True(RunUntil(() => board.Current.Detail.ID == 0 && board.GetComponentsInChildren<LeaderBoardItemIcon>().Length == 2));
+        rows = board.GetComponentsInChildren<LeaderBoardItemIcon>().Select(r => r.transform.Find("playerlabel").GetComponent<UILabel>().text).ToArray();
+        Assert.Equal(new[] { "Bob", "Me" }, rows);
     }
 
     static string[] BoardRows(Component view, string page) => view.transform.Find("Pages/" + page).GetComponentsInChildren<LeaderBoardItemIcon>()
