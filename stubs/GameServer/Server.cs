@@ -275,10 +275,11 @@ namespace GameServer
 
         private string AvatarUrl(Player p) { return p.Avatar == null ? "" : Url + "/avatar?userID=" + Uri.EscapeDataString(p.Id); }
 
-        /// <summary>Players with a positive value on one board, best first (times: lowest first).</summary>
-        private List<Player> Ranked(string key, bool lowestFirst = false, string country = null)
+        /// <summary>Players with a positive value on one board (of one country, of one edition), best first (times: lowest first).</summary>
+        private List<Player> Ranked(string key, bool lowestFirst = false, string country = null, string bundle = null)
         {
-            var list = State.Players.Values.Where(p => p.Score(key) > 0 && (country == null || p.CountryCode == country));
+            var list = State.Players.Values.Where(p => p.Score(key) > 0 && (country == null || p.CountryCode == country)
+                && (string.IsNullOrEmpty(bundle) || p.Bundle.Length == 0 || p.Bundle == bundle));
             return (lowestFirst ? list.OrderBy(p => p.Score(key)) : list.OrderByDescending(p => p.Score(key))).ToList();
         }
 
@@ -480,6 +481,7 @@ namespace GameServer
             if (r.Field("userName") != null) p.Name = F(r, "userName");
             if (r.Field("guid") != null) p.Guid = F(r, "guid");
             if (r.Field("deviceModel") != null) p.DeviceModel = F(r, "deviceModel");
+            if (r.Field("bundle") != null) p.Bundle = F(r, "bundle");
             p.Ip = r.RemoteAddress;
             p.LastOnline = NowS();
             State.GameDataUploads.Add(Keep(r));
@@ -505,7 +507,7 @@ namespace GameServer
                 ("overall", "score"), ("country", "score"), ("day", "day_score"), ("week", "week_score"), ("month", "month_score"),
                 ("competition", "competition_score"), ("like", "like_score"), ("goal", "goal_score") })
             {
-                var list = Ranked(key, false, board == "country" ? me.CountryCode : null);
+                var list = Ranked(key, false, board == "country" ? me.CountryCode : null, r.Field("bundle"));
                 o[board + "_scores"] = Rows(list, key, limit);
                 o[board + "_rank"] = RankOf(list, me);
             }

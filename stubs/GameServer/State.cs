@@ -15,6 +15,8 @@ namespace GameServer
         public string DeviceModel = "";
         public string Ip = "";
         public string Email = "";
+        /// <summary>The edition (bundle) the player's boards belong to, as their PostGameData says; "" lists them in every edition.</summary>
+        public string Bundle = "";
         public byte[] Avatar;
         public long JoinDate;    // unix seconds
         public long LastOnline;  // unix seconds

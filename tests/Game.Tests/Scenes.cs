@@ -507,6 +507,7 @@ static class LeaderboardScene
             p.Name = name;
             p.Scores["score"] = score;
             p.Scores["day_score"] = day;
+            p.Bundle = GameConfig.bundleIdentifier;
             if (avatars) p.Avatar = id == "me1" ? null : new byte[] { 1, 2, 3, (byte)id[1] };   // "Me" has no picture
         }
         chat();

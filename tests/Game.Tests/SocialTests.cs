@@ -337,6 +337,8 @@ public class SocialTests : GameTest
     [Fact]
     public void J64_Leaderboard_PollsScoresTabsAndEditions()
     {
+        var dan = Server.GetPlayer("f4");   // Dan plays the other edition
+        dan.Name = "Dan"; dan.Bundle = "com.norvotor.driftwars"; dan.Scores["score"] = 400;
         var view = LeaderboardScene.Open(Server, () => Chat());
         Assert.True(RunUntil(() => BoardRows(view, "Overall")[0].StartsWith("1 ")));
         Assert.Equal(new[] { "1 Alice 900", "2 Me 600", "3 Bob 300", "- - -" }, BoardRows(view, "Overall"));
@@ -348,8 +350,10 @@ public class SocialTests : GameTest
         Assert.True(view.transform.Find("Tabs/Overall/selected").gameObject.activeSelf);
 
         Assert.True(RunUntil(() => Server.RequestsTo("GetScore5").Count >= 2));
+        // The other edition's board is its own.
         view.ddgButton.SendMessage("OnClick");
-        Assert.True(RunUntil(() => Server.RequestsTo("GetScore5").Any(r => r.Field("bundle") == "com.norvotor.driftwars")));
+        Assert.True(RunUntil(() => BoardRows(view, "Overall")[0] == "1 Dan 400"));
+        Assert.Equal(new[] { "1 Dan 400", "- - -", "- - -", "- - -" }, BoardRows(view, "Overall"));
         Assert.True(view.ddgButton.transform.Find("selected").gameObject.activeSelf);
     }
 
