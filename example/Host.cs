@@ -15,6 +15,7 @@ public static class Host
         Directory.CreateDirectory(dataPath);
         Application.SceneLoading += BuildScene;
         PlayerPrefs.SetString("ServerUrl", serverUrl);
+        PhotonCloud.WebHooksUrl = serverUrl;   // the Photon app's webhooks go to the game server
     }
 
     // The first scene: it holds CheckLanguage.

@@ -432,6 +432,18 @@ namespace GameServer
                         .Select(m => (object)new { name = m.Name, score = m.Xp, guid = m.ProfileID, country_code = P(m.ProfileID).CountryCode }).ToList();
                     return Ok(new { scores = rows });
                 },
+                // Photon webhooks (the cloud posts each room's life) and the room list they make (NetworkLobby with UseWebRooms)
+                ["GameCreate"] = r => WebRoom(r, (room, hook) => { hook["ActorNr"] = 1; State.WebRooms[hook["GameId"].GetValue<string>()] = hook; }),
+                ["GameJoin"] = r => WebRoom(r, (room, hook) => { if (room != null) room["ActorNr"] = room["ActorNr"].GetValue<int>() + 1; }),
+                ["GameLeave"] = r => WebRoom(r, (room, hook) => { if (room != null) room["ActorNr"] = room["ActorNr"].GetValue<int>() - 1; }),
+                ["GameClose"] = r => WebRoom(r, (room, hook) => State.WebRooms.Remove(hook["GameId"].GetValue<string>())),
+                ["GameProperties"] = r => WebRoom(r, (room, hook) =>
+                {
+                    var props = room?["CreateOptions"]["CustomProperties"] as JsonObject;
+                    if (props != null && hook["Properties"] is JsonObject changed)
+                        foreach (var kv in changed.ToList()) { if (kv.Value == null) props.Remove(kv.Key); else props[kv.Key] = kv.Value.DeepClone(); }
+                }),
+                ["get_web_rooms.jsp"] = r => Ok(new JsonObject { ["Rooms"] = new JsonArray(State.WebRooms.Values.Select(w => (JsonNode)w.DeepClone()).ToArray()) }.ToJsonString(Json)),
                 // information (UILabelNews, UILabelInGameNews, UILabelSupport, SupportChatView, RamadanManager, QualityManager, ChatFilter)
                 ["get_news.jsp"] = GetNews,
                 ["get_news_2.jsp"] = r => Ok(new { News = SV("InGameNews", ""), NextUpdate = SV("NewsNextUpdate", 60) }),
@@ -456,6 +468,16 @@ namespace GameServer
                 ["packagestats"] = r => { State.Stats.Add(Keep(r)); return Text("OK"); },
                 ["gamelogs"] = r => { State.Stats.Add(Keep(r)); return Text("OK"); },
             };
+        }
+
+        /// <summary>A webhook: its JSON body and the room it names (null if unknown); answered as Photon expects.</summary>
+        private Reply WebRoom(ReceivedRequest r, Action<JsonObject, JsonObject> change)
+        {
+            var hook = JsonNode.Parse(r.BodyText) as JsonObject;
+            if (hook?["GameId"] == null) return Ok(new { ResultCode = 1, Message = "Missing GameId" });
+            State.WebRooms.TryGetValue(hook["GameId"].GetValue<string>(), out var room);
+            change(room, hook);
+            return Ok(new { ResultCode = 0 });
         }
 
         private Reply VerifyId(ReceivedRequest r)

@@ -154,6 +154,8 @@ namespace GameServer
         public List<Posted> AdminActions = new List<Posted>();
         /// <summary>Race tokens handed out by token_request_3.jsp: token → user id.</summary>
         public Dictionary<string, string> Tokens = new Dictionary<string, string>();
+        /// <summary>Photon rooms as the cloud's webhooks tell of them (GameCreate's body; ActorNr kept as the players count), by GameId.</summary>
+        public Dictionary<string, JsonObject> WebRooms = new Dictionary<string, JsonObject>();
         public int NextClubId = 1, NextEventId = 1;
     }
 }

@@ -45,6 +45,26 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
+    public void Lobby_WithWebRooms_ListsTheRoomsTheGameServerKeeps()
+    {
+        NetworkLobby.UseWebRooms = true;   // the config's UseWebRooms "true", as NetworkChecker reads it
+        SignIn();
+        PhotonCloud.AddRemoteRoom("r-ali", 8, RoomProps("Ali", "track1", 1), 2);
+        PhotonCloud.AddRemoteRoom("r-cem", 8, RoomProps("Cem", "Marina", 1), 8);
+        PhotonCloud.AddRemoteRoom("r-bob", 8, RoomProps("Bob", "Desert", 1), 1).SetCustomProperties(new Hashtable { ["sessionIsBlocked"] = true }, null, true);
+        PhotonStartMultiPlayer button = BuildGarage();
+        PlayerLoop.Frame();
+
+        button.SendMessage("OnClick");
+        Assert.True(RunUntil(() => GameObject.Find("photon_multiplayer_hosts") != null && Rows()[1].hostLabel.text != ""));
+        PhotonHostIcon[] rows = Rows();
+        Assert.Equal(new[] { "Ali", "Bob", "Cem" }, rows.Skip(1).Take(3).Select(r => r.hostLabel.text).ToArray());
+        Assert.Equal(new[] { "2/8", "1/8", "8/8" }, rows.Skip(1).Take(3).Select(r => r.playersLabel.text).ToArray());
+        // Bob blocked his room (a property the room forwards) and Cem's is full: only Ali's can be joined.
+        Assert.Equal(new[] { true, false, false }, rows.Skip(1).Take(3).Select(r => r.joinRoomButton.gameObject.activeSelf).ToArray());
+    }
+
+    [Fact]
     public void Lobby_IsRefusedOfflineOrUnsigned()
     {
         PhotonStartMultiPlayer button = BuildGarage();

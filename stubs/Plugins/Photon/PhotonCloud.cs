@@ -1,6 +1,8 @@
 // Stand-in for the Photon cloud (PUN and Chat servers) living in the process; its public static calls are the host's part: remote players, rooms, streams and RPCs that tests bring in.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public static class PhotonCloud
@@ -25,6 +27,38 @@ public static class PhotonCloud
     /// <summary>What each local view wrote in its last OnPhotonSerializeView, by view id.</summary>
     public static readonly Dictionary<int, object[]> Written = new Dictionary<int, object[]>();
 
+    /// <summary>Base URL of the app's webhooks (a setting of the Photon app, the host's part). When set, the cloud posts
+    /// GameCreate, GameJoin, GameLeave, GameClose and webForward GameProperties there in the shape Photon posts them.</summary>
+    public static string WebHooksUrl;
+
+    static readonly System.Net.Http.HttpClient webHooks = new System.Net.Http.HttpClient();
+
+    // Photon's JSON keeps a double a double ("1.0"), as the game's casts of the forwarded properties expect.
+    class DoubleAsDouble : System.Text.Json.Serialization.JsonConverter<double>
+    {
+        public override double Read(ref System.Text.Json.Utf8JsonReader reader, Type type, System.Text.Json.JsonSerializerOptions options) { return reader.GetDouble(); }
+        public override void Write(System.Text.Json.Utf8JsonWriter writer, double value, System.Text.Json.JsonSerializerOptions options)
+        {
+            string text = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+            writer.WriteRawValue(text.Contains('.') || text.Contains('E') ? text : text + ".0");
+        }
+    }
+
+    static readonly System.Text.Json.JsonSerializerOptions webHookJson = new System.Text.Json.JsonSerializerOptions { Converters = { new DoubleAsDouble() } };
+
+    internal static void WebHook(string path, RoomInfo r, PhotonPlayer actor, Hashtable properties = null)
+    {
+        if (string.IsNullOrEmpty(WebHooksUrl)) return;
+        Func<Hashtable, Dictionary<string, object>> plain = h => h.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value);
+        var body = new Dictionary<string, object> { ["AppId"] = "", ["AppVersion"] = "", ["Region"] = "eu", ["GameId"] = r.name, ["Type"] = path.Substring(4) };
+        if (actor != null) { body["ActorNr"] = actor.ID; body["UserId"] = actor.name; body["Nickname"] = actor.name; }
+        if (path == "GameCreate") body["CreateOptions"] = new Dictionary<string, object> { ["MaxPlayers"] = r.maxPlayers, ["LobbyType"] = 0, ["CustomProperties"] = plain(r.customProperties) };
+        if (path == "GameProperties") { body["Type"] = "Game"; body["Properties"] = plain(properties); }
+        if (path == "GameClose") body["ActorCount"] = r.playerCount;
+        try { webHooks.PostAsync(WebHooksUrl.TrimEnd('/') + "/" + path, new System.Net.Http.StringContent(System.Text.Json.JsonSerializer.Serialize(body, webHookJson), System.Text.Encoding.UTF8, "application/json")).Wait(); }
+        catch (AggregateException e) { Debug.LogWarning("webhook " + path + " failed: " + e.InnerException?.Message); }
+    }
+
     internal static Room FindRoom(string name)
     {
         return rooms.FirstOrDefault(r => r.name == name);
@@ -36,6 +70,7 @@ public static class PhotonCloud
         Room r = new Room(name, maxPlayers, customProperties);
         for (int i = 0; i < playerCount; i++) r.players.Add(new PhotonPlayer(false, r.nextActorNr++, "Player" + (i + 1)));
         rooms.Add(r);
+        for (int i = 0; i < playerCount; i++) WebHook(i == 0 ? "GameCreate" : "GameJoin", r, r.players[i]);
         return r;
     }
 
@@ -47,6 +82,7 @@ public static class PhotonCloud
         PhotonPlayer p = new PhotonPlayer(false, r.nextActorNr++, name);
         p.customProperties.Merge(customProperties);
         r.players.Add(p);
+        WebHook("GameJoin", r, p);
         if (r == PhotonNetwork.currentRoom) PhotonNetwork.Enqueue(() => PhotonNetwork.SendMonoMessage("OnPhotonPlayerConnected", p));
         return p;
     }
@@ -58,6 +94,7 @@ public static class PhotonCloud
         if (r == null || !r.players.Contains(p)) return;
         bool wasMaster = r.MasterClient == p;
         r.players.Remove(p);
+        WebHook("GameLeave", r, p);
         PhotonNetwork.OnRemotePlayerLeft(p, wasMaster);
     }
 
@@ -80,6 +117,7 @@ public static class PhotonCloud
         SentRPCs.Clear();
         Written.Clear();
         Ping = 30;
+        WebHooksUrl = null;
         PhotonNetwork.ResetClient();
         ExitGames.Client.Photon.Chat.ChatClient.ResetCloud();
     }

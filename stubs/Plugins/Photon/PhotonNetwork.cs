@@ -114,6 +114,7 @@ public static class PhotonNetwork
             Room r = new Room(roomName, maxPlayers, customRoomProperties) { visible = isVisible, open = isOpen };
             PhotonCloud.rooms.Add(r);
             EnterRoom(r);
+            PhotonCloud.WebHook("GameCreate", r, localPlayer);
             SendMonoMessage("OnCreatedRoom");
             SendMonoMessage("OnJoinedRoom");
         });
@@ -140,6 +141,7 @@ public static class PhotonNetwork
                 return;
             }
             EnterRoom(r);
+            PhotonCloud.WebHook("GameJoin", r, localPlayer);
             SendMonoMessage("OnJoinedRoom");
         });
         return true;
@@ -176,7 +178,8 @@ public static class PhotonNetwork
     {
         if (currentRoom == null) return;
         currentRoom.players.Remove(localPlayer);
-        if (!currentRoom.players.Any()) PhotonCloud.rooms.Remove(currentRoom);
+        PhotonCloud.WebHook("GameLeave", currentRoom, localPlayer);
+        if (!currentRoom.players.Any()) { PhotonCloud.rooms.Remove(currentRoom); PhotonCloud.WebHook("GameClose", currentRoom, null); }
         currentRoom = null;
         localPlayer.ID = -1;
         foreach (GameObject go in instantiated.ToArray()) if (go != null) UnityEngine.Object.Destroy(go);

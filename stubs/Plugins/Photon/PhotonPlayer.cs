@@ -100,6 +100,7 @@ public class Room : RoomInfo
         properties.Merge(propertiesToSet);
         Hashtable copy = new Hashtable();
         copy.Merge(propertiesToSet);
+        if (webForward) PhotonCloud.WebHook("GameProperties", this, PhotonNetwork.room == this ? PhotonNetwork.player : null, copy);
         if (PhotonNetwork.room == this)
             PhotonNetwork.Enqueue(() => PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", copy));
     }
