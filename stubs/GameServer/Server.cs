@@ -275,10 +275,11 @@ namespace GameServer
 
         private string AvatarUrl(Player p) { return p.Avatar == null ? "" : Url + "/avatar?userID=" + Uri.EscapeDataString(p.Id); }
 
-        /// <summary>Players with a positive value on one board, best first (times: lowest first).</summary>
-        private List<Player> Ranked(string key, bool lowestFirst = false, string country = null)
+        /// <summary>Players with a positive value on one board (of one country, of one edition), best first (times: lowest first).</summary>
+        private List<Player> Ranked(string key, bool lowestFirst = false, string country = null, string bundle = null)
         {
-            var list = State.Players.Values.Where(p => p.Score(key) > 0 && (country == null || p.CountryCode == country));
+            var list = State.Players.Values.Where(p => p.Score(key) > 0 && (country == null || p.CountryCode == country)
+                && (string.IsNullOrEmpty(bundle) || p.Bundle.Length == 0 || p.Bundle == bundle));
             return (lowestFirst ? list.OrderBy(p => p.Score(key)) : list.OrderByDescending(p => p.Score(key))).ToList();
         }
 
@@ -431,6 +432,18 @@ namespace GameServer
                         .Select(m => (object)new { name = m.Name, score = m.Xp, guid = m.ProfileID, country_code = P(m.ProfileID).CountryCode }).ToList();
                     return Ok(new { scores = rows });
                 },
+                // Photon webhooks (the cloud posts each room's life) and the room list they make (NetworkLobby with UseWebRooms)
+                ["GameCreate"] = r => WebRoom(r, (room, hook) => { hook["ActorNr"] = 1; State.WebRooms[hook["GameId"].GetValue<string>()] = hook; }),
+                ["GameJoin"] = r => WebRoom(r, (room, hook) => { if (room != null) room["ActorNr"] = room["ActorNr"].GetValue<int>() + 1; }),
+                ["GameLeave"] = r => WebRoom(r, (room, hook) => { if (room != null) room["ActorNr"] = room["ActorNr"].GetValue<int>() - 1; }),
+                ["GameClose"] = r => WebRoom(r, (room, hook) => State.WebRooms.Remove(hook["GameId"].GetValue<string>())),
+                ["GameProperties"] = r => WebRoom(r, (room, hook) =>
+                {
+                    var props = room?["CreateOptions"]["CustomProperties"] as JsonObject;
+                    if (props != null && hook["Properties"] is JsonObject changed)
+                        foreach (var kv in changed.ToList()) { if (kv.Value == null) props.Remove(kv.Key); else props[kv.Key] = kv.Value.DeepClone(); }
+                }),
+                ["get_web_rooms.jsp"] = r => Ok(new JsonObject { ["Rooms"] = new JsonArray(State.WebRooms.Values.Select(w => (JsonNode)w.DeepClone()).ToArray()) }.ToJsonString(Json)),
                 // information (UILabelNews, UILabelInGameNews, UILabelSupport, SupportChatView, RamadanManager, QualityManager, ChatFilter)
                 ["get_news.jsp"] = GetNews,
                 ["get_news_2.jsp"] = r => Ok(new { News = SV("InGameNews", ""), NextUpdate = SV("NewsNextUpdate", 60) }),
@@ -457,6 +470,16 @@ namespace GameServer
             };
         }
 
+        /// <summary>A webhook: its JSON body and the room it names (null if unknown); answered as Photon expects.</summary>
+        private Reply WebRoom(ReceivedRequest r, Action<JsonObject, JsonObject> change)
+        {
+            var hook = JsonNode.Parse(r.BodyText) as JsonObject;
+            if (hook?["GameId"] == null) return Ok(new { ResultCode = 1, Message = "Missing GameId" });
+            State.WebRooms.TryGetValue(hook["GameId"].GetValue<string>(), out var room);
+            change(room, hook);
+            return Ok(new { ResultCode = 0 });
+        }
+
         private Reply VerifyId(ReceivedRequest r)
         {
             string id = Key(F(r, "userID"));
@@ -480,9 +503,13 @@ namespace GameServer
             if (r.Field("userName") != null) p.Name = F(r, "userName");
             if (r.Field("guid") != null) p.Guid = F(r, "guid");
             if (r.Field("deviceModel") != null) p.DeviceModel = F(r, "deviceModel");
+            if (r.Field("bundle") != null) p.Bundle = F(r, "bundle");
             p.Ip = r.RemoteAddress;
             p.LastOnline = NowS();
             State.GameDataUploads.Add(Keep(r));
+            var shares = p.Achivements["share_clicked"] as JsonObject;
+            foreach (var a in ActionLog.Read(r.Files.TryGetValue("actions", out var log) ? log : null))
+                if (a.Id == ActionLog.Share) shares[(string)a.Values[0]] = (shares[(string)a.Values[0]]?.GetValue<int>() ?? 0) + 1;
             var o = new JsonObject();
             foreach (var key in new[] { "score", "day_score", "week_score", "month_score", "easy_score", "hard_score", "medium_score", "multi_score",
                 "competition_score", "gold_medals", "silver_medals", "bronze_medals", "ad_video_watched_max" })
@@ -502,7 +529,7 @@ namespace GameServer
                 ("overall", "score"), ("country", "score"), ("day", "day_score"), ("week", "week_score"), ("month", "month_score"),
                 ("competition", "competition_score"), ("like", "like_score"), ("goal", "goal_score") })
             {
-                var list = Ranked(key, false, board == "country" ? me.CountryCode : null);
+                var list = Ranked(key, false, board == "country" ? me.CountryCode : null, r.Field("bundle"));
                 o[board + "_scores"] = Rows(list, key, limit);
                 o[board + "_rank"] = RankOf(list, me);
             }
@@ -515,21 +542,26 @@ namespace GameServer
             var me = P(F(r, "userID"));
             var all = (S("Competitions") as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
             long now = NowMs();
+            Func<JsonObject, string, long> time = (c, key) => long.Parse(c[key].GetValue<string>());
+            var running = all.FirstOrDefault(c => time(c, "Start") <= now && now <= time(c, "End"));
             JsonObject detail;
             if (r.Field("id") != null) detail = all.FirstOrDefault(c => c["ID"]?.GetValue<int>() == FI(r, "id"));
-            else detail = all.FirstOrDefault(c => long.Parse(c["Start"].GetValue<string>()) <= now && now <= long.Parse(c["End"].GetValue<string>()));
+            else detail = running;
             if (r.Field("id") != null && detail == null) return Ok(new { Error = "No such competition" });
-            var ranked = Ranked("competition_score");
+            // The running competition's board is "competition_score"; an ended one keeps its own, "competition_<ID>".
+            string key = detail == null || detail == running ? "competition_score" : "competition_" + detail["ID"].GetValue<int>();
+            var ranked = Ranked(key);
             var top = ranked.Take(SV("CompetitionTop", 20)).Select(p => new
             {
-                name = p.Name, score = (int)p.Score("competition_score"), guid = p.Id, country_code = p.CountryCode,
+                name = p.Name, score = (int)p.Score(key), guid = p.Id, country_code = p.CountryCode,
                 image_url = AvatarUrl(p), update_time = p.LastOnline.ToString(),
             }).ToList();
+            // "list": the ended competitions, oldest first (the game adds the running one after them).
+            var ended = all.Where(c => time(c, "End") < now).OrderBy(c => time(c, "Start")).Select(c => c["ID"].GetValue<int>()).ToList();
             return Ok(new
             {
                 Detail = detail?.DeepClone() ?? new JsonObject { ["Start"] = "-1", ["End"] = "-1" },
-                Now = now.ToString(), Top = top, list = all.Select(c => c["ID"].GetValue<int>()).ToList(),
-                Rank = RankOf(ranked, me), Score = (int)me.Score("competition_score"),
+                Now = now.ToString(), Top = top, list = ended, Rank = RankOf(ranked, me), Score = (int)me.Score(key),
             });
         }
 
@@ -653,6 +685,14 @@ namespace GameServer
             var claimed = p.WinRewards.Where(w => ids.Any(i => i?.GetValue<int>() == w.ID)).ToList();
             if (claimed.Count == 0) return Ok(new { Error = "Nothing to claim" });
             foreach (var w in claimed) p.WinRewards.Remove(w);
+            // A prize car (not a NOS/smoke/effect amount) becomes the player's: a receipt GetListOfCars answers.
+            var currency = new System.Text.RegularExpressions.Regex(@"^(dws_)?(nos|smoke|effect)_\d+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            foreach (var product in (JsonNode.Parse(F(r, "products", "[]")) as JsonArray ?? new JsonArray()).Select(x => x?.GetValue<string>() ?? ""))
+            {
+                if (currency.IsMatch(product) || !claimed.Any(w => w.Rewards.Contains(product))) continue;
+                p.Receipts.RemoveAll(x => x.ProductID == product);
+                p.Receipts.Add(new Receipt { ProductID = product, Status = 1, Message = "Reward" });
+            }
             State.Claims.Add(Keep(r));
             return Ok(new { Message = "Claimed" });
         }

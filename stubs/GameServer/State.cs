@@ -15,12 +15,15 @@ namespace GameServer
         public string DeviceModel = "";
         public string Ip = "";
         public string Email = "";
+        /// <summary>The edition (bundle) the player's boards belong to, as their PostGameData says; "" lists them in every edition.</summary>
+        public string Bundle = "";
         public byte[] Avatar;
         public long JoinDate;    // unix seconds
         public long LastOnline;  // unix seconds
         /// <summary>Board values by key: score, day_score, week_score, month_score, easy_score, medium_score,
-        /// hard_score, multi_score, competition_score, like_score, goal_score, gold_medals, silver_medals,
-        /// bronze_medals, ad_video_watched_max (sent back by PostGameData), race, race2, race3, dune, dune2.</summary>
+        /// hard_score, multi_score, competition_score (the running competition; competition_ID an ended one), like_score,
+        /// goal_score, gold_medals, silver_medals, bronze_medals, ad_video_watched_max (sent back by PostGameData), race, race2,
+        /// race3, dune, dune2.</summary>
         public Dictionary<string, double> Scores = new Dictionary<string, double>();
         /// <summary>The "achivements" object PostGameData answers with.</summary>
         public JsonObject Achivements = new JsonObject();
@@ -151,6 +154,8 @@ namespace GameServer
         public List<Posted> AdminActions = new List<Posted>();
         /// <summary>Race tokens handed out by token_request_3.jsp: token → user id.</summary>
         public Dictionary<string, string> Tokens = new Dictionary<string, string>();
+        /// <summary>Photon rooms as the cloud's webhooks tell of them (GameCreate's body; ActorNr kept as the players count), by GameId.</summary>
+        public Dictionary<string, JsonObject> WebRooms = new Dictionary<string, JsonObject>();
         public int NextClubId = 1, NextEventId = 1;
     }
 }

@@ -297,13 +297,18 @@ public class SocialTests : GameTest
     [Fact]
     public void J65_Competition_RankCountdownAndBoard()
     {
-        foreach (var (id, name, score) in new[] { ("f1", "Alice", 500), ("me1", "Me", 300), ("f2", "Bob", 100) })
+        // Starting data: the running competition and an ended one (ID 0), each with its own standings.
+        var ended = Server.Settings["Competitions"][0].DeepClone();
+        ended["ID"] = 0; ended["Start"] = "1600000000000"; ended["End"] = "1700000000000";
+        Server.Settings["Competitions"].AsArray().Insert(0, ended);
+        foreach (var (id, name, score, before) in new[] { ("f1", "Alice", 500, 0), ("me1", "Me", 300, 200), ("f2", "Bob", 100, 700) })
         {
             var p = Server.GetPlayer(id);
             p.Name = name;
             p.Scores["competition_score"] = score;
+            p.Scores["competition_0"] = before;
         }
-        Server.Settings["Competitions"][0]["Rewards"] = new System.Text.Json.Nodes.JsonArray("nos_5", "smoke_5");
+        Server.Settings["Competitions"][1]["Rewards"] = new System.Text.Json.Nodes.JsonArray("nos_5", "smoke_5");
         var button = new GameObject("CompetitionButton");
         button.SetActive(false);
         var competition = button.AddComponent<CompetitionManager>();
@@ -328,6 +333,12 @@ public class SocialTests : GameTest
         var prizes = Object.FindObjectOfType<PrizeRulesCompetition>();
         PlayerLoop.Frame();
         Assert.Equal(new[] { "NOS_Win", "Wheel_Win" }, prizes.cars.Where(c => c.gameObject.activeSelf).Select(c => c.icon.File));
+
+        // The previous competition's board is its own.
+        board.prevButton.SendMessage("OnClick");
+        Assert.True(RunUntil(() => board.Current.Detail.ID == 0 && board.GetComponentsInChildren<LeaderBoardItemIcon>().Length == 2));
+        rows = board.GetComponentsInChildren<LeaderBoardItemIcon>().Select(r => r.transform.Find("playerlabel").GetComponent<UILabel>().text).ToArray();
+        Assert.Equal(new[] { "Bob", "Me" }, rows);
     }
 
     static string[] BoardRows(Component view, string page) => view.transform.Find("Pages/" + page).GetComponentsInChildren<LeaderBoardItemIcon>()
@@ -336,6 +347,8 @@ public class SocialTests : GameTest
     [Fact]
     public void J64_Leaderboard_PollsScoresTabsAndEditions()
     {
+        var dan = Server.GetPlayer("f4");   // Dan plays the other edition
+        dan.Name = "Dan"; dan.Bundle = "com.norvotor.driftwars"; dan.Scores["score"] = 400;
         var view = LeaderboardScene.Open(Server, () => Chat());
         Assert.True(RunUntil(() => BoardRows(view, "Overall")[0].StartsWith("1 ")));
         Assert.Equal(new[] { "1 Alice 900", "2 Me 600", "3 Bob 300", "- - -" }, BoardRows(view, "Overall"));
@@ -347,8 +360,10 @@ public class SocialTests : GameTest
         Assert.True(view.transform.Find("Tabs/Overall/selected").gameObject.activeSelf);
 
         Assert.True(RunUntil(() => Server.RequestsTo("GetScore5").Count >= 2));
+        // The other edition's board is its own.
         view.ddgButton.SendMessage("OnClick");
-        Assert.True(RunUntil(() => Server.RequestsTo("GetScore5").Any(r => r.Field("bundle") == "com.norvotor.driftwars")));
+        Assert.True(RunUntil(() => BoardRows(view, "Overall")[0] == "1 Dan 400"));
+        Assert.Equal(new[] { "1 Dan 400", "- - -", "- - -", "- - -" }, BoardRows(view, "Overall"));
         Assert.True(view.ddgButton.transform.Find("selected").gameObject.activeSelf);
     }
 
