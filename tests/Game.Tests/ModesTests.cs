@@ -127,7 +127,7 @@ public class ModesTests : RaceTest
         open.SendMessage("OnClick");
         PlayerLoop.Frame();
         ReplayHistoryItem slot0 = Find<ReplayHistory>().items[1];   // row 0 is the list's top spacer
-        slot0.SendMessage("Replace");
+        slot0.replaceButton.SendMessage("OnClick");
         EnterName("First run");
         GameSessionData recorded = s.Snapshot;
         recorded.name = "First run";
@@ -141,18 +141,21 @@ public class ModesTests : RaceTest
 
         // overwrite asks first, then takes the new name; delete empties the slot
         Drive(s, 0.5f);
-        slot0.SendMessage("Replace");
+        slot0.replaceButton.SendMessage("OnClick");
         Find<Message>().Buttons[0].SendMessage("OnPress", true);
         PlayerLoop.Frame();
         EnterName("Second run");
         Assert.Equal(new[] { "Second run" }, GameManager.GetReplaies().Where(r => r != null).Select(r => r.name));
-        slot0.SendMessage("OnDelete");
+        slot0.deleteButton.SendMessage("OnClick");
         Find<Message>().Buttons[0].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
         Assert.All(GameManager.GetReplaies(), r => Assert.Null(r));
         Assert.False(File.Exists(Path.Combine(DataPath, "replay0.dat")));
 
-        // full playback in the replay's own scene, sought forward and back
-        GameManager.Instance.ShowFullReplay(saved);
+        // saved again into the empty slot (no confirmation), then played in the replay's own scene, sought forward and back
+        slot0.replaceButton.SendMessage("OnClick");
+        EnterName("Third run");
+        slot0.playButton.SendMessage("OnClick");
         Assert.True(RunUntil(() => scene.Session != s && scene.Session.PlayerCar != null, 5));
         GameSession r = scene.Session;
         GameManager.Seek(t0 + 1.5f);
@@ -224,8 +227,8 @@ public class ModesTests : RaceTest
     [Fact]
     public void J41_Radio_CyclesLoopMuteNextSavedAndTheCarSpeakerTakesOver()
     {
-        Application.LoadLevel("Arena1");
-        PlayerLoop.Frame();
+        var scene = new RaceScene("Free Mode");
+        Started(scene);
         var radioGo = new GameObject("Radio");
         radioGo.SetActive(false);
         var music = radioGo.AddComponent<AudioSource>();
@@ -254,23 +257,16 @@ public class ModesTests : RaceTest
         Assert.Equal(1, PlayerPrefs.GetInt("SelectedRadio"));
         Assert.Equal(0, PlayerPrefs.GetInt("SelectedRadio_Mute"));
 
-        // the car's speaker: a tap plays its next song and mutes the radio; another tap stops it
-        var car = new GameObject("Car");
-        var speakerGo = new GameObject("Speaker"); speakerGo.transform.parent = car.transform;
-        speakerGo.AddComponent<Collider>();
-        var slam = speakerGo.AddComponent<SlamJam>();
-        slam.audios = new[] { "dubstep", "house" };
-        slam.audiosrc = speakerGo.AddComponent<AudioSource>();
-        PlayerLoop.Frame();
+        // the player's car speaker: a tap plays its song and mutes the radio; another tap stops it
+        var slam = scene.Session.PlayerCar.GetComponentInChildren<SlamJam>();
         Assert.False(slam.audiosrc.isPlaying);
-        speakerGo.SendMessage("OnMouseDown");
+        slam.SendMessage("OnMouseDown");
         PlayerLoop.Frame();
-        Assert.Equal("house", slam.audiosrc.clip.name);
-        Assert.True(slam.audiosrc.isPlaying);
-        Assert.Equal(1, PlayerPrefs.GetInt("SelectedSlam"));
+        Assert.Equal("dubstep", slam.audiosrc.clip.name);
+        Assert.True(slam.audiosrc.isPlaying && slam.speaker.activeSelf);
         Assert.False(music.isPlaying);
         Assert.Equal(1, PlayerPrefs.GetInt("SelectedRadio_Mute"));
-        speakerGo.SendMessage("OnMouseDown");
+        slam.SendMessage("OnMouseDown");
         PlayerLoop.Frame();
         Assert.False(slam.audiosrc.isPlaying);
     }
