@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The badges page: one badge is selected at a time; selecting an owned badge pins it.
+/// The badges panel: one badge is selected at a time; selecting a badge the player owns pins it.
 /// </summary>
 public class BadgesUIHandler : MonoBehaviour
 {
@@ -26,7 +26,7 @@ public class BadgesUIHandler : MonoBehaviour
 			selected.Deselect();
 		selected = badge;
 		badge.Select();
-		if (badge.owned && BadgesSystem.Instance != null && BadgesSystem.Instance.GetPinnedBadge() != badge.id)
+		if (BadgesSystem.Instance != null && BadgesSystem.Instance.ownedBadges.Contains(badge.id) && BadgesSystem.Instance.GetPinnedBadge() != badge.id)
 			BadgesSystem.Instance.PostPinnedBadge(badge.id);
 	}
 }

@@ -29,7 +29,7 @@ public class ClubTests : GameTest
 
     static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
 
-    // Chat and the club manager are up; sign-in fetches the player's club; the hub then shows the club page.
+    // Chat and the club manager are up; sign-in fetches the player's club; the hub opened then shows the club page.
     static (DriftClubManager, MyClub) OpenMyClub()
     {
         var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
@@ -38,9 +38,10 @@ public class ClubTests : GameTest
         PlayerLoop.Frame();
         NetworkChecker.SignInCallBack();
         Assert.True(RunUntil(() => clubs.joinedClub != null && !clubs.isCooking()));
-        var page = Open<MyClub>("MyClub");
+        var hub = ClubHub.Open();
+        Assert.True(RunUntil(() => hub.myClub.gameObject.activeSelf));
         PlayerLoop.Frame();
-        return (clubs, page);
+        return (clubs, hub.myClub);
     }
 
     // The member names the page's rows show, top row first.
@@ -74,7 +75,7 @@ public class ClubTests : GameTest
 
         // The name is changed on the profile page; the club page's poll brings it back.
         var profile = Open<UserInfo>("FriendsProfile");
-        profile.SendMessage("EditPlayerName");
+        profile.transform.Find("EditName").SendMessage("OnClick");
         var edit = Dialog("Messages/EditPlayerName");
         edit.Inputs[0].Text = "Drifter";
         edit.Buttons[0].SendMessage("OnPress", true);
@@ -101,6 +102,14 @@ public class ClubTests : GameTest
     {
         SeedClub("m2");
         var (clubs, page) = OpenMyClub();
+        var hub = Object.FindObjectOfType<DriftClubUIHandler>();
+
+        // The page's chat is the club's channel; going to the club list leaves it, and the list's button comes back.
+        Assert.True(RunUntil(() => ChatManager.Instance.JoinedChannels.Contains("Kings")));
+        Click(page, "Clubs");
+        Assert.True(RunUntil(() => hub.joinClub.gameObject.activeSelf && !ChatManager.Instance.JoinedChannels.Contains("Kings")));
+        hub.joinClub.myclubButton.SendMessage("OnClick");
+        Assert.True(RunUntil(() => page.gameObject.activeSelf && ChatManager.Instance.JoinedChannels.Contains("Kings")));
 
         Click(page, "Settings");
         Assert.False(page.showClubSettings);

@@ -43,8 +43,6 @@ public class JoinTests : LobbyTest
 
     static GameServer.ClubMember Member(string id, string name, int xp) => new GameServer.ClubMember { ProfileID = id, Name = name, Xp = xp };
 
-    static T Open<T>(string view) where T : Component => ((GameObject)Object.Instantiate(Resources.Load(view))).GetComponent<T>();
-
     [Fact]
     public void J56_JoinFriendsRoom_FromAChatInviteAndFromAClubMembersRow()
     {
@@ -66,12 +64,14 @@ public class JoinTests : LobbyTest
         PlayerLoop.Frame();
         NetworkChecker.SignInCallBack();
         Assert.True(RunUntil(() => clubs.joinedClub != null && !clubs.isCooking()));
-        var page = Open<MyClub>("MyClub");
-        var room = Open<ChatRoom>("GlobalChatRoom");
-        PlayerLoop.Run(0.5f);
+        var hub = ClubHub.Open();
+        Assert.True(RunUntil(() => hub.myClub.gameObject.activeSelf));
+        var page = hub.myClub;
+        var room = page.GetComponentInChildren<ChatRoom>();
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains("Kings")));
 
-        // Ali invites in the global chat; once the room list comes, her row offers to join her room.
-        ali.Client.PublishMessage("Global", Encoding.UTF8.GetBytes(JsonMapper.ToJson(new ChatMessageV2
+        // Ali invites in the club's chat; once the room list comes, her row offers to join her room.
+        ali.Client.PublishMessage("Kings", Encoding.UTF8.GetBytes(JsonMapper.ToJson(new ChatMessageV2
         {
             Type = ChatMessage.MsgType.Join, SenderId = "f1", SenderName = "Ali", Message = "invite", ReceiverId = "g77", RoomName = "r-ali",
             Time = NetworkLobby.ServerTime.ToString(),

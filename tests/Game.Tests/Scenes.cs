@@ -525,3 +525,14 @@ static class DownloadSetup
             new GameObject("DownloadManager").AddComponent<DownloadManager>();   // kept across scenes in the game
     }
 }
+
+// The club hub as the garage's clubs button opens it (ClubTests, SocialTests, JoinTests).
+static class ClubHub
+{
+    public static DriftClubUIHandler Open()
+    {
+        new GameObject("ClubsButton").AddComponent<CreateGuiButton>().gui = "(DriftClub)";
+        GameObject.Find("ClubsButton").SendMessage("OnClick");
+        return UnityEngine.Object.FindObjectOfType<DriftClubUIHandler>();
+    }
+}

@@ -72,14 +72,25 @@ public class SocialTests : GameTest
     static List<string> Shown(ChatView view) => view.children.Where(c => c.currentChatMessage != null)
         .Select(c => c.LeftToRight.messageName.text).ToList();
 
+    // The inbox's global chat page, opened from its tab.
+    static ChatRoom GlobalChat()
+    {
+        InboxUIHandler.isVisible = false;
+        var ui = Open<InboxUIHandler>("Inbox");
+        ui.Show();
+        ui.globalChatButton.SendMessage("OnClick");
+        PlayerLoop.Run(0.5f);
+        return ui.globalChatRoom.GetComponent<ChatRoom>();
+    }
+
     [Fact]
     public void J59_Chat_SendsAndHidesMutedAndOthersPrivate()
     {
+        InboxConnected(0);
         var chat = Chat();
         var f1 = new RemoteChatter("f1");
         f1.Client.Subscribe(new[] { "Global" });
-        var room = ((GameObject)Object.Instantiate(Resources.Load("GlobalChatRoom"))).GetComponent<ChatRoom>();
-        PlayerLoop.Run(0.5f);
+        var room = GlobalChat();
         Assert.Equal("Global", room.selectedChannelName);
         f1.Client.Service();
 
@@ -162,20 +173,22 @@ public class SocialTests : GameTest
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
         var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
         DriftClubManager.boughtClub = false;
-        var create = Open<CreateClub>("CreateClub");
-        PlayerLoop.Frame();
-        Assert.True(create.registerationInfoPage.activeSelf);
+        var hub = ClubHub.Open();
+        Assert.True(RunUntil(() => hub.joinClub.gameObject.activeSelf));
+        hub.joinClub.createButton.SendMessage("OnClick");
+        var create = hub.createClub;
+        Assert.True(create.registerationInfoPage.activeSelf && !hub.joinClub.gameObject.activeSelf);
         var buy = create.registerationInfoPage.transform.Find("Buy").gameObject;
         buy.SendMessage("OnClick");
         PlayerLoop.Run(1);
         Assert.True(buy.activeSelf);
         Assert.False(create.createClubPage.activeSelf);
         Assert.Empty(Server.RequestsTo("club_create.jsp"));
-        Object.Destroy(create.gameObject);
+        create.transform.Find("Back").SendMessage("OnClick");
 
-        var join = Open<JoinClub>("JoinClub");
-        Assert.True(RunUntil(() => join.clubs.Count == 1));
-        var row = join.GetComponentsInChildren<ClubItem>().Single(r => r.name.text == "Kings");
+        var join = hub.joinClub;
+        ClubItem row = null;
+        Assert.True(RunUntil(() => (row = join.GetComponentsInChildren<ClubItem>().SingleOrDefault(r => r.name.text == "Kings")) != null));
         Assert.Equal("lock", row.locker.File);
         row.joinButton.SendMessage("OnClick");
         Answer(Dialog("Messages/EnterPassword"), "0000");
@@ -184,7 +197,7 @@ public class SocialTests : GameTest
 
         row.joinButton.SendMessage("OnClick");
         Answer(Dialog("Messages/EnterPassword"), "4321");
-        Assert.True(RunUntil(() => clubs.joinedClub?.club_info.name == "Kings"));
+        Assert.True(RunUntil(() => clubs.joinedClub?.club_info.name == "Kings" && hub.myClub.gameObject.activeSelf));
         Assert.Contains(Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToList()), id => id == "me1");
     }
 
@@ -392,7 +405,7 @@ public class SocialTests : GameTest
         InboxConnected(0);
         Assert.True(PlayerConfig.reviewBan && PlayerConfig.giftBan);
 
-        FriendProfile("f1").SendMessage("LoadReviews");
+        FriendProfile("f1").transform.Find("Reviews").SendMessage("OnClick");
         Assert.NotNull(Dialog("Messages/BanMessageReview"));
         Assert.Empty(Server.RequestsTo("get_review.jsp"));
 
@@ -416,8 +429,10 @@ public class SocialTests : GameTest
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
         var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
         DriftClubManager.boughtClub = false;
-        var create = Open<CreateClub>("CreateClub");
-        PlayerLoop.Frame();
+        var hub = ClubHub.Open();
+        Assert.True(RunUntil(() => hub.joinClub.gameObject.activeSelf));
+        hub.joinClub.createButton.SendMessage("OnClick");
+        var create = hub.createClub;
         Prime31.GoogleIAB.TestMarkPaid(InAppProducts.DriftClubInApp);
         create.registerationInfoPage.transform.Find("Buy").SendMessage("OnClick");
         Assert.True(RunUntil(() => create.createClubPage.activeSelf));
@@ -454,8 +469,7 @@ public class SocialTests : GameTest
         new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
         var f1 = new RemoteChatter("f1");
         f1.Client.Subscribe(new[] { "Global" });
-        var room = Open<ChatRoom>("GlobalChatRoom");
-        PlayerLoop.Run(0.5f);
+        var room = GlobalChat();
         f1.Say("Global", Said("f1", "catch me"));
         Assert.True(RunUntil(() => room.chatView.children.Any(c => c.currentChatMessage?.SenderId == "f1")));
         var row = room.chatView.children.First(c => c.currentChatMessage?.SenderId == "f1");
@@ -464,7 +478,8 @@ public class SocialTests : GameTest
         Answer(Dialog("Messages/PrivateMessage"), "see you in the lobby");
         Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Messages.Any(m => m.userID == "me1" && m.to == "f1" && m.message == "see you in the lobby"))));
 
-        row.SendMessage("DoReport");
+        row.LeftToRight.messageOptions.SendMessage("OnClick");
+        row.LeftToRight.messageOptions.GetComponent<ChatOptions>().Popup.transform.Find("report").SendMessage("OnClick");
         Dialog("Messages/ReportPlayer").Buttons[0].SendMessage("OnPress", true);
         Assert.True(RunUntil(() => Server.RequestsTo("user_report.jsp").Count == 1));
         Assert.Equal("f1", Server.RequestsTo("user_report.jsp")[0].Field("targetUserID"));
@@ -495,7 +510,7 @@ public class SocialTests : GameTest
     {
         Server.GetPlayer("me1").ReviewBan = true;
         var page = ReviewPanel();
-        ReviewSystem.Instance.Load("f1");
+        FriendProfile("f1").transform.Find("Reviews").SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.RequestsTo("get_review.jsp").Count == 1 && page.noReview.activeSelf));
         Assert.True(page.WriteAReview.activeSelf);
 
@@ -549,6 +564,9 @@ public class SocialTests : GameTest
         panel.reviewBanBtn.SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.GetPlayer("bad1").ReviewBan));
         Assert.True(panel.reviewBanBtn.transform.Find("enable").gameObject.activeSelf);
+
+        profile.badgesPanel.transform.Find("admin").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Server.GetPlayer("me1").PinnedBadge == "admin"));
     }
 
     [Fact]

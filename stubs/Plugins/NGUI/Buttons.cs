@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x UIButtonMessage, UIButton, UIButtonScale, UIButtonTween, UIEventListener and UICheckbox: they react to the messages UICamera sends (OnClick, OnPress, OnHover).
+// Stand-in for NGUI 2.x UIButtonMessage, UIButtonActivate, UIButton, UIButtonScale, UIButtonTween, UIEventListener and UICheckbox: they react to the messages UICamera sends (OnClick, OnPress, OnHover).
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
@@ -36,6 +36,15 @@ public class UIButtonMessage : MonoBehaviour
 		}
 		else go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
+}
+
+// Activates (or deactivates, state false) the target when clicked.
+public class UIButtonActivate : MonoBehaviour
+{
+	public GameObject target;
+	public bool state = true;
+
+	void OnClick() { if (target != null) NGUITools.SetActive(target, state); }
 }
 
 public class UIButton : MonoBehaviour { }
