@@ -3,9 +3,10 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The gifting page: the cars the player owns (GiftCarButton tiles, this page is their handler),
-/// the car picked to give, and the sent and received gifts (GiftRequestIcon rows). Gifts go
-/// through the inbox socket; the friend rows (InboxItem) send the picked car.
+/// The gifting page: the cars the player owns (a GiftCarButton tile made from carTile for each,
+/// this page is their handler), the car picked to give, and the sent and received gifts
+/// (GiftRequestIcon rows). Gifts go through the inbox socket; the friend rows (InboxItem) send the
+/// picked car. The garage holds it hidden and its gifts button shows it.
 /// </summary>
 public class GiftingPage : MonoBehaviour
 {
@@ -14,6 +15,9 @@ public class GiftingPage : MonoBehaviour
 
 	public BetterList giftsList;
 	public Transform carsGrid;
+	public GiftCarButton carTile;
+	/// <summary>The garage's cars grid, where the tiles and the gift rows find their cars.</summary>
+	public UIGridSelected garageCars;
 	public string selectedCarId = string.Empty;
 
 	List<GiftRequest> shownGifts = new List<GiftRequest>();
@@ -96,6 +100,9 @@ public class GiftingPage : MonoBehaviour
 	{
 		if (carsGrid != null)
 		{
+			foreach (InventoryItem item in MyItems)
+				if (carsGrid.Find(item.produdctID) == null)
+					AddCarTile(item.produdctID);
 			foreach (GiftCarButton car in carsGrid.GetComponentsInChildren<GiftCarButton>(true))
 				car.Setup();
 		}
@@ -104,12 +111,24 @@ public class GiftingPage : MonoBehaviour
 			giftsList.DoFilling(shownGifts.Count);
 	}
 
+	void AddCarTile(string carId)
+	{
+		GameObject tile = (GameObject)Instantiate(carTile.gameObject);
+		tile.name = carId;
+		tile.transform.parent = carsGrid;
+		GiftCarButton car = tile.GetComponent<GiftCarButton>();
+		car.CarId = carId;
+		car.grid = garageCars;
+		tile.SetActive(true);
+	}
+
 	void UpdateItems(int index)
 	{
 		GiftRequestIcon[] rows = giftsList.GetComponentsInChildren<GiftRequestIcon>();
 		for (int i = 0; i < rows.Length; i++)
 		{
 			int row = i + index - 1;
+			rows[i].carIcon.grid = garageCars;
 			rows[i].Setup(row >= 0 && row < shownGifts.Count ? shownGifts[row] : null, row);
 		}
 	}

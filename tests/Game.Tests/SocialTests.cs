@@ -277,7 +277,17 @@ public class SocialTests : GameTest
             Server.Inbox.Gifts.Add(new GameServer.Gift { id = 50, from = "f2", fromName = "Bob", to = "me1", toName = "Me", productID = "car_x", time = NetworkLobby.ServerTime.ToString() });
         });
         var inbox = InboxConnected(3);
+        // The garage: camera rig, cars grid, and the gifting page it holds hidden with the button that shows it.
+        GarageScene.CameraRig();
+        var cars = GarageScene.Add<UIGridSelected>("CarsGrid");
+        cars.nodesParent = cars.gameObject;
+        GarageScene.Car("car_lc", "LandCruiser", cars.gameObject);
         var gifting = Open<GiftingPage>("GiftingPage");
+        gifting.garageCars = cars;
+        var giftsButton = GarageScene.Add<SetActive>("GiftsButton");
+        giftsButton.go = gifting.gameObject;
+        giftsButton.enable = true;
+        giftsButton.SendMessage("OnClick");
         Assert.True(RunUntil(() => inbox.gifts.Count == 1 && inbox.items.Count == 1));
         PlayerLoop.Frame();
         var received = gifting.GetComponentsInChildren<GiftRequestIcon>().Single(r => r.gift != null);
@@ -289,10 +299,7 @@ public class SocialTests : GameTest
         Assert.Equal("gift_accepted_icon", received.status.File);
         Assert.False(received.acceptButton.activeSelf);
 
-        var tile = new GameObject("car_lc").AddComponent<GiftCarButton>();
-        tile.CarId = "car_lc";
-        tile.grid = gifting.carsGrid.GetComponent<UIGridSelected>();
-        gifting.SendMessage("OnSelect", tile);
+        gifting.carsGrid.Find("car_lc").SendMessage("OnClick");
         InboxUIHandler.isVisible = false;
         var ui = Open<InboxUIHandler>("Inbox");
         ui.Show();
