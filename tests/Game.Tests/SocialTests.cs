@@ -72,14 +72,25 @@ public class SocialTests : GameTest
     static List<string> Shown(ChatView view) => view.children.Where(c => c.currentChatMessage != null)
         .Select(c => c.LeftToRight.messageName.text).ToList();
 
+    // The inbox's global chat page, opened from its tab.
+    static ChatRoom GlobalChat()
+    {
+        InboxUIHandler.isVisible = false;
+        var ui = Open<InboxUIHandler>("Inbox");
+        ui.Show();
+        ui.globalChatButton.SendMessage("OnClick");
+        PlayerLoop.Run(0.5f);
+        return ui.globalChatRoom.GetComponent<ChatRoom>();
+    }
+
     [Fact]
     public void J59_Chat_SendsAndHidesMutedAndOthersPrivate()
     {
+        InboxConnected(0);
         var chat = Chat();
         var f1 = new RemoteChatter("f1");
         f1.Client.Subscribe(new[] { "Global" });
-        var room = ((GameObject)Object.Instantiate(Resources.Load("GlobalChatRoom"))).GetComponent<ChatRoom>();
-        PlayerLoop.Run(0.5f);
+        var room = GlobalChat();
         Assert.Equal("Global", room.selectedChannelName);
         f1.Client.Service();
 
@@ -164,20 +175,22 @@ public class SocialTests : GameTest
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
         var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
         DriftClubManager.boughtClub = false;
-        var create = Open<CreateClub>("CreateClub");
-        PlayerLoop.Frame();
-        Assert.True(create.registerationInfoPage.activeSelf);
+        var hub = ClubHub.Open();
+        Assert.True(RunUntil(() => hub.joinClub.gameObject.activeSelf));
+        hub.joinClub.createButton.SendMessage("OnClick");
+        var create = hub.createClub;
+        Assert.True(create.registerationInfoPage.activeSelf && !hub.joinClub.gameObject.activeSelf);
         var buy = create.registerationInfoPage.transform.Find("Buy").gameObject;
         buy.SendMessage("OnClick");
         PlayerLoop.Run(1);
         Assert.True(buy.activeSelf);
         Assert.False(create.createClubPage.activeSelf);
         Assert.Empty(Server.RequestsTo("club_create.jsp"));
-        Object.Destroy(create.gameObject);
+        create.transform.Find("Back").SendMessage("OnClick");
 
-        var join = Open<JoinClub>("JoinClub");
-        Assert.True(RunUntil(() => join.clubs.Count == 1));
-        var row = join.GetComponentsInChildren<ClubItem>().Single(r => r.name.text == "Kings");
+        var join = hub.joinClub;
+        ClubItem row = null;
+        Assert.True(RunUntil(() => (row = join.GetComponentsInChildren<ClubItem>().SingleOrDefault(r => r.name.text == "Kings")) != null));
         Assert.Equal("lock", row.locker.File);
         row.joinButton.SendMessage("OnClick");
         Answer(Dialog("Messages/EnterPassword"), "0000");
@@ -186,7 +199,7 @@ public class SocialTests : GameTest
 
         row.joinButton.SendMessage("OnClick");
         Answer(Dialog("Messages/EnterPassword"), "4321");
-        Assert.True(RunUntil(() => clubs.joinedClub?.club_info.name == "Kings"));
+        Assert.True(RunUntil(() => clubs.joinedClub?.club_info.name == "Kings" && hub.myClub.gameObject.activeSelf));
         Assert.Contains(Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToList()), id => id == "me1");
         // The chat, up since before the join, takes the club's channel.
         Assert.True(RunUntil(() => chat.JoinedChannels.Contains("Kings")));
@@ -268,7 +281,17 @@ public class SocialTests : GameTest
             Server.Inbox.Gifts.Add(new GameServer.Gift { id = 50, from = "f2", fromName = "Bob", to = "me1", toName = "Me", productID = "car_x", time = NetworkLobby.ServerTime.ToString() });
         });
         var inbox = InboxConnected(3);
+        // The garage: camera rig, cars grid, and the gifting page it holds hidden with the button that shows it.
+        GarageScene.CameraRig();
+        var cars = GarageScene.Add<UIGridSelected>("CarsGrid");
+        cars.nodesParent = cars.gameObject;
+        GarageScene.Car("car_lc", "LandCruiser", cars.gameObject);
         var gifting = Open<GiftingPage>("GiftingPage");
+        gifting.garageCars = cars;
+        var giftsButton = GarageScene.Add<SetActive>("GiftsButton");
+        giftsButton.go = gifting.gameObject;
+        giftsButton.enable = true;
+        giftsButton.SendMessage("OnClick");
         Assert.True(RunUntil(() => inbox.gifts.Count == 1 && inbox.items.Count == 1));
         PlayerLoop.Frame();
         var received = gifting.GetComponentsInChildren<GiftRequestIcon>().Single(r => r.gift != null);
@@ -280,10 +303,7 @@ public class SocialTests : GameTest
         Assert.Equal("gift_accepted_icon", received.status.File);
         Assert.False(received.acceptButton.activeSelf);
 
-        var tile = new GameObject("car_lc").AddComponent<GiftCarButton>();
-        tile.CarId = "car_lc";
-        tile.grid = gifting.carsGrid.GetComponent<UIGridSelected>();
-        gifting.SendMessage("OnSelect", tile);
+        gifting.carsGrid.Find("car_lc").SendMessage("OnClick");
         InboxUIHandler.isVisible = false;
         var ui = Open<InboxUIHandler>("Inbox");
         ui.Show();
@@ -417,7 +437,7 @@ public class SocialTests : GameTest
         InboxConnected(0);
         Assert.True(PlayerConfig.reviewBan && PlayerConfig.giftBan);
 
-        FriendProfile("f1").SendMessage("LoadReviews");
+        FriendProfile("f1").transform.Find("Reviews").SendMessage("OnClick");
         Assert.NotNull(Dialog("Messages/BanMessageReview"));
         Assert.Empty(Server.RequestsTo("get_review.jsp"));
 
@@ -441,8 +461,10 @@ public class SocialTests : GameTest
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
         var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
         DriftClubManager.boughtClub = false;
-        var create = Open<CreateClub>("CreateClub");
-        PlayerLoop.Frame();
+        var hub = ClubHub.Open();
+        Assert.True(RunUntil(() => hub.joinClub.gameObject.activeSelf));
+        hub.joinClub.createButton.SendMessage("OnClick");
+        var create = hub.createClub;
         Prime31.GoogleIAB.TestMarkPaid(InAppProducts.DriftClubInApp);
         create.registerationInfoPage.transform.Find("Buy").SendMessage("OnClick");
         Assert.True(RunUntil(() => create.createClubPage.activeSelf));
@@ -479,8 +501,7 @@ public class SocialTests : GameTest
         new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
         var f1 = new RemoteChatter("f1");
         f1.Client.Subscribe(new[] { "Global" });
-        var room = Open<ChatRoom>("GlobalChatRoom");
-        PlayerLoop.Run(0.5f);
+        var room = GlobalChat();
         f1.Say("Global", Said("f1", "catch me"));
         Assert.True(RunUntil(() => room.chatView.children.Any(c => c.currentChatMessage?.SenderId == "f1")));
         var row = room.chatView.children.First(c => c.currentChatMessage?.SenderId == "f1");
@@ -489,7 +510,8 @@ public class SocialTests : GameTest
         Answer(Dialog("Messages/PrivateMessage"), "see you in the lobby");
         Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Messages.Any(m => m.userID == "me1" && m.to == "f1" && m.message == "see you in the lobby"))));
 
-        row.SendMessage("DoReport");
+        row.LeftToRight.messageOptions.SendMessage("OnClick");
+        row.LeftToRight.messageOptions.GetComponent<ChatOptions>().Popup.transform.Find("report").SendMessage("OnClick");
         Dialog("Messages/ReportPlayer").Buttons[0].SendMessage("OnPress", true);
         Assert.True(RunUntil(() => Server.RequestsTo("user_report.jsp").Count == 1));
         Assert.Equal("f1", Server.RequestsTo("user_report.jsp")[0].Field("targetUserID"));
@@ -520,7 +542,7 @@ public class SocialTests : GameTest
     {
         Server.GetPlayer("me1").ReviewBan = true;
         var page = ReviewPanel();
-        ReviewSystem.Instance.Load("f1");
+        FriendProfile("f1").transform.Find("Reviews").SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.RequestsTo("get_review.jsp").Count == 1 && page.noReview.activeSelf));
         Assert.True(page.WriteAReview.activeSelf);
 
@@ -574,6 +596,9 @@ public class SocialTests : GameTest
         panel.reviewBanBtn.SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.GetPlayer("bad1").ReviewBan));
         Assert.True(panel.reviewBanBtn.transform.Find("enable").gameObject.activeSelf);
+
+        profile.badgesPanel.transform.Find("admin").SendMessage("OnClick");
+        Assert.True(RunUntil(() => Server.GetPlayer("me1").PinnedBadge == "admin"));
     }
 
     [Fact]
