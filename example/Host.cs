@@ -15,6 +15,7 @@ public static class Host
         Directory.CreateDirectory(dataPath);
         Application.SceneLoading += BuildScene;
         PlayerPrefs.SetString("ServerUrl", serverUrl);
+        PlayerPrefs.SetString("MoreGamesUrl", serverUrl);
     }
 
     // The first scene: it holds CheckLanguage.
@@ -37,6 +38,13 @@ public static class Host
             new GameObject("InternetReachableChecker").AddComponent<InternetReachableChecker>();
             new GameObject("PlayerHeartbeat").AddComponent<PlayerHeartbeat>();
             new GameObject("NetworkChecker").AddComponent<NetworkChecker>();
+            // The services kept across scenes that the game finds through their static instance: the chat (with its word
+            // filter and the clubs, which ride on its object), the inbox (with the badges it signs in for), its clock check
+            // and the multiplayer lobby.
+            new GameObject("ChatManager", typeof(ChatManager), typeof(ChatFilter), typeof(DriftClubManager));
+            new GameObject("InboxManager", typeof(InboxManager), typeof(BadgesSystem));
+            new GameObject("SpeedHackChecker").AddComponent<SpeedHackChecker>();
+            new GameObject("NetworkLobby").AddComponent<NetworkLobby>();
         }
     }
 }

@@ -17,6 +17,12 @@ public static class Program
             if (button.name == "English") button.SendMessage("OnClick");
         bool garage = PlayerLoop.RunUntil(() => NetworkChecker.IsGarage(Application.loadedLevelName), 60);
         Console.WriteLine(garage ? "== garage open, player " + ConfigFile.UserId : "== the garage did not open");
-        return garage ? 0 : 1;
+        if (!garage) return 1;
+        // The services the splash scene left running: the inbox signs in and the chat connects with the player's id.
+        bool inbox = PlayerLoop.RunUntil(() => InboxManager.instance != null && InboxManager.instance.authenticated, 30);
+        Console.WriteLine(inbox ? "== inbox signed in, player " + ConfigFile.UserId : "== the inbox did not sign in");
+        bool chat = PlayerLoop.RunUntil(() => ChatManager.Instance != null && ChatManager.Instance.chatClient.CanChat, 30);
+        Console.WriteLine(chat ? "== chat connected, user " + ChatManager.Instance.chatClient.UserId : "== the chat did not connect");
+        return inbox && chat ? 0 : 1;
     }
 }

@@ -76,11 +76,6 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 			MutedFriends = JsonMapper.ToObject<List<string>>(muted);
 	}
 
-	void Start()
-	{
-		Init();
-	}
-
 	void OnDestroy()
 	{
 		if (Instance == this)
@@ -92,6 +87,9 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 
 	void Update()
 	{
+		// Connects once the player has signed in (the splash scene holds this object before that).
+		if (chatClient.State == ChatState.Uninitialized)
+			Init();
 		chatClient.Service();
 	}
 

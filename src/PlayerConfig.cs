@@ -74,15 +74,14 @@ public class PlayerHeartbeat : MonoBehaviour
 
 	IEnumerator wwwHeartBeat()
 	{
-		WWWForm form = new WWWForm();
-		form.AddField("userID", ConfigFile.UserId);
-		form.AddField("bundle", GameConfig.bundleIdentifier);
-		
 		// Default wait between heartbeats until the server sends its own refresh value.
 		Int32 refreshPeriod = 60;
 
 		while (true)
 		{
+			WWWForm form = new WWWForm();
+			form.AddField("userID", ConfigFile.UserId);
+			form.AddField("bundle", GameConfig.bundleIdentifier);
 			WWW www = RequestManager.Get(ConfigFile.InformationServer + "heart_beat.jsp" , form);
 			yield return www;
 			

@@ -429,7 +429,6 @@ public class RecordsTests : GameTest
     public void MoreGames_ListAndIconsStored()
     {
         new GameObject("Manager").AddComponent<Manager>();
-        PlayerPrefsWrapper.SetString("MoreGamesUrl", Server.Url);
         Server.Settings["MoreGames"] = System.Text.Json.Nodes.JsonNode.Parse("[{\"id\":7,\"eng_title\":\"Desert Rally\",\"link\":\"https://store.example/rally\",\"is_released\":\"true\"}]");
         new GameObject("DownloadMoreGames").AddComponent<DownloadMoreGames>();
         Assert.True(RunUntil(() => Object.FindObjectOfType<DownloadMoreGames>() == null));
@@ -500,10 +499,12 @@ public class RecordsTests : GameTest
     [Fact]
     public void J47_Ban_ChatAndInboxRefusedUntilBanTimeIsOver()
     {
-        string id = NewUser("ban");
         InboxUIHandler.isVisible = false;
         PlayerConfig.isBanned = false;
         Server.Settings["HeartbeatRefresh"] = 1;
+        new GameObject("PlayerHeartbeat").AddComponent<PlayerHeartbeat>();   // beats from the splash scene, before the player signs in
+        PlayerLoop.Frame();
+        string id = NewUser("ban");
         lock (Server.State)
         {
             var p = Server.GetPlayer(id);
@@ -519,7 +520,6 @@ public class RecordsTests : GameTest
         raceGui.SetActive(true);
         var chatButton = new GameObject("OpenBigChat");
         chatButton.AddComponent<OpenBigChat>();
-        new GameObject("PlayerHeartbeat").AddComponent<PlayerHeartbeat>();
         Assert.True(RunUntil(() => PlayerConfig.isBanned && InboxManager.instance.authenticated));
 
         chatButton.SendMessage("OnClick");

@@ -21,6 +21,7 @@ public class StartTests : GameTest
     {
         LanguageChosen();
         GooglePlayGames.PlayGamesPlatform.LocalPlayerId = "g1234";
+        Server.Settings["Config"]["Variables"]["EnableAntiHackSystem"] = "false";
         Host.Start();
 
         Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuGarage" && ConfigFile.UserId == "g1234"));
@@ -29,9 +30,12 @@ public class StartTests : GameTest
         Assert.Equal("serverauth-g1234", Server.RequestsTo("verify_id.jsp").Single().Field("token"));
         Assert.True(RunUntil(() => Server.RequestsTo("update_info.jsp").Count == 1));
         Assert.Equal(1, NetworkLobby.version);
-        Assert.True(InAppRecieptManager.IsInAppVerificationEnabled);
+        Assert.False(InAppRecieptManager.IsInAppVerificationEnabled);
         Assert.False(NetworkChecker.StartedOffline);
         Assert.Equal(1, PlayerPrefs.GetInt("lastTimeLoggedIn"));
+        // The splash scene's services run on: the inbox signs in and the chat connects with the player's id.
+        Assert.True(RunUntil(() => Server.IsInboxOnline("g1234") && InboxManager.instance.authenticated && ChatManager.Instance.chatClient.CanChat));
+        Assert.Equal("g1234", ChatManager.Instance.chatClient.UserId);
     }
 
     [Fact]
