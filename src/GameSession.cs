@@ -1608,6 +1608,8 @@ public class GameSession : Photon.MonoBehaviour
 			neonColor.g = PlayerPrefsWrapper.GetFloat("NeonColor_g", 1f);
 			neonColor.b = PlayerPrefsWrapper.GetFloat("NeonColor_b", 1f);
 		}
+		// In a path scene MAIN's InitializeSystem hands this car to the path follower.
+		SendMessage("StartPathMode", SendMessageOptions.DontRequireReceiver);
 	}
 
 	[ContextMenu("SaveReplay")]

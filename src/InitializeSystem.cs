@@ -33,7 +33,11 @@ public class InitializeSystem : MonoBehaviour {
 
     private GameSession session;
 
+    // The follower starts on the path picked in the path menu (LoadTrack saves it), else on the default one.
     void OnEnable() {
+        string pathName = PlayerPrefsWrapper.GetString("PathToLoad", defaultPath);
+        foreach (GameObject entry in pfPathScript.paths)
+            if (entry.name == pathName) pfPathScript.path = entry.GetComponentsInChildren<wayPointsPath>(true)[0].gameObject;
     }
 
     // Use this for initialization
@@ -83,12 +87,13 @@ public class InitializeSystem : MonoBehaviour {
     public void StartPathMode() {
         if (!enabled) return;
         Debug.Log("Calling StartGame from " + this.name);
-        Debug.LogError("====================== is this used ======================== ");
+        InitCar();
     }
 
 #region InitCar
+    // The session's car, once it exists, is the one the follower scores.
     private void InitCar() {
-        Debug.LogError("====================== is this used ======================== ", this.gameObject);
+        pfPathScript.playerTransform = GameSession.instance.PlayerCar.transform;
     }
 #endregion
 #region SHOW_FINAL

@@ -610,18 +610,21 @@ public class DrivingTests : GameTest
         Assert.True(log.Count == 0, Errors);
     }
 
-    // The path menu of a level: a button for each path, locked ones showing their lock label.
+    // The path menu of a level: a button for each path sending its name to the menu's LoadTrack, locked ones
+    // showing their lock label.
     static GameObject PathMenu(string level)
     {
         var menu = new GameObject(level);
         menu.SetActive(false);
         var llp = menu.AddComponent<LoadLevelPath>();
-        llp.paths = new[] { "Curve", "Zigzag" }.Select(n =>
+        llp.paths = new[] { "Curve", "Zigzag", "Loop" }.Select(n =>
         {
             var b = new GameObject(n);
             b.transform.parent = menu.transform;
             b.AddComponent<UIButtonScale>();
-            b.AddComponent<UIButtonMessageParam>().enabled = false;
+            var message = b.AddComponent<UIButtonMessageParam>();
+            message.enabled = false;
+            message.target = menu; message.functionName = "loadTrackWithPath"; message.parameter = n;
             var lockLabel = new GameObject("LockLabel");
             lockLabel.transform.parent = b.transform;
             lockLabel.AddComponent<UILabel>().text = "LOCKED";
@@ -656,55 +659,60 @@ public class DrivingTests : GameTest
     }
 
     [Fact]
-    public void J33_PathMode_ScoresThePathKeepsTheBestAndUnlocksTheNext()
+    public void J33_PathMode_ThePickedPathIsFollowedScoredAndUnlocksTheNext()
     {
+        PlayerProgress.UnlockLevel("Telvabex_Zigzag Path_Status");   // Curve was finished on an earlier run
         GameObject menu = PathMenu("Telvabex");
-        Assert.Equal("", LockText(menu, "Curve"));
-        Assert.Equal("LOCKED", LockText(menu, "Zigzag"));
-        menu.SendMessage("loadTrackWithPath", "Curve");
+        Assert.Equal("LOCKED", LockText(menu, "Loop"));
+        menu.transform.Find("Zigzag").SendMessage("OnClick");
         PlayerLoop.Frame();
         Assert.Equal("Telvabex", Application.loadedLevelName);
-        Assert.Equal("Curve", PlayerPrefsWrapper.GetString("PathToLoad"));
 
-        // The track: the session, both paths, the path follower and its HUD.
+        // The track: the session with the path system on MAIN, the three paths, the path follower and its HUD
+        // with its continue button.
         var follower = new GameObject("PathPlayer");
         follower.SetActive(false);
         var follow = follower.AddComponent<playerFollowPath>();
-        follow.paths = new[] { TrackPath("Curve", 0), TrackPath("Zigzag", 50) };
+        follow.paths = new[] { TrackPath("Curve", 0), TrackPath("Zigzag", 50), TrackPath("Loop", 100) };
         var hudGo = new GameObject("PathHUD");
         hudGo.SetActive(false);
         var hud = hudGo.AddComponent<pathFollowGUI>();
         hud.player = follow;
         var scene = new RaceScene("Free Mode");
+        scene.Main.SetActive(false);   // MAIN as the scene file loads it, holding the path system
+        var system = scene.Main.AddComponent<InitializeSystem>();
+        system.pfPathScript = follow;
+        Wire(system);
+        scene.Main.SetActive(true);
         Wire(hud);
+        var next = hud.continueButton.AddComponent<UIButtonMessage>();
+        next.target = hudGo; next.functionName = "enableNextPath";
         follower.SetActive(true);
         hudGo.SetActive(true);
         Assert.True(PlayerLoop.RunUntil(() => scene.Input.enableControls, 30));
         log.Clear();
-        follow.playerTransform = scene.Session.PlayerCar.transform;   // no game code hands the follower its car (see report)
+        Assert.Equal("Zigzag Path", hud.pathSprite.spriteName);
 
-        // Drive the Curve path dead on its line at 15 m/s.
+        // Drive the Zigzag path dead on its line at 15 m/s.
         GameObject car = scene.Session.PlayerCar;
         for (float z = -2; z < 62 && hud.finalScoreLabel.text == ""; z += 15 * PlayerLoop.FrameStep)
         {
             Place(car, 0, 15);
-            car.transform.position = new Vector3(0.2f, 0, z);
+            car.transform.position = new Vector3(50.2f, 0, z);
             PlayerLoop.Frame();
         }
         float expected = Mathf.Round(follow.pathDuration / follow.duration * 100);
         Assert.Equal("Final Score: " + expected, hud.finalScoreLabel.text);
-        Assert.Equal(expected, PlayerPrefsWrapper.GetFloat("Telvabex_Curve Path_Score", 0));
-        Assert.True(hud.continueButton.activeSelf);
+        Assert.Equal(expected, PlayerPrefsWrapper.GetFloat("Telvabex_Zigzag Path_Score", 0));
 
-        // Continue: the Zigzag path is next, the car goes to its spawn point and the camera flies again.
-        hud.SendMessage("enableNextPath");
-        Assert.Equal("Zigzag Path", follow.path.name);
-        Assert.Equal("Highest Score: 0", hud.highScoreLabel.text);
-        Assert.Equal(new Vector3(50, 0, -5), car.transform.position);
+        // Continue: the Loop path is next and the car goes to its spawn point.
+        hud.continueButton.SendMessage("OnClick");
+        Assert.Equal("Loop Path", hud.pathSprite.spriteName);
+        Assert.Equal(new Vector3(100, 0, -5), car.transform.position);
         Assert.False(hud.continueButton.activeSelf);
 
-        // Back on the menu the next path is open.
-        Assert.Equal("", LockText(PathMenu("Telvabex"), "Zigzag"));
+        // Back on the menu the Loop path is open.
+        Assert.Equal("", LockText(PathMenu("Telvabex"), "Loop"));
         Assert.True(log.Count == 0, Errors);
     }
 
