@@ -133,6 +133,15 @@ public class StartTests : GameTest
         Assert.InRange(int.Parse(name.Substring(6)), 1000, 9999999);
     }
 
+    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().SingleOrDefault(m => m.name == name);
+
+    // Types into the dialog's first input and presses its OK button, as NGUI does.
+    static void Answer(Message m, string text)
+    {
+        m.Inputs[0].Text = text;
+        m.Buttons[0].SendMessage("OnPress", true);
+    }
+
     [Fact]
     public void J04_Email_BadAddressIsRefusedGoodOneKept()
     {
@@ -140,9 +149,12 @@ public class StartTests : GameTest
         GameObject button = new GameObject("Email");
         button.AddComponent<EnterEmailChecker>();
 
-        button.SendMessage("OnOK", "not-an-address");
+        button.SendMessage("OnClick");
+        Message first = Dialog("Messages/EnterEmail");
+        Answer(first, "not-an-address");
         Assert.Equal("", PlayerPrefsWrapper.GetString("playerEmail", ""));
-        button.SendMessage("OnOK", "racer@example.com");
+        Assert.True(RunUntil(() => Dialog("Messages/EnterEmail") is Message again && again != first));   // asked again
+        Answer(Dialog("Messages/EnterEmail"), "racer@example.com");
         Assert.Equal("racer@example.com", PlayerPrefsWrapper.GetString("playerEmail", ""));
     }
 
@@ -154,7 +166,8 @@ public class StartTests : GameTest
         GameObject checker = new GameObject("NetworkChecker");
         checker.AddComponent<NetworkChecker>();
 
-        checker.SendMessage("DoSignOut");
+        checker.SendMessage("SignOut");
+        Dialog("Messages/SignoutConfirmation").Buttons[0].SendMessage("OnPress", true);
 
         Assert.Equal(0, PlayerPrefs.GetInt("lastTimeLoggedIn"));
         Assert.False(Social.localUser.authenticated);
