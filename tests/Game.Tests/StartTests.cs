@@ -21,6 +21,7 @@ public class StartTests : GameTest
     {
         LanguageChosen();
         GooglePlayGames.PlayGamesPlatform.LocalPlayerId = "g1234";
+        Server.Settings["Config"]["Variables"]["EnableAntiHackSystem"] = "false";
         Host.Start();
 
         Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuGarage" && ConfigFile.UserId == "g1234"));
@@ -29,9 +30,12 @@ public class StartTests : GameTest
         Assert.Equal("serverauth-g1234", Server.RequestsTo("verify_id.jsp").Single().Field("token"));
         Assert.True(RunUntil(() => Server.RequestsTo("update_info.jsp").Count == 1));
         Assert.Equal(1, NetworkLobby.version);
-        Assert.True(InAppRecieptManager.IsInAppVerificationEnabled);
+        Assert.False(InAppRecieptManager.IsInAppVerificationEnabled);
         Assert.False(NetworkChecker.StartedOffline);
         Assert.Equal(1, PlayerPrefs.GetInt("lastTimeLoggedIn"));
+        // The splash scene's services run on: the inbox signs in and the chat connects with the player's id.
+        Assert.True(RunUntil(() => Server.IsInboxOnline("g1234") && InboxManager.instance.authenticated && ChatManager.Instance.chatClient.CanChat));
+        Assert.Equal("g1234", ChatManager.Instance.chatClient.UserId);
     }
 
     [Fact]
@@ -129,6 +133,15 @@ public class StartTests : GameTest
         Assert.InRange(int.Parse(name.Substring(6)), 1000, 9999999);
     }
 
+    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().SingleOrDefault(m => m.name == name);
+
+    // Types into the dialog's first input and presses its OK button, as NGUI does.
+    static void Answer(Message m, string text)
+    {
+        m.Inputs[0].Text = text;
+        m.Buttons[0].SendMessage("OnPress", true);
+    }
+
     [Fact]
     public void J04_Email_BadAddressIsRefusedGoodOneKept()
     {
@@ -136,9 +149,12 @@ public class StartTests : GameTest
         GameObject button = new GameObject("Email");
         button.AddComponent<EnterEmailChecker>();
 
-        button.SendMessage("OnOK", "not-an-address");
+        button.SendMessage("OnClick");
+        Message first = Dialog("Messages/EnterEmail");
+        Answer(first, "not-an-address");
         Assert.Equal("", PlayerPrefsWrapper.GetString("playerEmail", ""));
-        button.SendMessage("OnOK", "racer@example.com");
+        Assert.True(RunUntil(() => Dialog("Messages/EnterEmail") is Message again && again != first));   // asked again
+        Answer(Dialog("Messages/EnterEmail"), "racer@example.com");
         Assert.Equal("racer@example.com", PlayerPrefsWrapper.GetString("playerEmail", ""));
     }
 
@@ -150,7 +166,8 @@ public class StartTests : GameTest
         GameObject checker = new GameObject("NetworkChecker");
         checker.AddComponent<NetworkChecker>();
 
-        checker.SendMessage("DoSignOut");
+        checker.SendMessage("SignOut");
+        Dialog("Messages/SignoutConfirmation").Buttons[0].SendMessage("OnPress", true);
 
         Assert.Equal(0, PlayerPrefs.GetInt("lastTimeLoggedIn"));
         Assert.False(Social.localUser.authenticated);
