@@ -16,6 +16,16 @@ public class StartTests : GameTest
         ConfigFile.UserId = id;
     }
 
+    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
+
+    // Types into the dialog's input and presses its OK, as NGUI does.
+    static void Answer(Message m, string text)
+    {
+        m.Inputs[0].Text = text;
+        m.Buttons[0].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
+    }
+
     [Fact]
     public void J01_Boot_FetchesConfigSignsInAndOpensGarage()
     {
@@ -135,10 +145,12 @@ public class StartTests : GameTest
         SignIn("g42", "Racer");
         GameObject button = new GameObject("Email");
         button.AddComponent<EnterEmailChecker>();
+        button.SendMessage("OnClick");
 
-        button.SendMessage("OnOK", "not-an-address");
+        Answer(Dialog("Messages/EnterEmail"), "not-an-address");
         Assert.Equal("", PlayerPrefsWrapper.GetString("playerEmail", ""));
-        button.SendMessage("OnOK", "racer@example.com");
+        Assert.True(RunUntil(() => Dialog("Messages/EnterEmail") != null));   // asked again
+        Answer(Dialog("Messages/EnterEmail"), "racer@example.com");
         Assert.Equal("racer@example.com", PlayerPrefsWrapper.GetString("playerEmail", ""));
     }
 
@@ -150,7 +162,8 @@ public class StartTests : GameTest
         GameObject checker = new GameObject("NetworkChecker");
         checker.AddComponent<NetworkChecker>();
 
-        checker.SendMessage("DoSignOut");
+        checker.SendMessage("SignOut");
+        Dialog("Messages/SignoutConfirmation").Buttons[0].SendMessage("OnPress", true);
 
         Assert.Equal(0, PlayerPrefs.GetInt("lastTimeLoggedIn"));
         Assert.False(Social.localUser.authenticated);
