@@ -549,6 +549,15 @@ public class SocialTests : GameTest
         panel.reviewBanBtn.SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.GetPlayer("bad1").ReviewBan));
         Assert.True(panel.reviewBanBtn.transform.Find("enable").gameObject.activeSelf);
+
+        // A message ban asks for its reason and period first.
+        panel.pmBanBtn.SendMessage("OnClick");
+        PlayerLoop.Frame();
+        var ban = Dialog("Messages/PrivateBanMessage").GetComponent<PrivateBanMessage>();
+        ban.messageInput.SendMessage("OnInput", "spam");
+        ban.sendButton.SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => Server.GetPlayer("bad1").PmBan));
+        Assert.Equal("spam", Server.GetPlayer("bad1").PmBanReason);
     }
 
     [Fact]
