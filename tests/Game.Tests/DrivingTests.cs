@@ -59,7 +59,9 @@ public class DrivingTests : GameTest
             var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
             var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
             Main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
-            Main.AddComponent<InstantiatePrefab>();
+            Transform aiSpawn = Root("aiSpawnPoint").transform;   // a time trial's AI opponent starts here
+            aiSpawn.position = new Vector3(5, 0, 0);
+            Main.AddComponent<InstantiatePrefab>().aiSpawnPoints = new[] { aiSpawn };
             Proxy = Main.AddComponent<PlayMakerProxy>();
             Session = Main.AddComponent<GameSession>();
             Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
@@ -358,6 +360,7 @@ public class DrivingTests : GameTest
         Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<pickableObject>() != null && Cone.GetComponent<Renderer>().enabled, 3), (UnityEngine.Object.FindObjectOfType<pickableObject>() != null) + " " + string.Join(",", s.actions.Select(a => a.GetType().Name)) + Errors);
         Assert.True(s.coneIcon.activeSelf);
         Assert.True(PlayerLoop.RunUntil(() => s.timeLeftLabel.text == "00:25", 10));
+        Assert.Contains(s.cars, c => c.name == "Rival" && c.IsAI);   // the time trial's AI opponent
 
         Vector3 first = Cone.transform.position;
         HitCone();
@@ -376,7 +379,8 @@ public class DrivingTests : GameTest
         Assert.True(PlayerLoop.RunUntil(() => !s.isGameOver && s.gameStarted, 30), Errors);
         Assert.True(PlayerLoop.RunUntil(() => s.timeLeftLabel.text == "00:29", 3));
         Assert.Equal("", s.countLabel.text);
-        Assert.IsType<SessionInitializeAction>(s.actions.First.Value);
+        Assert.Single(s.cars, c => c.name == "Rival");   // the opponent is kept, its creation first
+        Assert.Equal(new[] { "CreateCarAction", "SessionInitializeAction" }, s.actions.Take(2).Select(a => a.GetType().Name));
         Assert.True(log.Count == 0, Errors);
     }
 
