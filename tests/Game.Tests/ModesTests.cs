@@ -48,6 +48,7 @@ public class ModesTests : RaceTest
         Started(scene);
         GameSession s = scene.Session;
         Assert.Equal("2", Label(s.nosButton));
+        Assert.NotNull(s.PlayerCar.transform.Find("nostank/NOS_kit(Clone)"));   // the kit is fitted while boosts are left
 
         scene.Main.SendMessage("NosButtonClicked");
         PlayerLoop.Frame();
