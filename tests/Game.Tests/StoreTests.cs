@@ -345,4 +345,21 @@ public class StoreTests : GameTest
         Assert.Equal("landcruiser", Server.RequestsTo("token_request_3.jsp").Single().Field("car"));
         Assert.True(Server.WithState(s => s.Tokens.ContainsKey(reply.Token) && s.Tokens[reply.Token] == User));
     }
+
+    [Fact]
+    public void RaceToken_ServerDownWhileOnlineShowsTheMaintenanceNotice()
+    {
+        ServerKnows("landcruiser", (int)VerificationStatus.Verified, "Verified");
+        BuildGarage();
+        unlock.GetCarsFromServer();
+        Assert.True(RunUntil(() => Stored("landcruiser") != null));
+        Server.Stop();
+
+        TokenReply reply = null;
+        PlayerPrefsWrapper.SetString("car_body_model", "GarageCars/LandCruiser");
+        InAppRecieptManager.Instance.StartCoroutine(InAppRecieptManager.Instance.GetToken(t => reply = t, ""));
+        Assert.True(RunUntil(() => reply != null));
+        Assert.Equal("offline", reply.Error);
+        Assert.NotNull(GameObject.Find("ServerIsUnderMaintenance(Clone)"));
+    }
 }
