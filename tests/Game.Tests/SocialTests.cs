@@ -499,7 +499,12 @@ public class SocialTests : GameTest
         Assert.True(RunUntil(() => Server.RequestsTo("get_review.jsp").Count == 1 && page.noReview.activeSelf));
         Assert.True(page.WriteAReview.activeSelf);
 
+        // No stars, then no text: each is asked for first.
+        page.SendMessage("OnReviewSubmit");
+        Assert.NotNull(Dialog("Messages/NoRatingSelected"));
         page.writeReviewStars.SendMessage("SetStars", "4");
+        page.SendMessage("OnReviewSubmit");
+        Assert.NotNull(Dialog("Messages/EnterTextToProceed"));
         page.writeReviewInput.text = "Great drifter";
         page.SendMessage("OnReviewSubmit");
         Assert.True(RunUntil(() => Server.RequestsTo("add_review.jsp").Count == 1));
