@@ -546,7 +546,12 @@ public class SocialTests : GameTest
         Assert.True(RunUntil(() => Server.RequestsTo("get_review.jsp").Count == 1 && page.noReview.activeSelf));
         Assert.True(page.WriteAReview.activeSelf);
 
+        // No stars, then no text: each is asked for first.
+        page.SendMessage("OnReviewSubmit");
+        Assert.NotNull(Dialog("Messages/NoRatingSelected"));
         page.writeReviewStars.SendMessage("SetStars", "4");
+        page.SendMessage("OnReviewSubmit");
+        Assert.NotNull(Dialog("Messages/EnterTextToProceed"));
         page.writeReviewInput.text = "Great drifter";
         page.SendMessage("OnReviewSubmit");
         Assert.True(RunUntil(() => Server.RequestsTo("add_review.jsp").Count == 1));
@@ -599,6 +604,15 @@ public class SocialTests : GameTest
 
         profile.badgesPanel.transform.Find("admin").SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.GetPlayer("me1").PinnedBadge == "admin"));
+
+        // A message ban asks for its reason and period first.
+        panel.pmBanBtn.SendMessage("OnClick");
+        PlayerLoop.Frame();
+        var ban = Dialog("Messages/PrivateBanMessage").GetComponent<PrivateBanMessage>();
+        ban.messageInput.SendMessage("OnInput", "spam");
+        ban.sendButton.SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => Server.GetPlayer("bad1").PmBan));
+        Assert.Equal("spam", Server.GetPlayer("bad1").PmBanReason);
     }
 
     [Fact]

@@ -16,6 +16,16 @@ public class StartTests : GameTest
         ConfigFile.UserId = id;
     }
 
+    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
+
+    // Types into the dialog's input and presses its OK, as NGUI does.
+    static void Answer(Message m, string text)
+    {
+        m.Inputs[0].Text = text;
+        m.Buttons[0].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
+    }
+
     [Fact]
     public void J01_Boot_FetchesConfigSignsInAndOpensGarage()
     {
@@ -131,15 +141,6 @@ public class StartTests : GameTest
         string name = PlayerPrefsWrapper.GetString("playerName");
         Assert.StartsWith("player", name);
         Assert.InRange(int.Parse(name.Substring(6)), 1000, 9999999);
-    }
-
-    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().SingleOrDefault(m => m.name == name);
-
-    // Types into the dialog's first input and presses its OK button, as NGUI does.
-    static void Answer(Message m, string text)
-    {
-        m.Inputs[0].Text = text;
-        m.Buttons[0].SendMessage("OnPress", true);
     }
 
     [Fact]
