@@ -80,7 +80,7 @@ public class LobbyTests : LobbyTest
         Assert.True(create.password.transform.parent.gameObject.activeSelf);
         create.password.SendMessage("OnInput", "abc");
         Pick(create.arena, "Marina");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
 
         Assert.True(RunUntil(() => PhotonNetwork.inRoom && Shown("photon_multiplayer_players")));
         Room room = PhotonNetwork.room;
@@ -103,14 +103,14 @@ public class LobbyTests : LobbyTest
         create.privateGame.SendMessage("OnClick");
         create.password.SendMessage("OnInput", " ab ");
         Pick(create.arena, "Marina");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
         PlayerLoop.Run(1);
         Assert.Contains(Object.FindObjectsOfType<Message>(), m => m.name == "Messages/WrongPassLength");
         Assert.False(PhotonNetwork.inRoom);
 
         create.privateGame.SendMessage("OnClick");
         Pick(create.arena, "SoccerDrift");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
         PlayerLoop.Frame();
         BuyArena buy = Object.FindObjectOfType<BuyArena>();
         Assert.NotNull(buy);
@@ -230,7 +230,7 @@ public class LobbyTests : LobbyTest
         OpenLobby();
         PhotonCreateGame create = OpenCreateGame();
         Pick(create.arena, "Marina");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
         Assert.True(RunUntil(() => PhotonNetwork.inRoom && Shown("photon_multiplayer_players")));
         PlayerLoop.Frame();
     }

@@ -85,7 +85,7 @@ public class OnlineTests : LobbyTest
         PhotonCreateGame create = OpenCreateGame();
         if (create.cycleMaps.isChecked != cycleMaps) create.cycleMaps.SendMessage("OnClick");
         Pick(create.arena, "Marina");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
         Assert.True(RunUntil(() => PhotonNetwork.inRoom && Shown("photon_multiplayer_players")));
         PhotonPlayer bob = PhotonCloud.AddRemotePlayer("Bob", new Hashtable { ["ID"] = "b42", ["bundle"] = "com.other.drift" });
         PlayerLoop.Run(1);

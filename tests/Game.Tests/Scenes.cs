@@ -346,7 +346,6 @@ public abstract class LobbyTest : GameTest
         GameObject rigGui = new GameObject("GarageGui");
         rigGui.transform.parent = rig.transform;
         rig.AddComponent<CameraRotate>().guiObject = rigGui;
-        new GameObject("ShowAllRooms").AddComponent<PhotonShowAllRoomsButton>();
         GameObject car = new GameObject("LandCruiser");
         car.SetActive(false);
         CarInformations info = car.AddComponent<CarInformations>();
@@ -383,7 +382,7 @@ public abstract class LobbyTest : GameTest
 
     protected static PhotonCreateGame OpenCreateGame()
     {
-        new GameObject("CreateHost").AddComponent<PhotonCreateHostButton>().SendMessage("OnPress", true);
+        GameObject.Find("photon_multiplayer_menu/CreateHost").SendMessage("OnPress", true);
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<PhotonCreateGame>() != null));
         PlayerLoop.Frame();
         return UnityEngine.Object.FindObjectOfType<PhotonCreateGame>();

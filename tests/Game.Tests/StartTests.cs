@@ -54,8 +54,11 @@ public class StartTests : GameTest
 
         Assert.True(RunUntil(() => GameObject.Find("UpdateGUI") != null));
         PlayerLoop.Run(3);
+        GameObject.Find("UpdateGUI/CheckUpdateGUI/Update").SendMessage("OnClick");
+
         Assert.Equal("SplashScene", Application.loadedLevelName);
         Assert.Empty(Server.RequestsTo("verify_id.jsp"));
+        Assert.Equal(new[] { ConfigFile.GooglePlayUrl }, Application.openedURLs.ToArray());
     }
 
     [Fact]
