@@ -157,6 +157,7 @@ public class ButtonMultiplayerInit : MonoBehaviour
         {
             UILabel label = b.transform.FindChild("Label").GetComponent<UILabel>();
             NetworkLobby lobby = FindObjectOfType(typeof(NetworkLobby)) as NetworkLobby;
+            if (lobby) lobby.SetMaxPlayers(int.Parse(label.text));
         }
     }
 }

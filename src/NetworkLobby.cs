@@ -455,6 +455,16 @@ public class NetworkLobby : Photon.MonoBehaviour
 		props["PlayersCount"] = PhotonNetwork.playerList.Count(p => !(p.customProperties["watcher"] is bool && (bool)p.customProperties["watcher"]));
 		PhotonNetwork.room.SetCustomProperties(props, null, UseWebRooms);
 	}
+
+	/// <summary>The master's racer limit for a race room, as the room list and joiners read it.</summary>
+	public void SetMaxPlayers(int racers)
+	{
+		if (!PhotonNetwork.isMasterClient || !PhotonNetwork.room.customProperties.ContainsKey("MaxPlayers"))
+			return;
+		Hashtable props = new Hashtable();
+		props["MaxPlayers"] = racers;
+		PhotonNetwork.room.SetCustomProperties(props, null, UseWebRooms);
+	}
 	#endregion
 
 	#region level loading

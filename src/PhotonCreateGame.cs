@@ -58,7 +58,6 @@ public class PhotonCreateGame : MonoBehaviour
 					return;
 				}
 				PlayerPrefsWrapper.SetString("gameTrack", track.name);
-				PlayerPrefsWrapper.SetInt("multiplayerMaxPlayers", track.maxPlayers);
 				string difficulty = GameManager.gameDifficulty;
 				//Time set to 7 minutes
 				PlayerPrefsWrapper.SetInt( "gameTime", 7 * 60 );

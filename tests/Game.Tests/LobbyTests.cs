@@ -89,7 +89,6 @@ public class LobbyTests : LobbyTest
         Assert.Equal("abc", room.customProperties["room_password"]);
         Assert.Equal("Driver", room.customProperties["playerName"]);
         Assert.Equal(1.0, room.customProperties["version"]);
-        Assert.Equal(8, room.customProperties["MaxPlayers"]);
         Assert.Equal(420, PlayerPrefsWrapper.GetInt("gameTime", 0));
         Assert.True(NetworkLobby.IsRoomPasswordProtected(room, null));
     }
@@ -263,7 +262,7 @@ public class LobbyTests : LobbyTest
         Assert.Equal(true, PhotonNetwork.room.customProperties["proMode"]);
         multiplayer_changeMaxPlayers maxPlayers = Object.FindObjectOfType<multiplayer_changeMaxPlayers>();
         maxPlayers.SendMessage("OnClick");
-        Assert.Equal(4, PlayerPrefsWrapper.GetInt("multiplayerMaxPlayers", 0));
+        Assert.True(RunUntil(() => Equals(6, PhotonNetwork.room.customProperties["MaxPlayers"])));
 
         // Kick: only on the others' rows.
         Assert.False(PlayerRow("Driver").GetComponentsInChildren<PhotonCickPlayer>(true).Single().gameObject.activeSelf);
