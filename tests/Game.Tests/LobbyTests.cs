@@ -213,13 +213,13 @@ public class LobbyTests : LobbyTest
         Assert.True(IconOf("Gus").buy.activeSelf);
         Assert.False(IconOf("Gus").joinRoomButton.gameObject.activeSelf);
 
-        // The selected car's receipt is invalid: no token, no join.
-        InAppRecieptManager.Instance.reciepts = new InAppReciepts { Reciepts = new System.Collections.Generic.List<InAppRecieptV1> { new InAppRecieptV1 { ProductID = "car_landcruiser", Reciept = "r", Status = 2 } } };
+        // The server refuses the selected car's receipt: no token, no join.
+        Server.WithState(st => Server.GetPlayer("g77").Receipts.Add(new GameServer.Receipt { ProductID = "car_landcruiser", Status = 2, Message = "Canceled Or Refunded" }));
         RowOf("Dan").SendMessage("OnClick");
         Assert.True(RunUntil(() => ShownLabel() == "DriftOnlineIsNotAvailableForBadToken"));
         PlayerLoop.Run(1);
         Assert.False(PhotonNetwork.inRoom);
-        Assert.Empty(Server.RequestsTo("token_request_3.jsp"));
+        Assert.Equal("car_landcruiser", Server.RequestsTo("token_request_3.jsp").Single().Field("car"));
     }
 
 
