@@ -11,6 +11,14 @@ public class leaderBoardDifficultyButton2 : MonoBehaviour
 
 	public GameObject offset;
 
+	/// <summary>A press on the tab selects its page in the page grid, which tells the board.</summary>
+	void OnClick()
+	{
+		UIGridSelected grid = offset.transform.parent.GetComponent<UIGridSelected>();
+		if (grid != null)
+			grid.Selected = offset;
+	}
+
 	public static void DoSelect()
 	{
 		LeaderBoardView2 view = FindObjectOfType(typeof(LeaderBoardView2)) as LeaderBoardView2;

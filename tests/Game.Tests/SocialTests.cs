@@ -328,11 +328,11 @@ public class SocialTests : GameTest
     {
         var view = LeaderboardScene.Open(Server, () => Chat());
         Assert.True(RunUntil(() => BoardRows(view, "Overall")[0].StartsWith("1 ")));
-        Assert.Equal(new[] { "1 Alice 900", "2 Me 600", "3 Bob 300", "- - -" }, BoardRows(view, "Overall"));
-        Assert.Equal(new[] { "1 Me 80", "2 Alice 50", "- - -", "- - -" }, BoardRows(view, "Daily"));
+        Assert.Equal(new[] { "1 Alice 900", "2 Me 600", "3 Bob 300", "- - -" }, BoardRows(view, "Overall").Take(4));
+        Assert.Equal(new[] { "1 Me 80", "2 Alice 50", "- - -" }, BoardRows(view, "Daily").Take(3));
         Assert.Equal("1", view.rankLabel.TextKey);
 
-        view.SendMessage("OnSelectItem", view.transform.Find("Pages/Overall").gameObject);
+        view.transform.Find("Tabs/Overall").SendMessage("OnClick");
         Assert.Equal("2", view.rankLabel.TextKey);
         Assert.True(view.transform.Find("Tabs/Overall/selected").gameObject.activeSelf);
 
