@@ -166,6 +166,11 @@ public class telvabex_controllerDetector : MonoBehaviour
         PlayerPrefsWrapper.SetString("EnableMoga", (c) ? "true" : "false");
     }
 
+    void OnControlType(string controlType)
+    {
+        PlayerPrefsWrapper.SetString("ControlType", controlType);
+    }
+
     void OnFlipControl(bool c)
     {
         if (!loadedfromPref) return;

@@ -21,7 +21,7 @@ public class DrivingTests : GameTest
 
     // The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
     // intro proxy, GUI), the camera rig, the spawn points; every inspector reference set to an object of its own.
-    sealed class RaceScene
+    internal sealed class RaceScene
     {
         public GameObject Main, Rig, Gui;
         public GameSession Session;

@@ -195,30 +195,34 @@ public class MenuTests : GameTest
         var keyboard = GameObject.Find("UI Root (2D)(settings)/Keyboard");
         var forward = keyboard.transform.Find("Forward");
         var info = keyboard.transform.Find("Info").gameObject;
-        try
-        {
-            keyboard.SendMessage("SetPreset", "Default");
-            forward.SendMessage("OnClick");
-            Assert.True(info.activeSelf);
-            PlayerLoop.Frame();
-            Input.SetKey(KeyCode.W, true);
-            PlayerLoop.Frame();
-            Input.SetKey(KeyCode.W, false);
-            Assert.False(info.activeSelf);
-            Assert.Equal("W", PlayerPrefs.GetString("XINPUT_KEY_Forward"));
-            Assert.Equal("W", forward.GetComponent<UILabel>().text);
-            Assert.Equal(KeyCode.W, XInput.instance.GetKeyFor("Forward"));
+        Click("UI Root (2D)(settings)/Options/Controller/Keyboard");
 
-            // A preset overrides only the actions it names; the others keep the default keys.
-            keyboard.SendMessage("SetPreset", "PresetB");
-            Assert.Equal("I", forward.GetComponent<UILabel>().text);
-            Assert.Equal("PresetB", PlayerPrefs.GetString("XINPUT_PRESET"));
-            Assert.Equal(KeyCode.S, XInput.instance.GetKeyFor("Brake"));
-        }
-        finally
-        {
-            keyboard.SendMessage("SetPreset", "Default");
-        }
-        Assert.Equal("UpArrow", forward.GetComponent<UILabel>().text);
+        // A preset overrides only the actions it names; the others keep the default keys.
+        Click("UI Root (2D)(settings)/Keyboard/PresetB");
+        Assert.Equal("I", forward.GetComponent<UILabel>().text);
+        Assert.Equal("S", keyboard.transform.Find("Brake").GetComponent<UILabel>().text);
+
+        forward.SendMessage("OnClick");
+        Assert.True(info.activeSelf);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.T, true);
+        PlayerLoop.Frame();
+        Input.SetKey(KeyCode.T, false);
+        Assert.False(info.activeSelf);
+        Assert.Equal("T", PlayerPrefs.GetString("XINPUT_KEY_Forward"));
+        Assert.Equal("T", forward.GetComponent<UILabel>().text);
+
+        // In the race the keyboard drives, and T is the throttle.
+        var race = new DrivingTests.RaceScene("Free Mode");
+        Assert.True(RunUntil(() => race.Input.enableControls, 30));
+        var car = race.Session.PlayerCar.GetComponent<CarControl>();
+        Input.SetKey(KeyCode.I, true);
+        PlayerLoop.Run(0.5f);
+        Input.SetKey(KeyCode.I, false);
+        Assert.Equal(0f, car.motorInput);
+        Input.SetKey(KeyCode.T, true);
+        PlayerLoop.Run(0.5f);
+        Input.SetKey(KeyCode.T, false);
+        Assert.True(car.motorInput > 0.3f);
     }
 }
