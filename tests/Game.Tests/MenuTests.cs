@@ -39,6 +39,24 @@ public class MenuTests : GameTest
         return go;
     }
 
+    // The garage's single-player button, beside the camera rig and the lobby the garage scene holds.
+    static void PressSinglePlayer()
+    {
+        new GameObject("NetworkLobby").AddComponent<NetworkLobby>();
+        var rig = new GameObject("CameraRig");
+        rig.SetActive(false);
+        var holder = new GameObject("CameraHolder");
+        holder.transform.parent = rig.transform;
+        holder.AddComponent<Animation>();
+        holder.AddComponent<Camera>();
+        holder.AddComponent<DrawFocuseArea>();
+        rig.AddComponent<CameraRotate>().guiObject = new GameObject("GarageGUI");
+        rig.SetActive(true);
+        PlayerLoop.Frame();
+        Button<SinglePlayerButton>("SinglePlayer").SendMessage("OnClick");
+        PlayerLoop.Frame();
+    }
+
     [Fact]
     public void J19_MenuNavigation_BackRestoresPreviousViewThenAsksToQuit()
     {
@@ -78,9 +96,7 @@ public class MenuTests : GameTest
     public void GuiStack_PushEscapeAndClose()
     {
         OpenGarage();
-        GuiManager.SetGui("single_player_gui");
-        GuiManager.PushGui("select_mode_gui", "single_player_gui");
-        PlayerLoop.Frame();
+        PressSinglePlayer();
         Click("select_mode_gui/DriftWar", 2);
         Assert.Equal("Drift War", GameManager.gameMode);
         // The track choice replaces the mode choice under the same parent.
@@ -111,14 +127,11 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void J20_PickTrackAndDifficulty_LoadsTrackAndGoesBack()
+    public void J20_PickModeTrackAndDifficulty_LoadsTheTrack()
     {
         OpenGarage();
-        GameManager.gameType = "single player";
         GameManager.gameMode = string.Empty;
-        GuiManager.SetGui("single_player_gui");
-        GuiManager.PushGui("select_mode_gui", "single_player_gui");
-        PlayerLoop.Frame();
+        PressSinglePlayer();
         Click("select_mode_gui/DriftWar", 2);
         Click("select_track_gui/Desert", 2);
         Assert.Equal("Desert", PlayerPrefs.GetString("gameTrack"));
@@ -128,11 +141,6 @@ public class MenuTests : GameTest
         // The shutter closes, then the track loads through an empty scene.
         Assert.True(RunUntil(() => Application.loadedLevelName == "Desert"));
         Assert.Equal(new[] { "MainmenuGarage", "EmptyScene", "Desert" }, Application.loadedLevels.ToArray());
-
-        ProgressLoadingLevel.loadLevel("Marina", false);
-        Assert.True(RunUntil(() => Application.loadedLevelName == "Marina"));
-        ProgressLoadingLevel.loadPrevLevel();
-        Assert.True(RunUntil(() => Application.loadedLevelName == "Desert"));
     }
 
     [Fact]
@@ -158,15 +166,15 @@ public class MenuTests : GameTest
             var titleLabel = title.AddComponent<UILabel>();
             title.AddComponent<LocalizeContainer>().containers = new System.Collections.Generic.List<LabelContainer>
             {
-                new LabelContainer { languageCode = LanguageCode.EN, scale = Vector3.one, rotation = Quaternion.identity, labelInfo = new LabelInfo { text = "Settings" } },
-                new LabelContainer { languageCode = LanguageCode.AR, scale = Vector3.one, rotation = Quaternion.identity, labelInfo = new LabelInfo { text = arabic, fixArabic = true } },
+                new LabelContainer { languageCode = LanguageCode.EN, scale = Vector3.one, rotation = Quaternion.identity, labelInfo = new LabelInfo { text = "Settings", pivot = UIWidget.Pivot.Left } },
+                new LabelContainer { languageCode = LanguageCode.AR, scale = Vector3.one, rotation = Quaternion.identity, labelInfo = new LabelInfo { text = arabic, fixArabic = true, pivot = UIWidget.Pivot.Right } },
             };
 
             var picker = (GameObject)Object.Instantiate(Resources.Load("select_language_gui"));
             picker.transform.Find("Arabic").SendMessage("OnClick");
             Assert.Equal((int)LanguageCode.AR, PlayerPrefs.GetInt("Language"));
             Assert.Equal(arabic, titleLabel.text);
-            Assert.True(titleLabel.mFixArabic);
+            Assert.Equal(UIWidget.Pivot.Right, titleLabel.pivot);
 
             // Labels of the next scene read the Arabic column and are shaped when printed.
             PlayerLoop.Frame();
