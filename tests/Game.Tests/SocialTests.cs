@@ -159,6 +159,8 @@ public class SocialTests : GameTest
             ID = 77, Name = "Kings", OwnerId = "owner1", IsPublic = false, Password = "4321",
             Members = { new GameServer.ClubMember { ProfileID = "owner1", Name = "Boss" } },
         }));
+        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
         var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
         DriftClubManager.boughtClub = false;
@@ -186,6 +188,8 @@ public class SocialTests : GameTest
         Answer(Dialog("Messages/EnterPassword"), "4321");
         Assert.True(RunUntil(() => clubs.joinedClub?.club_info.name == "Kings"));
         Assert.Contains(Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToList()), id => id == "me1");
+        // The chat, up since before the join, takes the club's channel.
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains("Kings")));
     }
 
     // Alice is a friend who wrote "yo", Bob asks to be a friend, Carl is blocked.
@@ -299,6 +303,7 @@ public class SocialTests : GameTest
             p.Name = name;
             p.Scores["competition_score"] = score;
         }
+        Server.Settings["Competitions"][0]["Rewards"] = new System.Text.Json.Nodes.JsonArray("nos_5", "smoke_5");
         var button = new GameObject("CompetitionButton");
         button.SetActive(false);
         var competition = button.AddComponent<CompetitionManager>();
@@ -318,6 +323,11 @@ public class SocialTests : GameTest
         Assert.Equal(new[] { "1 Alice", "2 Me", "3 Bob" }, rows);
         Assert.Equal("2", board.rankLabel.TextKey);
         Assert.True(board.prizeButton.activeSelf);
+
+        board.prizeButton.SendMessage("OnClick");
+        var prizes = Object.FindObjectOfType<PrizeRulesCompetition>();
+        PlayerLoop.Frame();
+        Assert.Equal(new[] { "NOS_Win", "Wheel_Win" }, prizes.cars.Where(c => c.gameObject.activeSelf).Select(c => c.icon.File));
     }
 
     static string[] BoardRows(Component view, string page) => view.transform.Find("Pages/" + page).GetComponentsInChildren<LeaderBoardItemIcon>()
