@@ -495,6 +495,13 @@ public class NetworkLobby : Photon.MonoBehaviour
 		UpdatePlayersCount();
 	}
 
+	/// <summary>Watching was for the room left: the next room is joined as a racer unless it is full.</summary>
+	void OnLeftRoom()
+	{
+		PhotonNetwork.player.customProperties.Remove("watcher");
+		PhotonNetwork.player.customProperties.Remove("score");
+	}
+
 	void OnPhotonPlayerConnected(PhotonPlayer player)
 	{
 		UpdatePlayersCount();

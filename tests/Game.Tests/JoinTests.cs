@@ -19,7 +19,7 @@ public class JoinTests : LobbyTest
     }
 
     // A friend's chat app on the same chat cloud (the host's part): he tells his followers the room he plays in.
-    sealed class Friend : IChatClientListener
+    internal sealed class Friend : IChatClientListener
     {
         public readonly ChatClient Client;
         public Friend(string id, string room)

@@ -20,24 +20,16 @@ public class OnlineTests : LobbyTest
         return h;
     }
 
-    static UILabel Label(GameObject parent, string name)
-    {
-        var g = new GameObject(name);
-        g.transform.parent = parent.transform;
-        return g.AddComponent<UILabel>();
-    }
-
     [Fact]
     public void J56_JoinRoom_AsWatcherFromTheLobbyAndFromTheLeaderboard()
     {
         // Ali's race counts 8 of its 8 racers (Photon keeps places for watchers); Bob's is marked full.
         PhotonCloud.AddRemoteRoom("r-ali", 12, Props(RoomProps("Ali", "track1", playing: true), ("PlayersCount", 8), ("MaxPlayers", 8)), 8);
         PhotonCloud.AddRemoteRoom("r-bob", 12, Props(RoomProps("Bob", "Marina", playing: true), ("Full", true)), 3);
+        Application.LoadLevel("MainmenuGarage");
+        PlayerLoop.Frame();
         OpenLobby();
         Assert.True(RunUntil(() => Rows().Count(r => r.hostLabel.text != "") == 2));
-
-        // The leaderboard keeps the rooms the lobby listed.
-        RoomInfo bobsRoom = PhotonNetwork.GetRoomList().Single(r => r.name == "r-bob");
 
         // The lobby row offers watching, and RoomJoiner joins as a watcher with the server's token.
         PhotonRoomGui ali = Rows().Single(r => r.hostLabel.text == "Ali").joinRoomButton;
@@ -51,22 +43,21 @@ public class OnlineTests : LobbyTest
         string token = (string)PhotonNetwork.player.customProperties["SessionToken"];
         Assert.Equal("g77", Server.State.Tokens[token]);
 
-        // From the leaderboard: a friend's row holds the join/watch button for the room he plays in.
-        PhotonNetwork.player.customProperties.Remove("watcher");
-        PhotonNetwork.player.customProperties.Remove("score");
-        GameObject item = new GameObject("LeaderBoardItem");
-        GameObject buttonObject = new GameObject("JoinWatch");
-        buttonObject.transform.parent = item.transform;
-        JoinWatchButton button = buttonObject.AddComponent<JoinWatchButton>();
-        button.joinLabel = Label(buttonObject, "join");
-        button.watchLabel = Label(buttonObject, "watch");
-        button.SetRoom(bobsRoom);
-        Assert.True(buttonObject.activeSelf);
+        // Back to the rooms list, then the garage's leaderboard: Bob races in his room, so his row offers to join it.
+        GameObject.Find("photon_multiplayer_menu/ShowAllRooms").SendMessage("OnPress", true);
+        Assert.True(RunUntil(() => !PhotonNetwork.inRoom && Shown("photon_multiplayer_hosts")));
+        Server.WithState(st => { var p = Server.GetPlayer("b42"); p.Name = "Bob"; p.Scores["score"] = 500; });
+        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
+        new JoinTests.Friend("b42", "r-bob");
+        new GameObject("LeaderboardButton").AddComponent<MultiplayerLeaderboard2>().SendMessage("OnClick");
+        JoinWatchButton button = null;
+        Assert.True(RunUntil(() => (button = Object.FindObjectsOfType<LeaderBoardItemIcon>().FirstOrDefault(r => r.CurrentProfileId == "b42" && r.joinWatchButton.gameObject.activeSelf)?.joinWatchButton) != null));
         Assert.True(button.watchLabel.gameObject.activeSelf);
         Assert.False(button.joinLabel.gameObject.activeSelf);
 
-        buttonObject.SendMessage("OnPress", true);
-        buttonObject.SendMessage("OnClick");
+        button.SendMessage("OnPress", true);
+        button.SendMessage("OnClick");
         Assert.True(RunUntil(() => PhotonNetwork.inRoom && PhotonNetwork.room.name == "r-bob"));
         Assert.Equal("LeaderboardJoin", NetworkLobby.guiState);
         Assert.Equal(4, PhotonNetwork.room.playerCount);
