@@ -94,6 +94,23 @@ public class LobbyTests : LobbyTest
     }
 
     [Fact]
+    public void CreateRoom_ASecondTapOnTheChosenTrackCreatesTheRoomOnIt()
+    {
+        OpenLobby();
+        PhotonCreateGame create = OpenCreateGame();
+        GameObject desert = create.arena.transform.Find("Desert").gameObject;
+
+        desert.SendMessage("OnClick");
+        PlayerLoop.Run(1);
+        Assert.Same(desert, create.arena.Selected);
+        Assert.False(PhotonNetwork.inRoom);
+        desert.SendMessage("OnClick");
+
+        Assert.True(RunUntil(() => PhotonNetwork.inRoom && Shown("photon_multiplayer_players")));
+        Assert.Equal("Desert", PhotonNetwork.room.customProperties["gameTrack"]);
+    }
+
+    [Fact]
     public void CreateRoom_RefusesShortPasswordAndSoccerWithoutTheArenaWhichTheUnpaidStoreNeverGrants()
     {
         OpenLobby();
