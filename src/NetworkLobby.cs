@@ -455,6 +455,16 @@ public class NetworkLobby : Photon.MonoBehaviour
 		props["PlayersCount"] = PhotonNetwork.playerList.Count(p => !(p.customProperties["watcher"] is bool && (bool)p.customProperties["watcher"]));
 		PhotonNetwork.room.SetCustomProperties(props, null, UseWebRooms);
 	}
+
+	/// <summary>The master's racer limit for a race room, as the room list and joiners read it.</summary>
+	public void SetMaxPlayers(int racers)
+	{
+		if (!PhotonNetwork.isMasterClient || !PhotonNetwork.room.customProperties.ContainsKey("MaxPlayers"))
+			return;
+		Hashtable props = new Hashtable();
+		props["MaxPlayers"] = racers;
+		PhotonNetwork.room.SetCustomProperties(props, null, UseWebRooms);
+	}
 	#endregion
 
 	#region level loading
@@ -483,6 +493,13 @@ public class NetworkLobby : Photon.MonoBehaviour
 	{
 		SetMyProperties();
 		UpdatePlayersCount();
+	}
+
+	/// <summary>Watching was for the room left: the next room is joined as a racer unless it is full.</summary>
+	void OnLeftRoom()
+	{
+		PhotonNetwork.player.customProperties.Remove("watcher");
+		PhotonNetwork.player.customProperties.Remove("score");
 	}
 
 	void OnPhotonPlayerConnected(PhotonPlayer player)

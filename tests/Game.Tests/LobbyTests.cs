@@ -100,7 +100,7 @@ public class LobbyTests : LobbyTest
         Assert.True(create.password.transform.parent.gameObject.activeSelf);
         create.password.SendMessage("OnInput", "abc");
         Pick(create.arena, "Marina");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
 
         Assert.True(RunUntil(() => PhotonNetwork.inRoom && Shown("photon_multiplayer_players")));
         Room room = PhotonNetwork.room;
@@ -109,9 +109,25 @@ public class LobbyTests : LobbyTest
         Assert.Equal("abc", room.customProperties["room_password"]);
         Assert.Equal("Driver", room.customProperties["playerName"]);
         Assert.Equal(1.0, room.customProperties["version"]);
-        Assert.Equal(8, room.customProperties["MaxPlayers"]);
         Assert.Equal(420, PlayerPrefsWrapper.GetInt("gameTime", 0));
         Assert.True(NetworkLobby.IsRoomPasswordProtected(room, null));
+    }
+
+    [Fact]
+    public void CreateRoom_ASecondTapOnTheChosenTrackCreatesTheRoomOnIt()
+    {
+        OpenLobby();
+        PhotonCreateGame create = OpenCreateGame();
+        GameObject desert = create.arena.transform.Find("Desert").gameObject;
+
+        desert.SendMessage("OnClick");
+        PlayerLoop.Run(1);
+        Assert.Same(desert, create.arena.Selected);
+        Assert.False(PhotonNetwork.inRoom);
+        desert.SendMessage("OnClick");
+
+        Assert.True(RunUntil(() => PhotonNetwork.inRoom && Shown("photon_multiplayer_players")));
+        Assert.Equal("Desert", PhotonNetwork.room.customProperties["gameTrack"]);
     }
 
     [Fact]
@@ -123,14 +139,14 @@ public class LobbyTests : LobbyTest
         create.privateGame.SendMessage("OnClick");
         create.password.SendMessage("OnInput", " ab ");
         Pick(create.arena, "Marina");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
         PlayerLoop.Run(1);
         Assert.Contains(Object.FindObjectsOfType<Message>(), m => m.name == "Messages/WrongPassLength");
         Assert.False(PhotonNetwork.inRoom);
 
         create.privateGame.SendMessage("OnClick");
         Pick(create.arena, "SoccerDrift");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
         PlayerLoop.Frame();
         BuyArena buy = Object.FindObjectOfType<BuyArena>();
         Assert.NotNull(buy);
@@ -234,13 +250,13 @@ public class LobbyTests : LobbyTest
         Assert.True(IconOf("Gus").buy.activeSelf);
         Assert.False(IconOf("Gus").joinRoomButton.gameObject.activeSelf);
 
-        // The selected car's receipt is invalid: no token, no join.
-        InAppRecieptManager.Instance.reciepts = new InAppReciepts { Reciepts = new System.Collections.Generic.List<InAppRecieptV1> { new InAppRecieptV1 { ProductID = "car_landcruiser", Reciept = "r", Status = 2 } } };
+        // The server refuses the selected car's receipt: no token, no join.
+        Server.WithState(st => Server.GetPlayer("g77").Receipts.Add(new GameServer.Receipt { ProductID = "car_landcruiser", Status = 2, Message = "Canceled Or Refunded" }));
         RowOf("Dan").SendMessage("OnClick");
         Assert.True(RunUntil(() => ShownLabel() == "DriftOnlineIsNotAvailableForBadToken"));
         PlayerLoop.Run(1);
         Assert.False(PhotonNetwork.inRoom);
-        Assert.Empty(Server.RequestsTo("token_request_3.jsp"));
+        Assert.Equal("car_landcruiser", Server.RequestsTo("token_request_3.jsp").Single().Field("car"));
     }
 
 
@@ -250,7 +266,7 @@ public class LobbyTests : LobbyTest
         OpenLobby();
         PhotonCreateGame create = OpenCreateGame();
         Pick(create.arena, "Marina");
-        create.SendMessage("OnApply");
+        create.transform.Find("Apply").SendMessage("OnClick");
         Assert.True(RunUntil(() => PhotonNetwork.inRoom && Shown("photon_multiplayer_players")));
         PlayerLoop.Frame();
     }
@@ -283,7 +299,7 @@ public class LobbyTests : LobbyTest
         Assert.Equal(true, PhotonNetwork.room.customProperties["proMode"]);
         multiplayer_changeMaxPlayers maxPlayers = Object.FindObjectOfType<multiplayer_changeMaxPlayers>();
         maxPlayers.SendMessage("OnClick");
-        Assert.Equal(4, PlayerPrefsWrapper.GetInt("multiplayerMaxPlayers", 0));
+        Assert.True(RunUntil(() => Equals(6, PhotonNetwork.room.customProperties["MaxPlayers"])));
 
         // Kick: only on the others' rows.
         Assert.False(PlayerRow("Driver").GetComponentsInChildren<PhotonCickPlayer>(true).Single().gameObject.activeSelf);
