@@ -9,6 +9,7 @@ public static class Host
     {
         PlayerLoop.Reset();
         PhotonCloud.Reset();
+        VendorStandIns.Sdks.Reset();
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         Social.Active = null;
         Application.persistentDataPath = dataPath;

@@ -39,6 +39,7 @@ public abstract class GameTest : IDisposable
             }
         }
         foreach ((FieldInfo field, object value) in statics) field.SetValue(null, value);
+        GuiManager.gui_stack.Clear();   // no view open
     }
 
     public virtual void Dispose()

@@ -188,7 +188,6 @@ public class MenuTests : GameTest
     [Fact]
     public void J23_RebindKey_SavedAndUsedForDriving()
     {
-        Input.Reset(); // keys pressed by earlier tests
         OpenGarage();
         Button<SettingsButton>("Settings").SendMessage("OnClick");
         PlayerLoop.Frame();

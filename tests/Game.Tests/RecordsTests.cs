@@ -142,6 +142,11 @@ public class RecordsTests : GameTest
         Debug.Log("a plain log is not an error");
         PlayerLoop.Run(1);
         Assert.Equal(2, Server.RequestsTo("crashlogs").Count);
+        Elsewhere();                                            // another error (another stack) is a report of its own
+        Assert.True(RunUntil(() => Server.RequestsTo("crashlogs").Count == 3));
+        Assert.Equal("bust", Server.RequestsTo("crashlogs")[2].Field("condition"));
+
+        static void Elsewhere() => Debug.LogError("bust");
     }
 
     [Fact]

@@ -225,7 +225,7 @@ public class SocialTests : GameTest
         Assert.True(ui.inbox.gameObject.activeSelf);
         var alice = ui.inbox.GetComponentsInChildren<InboxItem>().Single(r => r.friend?.name == "Alice");
         Assert.Equal("1", alice.unreadCount.text);
-        Assert.Equal("yo", alice.shortMsg.text);
+        Assert.True(RunUntil(() => alice.shortMsg.text == "yo"));   // the messages come on their own line after the friends
 
         RowButton(ui.inbox, "Alice", "chat").SendMessage("OnClick");
         Assert.True(ui.chatRoom.gameObject.activeSelf);

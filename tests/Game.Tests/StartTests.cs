@@ -97,6 +97,7 @@ public class StartTests : GameTest
         screen.SetActive(true);
         PlayerLoop.Frame();
         Assert.Empty(Application.loadedLevels);
+        Assert.False(wrong.animation.isPlaying);
 
         gate.cdkeylabel.text = "123456789012";
         screen.SendMessage("OnClick");

@@ -122,7 +122,26 @@ namespace UnityEngine
             string text = message?.ToString() ?? "Null";
             if (writeToConsole)
                 Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-            Application.RaiseLog(text, stack ?? "", type);
+            Application.RaiseLog(text, stack ?? Trace(), type);
+        }
+
+        // The stack as a player build gives it to the log callbacks: "Type:Method(ParamTypes)" a line, from the Debug call
+        // to the frame loop (the engine's native side); the runtime's and the stand-in's inner frames left out.
+        static string Trace()
+        {
+            var sb = new System.Text.StringBuilder();
+            foreach (var frame in new System.Diagnostics.StackTrace(2).GetFrames())
+            {
+                var m = frame.GetMethod();
+                Type t = m?.DeclaringType;
+                if (t == null) continue;
+                if (t == typeof(PlayerLoop)) break;
+                if (t.Namespace != null && (t.Namespace.StartsWith("System") || t.Namespace.StartsWith("Xunit"))) continue;
+                if (t.Assembly == typeof(Debug).Assembly && !t.IsVisible) continue;
+                sb.Append(t.FullName).Append(':').Append(m.Name).Append('(')
+                  .Append(string.Join(", ", m.GetParameters().Select(p => p.ParameterType.Name))).Append(")\n");
+            }
+            return sb.ToString();
         }
         public static void Log(object message) => Write(message, LogType.Log, null);
         public static void Log(object message, Object context) => Write(message, LogType.Log, null);

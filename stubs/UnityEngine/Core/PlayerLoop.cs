@@ -201,7 +201,7 @@ namespace UnityEngine
                         if (c is MonoBehaviour mb && !mb.destroyed) Messages.Call(mb, method, arg, hasArg);
         }
 
-        // Test API: destroys every object, clears prefs in memory and the Resources cache, time back to 0, no level loaded,
+        // Test API: destroys every object, clears prefs in memory and the Resources cache, time back to 0, no key held, no level loaded,
         // Application back to defaults (platform, language, reachability) with its SceneLoading and log handlers removed.
         public static void Reset()
         {
@@ -213,6 +213,7 @@ namespace UnityEngine
             Time.dt = Time.udt = 0f; Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
             PlayerPrefs.ResetMemory();
             Resources.ResetCache();
+            Input.Reset();
             Application.ResetState();
         }
     }

@@ -1,4 +1,5 @@
-// Stand-in for the vendor SDKs' native side calling back into Unity: queued callbacks run on the next frame's Update.
+// Stand-in for the vendor SDKs' native side calling back into Unity: queued callbacks run on the next frame's Update;
+// Reset is the host's part: the SDKs as at a fresh start of the app.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,12 +24,26 @@ namespace VendorStandIns
             s_Queue.Add(action);
         }
 
+        internal static void Reset() { s_Queue.Clear(); }
+
         internal static void RunQueued()
         {
             if (s_Queue.Count == 0) return;
             var now = s_Queue.ToArray();
             s_Queue.Clear();
             foreach (var a in now) a();
+        }
+    }
+
+    public static class Sdks
+    {
+        // Host API: no answer queued, no ad showing, no purchase marked paid.
+        public static void Reset()
+        {
+            SdkCallbacks.Reset();
+            UnityEngine.Advertisements.Advertisement.Reset();
+            Prime31.GoogleIAB.Reset();
+            Prime31.StoreKitBinding.Reset();
         }
     }
 

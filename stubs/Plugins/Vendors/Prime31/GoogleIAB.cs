@@ -22,6 +22,8 @@ namespace Prime31
         // Test-only: the next purchase of this product succeeds with a receipt (one payment, one purchase).
         public static void TestMarkPaid(string sku) { s_Paid.Add(sku); }
 
+        internal static void Reset() { s_Paid.Clear(); }
+
         public static void purchaseProduct(string sku) { purchaseProduct(sku, string.Empty); }
 
         public static void purchaseProduct(string sku, string developerPayload)

@@ -1,4 +1,4 @@
-// Stand-in for Prime31 StoreKit (iOS billing) and its MonoBehaviourGUI base: every purchase is cancelled unless a test marked the product paid; restore finishes with nothing restored.
+// Stand-in for Prime31 StoreKit (iOS billing) and its MonoBehaviourGUI base: every purchase is cancelled unless a test marked the product paid (for its next purchase only); restore finishes with nothing restored.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,12 +23,14 @@ namespace Prime31
     {
         static readonly HashSet<string> s_Paid = new HashSet<string>();
 
-        // Test-only: a later purchase of this product succeeds with a receipt.
+        // Test-only: the next purchase of this product succeeds with a receipt (one payment, one purchase).
         public static void TestMarkPaid(string productIdentifier) { s_Paid.Add(productIdentifier); }
+
+        internal static void Reset() { s_Paid.Clear(); }
 
         public static void purchaseProduct(string productIdentifier, int quantity)
         {
-            bool paid = s_Paid.Contains(productIdentifier);
+            bool paid = s_Paid.Remove(productIdentifier);
             SdkCallbacks.Later(() =>
             {
                 if (paid)

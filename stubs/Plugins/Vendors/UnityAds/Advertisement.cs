@@ -25,6 +25,8 @@ namespace UnityEngine.Advertisements
 
         public static void Initialize(string appId) { gameId = appId; }
 
+        internal static void Reset() { isShowing = false; }
+
         public static bool IsReady(string zoneId) => isInitialized && !isShowing;
 
         public static void Show(string zoneId, ShowOptions options)
