@@ -1,6 +1,7 @@
 // Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and the Animator: plain state (which clip plays, speeds, times, parameters); nothing is sampled.
 // Playing states advance each frame after Update by deltaTime * speed (Loop wraps, ClampForever holds the end, Default/Once stops at the end);
-// only what the game plays plays (no clip starts on its own).
+// only what the game plays plays: the default clip starts on the first frame the component is live only where its view sets
+// playAutomatically (false here, so a component a test adds plays nothing on its own).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -44,6 +45,8 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
+        public bool playAutomatically { get; set; }
+        bool autoPlayed;
 
         // Called by PlayerLoop after Update for every live, enabled Animation.
         internal static void TickAll(float dt)
@@ -58,6 +61,7 @@ namespace UnityEngine
 
         void Tick(float dt)
         {
+            if (!autoPlayed) { autoPlayed = true; if (playAutomatically && clip != null && !isPlaying) Play(); }
             foreach (var s in m_States.ToArray())
             {
                 if (!s.enabled || s.length <= 0f) continue;
