@@ -29,10 +29,8 @@ public class CameraTests : GameTest
         RaceTest.InARoom(new Hashtable { ["RoomType"] = "Free" });   // a hangout
         var scene = new RaceScene("Free Mode", main =>
         {
-            main.AddComponent<PhotonView>();
-            main.AddComponent<InitializeMultiplayerTimeTrialMode>();
             new GameObject("NetworkLobby").AddComponent<NetworkLobby>();   // kept from the lobby scene
-        }, "cams", cameras: true);
+        }, "cams");
         GameSession s = scene.Session;
         CameraControl control = scene.Control;
         Assert.True(RunUntil(() => s.gameStarted && s.PlayerCar != null && control.Target == s.PlayerCar.transform, 30), Errors);

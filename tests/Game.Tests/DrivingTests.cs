@@ -9,80 +9,31 @@ using static TrackWiring;
 // Jobs J26-J33: driving, the free-mode and time-trial session, stunt scoring, dune, hill climb, lap race, path mode.
 public class DrivingTests : GameTest
 {
-    // Exceptions the game logs (a first run's missing profile file is the game's own expected case).
+    // Errors and exceptions the game logs, but for the game's own cases: a first run's missing profile file, its
+    // developer notes, the tyre reset before the car is made and the session's stunt readout in the frames before it.
     readonly List<string> log = new List<string>();
+    static readonly string[] Notes = { "FileNotFoundException", " ============================== is this used", "================================= check this", "================ not able to find car" };
 
     public DrivingTests()
     {
-        Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception && !c.StartsWith("FileNotFoundException")) log.Add(c + "\n" + st); };
+        GameManager.IsFullReplay = false;
+        Application.logMessageReceived += (c, st, t) =>
+        {
+            if ((t != LogType.Exception && t != LogType.Error) || Notes.Any(c.StartsWith)) return;
+            if (st.Contains("GameSession.Update()") && GameSession.instance?.PlayerCar == null) return;
+            log.Add(c + "\n" + st);
+        };
     }
 
     string Errors => string.Join("\n---\n", log.Distinct().Take(6));
-
-    // The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
-    // intro proxy, GUI), the camera rig, the spawn points; every inspector reference set to an object of its own.
-    sealed class RaceScene
-    {
-        public GameObject Main, Rig, Gui;
-        public GameSession Session;
-        public RelayGUIInput Input;
-        public PlayMakerProxy Proxy;
-
-        public RaceScene(string gameMode)
-        {
-            GameManager.IsFullReplay = false;
-            GameManager.gameType = "single player";
-            GameManager.gameMode = gameMode;
-            GameManager.gameDifficulty = "Easy";
-            GameData.Enable = true;
-            ConfigFile.UserId = "driver-" + Guid.NewGuid().ToString("N");
-
-            var roots = new List<GameObject>();
-            GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-
-            Root("carSpawnPoint").transform.position = new Vector3(0, 0, 0);
-            Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-
-            Rig = Root("CameraRig");
-            var (control, cam, look) = CameraRig(Rig);
-
-            Gui = Root("GUI");
-            var gui = Gui.AddComponent<GUIManager>();
-            Wire(gui);
-            gui.restoreObjects = new GameObject[0];
-            var xp = new GameObject("Xpcount"); xp.transform.parent = gui.xpAnimation.transform; xp.AddComponent<UILabel>();
-
-            Main = Root("MAIN");
-            Main.AddComponent<Rigidbody>();
-            Input = Main.AddComponent<RelayGUIInput>();
-            Main.AddComponent<CarMain>();
-            var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
-            var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-            Main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
-            Main.AddComponent<InstantiatePrefab>();
-            Proxy = Main.AddComponent<PlayMakerProxy>();
-            Session = Main.AddComponent<GameSession>();
-            Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
-            Session.cameraControl = control;
-            Session.smLookAt = look;
-            Session.mainCamera = cam;
-            Wire(Input);
-            Wire(Proxy);
-            Wire(Session);
-            Wire(time);
-            Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
-            foreach (var g in roots) g.SetActive(true);
-        }
-    }
 
     static UILabel XpLabel => GUIManager.instance.xpAnimation.GetComponentInChildren<UILabel>();
 
     // Starts the session and runs the fly-by and the 3-2-1-Go until the player may drive.
     RaceScene Started(string mode)
     {
-        var scene = new RaceScene(mode);
+        var scene = new RaceScene(mode, user: "driver");
         Assert.True(PlayerLoop.RunUntil(() => scene.Input.enableControls, 30));
-        log.Clear();   // the session's Update reads the car's stunt parts in its first frame, before the car is made
         return scene;
     }
 
@@ -100,13 +51,12 @@ public class DrivingTests : GameTest
     [Fact]
     public void J27_FreeSession_FlyByAndCountdownStartTheGame()
     {
-        var scene = new RaceScene("Free Mode");
+        var scene = new RaceScene("Free Mode", user: "driver");
         PlayerLoop.Frame();
         PlayerLoop.Frame();
         GameSession s = scene.Session;
         PlayMakerProxy p = scene.Proxy;
         Assert.True(s.PlayerCar != null, Errors);
-        log.Clear(); // the session's Update reads the car's stunt parts before the car is made, in its first frame
         Assert.Equal(Vector3.zero, s.PlayerCar.transform.position);
         foreach (Type t in new[] { typeof(Airborne), typeof(WheelieTime), typeof(DetectDonut), typeof(DriftCalculator), typeof(WallTapper) })
             Assert.NotNull(s.PlayerCar.GetComponent(t));
@@ -518,9 +468,10 @@ public class DrivingTests : GameTest
         Assert.Equal(1f, car.handbrakeInput);
         Assert.True(car.honkHorn);
         Input.SetKey(KeyCode.Space, false); Input.SetKey(KeyCode.H, false); Input.SetKey(KeyCode.LeftArrow, false);
+        bool lights = car.lightsOn;   // the car's own lights come on in a night scene
         Tap(KeyCode.L);
         Tap(KeyCode.F);
-        Assert.True(car.lightsOn);
+        Assert.Equal(!lights, car.lightsOn);
         Assert.True(car.flagOut);
         Assert.Equal(0f, car.handbrakeInput);
         Assert.False(car.honkHorn);
@@ -675,12 +626,11 @@ public class DrivingTests : GameTest
         hudGo.SetActive(false);
         var hud = hudGo.AddComponent<pathFollowGUI>();
         hud.player = follow;
-        var scene = new RaceScene("Free Mode");
+        var scene = new RaceScene("Free Mode", user: "driver");
         Wire(hud);
         follower.SetActive(true);
         hudGo.SetActive(true);
         Assert.True(PlayerLoop.RunUntil(() => scene.Input.enableControls, 30));
-        log.Clear();
         follow.playerTransform = scene.Session.PlayerCar.transform;   // no game code hands the follower its car (see report)
 
         // Drive the Curve path dead on its line at 15 m/s.

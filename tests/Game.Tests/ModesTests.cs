@@ -199,7 +199,7 @@ public class ModesTests : RaceTest
         PlayerPrefs.SetString("supply_last_use", now.ToString());
         Server.Settings["ClockOffsetMs"] = -3600000L;   // the server is an hour behind this device
         InARoom();
-        var scene = new RaceScene("Free Mode", main => { main.AddComponent<PhotonView>(); main.AddComponent<InitializeMultiplayerTimeTrialMode>(); new GameObject("PortalSpawner").AddComponent<PortalSpawner>(); new GameObject("SupplyPoint").AddComponent<SupplySpawnPoint>(); });
+        var scene = new RaceScene("Free Mode", main => { new GameObject("PortalSpawner").AddComponent<PortalSpawner>(); new GameObject("SupplyPoint").AddComponent<SupplySpawnPoint>(); });
         GameSession s = scene.Session;
         // the device clock says the portal is full, so the server is asked before it opens
         Assert.True(RunUntil(() => log.Any(l => l.StartsWith("Hack detected")), 10), Errors);
@@ -315,8 +315,6 @@ public class ModesTests : RaceTest
         UILabel red = null, blue = null;
         var scene = new RaceScene("Free Mode", main =>
         {
-            main.AddComponent<PhotonView>();
-            main.AddComponent<InitializeMultiplayerTimeTrialMode>();
             var pitch = new GameObject("FootballGameController");
             var football = pitch.AddComponent<FootballGameController>();
             football.Players = new List<NetworkRigidbody>();

@@ -118,8 +118,6 @@ public class PowerUpTests : RaceTest
         SupplySpawnPoint point = null;
         var scene = new RaceScene("Free Mode", main =>
         {
-            main.AddComponent<PhotonView>();
-            main.AddComponent<InitializeMultiplayerTimeTrialMode>();
             point = new GameObject("SupplyPoint").AddComponent<SupplySpawnPoint>();
             point.prefab = "SupplyNos";
             point.transform.position = new Vector3(5, 0, 30);
@@ -159,7 +157,7 @@ public class PowerUpTests : RaceTest
         PlayerPrefs.SetInt("EFFECT", 1);
         PlayerPrefs.SetInt("ConsumedEffect", 1);
         InARoom();
-        var scene = new RaceScene("Free Mode", main => { main.AddComponent<PhotonView>(); main.AddComponent<InitializeMultiplayerTimeTrialMode>(); });
+        var scene = new RaceScene("Free Mode");
         GameSession s = scene.Session;
         Assert.True(RunUntil(() => s.PlayerCar != null && s.gameStarted, 30), Errors);
 

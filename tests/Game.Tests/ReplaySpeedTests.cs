@@ -100,8 +100,6 @@ public class ReplaySpeedTests : RaceTest
         FootballGameController football = null;
         var scene = new RaceScene("Free Mode", main =>
         {
-            main.AddComponent<PhotonView>();
-            main.AddComponent<InitializeMultiplayerTimeTrialMode>();
             var pitch = new GameObject("FootballGameController");
             football = pitch.AddComponent<FootballGameController>();
             football.Players = new List<NetworkRigidbody>();

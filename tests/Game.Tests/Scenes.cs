@@ -8,11 +8,11 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 // The scene-building helpers several test classes share.
 
-// The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
-// intro proxy), the GUI, the camera rig and the spawn points; every inspector reference set to an
-// object of its own. With cameras (CameraTests): the GUI's spectate button and label, the camera rig
-// with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street), the interior switch, and on the
-// main camera the nitro's BoostCamera. With launch (WatcherTests): between rig and main camera the launch
+// The race scene as its scene file holds it: MAIN (its body and Photon view, session, input, car selection,
+// mode initializers, intro proxy), the GUI (with the spectate button and its label, the launch power and
+// XP labels), the camera rig with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street) and the
+// interior switch, the main camera with the nitro's BoostCamera, the spawn points and the skidmarks with their
+// smoke; every inspector reference set to an object of its own. With launch (WatcherTests): between rig and main camera the launch
 // camera with its shake, and the held launch button's messages to MAIN. With watcher (WatcherTests): the
 // GUI's player controls and the spectator panel (WatcherGui). gameType: "multi player" for an online race.
 public sealed class RaceScene
@@ -20,6 +20,7 @@ public sealed class RaceScene
     public GameObject Main, Rig, Gui, Cam;
     public GameSession Session;
     public RelayGUIInput Input;
+    public PlayMakerProxy Proxy;
     public CameraControl Control;
     public CamSmoothLookAtFromPos Chase;
     public GameObject CameraButton;
@@ -28,7 +29,7 @@ public sealed class RaceScene
     public GameObject PlayerControls, WatcherPanel;
     public WatcherGui Watcher;
 
-    public RaceScene(string gameMode, Action<GameObject> extra = null, string user = "modes", bool cameras = false,
+    public RaceScene(string gameMode, Action<GameObject> extra = null, string user = "modes",
         string gameType = "single player", bool launch = false, bool watcher = false)
     {
         GameManager.gameType = gameType;
@@ -43,27 +44,16 @@ public sealed class RaceScene
 
         Root("carSpawnPoint");
         Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
+        var skid = Root("Skidmarks"); skid.AddComponent<Skidmarks>(); Child(skid, "Smoke").AddComponent<ParticleAnimator>();
 
         Rig = Root("CameraRig");
-        CamFixTo fixTo;
-        if (cameras)
-        {
-            Control = Rig.AddComponent<CameraControl>();
-            var follow = Rig.AddComponent<CamSmoothFollow>();
-            Follow = follow;
-            Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
-            fixTo = Rig.AddComponent<CamFixTo>();
-            var street = Rig.AddComponent<CamSmoothLookAtFromPosOverride>();
-            Control.cameras = new Behaviour[] { follow, Chase, fixTo, street };
-            Rig.AddComponent<InteriorSwitch>();
-        }
-        else
-        {
-            Rig.AddComponent<InteriorSwitch>();
-            fixTo = Rig.AddComponent<CamFixTo>();
-            Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
-            Control = Rig.AddComponent<CameraControl>();
-        }
+        Control = Rig.AddComponent<CameraControl>();
+        Follow = Rig.AddComponent<CamSmoothFollow>();
+        Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
+        var fixTo = Rig.AddComponent<CamFixTo>();
+        var street = Rig.AddComponent<CamSmoothLookAtFromPosOverride>();
+        Control.cameras = new Behaviour[] { Follow, Chase, fixTo, street };
+        Rig.AddComponent<InteriorSwitch>();
         Transform camParent = Rig.transform;
         if (launch)
         {
@@ -78,25 +68,23 @@ public sealed class RaceScene
         Cam.transform.parent = camParent;
         Cam.AddComponent<Camera>();
         var look = Cam.AddComponent<LookAtTheTarget>();
-        var boost = cameras ? Cam.AddComponent<BoostCamera>() : null;
+        var boost = Cam.AddComponent<BoostCamera>();
         fixTo.Pos = Cam.transform;
 
         Gui = Root("GUI");
         var gui = Gui.AddComponent<GUIManager>();
-        if (cameras)
-        {
-            var spectate = new GameObject("ChangeTargetButton");
-            spectate.transform.parent = Gui.transform;
-            gui.ChangeTargetButton = spectate.AddComponent<ChangeTarget>();
-            gui.ChangeTargetButton.camLookAt = Chase;
-            var name = new GameObject("TargetName"); name.transform.parent = spectate.transform;
-            gui.ChangeTargetButton.targetName = name.AddComponent<UILabel>();
-            var power = new GameObject("LaunchPower");                     // the launch power panel
-            power.transform.parent = Gui.transform;
-            gui.acceleratePowerLabel = new GameObject("Label").AddComponent<UILabel>();
-            gui.acceleratePowerLabel.transform.parent = power.transform;
-        }
+        var spectate = new GameObject("ChangeTargetButton");
+        spectate.transform.parent = Gui.transform;
+        gui.ChangeTargetButton = spectate.AddComponent<ChangeTarget>();
+        gui.ChangeTargetButton.camLookAt = Chase;
+        var name = new GameObject("TargetName"); name.transform.parent = spectate.transform;
+        gui.ChangeTargetButton.targetName = name.AddComponent<UILabel>();
+        var power = new GameObject("LaunchPower");                     // the launch power panel
+        power.transform.parent = Gui.transform;
+        gui.acceleratePowerLabel = new GameObject("Label").AddComponent<UILabel>();
+        gui.acceleratePowerLabel.transform.parent = power.transform;
         Wire(gui);
+        var xp = new GameObject("Xpcount"); xp.transform.parent = gui.xpAnimation.transform; xp.AddComponent<UILabel>();
         gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };   // the HUD the director hides
         if (watcher)
         {
@@ -110,30 +98,31 @@ public sealed class RaceScene
         }
 
         Main = Root("MAIN");
+        Main.AddComponent<Rigidbody>();
+        Main.AddComponent<PhotonView>();
         Input = Main.AddComponent<RelayGUIInput>();
-        if (cameras) gui.ChangeTargetButton.rInput = Input;
+        gui.ChangeTargetButton.rInput = Input;
         Main.AddComponent<CarMain>();
         var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
         var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
+        Main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
         Main.AddComponent<InstantiatePrefab>();
-        var proxy = Main.AddComponent<PlayMakerProxy>();
-        if (cameras)
-        {
-            CameraButton = new GameObject("Camera Button");              // NGUI button message to the rig
-            CameraButton.transform.parent = Gui.transform;
-            var message = CameraButton.AddComponent<UIButtonMessage>();
-            message.target = Rig;
-            message.functionName = "Next";
-            proxy.CameraButton = CameraButton;
-        }
+        var proxy = Proxy = Main.AddComponent<PlayMakerProxy>();
+        CameraButton = new GameObject("Camera Button");              // NGUI button message to the rig
+        CameraButton.transform.parent = Gui.transform;
+        var message = CameraButton.AddComponent<UIButtonMessage>();
+        message.target = Rig;
+        message.functionName = "Next";
+        proxy.CameraButton = CameraButton;
         Session = Main.AddComponent<GameSession>();
         Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
         Session.cameraControl = Control;
         Session.camLookAt = Chase;
         Session.smLookAt = look;
         Session.mainCamera = Cam;
-        if (cameras) Session.boostCamera = boost;
+        Session.boostCamera = boost;
         Wire(Input);
+        new GameObject("Label").AddComponent<UILabelDynamic>().transform.parent = Input.droneButton.transform;
         Wire(proxy);
         Wire(Session);
         Wire(time);
@@ -187,7 +176,7 @@ public sealed class RaceScene
             else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
             {
                 if (f.FieldType == typeof(TimedObject) || f.FieldType == typeof(ProgressButton))
-                    Style(child);
+                    TrackWiring.Style(child);
                 var c = (Component)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
                 f.SetValue(owner, c);
                 if (c is ProgressButton pb) { child.AddComponent<Collider>(); Wire(pb); }
@@ -196,14 +185,6 @@ public sealed class RaceScene
         }
     }
 
-    // A style banner: sound, animation, label and picture.
-    static void Style(GameObject g)
-    {
-        g.AddComponent<AudioSource>();
-        g.AddComponent<Animation>();
-        var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-        var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
-    }
 }
 
 // The test classes of the race jobs on RaceScene (ModesTests, PowerUpTests, StyleTests): the warnings and

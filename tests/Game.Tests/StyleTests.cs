@@ -46,8 +46,6 @@ public class StyleTests : RaceTest
         Eagle eagle = null;
         var scene = new RaceScene("Free Mode", main =>
         {
-            main.AddComponent<PhotonView>();
-            main.AddComponent<InitializeMultiplayerTimeTrialMode>();
             (hat, snowman, eagle) = SnowmanAndEagle(animatedEagle: true);
         }, "style");
         GameSession s = scene.Session;

@@ -137,7 +137,7 @@ namespace UnityEngine
                 if (t == null) continue;
                 if (t == typeof(PlayerLoop)) break;
                 if (t.Namespace != null && (t.Namespace.StartsWith("System") || t.Namespace.StartsWith("Xunit"))) continue;
-                if (t.Assembly == typeof(Debug).Assembly && !t.IsVisible) continue;
+                if (t.Assembly == typeof(Debug).Assembly && !(t.IsVisible && m.IsPublic)) continue;
                 sb.Append(t.FullName).Append(':').Append(m.Name).Append('(')
                   .Append(string.Join(", ", m.GetParameters().Select(p => p.ParameterType.Name))).Append(")\n");
             }

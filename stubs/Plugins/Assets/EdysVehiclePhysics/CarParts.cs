@@ -28,6 +28,9 @@ public class CarVisuals : MonoBehaviour
     public float[] wheelSparks = new float[4];
     readonly WheelVisualData[] m_WheelData = { new WheelVisualData(), new WheelVisualData(), new WheelVisualData(), new WheelVisualData() };
 
+    // As Edy's: with none set, the scene's skidmarks manager is used.
+    void Start() { if (skidmarks == null) skidmarks = FindObjectOfType<Skidmarks>(); }
+
     public WheelVisualData[] getWheelData() => m_WheelData;
     public Skidmarks getSkidMark() => skidmarks;
 }
