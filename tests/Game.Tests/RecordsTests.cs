@@ -292,23 +292,33 @@ public class RecordsTests : GameTest
     {
         Server.Settings["News"] = "Big drift event tonight\nNew cars in the garage";
         Server.Settings["NewsNextUpdate"] = 1;
-        var root = new GameObject("UI Root");
-        root.AddComponent<Camera>();
+        // The menu's UI root (its children measured in pixels), its orthographic UI camera, and below it the ticker
+        // (30 px text, 400 px a second).
+        var root = new GameObject("UI Root (2D)");
+        var cam = new GameObject("Camera");
+        cam.transform.parent = root.transform;
+        var camera = cam.AddComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = 1;
+        cam.AddComponent<UICamera>();
         var go = new GameObject("News");
-        go.transform.parent = root.transform;
+        go.transform.parent = cam.transform;
+        go.transform.localScale = new Vector3(30, 30, 1);
         go.SetActive(false);
         var label = go.AddComponent<UILabel>();
         var news = go.AddComponent<UILabelNews>();
         news.skin = ScriptableObject.CreateInstance<UILabelSkin>();
+        news.ScrollSpeed = 400;
+        root.transform.localScale = Vector3.one * (2f / Screen.height);
         go.SetActive(true);
 
         Assert.True(RunUntil(() => label.text == "Big drift event tonight"));
-        Assert.Equal(new[] { "Big drift event tonight", "New cars in the garage" }, news.DownLoadedList);
         Assert.Equal(1f, news.updateInterval);
-        news.LineIndex++;
-        Assert.Equal("New cars in the garage", label.text);
-        news.LineIndex++;                                   // wraps to the first line
-        Assert.Equal("Big drift event tonight", label.text);
+        float x = go.transform.position.x;
+        PlayerLoop.Run(0.5f);
+        Assert.True(go.transform.position.x < x);               // the line scrolls across the screen
+        Assert.True(RunUntil(() => label.text == "New cars in the garage"));
+        Assert.True(RunUntil(() => label.text == "Big drift event tonight"));   // and back to the first
 
         Server.Settings["News"] = "Servers back online";      // next poll picks up the change
         Assert.True(RunUntil(() => label.text == "Servers back online"));
