@@ -5,6 +5,7 @@ using UnityEngine;
 using Xunit;
 using static DownloadSetup;
 using Object = UnityEngine.Object;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class RecordsTests : GameTest
 {
@@ -416,6 +417,8 @@ public class RecordsTests : GameTest
     [Fact]
     public void J52_Ads_BannersShownHiddenAndNeverShownWithRemoveAds()
     {
+        Application.LoadLevel("MainmenuGarage");
+        PlayerLoop.Frame();
         AdManager.IsAdsEnabled = AdManager.BannerAdEnabled = AdManager.PMBannerAdEnabled = true;   // as get_config.jsp sets them
         int first = GoogleMobileAds.Api.BannerView.Banners.Count;
         new GameObject("AdManager").AddComponent<AdManager>();
@@ -424,20 +427,42 @@ public class RecordsTests : GameTest
         var banners = GoogleMobileAds.Api.BannerView.Banners.Skip(first).ToList();
         var bottom = banners.Single(b => b.side == GoogleMobileAds.Api.AdPosition.Bottom);
         var top = banners.Single(b => b.side == GoogleMobileAds.Api.AdPosition.Top);
-        Assert.True(bottom.isLoaded && !bottom.isShown);
-        Assert.True(AdManager.IsBannerAdAvailable(GoogleMobileAds.Api.AdPosition.Bottom));
+        Assert.True(bottom.isLoaded && !bottom.isShown && !top.isShown);
 
-        AdManager.ShowBannerAd(GoogleMobileAds.Api.AdPosition.Bottom);      // spectator screen
-        AdManager.ShowPMBannerAd(GoogleMobileAds.Api.AdPosition.Top);       // inbox
-        Assert.True(bottom.isShown && top.isShown);
-        AdManager.ShowGameExitAd();                                         // leaving a race hides them
-        Assert.False(bottom.isShown || top.isShown);
+        // The garage's inbox, opened from its button, shows the top banner a second later; closing it hides it.
+        NewUser("ads");
+        var inbox = new GameObject("InboxManager").AddComponent<InboxManager>();
+        Assert.True(RunUntil(() => inbox.authenticated));
+        new GameObject("GUI").AddComponent<GUIManager>();
+        var ui = ((GameObject)Object.Instantiate(Resources.Load("Inbox"))).GetComponent<InboxUIHandler>();
+        var open = new GameObject("InboxButton").AddComponent<OpenBigChat>();
+        PlayerLoop.Frame();
+        open.SendMessage("OnClick");
+        Assert.False(top.isShown);
+        Assert.True(RunUntil(() => top.isShown));
+        ui.OnClose();
+        Assert.True(RunUntil(() => !top.isShown));
 
+        // A watcher joining a running race sees the bottom banner; leaving the race hides it.
+        PhotonCloud.AddRemoteRoom("race1", 8, new Hashtable { ["RoomType"] = "Race" }, 3);
+        PhotonNetwork.ConnectUsingSettings("1");
+        Assert.True(RunUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.JoinedLobby));
+        PhotonNetwork.player.SetCustomProperties(new Hashtable { ["watcher"] = true });
+        PhotonNetwork.JoinRoom("race1");
+        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
+        var race = new RaceScene("Drift Race", main => new GameObject("NetworkLobby").AddComponent<NetworkLobby>(), "ads", gameType: "multi player", watcher: true);
+        var quit = new GameObject("QuitButton").AddComponent<GoToFirstScene>();
+        PhotonCloud.ReceiveRPC(race.Main.GetComponent<PhotonView>(), "SpawnCone", PhotonNetwork.masterClient, new Vector3(5, 0, 30), Vector3.up);
+        Assert.True(RunUntil(() => bottom.isShown));
+        quit.SendMessage("OnPress", true);
+        Assert.False(bottom.isShown);
+
+        // With ads removed the inbox opens without a banner.
         PlayerPrefsWrapper.SetString("RemoveAds", "true");
-        AdManager.ShowBannerAd(GoogleMobileAds.Api.AdPosition.Bottom);
-        AdManager.ShowPMBannerAd(GoogleMobileAds.Api.AdPosition.Top);
-        Assert.False(bottom.isShown || top.isShown);
-        Assert.False(AdManager.ShouldShowAds());
+        open.SendMessage("OnClick");
+        PlayerLoop.Run(2);
+        Assert.True(ui.guiCamera.activeSelf);
+        Assert.False(top.isShown);
     }
 
     [Fact]
