@@ -11,10 +11,12 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 // The race scene as its scene file holds it: MAIN (its body and Photon view, session, input, car selection,
 // mode initializers, intro proxy), the GUI (with the spectate button and its label, the launch power and
 // XP labels), the camera rig with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street) and the
-// interior switch, the main camera with the nitro's BoostCamera, the spawn points and the skidmarks with their
-// smoke; every inspector reference set to an object of its own. With launch (WatcherTests): between rig and main camera the launch
-// camera with its shake, and the held launch button's messages to MAIN. With watcher (WatcherTests): the
-// GUI's player controls and the spectator panel (WatcherGui). gameType: "multi player" for an online race.
+// interior switch, the main camera with the nitro's BoostCamera, the spawn points, the cars' parent and the
+// skidmarks with their smoke; every inspector reference set to an object of its own, the rank boards with three
+// rows each. With launch (WatcherTests): between rig and main camera the launch camera with its shake, and the
+// held launch button's messages to MAIN. With watcher (WatcherTests): the GUI's player controls and the spectator
+// panel (WatcherGui). gameType: "multi player" for an online race; user: a fresh player id of that prefix (null:
+// the player stays, as the lobby left it).
 public sealed class RaceScene
 {
     public GameObject Main, Rig, Gui, Cam;
@@ -36,7 +38,7 @@ public sealed class RaceScene
         GameManager.gameMode = gameMode;
         GameManager.gameDifficulty = "Easy";
         GameData.Enable = true;
-        ConfigFile.UserId = user + Guid.NewGuid().ToString("N").Substring(0, 8);
+        if (user != null) ConfigFile.UserId = user + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         var roots = new List<GameObject>();
         GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
@@ -44,6 +46,7 @@ public sealed class RaceScene
 
         Root("carSpawnPoint");
         Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
+        Root("cars");
         var skid = Root("Skidmarks"); skid.AddComponent<Skidmarks>(); Child(skid, "Smoke").AddComponent<ParticleAnimator>();
 
         Rig = Root("CameraRig");
@@ -99,7 +102,7 @@ public sealed class RaceScene
 
         Main = Root("MAIN");
         Main.AddComponent<Rigidbody>();
-        Main.AddComponent<PhotonView>();
+        Main.AddComponent<PhotonView>().viewID = 2;
         Input = Main.AddComponent<RelayGUIInput>();
         gui.ChangeTargetButton.rInput = Input;
         Main.AddComponent<CarMain>();
@@ -126,7 +129,17 @@ public sealed class RaceScene
         Wire(proxy);
         Wire(Session);
         Wire(time);
-        Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
+        foreach (UIAnchor board in new[] { Session.rankObject, Session.rankObject2 })
+        {
+            RankBoard rank = board.gameObject.AddComponent<RankBoard>();
+            Wire(rank);
+            rank.rankRows = Enumerable.Range(1, 3).Select(i =>
+            {
+                RankItem item = Child(board.gameObject, "Row" + i).AddComponent<RankItem>();
+                Wire(item);
+                return item;
+            }).ToArray();
+        }
         if (launch)   // the launch button is held: press sends LaunchPress to MAIN, release LaunchRelease
             foreach (var (trigger, function) in new[] { (UIButtonMessage.Trigger.OnPress, "LaunchPress"), (UIButtonMessage.Trigger.OnRelease, "LaunchRelease") })
             {
@@ -221,7 +234,7 @@ public abstract class RaceTest : GameTest
     }
 }
 
-// The wiring and camera rig of DrivingTests' race scene and of the online track (LobbyTests, OnlineTests).
+// The wiring of the level objects DrivingTests builds (climbs, lap race, path HUD), and the style banner of the race scene.
 static class TrackWiring
 {
     // Sets each unset inspector reference (an object or a component) to a child object of that name;
@@ -254,18 +267,6 @@ static class TrackWiring
             }
             else UnityEngine.Object.Destroy(child);
         }
-    }
-
-    // The camera rig's interior switch, camera fixed to the car and camera control, and its main camera.
-    public static (CameraControl control, GameObject cam, LookAtTheTarget look) CameraRig(GameObject rig)
-    {
-        rig.AddComponent<InteriorSwitch>();
-        rig.AddComponent<CamFixTo>();
-        var control = rig.AddComponent<CameraControl>();
-        var cam = new GameObject("MainCamera");
-        cam.transform.parent = rig.transform;
-        cam.AddComponent<Camera>();
-        return (control, cam, cam.AddComponent<LookAtTheTarget>());
     }
 
     // A style banner: sound, animation, label and picture.
@@ -372,66 +373,21 @@ public abstract class LobbyTest : GameTest
 
     protected static void Pick(UIGridSelected grid, string item) => grid.Selected = grid.transform.Find(item).gameObject;
 
-    // The online track as its scene file holds it: MAIN (session, input, mode initializers with their
-    // PhotonView, intro proxy, GUI), the camera rig, the spawn points; inspector references set to
-    // objects of their own. With resultButtons (OnlineTests), the result screen's like and restart buttons
-    // send their messages to the session.
+    // The online track the lobby loads: the race scene (RaceScene) for the lobby's player, mode and game type.
+    // With resultButtons (OnlineTests), the result screen's like and restart buttons send their messages to the session.
     protected static void BuildOnlineTrack(bool resultButtons = false)
     {
-        var roots = new List<GameObject>();
-        GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-        Root("carSpawnPoint").transform.position = new Vector3(0, 0, 0);
-        Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-        Root("cars");
-        GameObject rig = Root("CameraRig");
-        var (control, cam, look) = TrackWiring.CameraRig(rig);
-        GameObject guiRoot = Root("GUI");
-        var gui = guiRoot.AddComponent<GUIManager>();
-        TrackWiring.Wire(gui);
-        gui.restoreObjects = new GameObject[0];
-        var xp = new GameObject("Xpcount"); xp.transform.parent = gui.xpAnimation.transform; xp.AddComponent<UILabel>();
-        GameObject main = Root("MAIN");
-        main.AddComponent<Rigidbody>();
-        main.AddComponent<PhotonView>().viewID = 2;
-        var input = main.AddComponent<RelayGUIInput>();
-        main.AddComponent<CarMain>();
-        main.AddComponent<InitializeFreeMode>().enabled = false;
-        var time = main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-        main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
-        main.AddComponent<InstantiatePrefab>();
-        var proxy = main.AddComponent<PlayMakerProxy>();
-        var session = main.AddComponent<GameSession>();
-        session.interiorCam = rig.GetComponent<InteriorSwitch>();
-        session.cameraControl = control;
-        session.smLookAt = look;
-        session.mainCamera = cam;
-        TrackWiring.Wire(input);
-        TrackWiring.Wire(proxy);
-        TrackWiring.Wire(session);
-        TrackWiring.Wire(time);
-        foreach (UIAnchor board in new[] { session.rankObject, session.rankObject2 })
+        new RaceScene(GameManager.gameMode, main =>
         {
-            RankBoard rank = board.gameObject.AddComponent<RankBoard>();
-            TrackWiring.Wire(rank);
-            rank.rankRows = Enumerable.Range(1, 3).Select(i =>
-            {
-                var row = new GameObject("Row" + i);
-                row.transform.parent = board.transform;
-                RankItem item = row.AddComponent<RankItem>();
-                TrackWiring.Wire(item);
-                return item;
-            }).ToArray();
-        }
-        if (resultButtons)
-        {
+            if (!resultButtons) return;
+            var session = main.GetComponent<GameSession>();
             var like = session.resultLikeButton.AddComponent<UIButtonMessage>();
             like.target = main;
             like.functionName = "OnResultLike";
             var restart = session.restartButton.gameObject.AddComponent<UIButtonMessage>();
             restart.target = main;
             restart.functionName = "sendRestartGameRPC";
-        }
-        foreach (var g in roots) g.SetActive(true);
+        }, user: null, gameType: GameManager.gameType);
     }
 }
 
