@@ -291,14 +291,12 @@ public abstract class LobbyTest : GameTest
         NetworkLobby.Instance = null;
         GameManager.gameType = string.Empty;
         GameManager.roomType = string.Empty;
-        GuiManager.gui_stack.Clear();
         ConfigFile.UserId = "g77";
     }
 
     // The game statics these jobs set are put back for the tests that follow.
     public override void Dispose()
     {
-        GuiManager.gui_stack.Clear();
         NetworkLobby.version = -1;
         NetworkLobby.isPro = false;
         GameManager.gameType = string.Empty;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application and Debug: host-set paths and platform, level loading without scene files, recorded URLs/quit, log callbacks.
+// Stand-in for Unity's Application and Debug: host-set paths and platform, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
 using System;
 using System.Collections.Generic;
 using System.IO;
