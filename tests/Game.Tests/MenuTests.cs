@@ -196,7 +196,6 @@ public class MenuTests : GameTest
     [Fact]
     public void J23_RebindKey_SavedAndUsedForDriving()
     {
-        Input.Reset(); // keys pressed by earlier tests
         OpenGarage();
         Button<SettingsButton>("Settings").SendMessage("OnClick");
         PlayerLoop.Frame();
@@ -221,7 +220,7 @@ public class MenuTests : GameTest
         Assert.Equal("T", forward.GetComponent<UILabel>().text);
 
         // In the race the keyboard drives, and T is the throttle.
-        var race = new DrivingTests.RaceScene("Free Mode");
+        var race = new RaceScene("Free Mode");
         Assert.True(RunUntil(() => race.Input.enableControls, 30));
         var car = race.Session.PlayerCar.GetComponent<CarControl>();
         Input.SetKey(KeyCode.I, true);

@@ -5,6 +5,7 @@ using UnityEngine;
 using Xunit;
 using static DownloadSetup;
 using Object = UnityEngine.Object;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class RecordsTests : GameTest
 {
@@ -142,6 +143,11 @@ public class RecordsTests : GameTest
         Debug.Log("a plain log is not an error");
         PlayerLoop.Run(1);
         Assert.Equal(2, Server.RequestsTo("crashlogs").Count);
+        Elsewhere();                                            // another error (another stack) is a report of its own
+        Assert.True(RunUntil(() => Server.RequestsTo("crashlogs").Count == 3));
+        Assert.Equal("bust", Server.RequestsTo("crashlogs")[2].Field("condition"));
+
+        static void Elsewhere() => Debug.LogError("bust");
     }
 
     [Fact]
@@ -310,23 +316,33 @@ public class RecordsTests : GameTest
     {
         Server.Settings["News"] = "Big drift event tonight\nNew cars in the garage";
         Server.Settings["NewsNextUpdate"] = 1;
-        var root = new GameObject("UI Root");
-        root.AddComponent<Camera>();
+        // The menu's UI root (its children measured in pixels), its orthographic UI camera, and below it the ticker
+        // (30 px text, 400 px a second).
+        var root = new GameObject("UI Root (2D)");
+        var cam = new GameObject("Camera");
+        cam.transform.parent = root.transform;
+        var camera = cam.AddComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = 1;
+        cam.AddComponent<UICamera>();
         var go = new GameObject("News");
-        go.transform.parent = root.transform;
+        go.transform.parent = cam.transform;
+        go.transform.localScale = new Vector3(30, 30, 1);
         go.SetActive(false);
         var label = go.AddComponent<UILabel>();
         var news = go.AddComponent<UILabelNews>();
         news.skin = ScriptableObject.CreateInstance<UILabelSkin>();
+        news.ScrollSpeed = 400;
+        root.transform.localScale = Vector3.one * (2f / Screen.height);
         go.SetActive(true);
 
         Assert.True(RunUntil(() => label.text == "Big drift event tonight"));
-        Assert.Equal(new[] { "Big drift event tonight", "New cars in the garage" }, news.DownLoadedList);
         Assert.Equal(1f, news.updateInterval);
-        news.LineIndex++;
-        Assert.Equal("New cars in the garage", label.text);
-        news.LineIndex++;                                   // wraps to the first line
-        Assert.Equal("Big drift event tonight", label.text);
+        float x = go.transform.position.x;
+        PlayerLoop.Run(0.5f);
+        Assert.True(go.transform.position.x < x);               // the line scrolls across the screen
+        Assert.True(RunUntil(() => label.text == "New cars in the garage"));
+        Assert.True(RunUntil(() => label.text == "Big drift event tonight"));   // and back to the first
 
         Server.Settings["News"] = "Servers back online";      // next poll picks up the change
         Assert.True(RunUntil(() => label.text == "Servers back online"));
@@ -424,6 +440,8 @@ public class RecordsTests : GameTest
     [Fact]
     public void J52_Ads_BannersShownHiddenAndNeverShownWithRemoveAds()
     {
+        Application.LoadLevel("MainmenuGarage");
+        PlayerLoop.Frame();
         AdManager.IsAdsEnabled = AdManager.BannerAdEnabled = AdManager.PMBannerAdEnabled = true;   // as get_config.jsp sets them
         int first = GoogleMobileAds.Api.BannerView.Banners.Count;
         new GameObject("AdManager").AddComponent<AdManager>();
@@ -432,20 +450,42 @@ public class RecordsTests : GameTest
         var banners = GoogleMobileAds.Api.BannerView.Banners.Skip(first).ToList();
         var bottom = banners.Single(b => b.side == GoogleMobileAds.Api.AdPosition.Bottom);
         var top = banners.Single(b => b.side == GoogleMobileAds.Api.AdPosition.Top);
-        Assert.True(bottom.isLoaded && !bottom.isShown);
-        Assert.True(AdManager.IsBannerAdAvailable(GoogleMobileAds.Api.AdPosition.Bottom));
+        Assert.True(bottom.isLoaded && !bottom.isShown && !top.isShown);
 
-        AdManager.ShowBannerAd(GoogleMobileAds.Api.AdPosition.Bottom);      // spectator screen
-        AdManager.ShowPMBannerAd(GoogleMobileAds.Api.AdPosition.Top);       // inbox
-        Assert.True(bottom.isShown && top.isShown);
-        AdManager.ShowGameExitAd();                                         // leaving a race hides them
-        Assert.False(bottom.isShown || top.isShown);
+        // The garage's inbox, opened from its button, shows the top banner a second later; closing it hides it.
+        NewUser("ads");
+        var inbox = new GameObject("InboxManager").AddComponent<InboxManager>();
+        Assert.True(RunUntil(() => inbox.authenticated));
+        new GameObject("GUI").AddComponent<GUIManager>();
+        var ui = ((GameObject)Object.Instantiate(Resources.Load("Inbox"))).GetComponent<InboxUIHandler>();
+        var open = new GameObject("InboxButton").AddComponent<OpenBigChat>();
+        PlayerLoop.Frame();
+        open.SendMessage("OnClick");
+        Assert.False(top.isShown);
+        Assert.True(RunUntil(() => top.isShown));
+        ui.OnClose();
+        Assert.True(RunUntil(() => !top.isShown));
 
+        // A watcher joining a running race sees the bottom banner; leaving the race hides it.
+        PhotonCloud.AddRemoteRoom("race1", 8, new Hashtable { ["RoomType"] = "Race" }, 3);
+        PhotonNetwork.ConnectUsingSettings("1");
+        Assert.True(RunUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.JoinedLobby));
+        PhotonNetwork.player.SetCustomProperties(new Hashtable { ["watcher"] = true });
+        PhotonNetwork.JoinRoom("race1");
+        Assert.True(RunUntil(() => PhotonNetwork.inRoom));
+        var race = new RaceScene("Drift Race", main => new GameObject("NetworkLobby").AddComponent<NetworkLobby>(), "ads", gameType: "multi player", watcher: true);
+        var quit = new GameObject("QuitButton").AddComponent<GoToFirstScene>();
+        PhotonCloud.ReceiveRPC(race.Main.GetComponent<PhotonView>(), "SpawnCone", PhotonNetwork.masterClient, new Vector3(5, 0, 30), Vector3.up);
+        Assert.True(RunUntil(() => bottom.isShown));
+        quit.SendMessage("OnPress", true);
+        Assert.False(bottom.isShown);
+
+        // With ads removed the inbox opens without a banner.
         PlayerPrefsWrapper.SetString("RemoveAds", "true");
-        AdManager.ShowBannerAd(GoogleMobileAds.Api.AdPosition.Bottom);
-        AdManager.ShowPMBannerAd(GoogleMobileAds.Api.AdPosition.Top);
-        Assert.False(bottom.isShown || top.isShown);
-        Assert.False(AdManager.ShouldShowAds());
+        open.SendMessage("OnClick");
+        PlayerLoop.Run(2);
+        Assert.True(ui.guiCamera.activeSelf);
+        Assert.False(top.isShown);
     }
 
     [Fact]

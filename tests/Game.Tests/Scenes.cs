@@ -8,18 +8,21 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 // The scene-building helpers several test classes share.
 
-// The race scene as its scene file holds it: MAIN (session, input, car selection, mode initializers,
-// intro proxy), the GUI, the camera rig and the spawn points; every inspector reference set to an
-// object of its own. With cameras (CameraTests): the GUI's spectate button and label, the camera rig
-// with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street), the interior switch, and on the
-// main camera the nitro's BoostCamera. With launch (WatcherTests): between rig and main camera the launch
-// camera with its shake, and the held launch button's messages to MAIN. With watcher (WatcherTests): the
-// GUI's player controls and the spectator panel (WatcherGui). gameType: "multi player" for an online race.
+// The race scene as its scene file holds it: MAIN (its body and Photon view, session, input, car selection,
+// mode initializers, intro proxy), the GUI (with the spectate button and its label, the launch power and
+// XP labels), the camera rig with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street) and the
+// interior switch, the main camera with the nitro's BoostCamera, the spawn points, the cars' parent and the
+// skidmarks with their smoke; every inspector reference set to an object of its own, the rank boards with three
+// rows each. With launch (WatcherTests): between rig and main camera the launch camera with its shake, and the
+// held launch button's messages to MAIN. With watcher (WatcherTests): the GUI's player controls and the spectator
+// panel (WatcherGui). gameType: "multi player" for an online race; user: a fresh player id of that prefix (null:
+// the player stays, as the lobby left it).
 public sealed class RaceScene
 {
     public GameObject Main, Rig, Gui, Cam;
     public GameSession Session;
     public RelayGUIInput Input;
+    public PlayMakerProxy Proxy;
     public CameraControl Control;
     public CamSmoothLookAtFromPos Chase;
     public GameObject CameraButton;
@@ -28,14 +31,14 @@ public sealed class RaceScene
     public GameObject PlayerControls, WatcherPanel;
     public WatcherGui Watcher;
 
-    public RaceScene(string gameMode, Action<GameObject> extra = null, string user = "modes", bool cameras = false,
+    public RaceScene(string gameMode, Action<GameObject> extra = null, string user = "modes",
         string gameType = "single player", bool launch = false, bool watcher = false)
     {
         GameManager.gameType = gameType;
         GameManager.gameMode = gameMode;
         GameManager.gameDifficulty = "Easy";
         GameData.Enable = true;
-        ConfigFile.UserId = user + Guid.NewGuid().ToString("N").Substring(0, 8);
+        if (user != null) ConfigFile.UserId = user + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         var roots = new List<GameObject>();
         GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
@@ -43,27 +46,17 @@ public sealed class RaceScene
 
         Root("carSpawnPoint");
         Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
+        Root("cars");
+        var skid = Root("Skidmarks"); skid.AddComponent<Skidmarks>(); Child(skid, "Smoke").AddComponent<ParticleAnimator>();
 
         Rig = Root("CameraRig");
-        CamFixTo fixTo;
-        if (cameras)
-        {
-            Control = Rig.AddComponent<CameraControl>();
-            var follow = Rig.AddComponent<CamSmoothFollow>();
-            Follow = follow;
-            Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
-            fixTo = Rig.AddComponent<CamFixTo>();
-            var street = Rig.AddComponent<CamSmoothLookAtFromPosOverride>();
-            Control.cameras = new Behaviour[] { follow, Chase, fixTo, street };
-            Rig.AddComponent<InteriorSwitch>();
-        }
-        else
-        {
-            Rig.AddComponent<InteriorSwitch>();
-            fixTo = Rig.AddComponent<CamFixTo>();
-            Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
-            Control = Rig.AddComponent<CameraControl>();
-        }
+        Control = Rig.AddComponent<CameraControl>();
+        Follow = Rig.AddComponent<CamSmoothFollow>();
+        Chase = Rig.AddComponent<CamSmoothLookAtFromPos>();
+        var fixTo = Rig.AddComponent<CamFixTo>();
+        var street = Rig.AddComponent<CamSmoothLookAtFromPosOverride>();
+        Control.cameras = new Behaviour[] { Follow, Chase, fixTo, street };
+        Rig.AddComponent<InteriorSwitch>();
         Transform camParent = Rig.transform;
         if (launch)
         {
@@ -78,25 +71,23 @@ public sealed class RaceScene
         Cam.transform.parent = camParent;
         Cam.AddComponent<Camera>();
         var look = Cam.AddComponent<LookAtTheTarget>();
-        var boost = cameras ? Cam.AddComponent<BoostCamera>() : null;
+        var boost = Cam.AddComponent<BoostCamera>();
         fixTo.Pos = Cam.transform;
 
         Gui = Root("GUI");
         var gui = Gui.AddComponent<GUIManager>();
-        if (cameras)
-        {
-            var spectate = new GameObject("ChangeTargetButton");
-            spectate.transform.parent = Gui.transform;
-            gui.ChangeTargetButton = spectate.AddComponent<ChangeTarget>();
-            gui.ChangeTargetButton.camLookAt = Chase;
-            var name = new GameObject("TargetName"); name.transform.parent = spectate.transform;
-            gui.ChangeTargetButton.targetName = name.AddComponent<UILabel>();
-            var power = new GameObject("LaunchPower");                     // the launch power panel
-            power.transform.parent = Gui.transform;
-            gui.acceleratePowerLabel = new GameObject("Label").AddComponent<UILabel>();
-            gui.acceleratePowerLabel.transform.parent = power.transform;
-        }
+        var spectate = new GameObject("ChangeTargetButton");
+        spectate.transform.parent = Gui.transform;
+        gui.ChangeTargetButton = spectate.AddComponent<ChangeTarget>();
+        gui.ChangeTargetButton.camLookAt = Chase;
+        var name = new GameObject("TargetName"); name.transform.parent = spectate.transform;
+        gui.ChangeTargetButton.targetName = name.AddComponent<UILabel>();
+        var power = new GameObject("LaunchPower");                     // the launch power panel
+        power.transform.parent = Gui.transform;
+        gui.acceleratePowerLabel = new GameObject("Label").AddComponent<UILabel>();
+        gui.acceleratePowerLabel.transform.parent = power.transform;
         Wire(gui);
+        var xp = new GameObject("Xpcount"); xp.transform.parent = gui.xpAnimation.transform; xp.AddComponent<UILabel>();
         gui.restoreObjects = new[] { new GameObject("Controls"), new GameObject("Hud") };   // the HUD the director hides
         if (watcher)
         {
@@ -110,34 +101,47 @@ public sealed class RaceScene
         }
 
         Main = Root("MAIN");
+        Main.AddComponent<Rigidbody>();
+        Main.AddComponent<PhotonView>().viewID = 2;
         Input = Main.AddComponent<RelayGUIInput>();
-        if (cameras) gui.ChangeTargetButton.rInput = Input;
+        gui.ChangeTargetButton.rInput = Input;
         Main.AddComponent<CarMain>();
         var free = Main.AddComponent<InitializeFreeMode>(); free.enabled = false;
         var time = Main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-        Main.AddComponent<InstantiatePrefab>();
-        var proxy = Main.AddComponent<PlayMakerProxy>();
-        if (cameras)
-        {
-            CameraButton = new GameObject("Camera Button");              // NGUI button message to the rig
-            CameraButton.transform.parent = Gui.transform;
-            var message = CameraButton.AddComponent<UIButtonMessage>();
-            message.target = Rig;
-            message.functionName = "Next";
-            proxy.CameraButton = CameraButton;
-        }
+        Main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
+        Transform aiSpawn = Root("aiSpawnPoint").transform;   // a time trial's AI opponent starts here
+        aiSpawn.position = new Vector3(5, 0, 0);
+        Main.AddComponent<InstantiatePrefab>().aiSpawnPoints = new[] { aiSpawn };
+        var proxy = Proxy = Main.AddComponent<PlayMakerProxy>();
+        CameraButton = new GameObject("Camera Button");              // NGUI button message to the rig
+        CameraButton.transform.parent = Gui.transform;
+        var message = CameraButton.AddComponent<UIButtonMessage>();
+        message.target = Rig;
+        message.functionName = "Next";
+        proxy.CameraButton = CameraButton;
         Session = Main.AddComponent<GameSession>();
         Session.interiorCam = Rig.GetComponent<InteriorSwitch>();
         Session.cameraControl = Control;
         Session.camLookAt = Chase;
         Session.smLookAt = look;
         Session.mainCamera = Cam;
-        if (cameras) Session.boostCamera = boost;
+        Session.boostCamera = boost;
         Wire(Input);
+        new GameObject("Label").AddComponent<UILabelDynamic>().transform.parent = Input.droneButton.transform;
         Wire(proxy);
         Wire(Session);
         Wire(time);
-        Wire(Session.rankObject.gameObject.AddComponent<RankBoard>());
+        foreach (UIAnchor board in new[] { Session.rankObject, Session.rankObject2 })
+        {
+            RankBoard rank = board.gameObject.AddComponent<RankBoard>();
+            Wire(rank);
+            rank.rankRows = Enumerable.Range(1, 3).Select(i =>
+            {
+                RankItem item = Child(board.gameObject, "Row" + i).AddComponent<RankItem>();
+                Wire(item);
+                return item;
+            }).ToArray();
+        }
         if (launch)   // the launch button is held: press sends LaunchPress to MAIN, release LaunchRelease
             foreach (var (trigger, function) in new[] { (UIButtonMessage.Trigger.OnPress, "LaunchPress"), (UIButtonMessage.Trigger.OnRelease, "LaunchRelease") })
             {
@@ -187,7 +191,7 @@ public sealed class RaceScene
             else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
             {
                 if (f.FieldType == typeof(TimedObject) || f.FieldType == typeof(ProgressButton))
-                    Style(child);
+                    TrackWiring.Style(child);
                 var c = (Component)(child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
                 f.SetValue(owner, c);
                 if (c is ProgressButton pb) { child.AddComponent<Collider>(); Wire(pb); }
@@ -196,14 +200,6 @@ public sealed class RaceScene
         }
     }
 
-    // A style banner: sound, animation, label and picture.
-    static void Style(GameObject g)
-    {
-        g.AddComponent<AudioSource>();
-        g.AddComponent<Animation>();
-        var label = new GameObject("Label"); label.transform.parent = g.transform; label.AddComponent<UILabel>();
-        var pic = new GameObject("Texture"); pic.transform.parent = g.transform; pic.AddComponent<UITextureDynamic>();
-    }
 }
 
 // The test classes of the race jobs on RaceScene (ModesTests, PowerUpTests, StyleTests): the warnings and
@@ -240,7 +236,7 @@ public abstract class RaceTest : GameTest
     }
 }
 
-// The wiring and camera rig of DrivingTests' race scene and of the online track (LobbyTests, OnlineTests).
+// The wiring of the level objects DrivingTests builds (climbs, lap race, path HUD), and the style banner of the race scene.
 static class TrackWiring
 {
     // Sets each unset inspector reference (an object or a component) to a child object of that name;
@@ -275,18 +271,6 @@ static class TrackWiring
         }
     }
 
-    // The camera rig's interior switch, camera fixed to the car and camera control, and its main camera.
-    public static (CameraControl control, GameObject cam, LookAtTheTarget look) CameraRig(GameObject rig)
-    {
-        rig.AddComponent<InteriorSwitch>();
-        rig.AddComponent<CamFixTo>();
-        var control = rig.AddComponent<CameraControl>();
-        var cam = new GameObject("MainCamera");
-        cam.transform.parent = rig.transform;
-        cam.AddComponent<Camera>();
-        return (control, cam, cam.AddComponent<LookAtTheTarget>());
-    }
-
     // A style banner: sound, animation, label and picture.
     public static void Style(GameObject g)
     {
@@ -309,14 +293,12 @@ public abstract class LobbyTest : GameTest
         NetworkLobby.Instance = null;
         GameManager.gameType = string.Empty;
         GameManager.roomType = string.Empty;
-        GuiManager.gui_stack.Clear();
         ConfigFile.UserId = "g77";
     }
 
     // The game statics these jobs set are put back for the tests that follow.
     public override void Dispose()
     {
-        GuiManager.gui_stack.Clear();
         NetworkLobby.version = -1;
         NetworkLobby.isPro = false;
         GameManager.gameType = string.Empty;
@@ -390,66 +372,21 @@ public abstract class LobbyTest : GameTest
 
     protected static void Pick(UIGridSelected grid, string item) => grid.Selected = grid.transform.Find(item).gameObject;
 
-    // The online track as its scene file holds it: MAIN (session, input, mode initializers with their
-    // PhotonView, intro proxy, GUI), the camera rig, the spawn points; inspector references set to
-    // objects of their own. With resultButtons (OnlineTests), the result screen's like and restart buttons
-    // send their messages to the session.
+    // The online track the lobby loads: the race scene (RaceScene) for the lobby's player, mode and game type.
+    // With resultButtons (OnlineTests), the result screen's like and restart buttons send their messages to the session.
     protected static void BuildOnlineTrack(bool resultButtons = false)
     {
-        var roots = new List<GameObject>();
-        GameObject Root(string name) { var g = new GameObject(name); g.SetActive(false); roots.Add(g); return g; }
-        Root("carSpawnPoint").transform.position = new Vector3(0, 0, 0);
-        Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
-        Root("cars");
-        GameObject rig = Root("CameraRig");
-        var (control, cam, look) = TrackWiring.CameraRig(rig);
-        GameObject guiRoot = Root("GUI");
-        var gui = guiRoot.AddComponent<GUIManager>();
-        TrackWiring.Wire(gui);
-        gui.restoreObjects = new GameObject[0];
-        var xp = new GameObject("Xpcount"); xp.transform.parent = gui.xpAnimation.transform; xp.AddComponent<UILabel>();
-        GameObject main = Root("MAIN");
-        main.AddComponent<Rigidbody>();
-        main.AddComponent<PhotonView>().viewID = 2;
-        var input = main.AddComponent<RelayGUIInput>();
-        main.AddComponent<CarMain>();
-        main.AddComponent<InitializeFreeMode>().enabled = false;
-        var time = main.AddComponent<InitializeTimeTrialMode>(); time.enabled = false;
-        main.AddComponent<InitializeMultiplayerTimeTrialMode>().enabled = false;
-        main.AddComponent<InstantiatePrefab>();
-        var proxy = main.AddComponent<PlayMakerProxy>();
-        var session = main.AddComponent<GameSession>();
-        session.interiorCam = rig.GetComponent<InteriorSwitch>();
-        session.cameraControl = control;
-        session.smLookAt = look;
-        session.mainCamera = cam;
-        TrackWiring.Wire(input);
-        TrackWiring.Wire(proxy);
-        TrackWiring.Wire(session);
-        TrackWiring.Wire(time);
-        foreach (UIAnchor board in new[] { session.rankObject, session.rankObject2 })
+        new RaceScene(GameManager.gameMode, main =>
         {
-            RankBoard rank = board.gameObject.AddComponent<RankBoard>();
-            TrackWiring.Wire(rank);
-            rank.rankRows = Enumerable.Range(1, 3).Select(i =>
-            {
-                var row = new GameObject("Row" + i);
-                row.transform.parent = board.transform;
-                RankItem item = row.AddComponent<RankItem>();
-                TrackWiring.Wire(item);
-                return item;
-            }).ToArray();
-        }
-        if (resultButtons)
-        {
+            if (!resultButtons) return;
+            var session = main.GetComponent<GameSession>();
             var like = session.resultLikeButton.AddComponent<UIButtonMessage>();
             like.target = main;
             like.functionName = "OnResultLike";
             var restart = session.restartButton.gameObject.AddComponent<UIButtonMessage>();
             restart.target = main;
             restart.functionName = "sendRestartGameRPC";
-        }
-        foreach (var g in roots) g.SetActive(true);
+        }, user: null, gameType: GameManager.gameType);
     }
 }
 

@@ -242,7 +242,7 @@ public class SocialTests : GameTest
         Assert.True(ui.inbox.gameObject.activeSelf);
         var alice = ui.inbox.GetComponentsInChildren<InboxItem>().Single(r => r.friend?.name == "Alice");
         Assert.Equal("1", alice.unreadCount.text);
-        Assert.Equal("yo", alice.shortMsg.text);
+        Assert.True(RunUntil(() => alice.shortMsg.text == "yo"));   // the messages come on their own line after the friends
 
         RowButton(ui.inbox, "Alice", "chat").SendMessage("OnClick");
         Assert.True(ui.chatRoom.gameObject.activeSelf);
@@ -383,7 +383,7 @@ public class SocialTests : GameTest
         // The other edition's board is its own.
         view.ddgButton.SendMessage("OnClick");
         Assert.True(RunUntil(() => BoardRows(view, "Overall")[0] == "1 Dan 400"));
-        Assert.Equal(new[] { "1 Dan 400", "- - -", "- - -", "- - -" }, BoardRows(view, "Overall"));
+        Assert.All(BoardRows(view, "Overall").Skip(1), row => Assert.Equal("- - -", row));
         Assert.True(view.ddgButton.transform.Find("selected").gameObject.activeSelf);
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and the Animator: plain state (which clip plays, speeds, times, parameters); nothing is sampled.
 // Playing states advance each frame after Update by deltaTime * speed (Loop wraps, ClampForever holds the end, Default/Once stops at the end);
-// playAutomatically plays the default clip on the first frame the component is live.
+// only what the game plays plays: the default clip starts on the first frame the component is live only where its view sets
+// playAutomatically (false here, so a component a test adds plays nothing on its own).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -44,7 +45,7 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool playAutomatically { get; set; } = true;
+        public bool playAutomatically { get; set; }
         bool autoPlayed;
 
         // Called by PlayerLoop after Update for every live, enabled Animation.
