@@ -225,12 +225,7 @@ public class RecordsTests : GameTest
         try
         {
             NewUser("j46");
-            var go = new GameObject("Manager");
-            go.AddComponent<Manager>();
-            var gui = go.AddComponent<GuiManager>();
-            var message = new GameObject("Message");
-            message.transform.parent = go.transform;
-            gui.message = message.AddComponent<UILabelDynamic>();
+            var gui = ((GameObject)Object.Instantiate(Resources.Load("manager"))).GetComponent<GuiManager>();
             new GameObject("InboxManager").AddComponent<InboxManager>();
             var checker = new GameObject("SpeedHackChecker").AddComponent<SpeedHackChecker>();
             PhotonNetwork.ConnectUsingSettings("1");
