@@ -149,11 +149,11 @@ public class LobbyTests : LobbyTest
         create.transform.Find("Apply").SendMessage("OnClick");
         PlayerLoop.Frame();
         BuyArena buy = Object.FindObjectOfType<BuyArena>();
-        Assert.NotNull(buy);
+        Assert.True(buy.locked.activeSelf);
         buy.SendMessage("OnBuy");
         PlayerLoop.Run(3);
         Assert.False(ToggleUnlockButton.SoccerArena);
-        Assert.True(buy.locked.activeSelf);
+        Assert.Null(Object.FindObjectOfType<BuyArena>());   // the info page closes on the tap
         Assert.False(PhotonNetwork.inRoom);
         Assert.Empty(PhotonNetwork.GetRoomList());
         Assert.Null(PlayerPrefsWrapper.GetString("gameTrack", null));
@@ -161,7 +161,9 @@ public class LobbyTests : LobbyTest
         // Once the store takes the payment and the server knows it, the arena is owned and the soccer room is created.
         Server.WithState(st => Server.GetPlayer("g77").Receipts.Add(new GameServer.Receipt { ProductID = InAppProducts.SoccerArenaInApp, Status = 1, Message = "Verified" }));
         Prime31.GoogleIAB.TestMarkPaid(InAppProducts.SoccerArenaInApp);
-        buy.SendMessage("OnBuy");
+        create.transform.Find("Apply").SendMessage("OnClick");
+        PlayerLoop.Frame();
+        Object.FindObjectOfType<BuyArena>().SendMessage("OnBuy");
         Assert.True(RunUntil(() => PhotonNetwork.inRoom));
         Assert.True(ToggleUnlockButton.SoccerArena);
         Assert.Equal("Soccer", PhotonNetwork.room.customProperties["RoomType"]);

@@ -209,15 +209,11 @@ public class StoreTests : GameTest
         Assert.NotNull(selector.car.GetComponent<ForwardOnMouseDown>());
     }
 
-    // The soccer arena's buy tile (BuyArena), as the create-game screen holds it.
-    BuyArena ArenaTile(out GameObject locked, out GameObject owned)
+    // The soccer arena's info page with its buy button (BuyArena), as the game opens it for a locked arena.
+    BuyArena ArenaPage()
     {
-        GameObject tile = Go("SoccerDrift", null, false);
-        BuyArena arena = tile.AddComponent<BuyArena>();
-        arena.locked = locked = Go("Locked", tile.transform);
-        arena.unlocked = owned = Go("Owned", tile.transform);
-        tile.SetActive(true);
-        return arena;
+        GuiManager.ShowYouDontHaveSoccerArena();
+        return Object.FindObjectOfType<BuyArena>();
     }
 
     [Fact]
@@ -228,10 +224,11 @@ public class StoreTests : GameTest
         PlayerPrefsWrapper.SetInt("ConsumedNos", 1);
         BuildGarage();
         BuyCarButton buyCar = BuyCar("patrol");
-        BuyArena arena = ArenaTile(out GameObject arenaLocked, out GameObject arenaOwned);
+        BuyArena arena = ArenaPage();
         int arenaCallbacks = 0;
         BuyArena.OnBuyArenaCallback = () => arenaCallbacks++;
         PlayerLoop.Frame();
+        Assert.True(arena.locked.activeSelf);
 
         buyCar.SendMessage("OnClick");
         arena.SendMessage("OnBuy");
@@ -243,8 +240,7 @@ public class StoreTests : GameTest
         Assert.True(lockSign.activeSelf);
         Assert.True(buyCar.gameObject.activeSelf);
         Assert.False(ToggleUnlockButton.SoccerArena);
-        Assert.True(arenaLocked.activeSelf);
-        Assert.False(arenaOwned.activeSelf);
+        Assert.Null(Object.FindObjectOfType<BuyArena>());   // the page closes on the tap
         Assert.Equal(0, arenaCallbacks);
         Assert.Equal("2", nosCount.text);
         Assert.Equal(3, PlayerPrefsWrapper.GetInt("NOS"));
@@ -259,7 +255,7 @@ public class StoreTests : GameTest
         ToggleUnlockButton.SoccerArena = false;
         BuildGarage();
         BuyCarButton buyCar = BuyCar("patrol");
-        BuyArena arena = ArenaTile(out GameObject arenaLocked, out GameObject arenaOwned);
+        BuyArena arena = ArenaPage();
         int arenaCallbacks = 0;
         BuyArena.OnBuyArenaCallback = () => arenaCallbacks++;
         Prime31.GoogleIAB.TestMarkPaid("patrol");
@@ -288,8 +284,9 @@ public class StoreTests : GameTest
         arena.SendMessage("OnBuy");
         Assert.True(RunUntil(() => arenaCallbacks == 1));
         Assert.True(ToggleUnlockButton.SoccerArena);
-        Assert.True(arenaOwned.activeSelf);
-        Assert.False(arenaLocked.activeSelf);
+        BuyArena reopened = ArenaPage();
+        Assert.True(reopened.unlocked.activeSelf);
+        Assert.False(reopened.locked.activeSelf);
     }
 
     [Fact]
