@@ -151,10 +151,10 @@ public class StartTests : GameTest
     public void J04_Email_BadAddressIsRefusedGoodOneKept()
     {
         SignIn("g42", "Racer");
-        GameObject button = new GameObject("Email");
-        button.AddComponent<EnterEmailChecker>();
-
-        button.SendMessage("OnClick");
+        GameObject credits = new GameObject("CreditButton");
+        credits.AddComponent<CreateGuiButton>().gui = "Credit";
+        credits.SendMessage("OnClick");
+        GameObject.Find("Credit/Email").SendMessage("OnClick");
         Message first = Dialog("Messages/EnterEmail");
         Answer(first, "not-an-address");
         Assert.Equal("", PlayerPrefsWrapper.GetString("playerEmail", ""));
