@@ -220,6 +220,8 @@ public class MenuTests : GameTest
         Assert.Equal("T", forward.GetComponent<UILabel>().text);
 
         // In the race the keyboard drives, and T is the throttle.
+        Application.LoadLevel("Arena1");
+        PlayerLoop.Frame();
         var race = new RaceScene("Free Mode");
         Assert.True(RunUntil(() => race.Input.enableControls, 30));
         var car = race.Session.PlayerCar.GetComponent<CarControl>();

@@ -289,6 +289,7 @@ public class ModesTests : RaceTest
 
         var bulb = new GameObject("Bulb").AddComponent<CollidableFXObject>();
         bulb.VibrateOnCollision = false;
+        bulb.CollisionEffect = new GameObject("BulbBurst");
         PlayerLoop.Frame();
         bulb.SendMessage("OnTriggerEnter", s.PlayerCar.transform.Find("Body/carcolider").GetComponent<Collider>());
         PlayerLoop.Frame();
@@ -330,6 +331,11 @@ public class ModesTests : RaceTest
             goal = g.AddComponent<FootballGoal>();
             goal.Team = FootballTeam.Red; goal.goalEffect = goalFx; goal.disableGoalEffectAfter = 3;
             football.redGoal = goal;
+            football.blueGoal = new GameObject("BlueGoal").AddComponent<FootballGoal>();
+            football.blueGoal.Team = FootballTeam.Blue;
+            var marker = new GameObject("GoalMarker").AddComponent<GoalMarker>();
+            marker.redMarker = new GameObject("Red"); marker.redMarker.transform.parent = marker.transform;
+            marker.blueMarker = new GameObject("Blue"); marker.blueMarker.transform.parent = marker.transform;
             area = new GameObject("FootballArea");
             area.AddComponent<FootballAreaTrigger>();
         });

@@ -229,6 +229,7 @@ public abstract class RaceTest : GameTest
     // Joins a room of its own (with these room properties) as its master, as the lobby leaves the player before a race.
     internal static void InARoom(Hashtable properties = null)
     {
+        new GameObject("NetworkLobby").AddComponent<NetworkLobby>();   // kept from the lobby
         PhotonNetwork.ConnectUsingSettings("1");
         Assert.True(RunUntil(() => PhotonNetwork.connected));
         PhotonNetwork.CreateRoom("room1", true, true, 4, properties ?? new Hashtable(), new string[0]);

@@ -99,7 +99,7 @@ public class WatcherTests : GameTest
         Assert.True(RunUntil(() => NetworkRigidbody.Get(bob) != null && NetworkRigidbody.Get(cem) != null), Errors);
         var cars = UnityEngine.Object.FindObjectsOfType<NetworkRigidbody>();
         Assert.Equal(2, cars.Length);
-        Assert.Equal(bob.name, NetworkRigidbody.Get(bob).transform.Find("CoM/PlayerName(Clone)/ppname").GetComponent<UILabel>().text);   // name tag over the car
+        Assert.Equal(bob.name, NetworkRigidbody.Get(bob).transform.Find("NamePoint/PlayerName(Clone)/ppname").GetComponent<UILabel>().text);   // name tag over the car
         NetworkRigidbody.Get(cem).likes = 1;                     // Cem was liked already
         w.playpauseButton.SendMessage("OnClick");
         Assert.Same(cars[0].gameObject, w.Target);

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Screen, SystemInfo, Handheld and the Android Java bridge: values the host sets; Java calls do nothing.
+// Stand-in for Unity's Screen, SystemInfo, Handheld and the Android Java bridge: values the host sets; Java calls do nothing
+// (a call typed to return a Java object hands back an object of the same kind, as the device would).
 namespace UnityEngine
 {
     public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
@@ -26,13 +27,14 @@ namespace UnityEngine
     public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => default;
+        public T Call<T>(string methodName, params object[] args) => Result<T>(methodName);
+        internal static T Result<T>(string name) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default;
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
-        public T GetStatic<T>(string fieldName) => default;
-        public T CallStatic<T>(string methodName, params object[] args) => default;
+        public T GetStatic<T>(string fieldName) => Result<T>(fieldName);
+        public T CallStatic<T>(string methodName, params object[] args) => Result<T>(methodName);
     }
 }
