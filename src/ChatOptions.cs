@@ -11,13 +11,17 @@ public class ChatOptions : MonoBehaviour
 	}	
 	
     /// <summary>
-    /// Options are shown for others' messages and hidden for the user's own. This compares SenderId
-    /// directly, so a null SenderId throws here.
+    /// Options are hidden for the user's own messages. This compares SenderId directly, so a null
+    /// SenderId throws here.
     /// </summary>
     public void Setup(ChatMessage msg)
 	{
 		chatMsg = msg;
-		gameObject.SetActive(!chatMsg.SenderId.Equals(ConfigFile.UserId));
+		gameObject.SetActive(true);
+		if(chatMsg.SenderId.Equals(ConfigFile.UserId))
+		{
+			gameObject.SetActive(false);
+		}
 	}
     
     void OnClick()
