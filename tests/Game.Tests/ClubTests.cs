@@ -29,20 +29,6 @@ public class ClubTests : GameTest
 
     static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
 
-    // Chat and the club manager are up; sign-in fetches the player's club; the hub opened then shows the club page.
-    static (DriftClubManager, MyClub) OpenMyClub()
-    {
-        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
-        Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
-        var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
-        PlayerLoop.Frame();
-        NetworkChecker.SignInCallBack();
-        Assert.True(RunUntil(() => clubs.joinedClub != null && !clubs.isCooking()));
-        var hub = ClubHub.Open();
-        Assert.True(RunUntil(() => hub.myClub.gameObject.activeSelf));
-        PlayerLoop.Frame();
-        return (clubs, hub.myClub);
-    }
 
     // The member names the page's rows show, top row first.
     static string[] Rows(MyClub page) => page.GetComponentsInChildren<MemberItem>()
@@ -56,7 +42,7 @@ public class ClubTests : GameTest
     public void J63_ClubOwner_LocksKicksRenamesSeesResultsAndLeaves()
     {
         SeedClub("me1");
-        var (clubs, page) = OpenMyClub();
+        var (clubs, page) = ClubHub.OpenMyClub();
         Assert.Equal("Kings", page.clubName.text);
         Assert.Equal(new[] { "Bob", "Carl", "Me" }, Rows(page));
 
@@ -107,7 +93,7 @@ public class ClubTests : GameTest
     public void Club_MemberCannotKickOrLock_ButReportsTheClub()
     {
         SeedClub("m2");
-        var (clubs, page) = OpenMyClub();
+        var (clubs, page) = ClubHub.OpenMyClub();
         var hub = Object.FindObjectOfType<DriftClubUIHandler>();
 
         // The page's chat is the club's channel; going to the club list leaves it, and the list's button comes back.

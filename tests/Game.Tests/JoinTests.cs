@@ -58,15 +58,8 @@ public class JoinTests : LobbyTest
         var bob = new Friend("m2", "r-bob");
 
         // Chat and the club are up; the club page makes its members the chat's friends, so their status comes in.
-        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
-        Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
-        var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
-        PlayerLoop.Frame();
-        NetworkChecker.SignInCallBack();
-        Assert.True(RunUntil(() => clubs.joinedClub != null && !clubs.isCooking()));
-        var hub = ClubHub.Open();
-        Assert.True(RunUntil(() => hub.myClub.gameObject.activeSelf));
-        var page = hub.myClub;
+        var (_, page) = ClubHub.OpenMyClub();
+        var chat = ChatManager.Instance;
         var room = page.GetComponentInChildren<ChatRoom>();
         Assert.True(RunUntil(() => chat.JoinedChannels.Contains("Kings")));
 

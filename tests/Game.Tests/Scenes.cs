@@ -473,4 +473,19 @@ static class ClubHub
         GameObject.Find("ClubsButton").SendMessage("OnClick");
         return UnityEngine.Object.FindObjectOfType<DriftClubUIHandler>();
     }
+
+    // Chat and the club manager are up; sign-in fetches the player's club; the hub opened then shows the club page.
+    public static (DriftClubManager, MyClub) OpenMyClub()
+    {
+        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
+        Assert.True(PlayerLoop.RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel), 10));
+        var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
+        PlayerLoop.Frame();
+        NetworkChecker.SignInCallBack();
+        Assert.True(PlayerLoop.RunUntil(() => clubs.joinedClub != null && !clubs.isCooking(), 10));
+        var hub = Open();
+        Assert.True(PlayerLoop.RunUntil(() => hub.myClub.gameObject.activeSelf, 10));
+        PlayerLoop.Frame();
+        return (clubs, hub.myClub);
+    }
 }
