@@ -174,7 +174,6 @@ public class SocialTests : GameTest
         Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
         var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
-        DriftClubManager.boughtClub = false;
         var hub = ClubHub.Open();
         Assert.True(RunUntil(() => hub.joinClub.gameObject.activeSelf));
         hub.joinClub.createButton.SendMessage("OnClick");
@@ -460,7 +459,6 @@ public class SocialTests : GameTest
         new GameObject("Receipts").AddComponent<InAppRecieptManager>();
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
         var clubs = new GameObject("DriftClubManager").AddComponent<DriftClubManager>();
-        DriftClubManager.boughtClub = false;
         var hub = ClubHub.Open();
         Assert.True(RunUntil(() => hub.joinClub.gameObject.activeSelf));
         hub.joinClub.createButton.SendMessage("OnClick");

@@ -18,10 +18,7 @@ public class StoreTests : GameTest
     public StoreTests()
     {
         ConfigFile.UserId = User;
-        InAppRecieptManager.IsInAppVerificationEnabled = true;
-        DriftClubManager.boughtClub = false;
         PlayerPrefsWrapper.SetString("car_body_model", "");
-        GuiManager.gui_stack.Clear();
     }
 
     static GameObject Go(string name, Transform parent = null, bool active = true)
