@@ -25,11 +25,6 @@ public class ClubTests : GameTest
         Members = { Member("me1", "Me", 50), Member("m2", "Bob", 300), Member("m3", "Carl", 100) },
     }));
 
-    static T Open<T>(string view) where T : Component => ((GameObject)Object.Instantiate(Resources.Load(view))).GetComponent<T>();
-
-    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
-
-
     // The member names the page's rows show, top row first.
     static string[] Rows(MyClub page) => page.GetComponentsInChildren<MemberItem>()
         .Where(r => r.transform.localScale.y > 0).Select(r => r.name.text).ToArray();

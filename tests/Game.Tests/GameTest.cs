@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +48,17 @@ public abstract class GameTest : IDisposable
         PlayerLoop.Reset();
         Server.Dispose();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+
+    // The dialog of that name the game has open, if any.
+    protected static Message Dialog(string name) => UnityEngine.Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
+
+    // Types into the dialog's first input and presses its button, as NGUI does.
+    protected static void Answer(Message m, string text, int button = 0)
+    {
+        m.Inputs[0].Text = text;
+        m.Buttons[button].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
     }
 
     protected static bool RunUntil(Func<bool> done, float maxRealSeconds = 10) => PlayerLoop.RunUntil(done, maxRealSeconds);

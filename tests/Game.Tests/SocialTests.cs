@@ -21,16 +21,6 @@ public class SocialTests : GameTest
         NetworkLobby.UseWebRooms = false;
     }
 
-    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
-
-    // Types into the dialog's first input and presses its button, as NGUI does.
-    static void Answer(Message m, string text, int button = 0)
-    {
-        m.Inputs[0].Text = text;
-        m.Buttons[button].SendMessage("OnPress", true);
-        PlayerLoop.Frame();
-    }
-
     static T Child<T>(GameObject parent, string name) where T : Component
     {
         var go = new GameObject(name);

@@ -16,16 +16,6 @@ public class StartTests : GameTest
         ConfigFile.UserId = id;
     }
 
-    static Message Dialog(string name) => Object.FindObjectsOfType<Message>().FirstOrDefault(m => m.name == name);
-
-    // Types into the dialog's input and presses its OK, as NGUI does.
-    static void Answer(Message m, string text)
-    {
-        m.Inputs[0].Text = text;
-        m.Buttons[0].SendMessage("OnPress", true);
-        PlayerLoop.Frame();
-    }
-
     [Fact]
     public void J01_Boot_FetchesConfigSignsInAndOpensGarage()
     {
