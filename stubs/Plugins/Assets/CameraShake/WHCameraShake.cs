@@ -1,11 +1,9 @@
-// Stand-in for the camera-shake asset of unknown origin (WHCameraShake, WHCameraRandomShaker): counts the shakes asked for.
+// Stand-in for the camera-shake asset of unknown origin (WHCameraShake, WHCameraRandomShaker): shakes have no effect here.
 using UnityEngine;
 
 public class WHCameraShake : MonoBehaviour { }
 
 public class WHCameraRandomShaker : MonoBehaviour
 {
-    public int shakes;
-
-    public void doRandomShake() { shakes++; }
+    public void doRandomShake() { }
 }

@@ -32,13 +32,11 @@ public class CameraControl : MonoBehaviour
     public Behaviour[] cameras = new Behaviour[0];
     public CamSmoothFollow m_scrSmoothFollow;
     public CamSmoothLookAtFromPos m_scrSmoothLookAtFromPos;
-    public CamFixTo m_scrFixTo;
 
     void Awake()
     {
         if (m_scrSmoothFollow == null) m_scrSmoothFollow = GetComponent<CamSmoothFollow>();
         if (m_scrSmoothLookAtFromPos == null) m_scrSmoothLookAtFromPos = GetComponent<CamSmoothLookAtFromPos>();
-        if (m_scrFixTo == null) m_scrFixTo = GetComponent<CamFixTo>();
     }
 
     public void SwitchTo(int camera)

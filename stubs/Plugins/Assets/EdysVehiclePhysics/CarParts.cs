@@ -45,10 +45,9 @@ public class CarSound : MonoBehaviour
 {
     public float skidMaxVolume = 1f;
     public float maxPitchFactor = 1f;
-    public bool nosOn;
 
-    public void NosOn() { nosOn = true; }
-    public void NosOff() { nosOn = false; }
+    public void NosOn() { }
+    public void NosOff() { }
 }
 
 public class CarExternalInput : MonoBehaviour

@@ -1,9 +1,7 @@
-// Stand-in for the MeshAnimator asset: remembers the animation asked to play.
+// Stand-in for the MeshAnimator asset: plays nothing here.
 using UnityEngine;
 
 public class MeshAnimator : MonoBehaviour
 {
-    public string currentAnimation;
-
-    public void Play(string animationName) { currentAnimation = animationName; }
+    public void Play(string animationName) { }
 }

@@ -1,4 +1,4 @@
-// Stand-in for DigitalRuby ThunderAndLightning: the prefab-script base records each bolt asked for; its parameters and the reorderable GameObject list.
+// Stand-in for DigitalRuby ThunderAndLightning: the prefab-script base draws no bolt here; its parameters and the reorderable GameObject list.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,9 +12,7 @@ namespace DigitalRuby.ThunderAndLightning
 
     public class LightningBoltPrefabScriptBase : MonoBehaviour
     {
-        public readonly List<LightningBoltParameters> Bolts = new List<LightningBoltParameters>();
-
-        public virtual void CreateLightningBolt(LightningBoltParameters parameters) { Bolts.Add(parameters); }
+        public virtual void CreateLightningBolt(LightningBoltParameters parameters) { }
     }
 
     [Serializable]
@@ -26,7 +24,6 @@ namespace DigitalRuby.ThunderAndLightning
     [AttributeUsage(AttributeTargets.Field)]
     public class ReorderableListAttribute : Attribute
     {
-        public readonly string Tooltip;
-        public ReorderableListAttribute(string tooltip) { Tooltip = tooltip; }
+        public ReorderableListAttribute(string tooltip) { }
     }
 }

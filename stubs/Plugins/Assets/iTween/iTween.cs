@@ -6,7 +6,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
     public enum EaseType { linear }
-    public enum LoopType { none, loop, pingPong }
+    public enum LoopType { none }
 
     readonly Dictionary<string, object> m_Args = new Dictionary<string, object>();
     Vector3 m_From, m_To;

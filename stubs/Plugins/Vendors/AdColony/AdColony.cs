@@ -12,17 +12,12 @@ public static class AdColony
     public static VideoFinishedDelegate OnVideoFinished;
     public static V4VCResultDelegate OnV4VCResult;
 
-    // Zone ids of the videos shown, in order.
-    public static readonly List<string> Shown = new List<string>();
-    public static string customId, appVersion, appId;
     static readonly List<string> s_Zones = new List<string>();
 
-    public static void SetCustomID(string id) { customId = id; }
+    public static void SetCustomID(string id) { }
 
     public static void Configure(string version, string appId, params string[] zoneIds)
     {
-        appVersion = version;
-        AdColony.appId = appId;
         s_Zones.AddRange(zoneIds);
     }
 
@@ -31,7 +26,6 @@ public static class AdColony
     public static bool ShowV4VC(bool popup_result, string zoneId)
     {
         if (!IsV4VCAvailable(zoneId)) return false;
-        Shown.Add(zoneId);
         if (OnVideoStarted != null) OnVideoStarted();
         SdkCallbacks.Later(() =>
         {

@@ -15,8 +15,6 @@ namespace ChartboostSDK
 
     public static class Chartboost
     {
-        // Locations of the interstitials shown, in order.
-        public static readonly List<string> Shown = new List<string>();
         static readonly HashSet<CBLocation> s_Cached = new HashSet<CBLocation>();
 
         public static event Action<CBLocation> didDisplayInterstitial;
@@ -32,7 +30,6 @@ namespace ChartboostSDK
         public static void showInterstitial(CBLocation location)
         {
             if (!s_Cached.Remove(location)) return;
-            Shown.Add(location.ToString());
             if (didDisplayInterstitial != null) didDisplayInterstitial(location);
             SdkCallbacks.Later(() => { if (didCloseInterstitial != null) didCloseInterstitial(location); });
         }

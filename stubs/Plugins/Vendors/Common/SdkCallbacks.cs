@@ -43,7 +43,6 @@ namespace VendorStandIns
             SdkCallbacks.Reset();
             UnityEngine.Advertisements.Advertisement.Reset();
             Prime31.GoogleIAB.Reset();
-            Prime31.StoreKitBinding.Reset();
         }
     }
 

@@ -30,13 +30,12 @@ namespace GoogleMobileAds.Api
         // Every banner created, so the host can see which are shown.
         public static readonly List<BannerView> Banners = new List<BannerView>();
         public AdPosition side { get; set; }
-        public readonly string adUnitId;
         public bool isLoaded, isShown, isDestroyed;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { this.adUnitId = adUnitId; side = position; Banners.Add(this); }
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { side = position; Banners.Add(this); }
 
         public void LoadAd(AdRequest request)
         {

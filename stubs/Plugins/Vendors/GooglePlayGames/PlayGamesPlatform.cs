@@ -6,7 +6,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {
-    public enum CommonStatusCodes { Success = 0, SignInRequired = 4, NetworkError = 7, InternalError = 8, Canceled = 16 }
+    public enum CommonStatusCodes { Success = 0, SignInRequired = 4 }
 }
 
 namespace GooglePlayGames
@@ -37,7 +37,6 @@ namespace GooglePlayGames
 
         // Achievement id -> last progress reported.
         public readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
-        public int achievementsUIShown;
         readonly PlayGamesLocalUser m_LocalUser = new PlayGamesLocalUser();
 
         public ILocalUser localUser => m_LocalUser;
@@ -54,7 +53,7 @@ namespace GooglePlayGames
             if (callback != null) callback(m_LocalUser.authenticated);
         }
 
-        public void ShowAchievementsUI() { achievementsUIShown++; }
+        public void ShowAchievementsUI() { }
 
         public void SignOut() { m_LocalUser.authenticated = false; }
 
@@ -67,7 +66,6 @@ namespace GooglePlayGames
 
     public static class GooglePlayGamesUtil
     {
-        public static bool immersiveMode;
-        public static void startImmersiveMode() { immersiveMode = true; }
+        public static void startImmersiveMode() { }
     }
 }

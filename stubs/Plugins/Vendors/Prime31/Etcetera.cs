@@ -13,8 +13,6 @@ namespace Prime31
         public static readonly List<string> Calls = new List<string>();
         // Notification id -> its call record, until cancelled.
         public static readonly Dictionary<int, string> ScheduledNotifications = new Dictionary<int, string>();
-        // The host's part: the picture the album picker answers with (default: <temporaryCachePath>/<name>).
-        public static string albumPicturePath;
         static int s_NextNotificationId = 1;
 
         static string Record(params object[] parts)
@@ -27,7 +25,7 @@ namespace Prime31
         public static void promptForPictureFromAlbum(string name)
         {
             Record("promptForPictureFromAlbum", name);
-            string path = albumPicturePath ?? Path.Combine(Application.temporaryCachePath, name);
+            string path = Path.Combine(Application.temporaryCachePath, name);
             SdkCallbacks.Later(() => EtceteraAndroidManager.RaiseAlbumChooserSucceeded(path));
         }
 
@@ -79,12 +77,6 @@ namespace Prime31
         public static void RaiseAlbumChooserSucceeded(string imagePath)
         {
             if (albumChooserSucceededEvent != null) albumChooserSucceededEvent(imagePath);
-        }
-
-        // The host's part: the player opened a notification carrying this extra data.
-        public static void RaiseNotificationReceived(string extraData)
-        {
-            if (notificationReceivedEvent != null) notificationReceivedEvent(extraData);
         }
     }
 }

@@ -7,13 +7,10 @@ namespace Prime31
 {
     public class GooglePurchase
     {
-        public string orderId, productId, purchaseToken, developerPayload, originalJson, signature;
+        public string productId, originalJson, signature;
     }
 
-    public class GoogleSkuInfo
-    {
-        public string productId, title, price;
-    }
+    public class GoogleSkuInfo { }
 
     public static class GoogleIAB
     {
@@ -24,9 +21,7 @@ namespace Prime31
 
         internal static void Reset() { s_Paid.Clear(); }
 
-        public static void purchaseProduct(string sku) { purchaseProduct(sku, string.Empty); }
-
-        public static void purchaseProduct(string sku, string developerPayload)
+        public static void purchaseProduct(string sku)
         {
             bool paid = s_Paid.Remove(sku);
             SdkCallbacks.Later(() =>
@@ -34,10 +29,7 @@ namespace Prime31
                 if (paid)
                     GoogleIABManager.RaisePurchaseSucceeded(new GooglePurchase
                     {
-                        orderId = "test-order-" + sku,
                         productId = sku,
-                        purchaseToken = "test-token-" + sku,
-                        developerPayload = developerPayload,
                         originalJson = "{\"orderId\":\"test-order-" + sku + "\",\"productId\":\"" + sku + "\",\"purchaseState\":0,\"purchaseToken\":\"test-token-" + sku + "\"}",
                         signature = "test-signature",
                     });

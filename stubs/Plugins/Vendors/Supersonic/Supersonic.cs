@@ -1,6 +1,5 @@
 // Stand-in for the Supersonic (ironSource) SDK: the rewarded video initialises, becomes available, and a shown video reports its reward through SupersonicEvents.
 using System;
-using System.Collections.Generic;
 using VendorStandIns;
 
 public class SupersonicError
@@ -10,11 +9,7 @@ public class SupersonicError
     public override string ToString() => code + " : " + description;
 }
 
-public class SupersonicPlacement
-{
-    public string placementName, rewardName;
-    public int rewardAmount;
-}
+public class SupersonicPlacement { }
 
 public static class SupersonicEvents
 {
@@ -49,32 +44,24 @@ public static class SupersonicEvents
 
 public class SupersonicAgent
 {
-    public string appKey, userId;
-    public bool started, paused;
-
-    public void start() { started = true; }
+    public void start() { }
 
     public void initRewardedVideo(string appKey, string userId)
     {
-        this.appKey = appKey;
-        this.userId = userId;
         SdkCallbacks.Later(SupersonicEvents.InitSuccess);
     }
 
     public void showRewardedVideo()
     {
-        Supersonic.Shown.Add("RewardedVideo");
         SupersonicEvents.Opened();
-        SdkCallbacks.Later(() => SupersonicEvents.Finished(new SupersonicPlacement { placementName = "DefaultRewardedVideo", rewardName = "Virtual Item", rewardAmount = 1 }));
+        SdkCallbacks.Later(() => SupersonicEvents.Finished(new SupersonicPlacement()));
     }
 
-    public void onPause() { paused = true; }
-    public void onResume() { paused = false; }
+    public void onPause() { }
+    public void onResume() { }
 }
 
 public static class Supersonic
 {
-    // Rewarded videos shown, in order.
-    public static readonly List<string> Shown = new List<string>();
     public static SupersonicAgent Agent { get; } = new SupersonicAgent();
 }

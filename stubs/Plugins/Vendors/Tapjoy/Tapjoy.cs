@@ -1,5 +1,4 @@
 // Stand-in for the Tapjoy SDK (TapjoyUnity): connects, requests placement content, shows it and reports the video complete through TJPlacement's events.
-using System.Collections.Generic;
 using VendorStandIns;
 
 namespace TapjoyUnity
@@ -9,12 +8,11 @@ namespace TapjoyUnity
         public delegate void OnConnectSuccessHandler();
         public delegate void OnConnectFailureHandler();
 
-        public static string userId;
         public static bool IsConnected { get; private set; }
         public static event OnConnectSuccessHandler OnConnectSuccess;
         public static event OnConnectFailureHandler OnConnectFailure;
 
-        public static void SetUserID(string id) { userId = id; }
+        public static void SetUserID(string id) { }
 
         public static void Connect()
         {
@@ -46,9 +44,6 @@ namespace TapjoyUnity
         public static event OnVideoErrorHandler OnVideoError;
         public static event OnVideoCompleteHandler OnVideoComplete;
 
-        // Names of the placements whose content was shown, in order.
-        public static readonly List<string> Shown = new List<string>();
-
         readonly string m_Name;
         bool m_Ready;
 
@@ -73,7 +68,6 @@ namespace TapjoyUnity
         {
             if (!m_Ready) return;
             m_Ready = false;
-            Shown.Add(m_Name);
             if (OnContentShow != null) OnContentShow(this);
             if (OnVideoStart != null) OnVideoStart(this);
             SdkCallbacks.Later(() =>

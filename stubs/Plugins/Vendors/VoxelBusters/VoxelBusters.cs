@@ -15,9 +15,9 @@ namespace VoxelBusters.NativePlugins
     public enum eShareResult { CLOSED }
 
     [Flags]
-    public enum NotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+    public enum NotificationType { }
 
-    public enum eLeaderboardTimeScope { TODAY, WEEK, ALL_TIME }
+    public enum eLeaderboardTimeScope { }
 
     public class ShareSheet
     {
@@ -65,7 +65,6 @@ namespace VoxelBusters.Utility
     [AttributeUsage(AttributeTargets.Field)]
     public class EnumMaskFieldAttribute : Attribute
     {
-        public readonly Type enumType;
-        public EnumMaskFieldAttribute(Type enumType) { this.enumType = enumType; }
+        public EnumMaskFieldAttribute(Type enumType) { }
     }
 }

@@ -5,10 +5,7 @@ using VendorStandIns;
 
 public class AdFinishedEventArgs : EventArgs
 {
-    public bool WasCallToActionClicked { get; set; }
     public bool IsCompletedView { get; set; }
-    public double TimeWatched { get; set; }
-    public double TotalDuration { get; set; }
 }
 
 public static class Vungle
@@ -18,10 +15,6 @@ public static class Vungle
     public static event Action<bool> adPlayableEvent;
     public static event Action<string> onLogEvent;
 
-    // Options of each ad played, in order.
-    public static readonly List<Dictionary<string, object>> Shown = new List<Dictionary<string, object>>();
-    public static string androidAppId, iosAppId, winAppId;
-    public static bool paused;
 
     static void Playable()
     {
@@ -30,23 +23,19 @@ public static class Vungle
 
     public static void init(string androidAppId, string iosAppId, string winAppId)
     {
-        Vungle.androidAppId = androidAppId;
-        Vungle.iosAppId = iosAppId;
-        Vungle.winAppId = winAppId;
         SdkCallbacks.Later(Playable);
     }
 
     public static void playAdWithOptions(Dictionary<string, object> options)
     {
-        Shown.Add(options);
         if (onAdStartedEvent != null) onAdStartedEvent();
         SdkCallbacks.Later(() =>
         {
-            if (onAdFinishedEvent != null) onAdFinishedEvent(new AdFinishedEventArgs { IsCompletedView = true, TimeWatched = 30, TotalDuration = 30 });
+            if (onAdFinishedEvent != null) onAdFinishedEvent(new AdFinishedEventArgs { IsCompletedView = true });
             Playable();
         });
     }
 
-    public static void onPause() { paused = true; }
-    public static void onResume() { paused = false; }
+    public static void onPause() { }
+    public static void onResume() { }
 }
