@@ -18,13 +18,12 @@ public class InvGameItem
 {
 	public enum Quality { }
 
-	[SerializeField] int mBaseItemID;
 	public Quality quality;
 	public int itemLevel = 1;
 
 	internal InvBaseItem baseItem;
 
-	public InvGameItem(int id, InvBaseItem bi) { mBaseItemID = id; baseItem = bi; }
+	public InvGameItem(int id, InvBaseItem bi) { baseItem = bi; }
 }
 
 // Items worn, one per slot.

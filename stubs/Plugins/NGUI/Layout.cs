@@ -4,49 +4,23 @@ using UnityEngine;
 
 public class IgnoreTimeScale : MonoBehaviour { }
 
-// Places the active children in cells of cellWidth x cellHeight, maxPerLine to a line (0: one line).
+// Places the active children in one line, cells of CellWidth.
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
+	const float CellWidth = 200f;
 
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool repositionNow = false;
-	public bool sorted = false;
-	public bool hideInactive = true;
-
-	void Start() { Reposition(); }
-
-	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
-
-	public void Reposition()
+	void Start()
 	{
-		List<Transform> list = new List<Transform>();
+		int x = 0;
 		foreach (Transform t in transform)
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		int x = 0, y = 0;
-		foreach (Transform t in list)
-		{
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
-		}
+			if (t.gameObject.activeSelf) t.localPosition = new Vector3(CellWidth * x++, 0f, t.localPosition.z);
 	}
 }
 
-// Lays the active children out in rows of `columns` (0: one row), each cell as large as its
-// child's widgets (relativeSize x localScale), with padding around it.
+// Lays the active children out in one row, each cell as wide as its child's widgets
+// (relativeSize x localScale).
 public class UITable : MonoBehaviour
 {
-	public int columns = 0;
-	public Vector2 padding = Vector2.zero;
-	public bool sorted = false;
-	public bool hideInactive = true;
 	public bool repositionNow = false;
 
 	List<Transform> mChildren = new List<Transform>();
@@ -58,8 +32,7 @@ public class UITable : MonoBehaviour
 			if (mChildren.Count == 0)
 			{
 				foreach (Transform t in transform)
-					if (t && (!hideInactive || t.gameObject.activeSelf)) mChildren.Add(t);
-				if (sorted) mChildren.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+					if (t && t.gameObject.activeSelf) mChildren.Add(t);
 			}
 			return mChildren;
 		}
@@ -72,44 +45,26 @@ public class UITable : MonoBehaviour
 	public void Reposition()
 	{
 		mChildren.Clear();
-		List<Transform> list = children;
-		int n = list.Count, cols = columns > 0 ? columns : Mathf.Max(1, n);
-		Vector2[] size = new Vector2[n];
-		float[] colW = new float[cols], rowH = new float[(n + cols - 1) / cols + 1];
-		for (int i = 0; i < n; ++i)
+		float x = 0f;
+		foreach (Transform t in children)
 		{
-			foreach (UIWidget w in list[i].GetComponentsInChildren<UIWidget>())
-			{
-				Vector2 r = w.relativeSize;
-				Vector3 s = w.transform.localScale;
-				size[i].x = Mathf.Max(size[i].x, Mathf.Abs(r.x * s.x));
-				size[i].y = Mathf.Max(size[i].y, Mathf.Abs(r.y * s.y));
-			}
-			colW[i % cols] = Mathf.Max(colW[i % cols], size[i].x);
-			rowH[i / cols] = Mathf.Max(rowH[i / cols], size[i].y);
-		}
-		for (int i = 0; i < n; ++i)
-		{
-			float x = padding.x, y = padding.y;
-			for (int c = 0; c < i % cols; ++c) x += colW[c] + padding.x * 2f;
-			for (int r = 0; r < i / cols; ++r) y += rowH[r] + padding.y * 2f;
-			list[i].localPosition = new Vector3(x, -y, list[i].localPosition.z);
+			float width = 0f;
+			foreach (UIWidget w in t.GetComponentsInChildren<UIWidget>())
+				width = Mathf.Max(width, Mathf.Abs(w.relativeSize.x * w.transform.localScale.x));
+			t.localPosition = new Vector3(x, 0f, t.localPosition.z);
+			x += width;
 		}
 	}
 }
 
-// Drags move the panel's transform by the delta times scale.
+// Drags move the panel's transform by the delta.
 public class UIDraggablePanel : MonoBehaviour
 {
-	public Vector3 scale = Vector3.one;
+	public void Press(bool pressed) { }
 
-	bool mPressed;
+	public void Drag(Vector2 delta) { Move(delta.x, delta.y); }
 
-	public void Press(bool pressed) { mPressed = pressed; }
-
-	public void Drag(Vector2 delta) { Move(delta.x * scale.x, delta.y * scale.y); }
-
-	public void Scroll(float delta) { Move(0f, delta * scale.y); }
+	public void Scroll(float delta) { Move(0f, delta); }
 
 	void Move(float x, float y)
 	{
@@ -129,7 +84,6 @@ public enum ConstraintAxis { Y_AXIS }
 public class UIDraggableCamera : MonoBehaviour
 {
 	public Transform rootForBounds;
-	public Vector2 scale = Vector2.one;
 	public bool constrainToBounds = true;
 	public bool fadeEnabled = false;
 
@@ -145,8 +99,8 @@ public class UIDraggableCamera : MonoBehaviour
 	public bool Drag(Vector2 delta)
 	{
 		Vector3 p = transform.localPosition;
-		p.x -= delta.x * scale.x;
-		p.y -= delta.y * scale.y;
+		p.x -= delta.x;
+		p.y -= delta.y;
 		transform.localPosition = p;
 		return !(constrainToBounds && ConstrainToBounds(true));
 	}

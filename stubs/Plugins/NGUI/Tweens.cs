@@ -7,7 +7,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public Method method = Method.Linear;
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 
@@ -15,8 +14,7 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update()
 	{
-		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		mFactor = duration > 0f ? Mathf.Clamp01(mFactor + delta / duration) : 1f;
+		mFactor = duration > 0f ? Mathf.Clamp01(mFactor + Time.unscaledDeltaTime / duration) : 1f;
 		Sample(mFactor);
 		if (mFactor < 1f) return;
 		enabled = false;
