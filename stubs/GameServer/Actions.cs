@@ -4,11 +4,10 @@ using System.IO;
 
 namespace GameServer
 {
-    /// <summary>One uploaded record: its type id, time (OLE date or game seconds) and the values after the time.</summary>
+    /// <summary>One uploaded record: its type id and the values after its time.</summary>
     public class LoggedAction
     {
         public ushort Id;
-        public double Time;
         public List<object> Values = new List<object>();
     }
 
@@ -41,7 +40,7 @@ namespace GameServer
                 {
                     var a = new LoggedAction { Id = reader.ReadUInt16() };
                     if (!Layouts.TryGetValue(a.Id, out var layout)) break;
-                    a.Time = reader.ReadDouble();
+                    reader.ReadDouble(); // the time (OLE date or game seconds)
                     foreach (char c in layout)
                     {
                         switch (c)

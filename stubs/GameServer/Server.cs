@@ -17,7 +17,6 @@ namespace GameServer
     /// <summary>One request the server received, as tests read it back.</summary>
     public class ReceivedRequest
     {
-        public string Method;
         public string Path;
         /// <summary>The last non-empty path segment, which picks the endpoint (e.g. "get_config.jsp", "crashlogs").</summary>
         public string Endpoint;
@@ -27,8 +26,6 @@ namespace GameServer
         public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         public byte[] Body = new byte[0];
         public string BodyText = "";
-        public int Status;
-        public string Reply = "";
         public string RemoteAddress = "";
 
         public string Field(string name) { return Fields.TryGetValue(name, out var v) ? v : null; }
@@ -37,7 +34,6 @@ namespace GameServer
     public sealed partial class Server : IDisposable
     {
         public string Url { get; private set; }
-        public int Port { get; private set; }
         /// <summary>The settings file's content; tests may change it while the server runs.</summary>
         public JsonObject Settings { get; private set; }
         /// <summary>What the server keeps. Lock on it (or use WithState) while the game runs.</summary>
@@ -81,7 +77,6 @@ namespace GameServer
                 try { l.Start(); }
                 catch (HttpListenerException) when (attempt < 20) { l.Close(); continue; }
                 server.listener = l;
-                server.Port = port;
                 server.Url = "http://127.0.0.1:" + port;
                 break;
             }
@@ -98,9 +93,6 @@ namespace GameServer
         }
 
         public void Dispose() { Stop(); }
-
-        /// <summary>Every request received so far, in arrival order.</summary>
-        public IReadOnlyList<ReceivedRequest> Requests { get { lock (requests) return requests.ToArray(); } }
 
         /// <summary>The requests received for one endpoint (last path segment, e.g. "PostSupport").</summary>
         public IReadOnlyList<ReceivedRequest> RequestsTo(string endpoint)
@@ -131,7 +123,7 @@ namespace GameServer
 
         private void Handle(HttpListenerContext ctx)
         {
-            var r = new ReceivedRequest { Method = ctx.Request.HttpMethod, Path = ctx.Request.Url.AbsolutePath, RemoteAddress = ctx.Request.RemoteEndPoint?.Address.ToString() ?? "" };
+            var r = new ReceivedRequest { Path = ctx.Request.Url.AbsolutePath, RemoteAddress = ctx.Request.RemoteEndPoint?.Address.ToString() ?? "" };
             Reply reply;
             try
             {
@@ -157,8 +149,6 @@ namespace GameServer
                 reply = new Reply { Status = 500, ContentType = "text/plain", Text = ex.ToString() };
             }
             if (reply.Text != null) reply.Text = reply.Text.Replace("{ServerUrl}", Url);
-            r.Status = reply.Status;
-            r.Reply = reply.Text ?? "";
             lock (requests) requests.Add(r);
             try
             {
@@ -339,11 +329,6 @@ namespace GameServer
             };
         }
 
-        private Posted Keep(ReceivedRequest r)
-        {
-            return new Posted { Endpoint = r.Endpoint, Fields = new Dictionary<string, string>(r.Fields), Files = new Dictionary<string, byte[]>(r.Files), Time = DateTime.UtcNow };
-        }
-
         // ---------------------------------------------------------------- endpoints
 
         private Server(JsonObject settings)
@@ -394,8 +379,8 @@ namespace GameServer
                 ["post_badge.jsp"] = r => { P(F(r, "userID")).PinnedBadge = F(r, "badge"); return Ok(new { message = "OK" }); },
                 ["get_review.jsp"] = r => { string to = Key(F(r, "userID")); return Ok(new { reviews = State.Reviews.Where(v => v.to == to).Reverse().ToList() }); },
                 ["add_review.jsp"] = AddReview,
-                ["add_report.jsp"] = r => { State.Reports.Add(Keep(r)); return Ok(new { message = "Thank you, your report was sent." }); },
-                ["user_report.jsp"] = r => { State.Reports.Add(Keep(r)); return Ok(new { message = "Thank you, your report was sent." }); },
+                ["add_report.jsp"] = r => Ok(new { message = "Thank you, your report was sent." }),
+                ["user_report.jsp"] = r => Ok(new { message = "Thank you, your report was sent." }),
                 ["player_inspect.jsp"] = PlayerInspect,
                 ["player_inspect_action.jsp"] = PlayerInspectAction,
                 // store, tokens, rewards (InAppRecieptManager, BundleManager, RewardsChecker, RewardClaimGui, DailyXPReward, GetMonthlyReturnCars)
@@ -461,12 +446,12 @@ namespace GameServer
                     return Ok(new { is_new = F(r, "time", "0") != time, update_time = time, filter_list = Copy("WordFilter", new JsonObject()) });
                 },
                 // logs and stats (CrashReport, CrashReportUpload, AppEngineUtility)
-                ["crashlogs"] = r => { State.CrashLogs.Add(Keep(r)); return Text("OK"); },
-                ["post_crash.jsp"] = r => { State.CrashLogs.Add(Keep(r)); return Ok(new { Message = "OK" }); },
-                ["gamestats"] = r => { State.Stats.Add(Keep(r)); return Text("OK"); },
-                ["multistats"] = r => { State.Stats.Add(Keep(r)); return Text("OK"); },
-                ["packagestats"] = r => { State.Stats.Add(Keep(r)); return Text("OK"); },
-                ["gamelogs"] = r => { State.Stats.Add(Keep(r)); return Text("OK"); },
+                ["crashlogs"] = r => Text("OK"),
+                ["post_crash.jsp"] = r => Ok(new { Message = "OK" }),
+                ["gamestats"] = r => Text("OK"),
+                ["multistats"] = r => Text("OK"),
+                ["packagestats"] = r => Text("OK"),
+                ["gamelogs"] = r => Text("OK"),
             };
         }
 
@@ -501,12 +486,10 @@ namespace GameServer
         {
             var p = P(F(r, "user"));
             if (r.Field("userName") != null) p.Name = F(r, "userName");
-            if (r.Field("guid") != null) p.Guid = F(r, "guid");
             if (r.Field("deviceModel") != null) p.DeviceModel = F(r, "deviceModel");
             if (r.Field("bundle") != null) p.Bundle = F(r, "bundle");
             p.Ip = r.RemoteAddress;
             p.LastOnline = NowS();
-            State.GameDataUploads.Add(Keep(r));
             var shares = p.Achivements["share_clicked"] as JsonObject;
             foreach (var a in ActionLog.Read(r.Files.TryGetValue("actions", out var log) ? log : null))
                 if (a.Id == ActionLog.Share) shares[(string)a.Values[0]] = (shares[(string)a.Values[0]]?.GetValue<int>() ?? 0) + 1;
@@ -630,7 +613,6 @@ namespace GameServer
                 p.PmBanReason = p.PmBan ? F(r, "reason") : "";
                 p.PmBanUntil = p.PmBan && long.TryParse(F(r, "period"), out var period) ? NowMs() + period : 0;
             }
-            State.AdminActions.Add(Keep(r));
             return Ok(new { message = "OK" });
         }
 
@@ -693,7 +675,6 @@ namespace GameServer
                 p.Receipts.RemoveAll(x => x.ProductID == product);
                 p.Receipts.Add(new Receipt { ProductID = product, Status = 1, Message = "Reward" });
             }
-            State.Claims.Add(Keep(r));
             return Ok(new { Message = "Claimed" });
         }
 
@@ -830,7 +811,6 @@ namespace GameServer
         {
             var p = P(F(r, "userID"));
             if (r.Field("playerName") != null && p.Name.Length == 0) p.Name = F(r, "playerName");
-            if (r.Field("playerEmail") != null) p.Email = F(r, "playerEmail");
             if (!string.IsNullOrEmpty(r.Field("message")))
                 State.SupportMessages.Add(new SupportMessage { UserID = p.Id, Message = r.Field("message"), Time = NowMs().ToString() });
             var mine = State.SupportMessages.Where(m => m.UserID == p.Id).Skip(Math.Max(0, FI(r, "from")))

@@ -1,5 +1,4 @@
-// Stand-in for the game's server: the data it keeps (players, clubs, reviews, reports, support messages, uploads, tokens).
-using System;
+// Stand-in for the game's server: the data it keeps (players, clubs, reviews, support messages, tokens, web rooms).
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -10,11 +9,9 @@ namespace GameServer
     {
         public string Id;
         public string Name = "";
-        public string Guid = "";
         public string CountryCode = "";
         public string DeviceModel = "";
         public string Ip = "";
-        public string Email = "";
         /// <summary>The edition (bundle) the player's boards belong to, as their PostGameData says; "" lists them in every edition.</summary>
         public string Bundle = "";
         public byte[] Avatar;
@@ -123,15 +120,6 @@ namespace GameServer
         public bool IsAdmin;
     }
 
-    /// <summary>What a request posted, kept as it came (reports, crash logs, stats, uploads, claims).</summary>
-    public class Posted
-    {
-        public string Endpoint;
-        public Dictionary<string, string> Fields;
-        public Dictionary<string, byte[]> Files;
-        public DateTime Time;
-    }
-
     /// <summary>Everything the server holds. Lock on this object when reading it while the game runs.</summary>
     public class ServerState
     {
@@ -140,18 +128,6 @@ namespace GameServer
         public long ClubsUpdateTime;
         public List<Review> Reviews = new List<Review>();
         public List<SupportMessage> SupportMessages = new List<SupportMessage>();
-        /// <summary>add_report.jsp and user_report.jsp.</summary>
-        public List<Posted> Reports = new List<Posted>();
-        /// <summary>crashlogs/ and post_crash.jsp.</summary>
-        public List<Posted> CrashLogs = new List<Posted>();
-        /// <summary>gamestats/, multistats/, packagestats/, gamelogs/.</summary>
-        public List<Posted> Stats = new List<Posted>();
-        /// <summary>PostGameData uploads (the "actions" file is in Files).</summary>
-        public List<Posted> GameDataUploads = new List<Posted>();
-        /// <summary>claim_reward.jsp claims that were granted.</summary>
-        public List<Posted> Claims = new List<Posted>();
-        /// <summary>player_inspect_action.jsp changes.</summary>
-        public List<Posted> AdminActions = new List<Posted>();
         /// <summary>Race tokens handed out by token_request_3.jsp: token → user id.</summary>
         public Dictionary<string, string> Tokens = new Dictionary<string, string>();
         /// <summary>Photon rooms as the cloud's webhooks tell of them (GameCreate's body; ActorNr kept as the players count), by GameId.</summary>

@@ -53,7 +53,6 @@ namespace ExitGames.Client.Photon.Chat
         readonly List<Action> incoming = new List<Action>();
         readonly HashSet<string> friends = new HashSet<string>();
         public readonly Dictionary<string, ChatChannel> PublicChannels = new Dictionary<string, ChatChannel>();
-        public readonly Dictionary<string, ChatChannel> PrivateChannels = new Dictionary<string, ChatChannel>();
 
         public ChatClient(IChatClientListener listener)
         {
@@ -106,7 +105,6 @@ namespace ExitGames.Client.Photon.Chat
                 SetStatus(UserId, StatusOffline, null);
             }
             PublicChannels.Clear();
-            PrivateChannels.Clear();
             SetState(ChatState.Disconnected);
         }
 
@@ -177,13 +175,7 @@ namespace ExitGames.Client.Photon.Chat
 
         void DeliverPrivate(string sender, object message, string channelName)
         {
-            incoming.Add(() =>
-            {
-                ChatChannel ch;
-                if (!PrivateChannels.TryGetValue(channelName, out ch)) PrivateChannels[channelName] = ch = new ChatChannel(channelName);
-                ch.Add(sender, message);
-                listener.OnPrivateMessage(sender, message, channelName);
-            });
+            incoming.Add(() => listener.OnPrivateMessage(sender, message, channelName));
         }
 
         /// <summary>Everyone who has this user as a friend gets OnStatusUpdate.</summary>

@@ -101,7 +101,7 @@ public static class PhotonCloud
     /// <summary>A remote view's update arrives: OnPhotonSerializeView reads these values.</summary>
     public static void FeedStream(PhotonView view, params object[] values)
     {
-        view.Serialize(new PhotonStream(false, values), new PhotonMessageInfo(view.owner, PhotonNetwork.time, view));
+        view.Serialize(new PhotonStream(false, values), new PhotonMessageInfo(view.owner, view));
     }
 
     /// <summary>An RPC from a remote player arrives on a local view.</summary>

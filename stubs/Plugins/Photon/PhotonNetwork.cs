@@ -9,7 +9,7 @@ public enum ClientState { PeerCreated, ConnectingToMasterserver, ConnectedToMast
 
 public enum PhotonTargets { All, Others }
 
-public enum CloudRegionCode { eu, us, usw, asia, jp, au, sa, cae, kr, @in, none }
+public enum CloudRegionCode { eu }
 
 public static class PhotonNetwork
 {
@@ -242,7 +242,7 @@ public static class PhotonNetwork
         PhotonView[] goViews = go.GetComponentsInChildren<PhotonView>(true);
         for (int i = 0; i < goViews.Length && i < ids.Length; i++) { goViews[i].viewID = ids[i]; goViews[i].group = group; }
         instantiated.Add(go);
-        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(localPlayer, time, goViews.FirstOrDefault()), SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(localPlayer, goViews.FirstOrDefault()), SendMessageOptions.DontRequireReceiver);
         return go;
     }
 
@@ -305,7 +305,7 @@ public static class PhotonNetwork
                     for (int i = 0; i < parameters.Length; i++)
                         if (parameters[i] != null ? !ps[i].ParameterType.IsInstanceOfType(parameters[i]) : ps[i].ParameterType.IsValueType) match = false;
                     if (!match) continue;
-                    object[] args = withInfo ? parameters.Concat(new object[] { new PhotonMessageInfo(sender, time, view) }).ToArray() : parameters;
+                    object[] args = withInfo ? parameters.Concat(new object[] { new PhotonMessageInfo(sender, view) }).ToArray() : parameters;
                     // As PUN does, an RPC that returns an IEnumerator runs as a coroutine of its component.
                     if (m.Invoke(mb, args) is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
                     found = true;
@@ -324,7 +324,7 @@ public static class PhotonNetwork
         {
             if (v == null || !v.isMine || !v.gameObject.activeInHierarchy) continue;
             PhotonStream stream = new PhotonStream(true, null);
-            v.Serialize(stream, new PhotonMessageInfo(localPlayer, time, v));
+            v.Serialize(stream, new PhotonMessageInfo(localPlayer, v));
             if (stream.Count > 0) PhotonCloud.Written[v.viewID] = stream.ToArray();
         }
     }

@@ -20,13 +20,11 @@ public class PhotonPingManager { }
 public class PhotonMessageInfo
 {
     public readonly PhotonPlayer sender;
-    public readonly double timestamp;
     public readonly PhotonView photonView;
 
-    internal PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view)
+    internal PhotonMessageInfo(PhotonPlayer sender, PhotonView view)
     {
         this.sender = sender;
-        this.timestamp = timestamp;
         photonView = view;
     }
 }
@@ -47,8 +45,6 @@ public class PhotonStream
     public bool isReading { get { return !write; } }
     public int Count { get { return data.Count; } }
 
-    public void SendNext(object obj) { if (write) data.Add(obj); }
-    public object ReceiveNext() { return write ? null : data[readPos++]; }
     public object[] ToArray() { return data.ToArray(); }
 
     public void Serialize(ref Vector3 obj) { if (write) data.Add(obj); else obj = (Vector3)data[readPos++]; }
@@ -62,8 +58,6 @@ public class PhotonView : Photon.MonoBehaviour
     internal int ownerId;
     public int group;
     int prefixField = -1;
-    /// <summary>The component whose OnPhotonSerializeView is called; when unset, every component of the object that has one.</summary>
-    public Component observed;
 
     public int viewID
     {
@@ -123,13 +117,9 @@ public class PhotonView : Photon.MonoBehaviour
         PhotonNetwork.RPC(this, methodName, PhotonTargets.Others, targetPlayer, parameters);
     }
 
+    /// <summary>Calls OnPhotonSerializeView on every component of the object that has one.</summary>
     internal void Serialize(PhotonStream stream, PhotonMessageInfo info)
     {
-        if (observed != null)
-        {
-            CallSerialize(observed, stream, info);
-            return;
-        }
         foreach (UnityEngine.MonoBehaviour mb in GetComponents<UnityEngine.MonoBehaviour>()) CallSerialize(mb, stream, info);
     }
 
