@@ -26,7 +26,6 @@ public class CamFixTo : MonoBehaviour
 public class CameraControl : MonoBehaviour
 {
     public Transform Target;
-    public int defaultCamera;
     public int m_currCamera;
     // The camera script used by each camera index (0 front, 1 look-at, 2 dash, 3 fixed, 4 drift, as the game names them).
     public Behaviour[] cameras = new Behaviour[0];
@@ -47,7 +46,7 @@ public class CameraControl : MonoBehaviour
         if (camera >= 0 && camera < cameras.Length && cameras[camera] != null) cameras[camera].enabled = true;
     }
 
-    public void SwitchToDefaultCam() { SwitchTo(defaultCamera); }
+    public void SwitchToDefaultCam() { SwitchTo(0); }
 
     // Message of the camera button (sent to the camera rig): the next camera, after the last the first.
     public void Next() { if (cameras.Length > 0) SwitchTo((m_currCamera + 1) % cameras.Length); }
