@@ -210,7 +210,7 @@ namespace GameServer
                     }
                 case "IMGetServerTime":
                 case "IMGetServerTime2":
-                    outgoing.Add((client, Line(type + "Reply", new { serverTime = NowMs().ToString(), speedHacker = SpeedHacker(client, type, data), message = "" })));
+                    outgoing.Add((client, Line(type == "IMGetServerTime2" ? "IMGetServerTimeReply2" : "IMGetServerTimeReply", new { serverTime = NowMs().ToString(), speedHacker = SpeedHacker(client, type, data), message = "" })));
                     break;
                 case "IMRequestGifts": outgoing.Add((client, GiftsLine(me))); break;
                 case "IMSendGift":
