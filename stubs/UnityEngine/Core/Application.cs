@@ -6,15 +6,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew,
-        Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak,
-        Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
-    }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
+    public enum RuntimePlatform { OSXWebPlayer = 3, WindowsWebPlayer = 5, IPhonePlayer = 8, Android = 11 }
+    public enum NetworkReachability { ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum SystemLanguage { Arabic = 1, English = 10 }
 
     public static class Application
     {
@@ -31,10 +26,7 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static string unityVersion => "4.6.9f1";
-        public static string version { get; set; } = "1.0";
-        public static string bundleIdentifier { get; set; } = "com.example.game";
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
 
         // Level names for index lookups (host may fill); levels loaded by name are appended.
         public static readonly List<string> levelNames = new List<string>();
@@ -47,8 +39,6 @@ namespace UnityEngine
 
         public static int loadedLevel { get; private set; } = -1;
         public static string loadedLevelName { get; private set; } = "";
-        public static int levelCount => levelNames.Count;
-        public static bool isLoadingLevel => pending.Count > 0;
 
         static readonly List<(string name, bool additive, AsyncOperation op)> pending = new List<(string, bool, AsyncOperation)>();
 
@@ -56,9 +46,7 @@ namespace UnityEngine
         public static void LoadLevel(string name) => pending.Add((name, false, null));
         public static void LoadLevel(int index) => LoadLevel(NameOf(index));
         public static AsyncOperation LoadLevelAsync(string levelName) { var op = new AsyncOperation(); pending.Add((levelName, false, op)); return op; }
-        public static AsyncOperation LoadLevelAsync(int index) => LoadLevelAsync(NameOf(index));
         public static void LoadLevelAdditive(string name) => pending.Add((name, true, null));
-        public static void LoadLevelAdditive(int index) => LoadLevelAdditive(NameOf(index));
 
         // Levels requested during a frame load at its end.
         internal static void DoPendingLoad()
@@ -144,19 +132,12 @@ namespace UnityEngine
             return sb.ToString();
         }
         public static void Log(object message) => Write(message, LogType.Log, null);
-        public static void Log(object message, Object context) => Write(message, LogType.Log, null);
         public static void LogWarning(object message) => Write(message, LogType.Warning, null);
-        public static void LogWarning(object message, Object context) => Write(message, LogType.Warning, null);
         public static void LogError(object message) => Write(message, LogType.Error, null);
         public static void LogError(object message, Object context) => Write(message, LogType.Error, null);
         public static void LogException(Exception exception) => Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
     }
 }

@@ -15,32 +15,22 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }
-        public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string tag) => go.tag == tag;
 
         public Component GetComponent(Type type) => go.GetComponent(type);
         public Component GetComponent(string type) => go.GetComponent(type);
         public T GetComponent<T>() => go.GetComponent<T>();
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public Component[] GetComponents(Type type) => go.GetComponents(type);
         public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
 
         public void SendMessage(string methodName) => go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-        public void SendMessageUpwards(string methodName) => go.SendMessageUpwards(methodName);
-        public void SendMessageUpwards(string methodName, object value) => go.SendMessageUpwards(methodName, value);
         public void SendMessageUpwards(string methodName, SendMessageOptions options) => go.SendMessageUpwards(methodName, options);
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => go.SendMessageUpwards(methodName, value, options);
-        public void BroadcastMessage(string methodName) => go.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object value) => go.BroadcastMessage(methodName, value);
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options) => go.BroadcastMessage(methodName, value, options);
 
         // Unity 4 shortcuts
         public Rigidbody rigidbody => GetComponent<Rigidbody>();

@@ -29,7 +29,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string tag) => this.tag == tag;
 
         // ---- activity ----
         public bool activeSelf { get => selfActive; internal set => selfActive = value; }
@@ -69,7 +68,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (var t in new[] { rc.m_Type0, rc.m_Type1 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             if (componentType == typeof(Transform)) return tr;
             var c = (Component)Activator.CreateInstance(componentType, true);
@@ -107,7 +106,6 @@ namespace UnityEngine
         public Animation animation => GetComponent<Animation>();
         public Camera camera => GetComponent<Camera>();
         public Light light => GetComponent<Light>();
-        public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 
         // ---- messages ----
         bool Deliver(string methodName, object value, bool hasArg)
@@ -139,7 +137,6 @@ namespace UnityEngine
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => Send(Up(), methodName, value, true, options);
         public void BroadcastMessage(string methodName) => Send(Down(), methodName, null, false, SendMessageOptions.RequireReceiver);
         public void BroadcastMessage(string methodName, object value) => Send(Down(), methodName, value, true, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => Send(Down(), methodName, null, false, options);
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) => Send(Down(), methodName, value, true, options);
 
         // ---- finding ----
@@ -157,8 +154,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => scene.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => scene.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
         public static void print(object message) => Debug.Log(message);
 
         // ---- coroutines ----
@@ -75,8 +74,6 @@ namespace UnityEngine
             PlayerLoop.invokes.Add(new Pending { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
         public void CancelInvoke() => PlayerLoop.invokes.RemoveAll(p => p.owner == (object)this);
         public void CancelInvoke(string methodName) => PlayerLoop.invokes.RemoveAll(p => p.owner == (object)this && p.method == methodName);
-        public bool IsInvoking() => PlayerLoop.invokes.Exists(p => p.owner == (object)this);
-        public bool IsInvoking(string methodName) => PlayerLoop.invokes.Exists(p => p.owner == (object)this && p.method == methodName);
 
         internal void Forget()
         {
@@ -95,7 +92,6 @@ namespace UnityEngine
             Messages.Call(so, "OnEnable");
             return so;
         }
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(Resources.FindType(className));
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
     }
 }

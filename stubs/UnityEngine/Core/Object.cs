@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideInHierarchy = 1, HideInInspector = 2, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -37,7 +37,6 @@ namespace UnityEngine
             PlayerLoop.pendingDestroy.Add((obj, Time.time + t));
         }
         public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyNow(obj);
 

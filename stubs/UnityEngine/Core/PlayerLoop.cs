@@ -191,7 +191,6 @@ namespace UnityEngine
         }
 
         // Host API: sends OnApplicationPause(paused) to every running MonoBehaviour.
-        public static void SendApplicationPause(bool paused) => Broadcast("OnApplicationPause", paused, true);
 
         internal static void Broadcast(string method, object arg, bool hasArg)
         {

@@ -34,13 +34,11 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Store[key] = value ?? "";
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Store.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Store.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Store.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Store.ContainsKey(key);
         public static void DeleteKey(string key) => Store.Remove(key);
-        public static void DeleteAll() => Store.Clear();
 
         public static void Save()
         {

@@ -48,7 +48,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         volatile bool done;
@@ -60,10 +60,7 @@ namespace UnityEngine
         public string url { get; }
         public bool isDone => done;
         public string error { get; private set; }
-        public byte[] bytes => done ? body : new byte[0];
         public string text => done ? Encoding.UTF8.GetString(body) : "";
-        public float progress => done ? 1f : 0f;
-        public float uploadProgress => done ? 1f : 0f;
         public int bytesDownloaded => (int)received;
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public Texture2D texture => new Texture2D(8, 8);
@@ -71,7 +68,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -109,7 +105,6 @@ namespace UnityEngine
         }
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-        public void Dispose() { }
     }
 
     public sealed class AssetBundle : Object

@@ -1,8 +1,7 @@
-// Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and the Animator: plain state (which clip plays, speeds, times, parameters); nothing is sampled.
+// Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and the Animator: plain state (which clip plays, speeds, times; Animator parameters are not kept); nothing is sampled.
 // Playing states advance each frame after Update by deltaTime * speed (Loop wraps, ClampForever holds the end, Default/Once stops at the end);
 // only what the game plays plays: the default clip starts on the first frame the component is live only where its view sets
 // playAutomatically (false here, so a component a test adds plays nothing on its own).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -39,7 +38,7 @@ namespace UnityEngine
         public static implicit operator bool(AnimationState state) => state != null;
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         readonly List<AnimationState> m_States = new List<AnimationState>();
 
@@ -89,7 +88,6 @@ namespace UnityEngine
             }
         }
 
-        public IEnumerator GetEnumerator() => m_States.GetEnumerator();
 
         public bool isPlaying
         {
@@ -145,12 +143,11 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 
         public string currentState { get; private set; }
 
-        public void SetBool(string name, bool value) => m_Bools[name] = value;
-        public bool GetBool(string name) => m_Bools.TryGetValue(name, out var b) && b;
+        public void SetBool(string name, bool value) { }
+
         public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
     }
 }

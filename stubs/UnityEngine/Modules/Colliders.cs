@@ -1,20 +1,14 @@
 // Stand-in for Unity's colliders, Collision and ContactPoint: plain data; a collider is hit by Physics queries once the host registers it with bounds.
 namespace UnityEngine
 {
-    public class PhysicMaterial : Object
-    {
-        public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
-    }
+    public class PhysicMaterial : Object { }
 
     public struct JointSpring
     {
         public float spring;
-        public float damper;
-        public float targetPosition;
     }
 
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+    public enum CollisionFlags { None = 0 }
 
     public class Collider : Component
     {
@@ -56,8 +50,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public Collider thisCollider { get; set; }
-        public Collider otherCollider { get; set; }
     }
 
     // Built by the host (or a test) when it sends OnCollisionEnter and the like.

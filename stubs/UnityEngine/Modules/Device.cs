@@ -2,7 +2,8 @@
 // (a call typed to return a Java object hands back an object of the same kind, as the device would).
 namespace UnityEngine
 {
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+    public enum DeviceType { Handheld = 1 }
+
 
     public static class Screen
     {

@@ -1,6 +1,5 @@
-// Stand-in for Unity's Input: keys, mouse buttons, axes, buttons, touches and acceleration that the host sets.
-// A press reported by the host (SetKey(k, true) / SetMouseButton(b, true)) reads as "Down" during the first frame that
-// asks for it; a release likewise reads as "Up".
+// Stand-in for Unity's Input: keys, touches and acceleration that the host sets; no mouse button, button or axis is ever held.
+// A press reported by the host (SetKey(k, true)) reads as "Down" during the first frame that asks for it; a release likewise reads as "Up".
 using System;
 using System.Collections.Generic;
 
@@ -15,9 +14,9 @@ namespace UnityEngine
         RightShift = 303, LeftShift = 304, Menu = 319, Mouse0 = 323
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Ended = 3, Canceled = 4 }
 
-    public enum DeviceOrientation { Unknown = 0, Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4 }
+    public enum DeviceOrientation { Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4 }
 
     public struct Touch
     {
@@ -55,9 +54,6 @@ namespace UnityEngine
         }
 
         static readonly Dictionary<KeyCode, Switch> s_Keys = new Dictionary<KeyCode, Switch>();
-        static readonly Dictionary<int, Switch> s_Mouse = new Dictionary<int, Switch>();
-        static readonly Dictionary<string, bool> s_Buttons = new Dictionary<string, bool>();
-        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
         static Switch Key(KeyCode key)
         {
@@ -65,11 +61,6 @@ namespace UnityEngine
             return s;
         }
 
-        static Switch Mouse(int button)
-        {
-            if (!s_Mouse.TryGetValue(button, out var s)) s_Mouse[button] = s = new Switch();
-            return s;
-        }
 
         static KeyCode KeyNamed(string name) =>
             Enum.TryParse(name, true, out KeyCode k) ? k : throw new ArgumentException("Input Key named: " + name + " is unknown");
@@ -80,12 +71,12 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => Key(key).Up();
         public static bool GetKeyUp(string name) => GetKeyUp(KeyNamed(name));
 
-        public static bool GetMouseButton(int button) => Mouse(button).held;
-        public static bool GetMouseButtonDown(int button) => Mouse(button).Down();
-        public static bool GetMouseButtonUp(int button) => Mouse(button).Up();
+        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
 
-        public static bool GetButton(string buttonName) => s_Buttons.TryGetValue(buttonName, out var b) && b;
-        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static bool GetButton(string buttonName) => false;
+        public static float GetAxis(string axisName) => 0f;
 
         public static Vector3 mousePosition { get; set; }
         public static Vector3 acceleration { get; set; }
@@ -93,14 +84,11 @@ namespace UnityEngine
 
         // The host's part.
         public static void SetKey(KeyCode key, bool pressed) => Key(key).Set(pressed);
-        public static void SetMouseButton(int button, bool pressed) => Mouse(button).Set(pressed);
-        public static void SetButton(string buttonName, bool pressed) => s_Buttons[buttonName] = pressed;
-        public static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
-        public static void SetTouches(params Touch[] value) => touches = value ?? new Touch[0];
 
         public static void Reset()
         {
-            s_Keys.Clear(); s_Mouse.Clear(); s_Buttons.Clear(); s_Axes.Clear();
+            s_Keys.Clear();
+
             mousePosition = Vector3.zero; acceleration = Vector3.zero; touches = new Touch[0];
         }
     }

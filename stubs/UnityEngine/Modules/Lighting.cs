@@ -2,7 +2,8 @@
 namespace UnityEngine
 {
     public enum ColorSpace { Gamma = 0, Linear = 1 }
-    public enum QualityLevel { Fastest = 0, Fast = 1, Simple = 2, Good = 3, Beautiful = 4, Fantastic = 5 }
+    public enum QualityLevel { Good = 3 }
+
 
     public class Light : Behaviour
     {

@@ -1,22 +1,12 @@
 // Stand-in for Unity's legacy networking (Network, HostData and its enums): never a client or server; the connection test reports an error.
 namespace UnityEngine
 {
-    public enum NetworkConnectionError
-    {
-        NoError = 0, RSAPublicKeyMismatch = 21, InvalidPassword = 23, ConnectionFailed = 15, TooManyConnectedPlayers = 18,
-        ConnectionBanned = 22, AlreadyConnectedToServer = 16, AlreadyConnectedToAnotherServer = -1, CreateSocketOrThreadFailure = -2,
-        IncorrectParameters = -3, EmptyConnectTarget = -4, InternalDirectConnectFailed = -5, NATTargetNotConnected = 69,
-        NATTargetConnectionLost = 71, NATPunchthroughFailed = 73
-    }
+    public enum NetworkConnectionError { }
 
-    public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
+    public enum NetworkDisconnection { }
 
-    public enum ConnectionTesterStatus
-    {
-        Error = -2, Undetermined = -1, PublicIPIsConnectable = 2, PublicIPPortBlocked = 3, PublicIPNoServerStarted = 4,
-        LimitedNATPunchthroughPortRestricted = 5, LimitedNATPunchthroughSymmetric = 6, NATpunchthroughFullCone = 7,
-        NATpunchthroughAddressRestrictedCone = 8
-    }
+    public enum ConnectionTesterStatus { Error = -2 }
+
 
     public class HostData
     {

@@ -16,7 +16,6 @@ namespace UnityEngine
             if (!colliders.Contains(collider)) colliders.Add(collider);
         }
 
-        public static void Unregister(Collider collider) => colliders.Remove(collider);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) =>
             Cast(ray.origin, ray.direction, 0f, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);

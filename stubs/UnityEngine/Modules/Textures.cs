@@ -34,7 +34,6 @@ namespace UnityEngine
         {
             if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color;
         }
-        public Color GetPixel(int x, int y) => Pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
         public Color32[] GetPixels32() => (Color32[])Pixels.Clone();
         public void SetPixels32(Color32[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
         public void Apply() { }
