@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application and Debug: host-set paths and platform, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
+// Stand-in for Unity's Application and Debug: host-set paths, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,12 +17,12 @@ namespace UnityEngine
 
         // ---- host-set state ----
         public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "persistent");
-        public static string dataPath { get; set; } = AppContext.BaseDirectory;
-        public static string temporaryCachePath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-cache");
-        public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static string dataPath { get; } = AppContext.BaseDirectory;
+        public static string temporaryCachePath { get; } = Path.Combine(Path.GetTempPath(), "unity-cache");
+        public static string streamingAssetsPath { get; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static RuntimePlatform platform { get; } = RuntimePlatform.Android;
+        public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static string unityVersion => "4.6.9f1";
@@ -37,38 +37,33 @@ namespace UnityEngine
         // Raised when a level loads, after the old scene's objects are destroyed: the host builds that scene's objects here.
         public static event Action<string> SceneLoading;
 
-        public static int loadedLevel { get; private set; } = -1;
         public static string loadedLevelName { get; private set; } = "";
 
-        static readonly List<(string name, bool additive, AsyncOperation op)> pending = new List<(string, bool, AsyncOperation)>();
+        static readonly List<(string name, AsyncOperation op)> pending = new List<(string, AsyncOperation)>();
 
         static string NameOf(int index) => index >= 0 && index < levelNames.Count ? levelNames[index] : "Level" + index;
-        public static void LoadLevel(string name) => pending.Add((name, false, null));
+        public static void LoadLevel(string name) => pending.Add((name, null));
         public static void LoadLevel(int index) => LoadLevel(NameOf(index));
-        public static AsyncOperation LoadLevelAsync(string levelName) { var op = new AsyncOperation(); pending.Add((levelName, false, op)); return op; }
-        public static void LoadLevelAdditive(string name) => pending.Add((name, true, null));
+        public static AsyncOperation LoadLevelAsync(string levelName) { var op = new AsyncOperation(); pending.Add((levelName, op)); return op; }
 
         // Levels requested during a frame load at its end.
         internal static void DoPendingLoad()
         {
             var now = pending.ToArray();
             pending.Clear();
-            foreach (var (name, additive, op) in now)
+            foreach (var (name, op) in now)
             {
                 int index = levelNames.IndexOf(name);
                 if (index < 0) { levelNames.Add(name); index = levelNames.Count - 1; }
-                if (!additive)
-                {
-                    foreach (var go in GameObject.scene.ToArray())
-                        if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) Object.DestroyNow(go);
-                    loadedLevel = index; loadedLevelName = name;
-                    Time.timeSinceLevelLoad = 0f;
-                }
+                foreach (var go in GameObject.scene.ToArray())
+                    if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) Object.DestroyNow(go);
+                loadedLevelName = name;
+                Time.timeSinceLevelLoad = 0f;
                 loadedLevels.Add(name);
                 Debug.Log("Loaded level " + name);
                 SceneLoading?.Invoke(name);
-                if (op != null) { op.progress = 1f; op.isDone = true; }
-                if (!additive) PlayerLoop.Broadcast("OnLevelWasLoaded", index, true);
+                if (op != null) op.isDone = true;
+                PlayerLoop.Broadcast("OnLevelWasLoaded", index, true);
             }
         }
 
@@ -93,10 +88,8 @@ namespace UnityEngine
         internal static void ResetState()
         {
             pending.Clear(); loadedLevels.Clear(); openedURLs.Clear();
-            loadedLevel = -1; loadedLevelName = ""; quitRequested = false;
+            loadedLevelName = ""; quitRequested = false;
             SceneLoading = null; logMessageReceived = null; registered = null;
-            platform = RuntimePlatform.Android; systemLanguage = SystemLanguage.English;
-            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
     }
 

@@ -34,7 +34,7 @@ namespace UnityEngine
         public bool activeSelf { get => selfActive; internal set => selfActive = value; }
         public bool activeInHierarchy => selfActive && !destroyed && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
         internal bool Live => !isPrefab && activeInHierarchy;
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public bool active => activeInHierarchy;
 
         public void SetActive(bool value)
         {
@@ -68,8 +68,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (componentType == typeof(Transform)) return tr;
             var c = (Component)Activator.CreateInstance(componentType, true);
             if (c is MonoBehaviour) Object.FillSerialized(c, 0);
@@ -85,7 +84,6 @@ namespace UnityEngine
         public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type || c.GetType().FullName == type);
         public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
 
         IEnumerable<Component> InChildren(bool includeInactive) =>
             tr.Walk(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.components);
@@ -96,7 +94,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(includeInactive).Where(type.IsInstanceOfType).ToArray();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren(includeInactive).OfType<T>().ToArray();
         public T GetComponentInParent<T>() => InParents().OfType<T>().FirstOrDefault();
-        public Component GetComponentInParent(Type type) => InParents().FirstOrDefault(type.IsInstanceOfType);
 
         // Unity 4 shortcuts
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
@@ -125,19 +122,13 @@ namespace UnityEngine
         }
         IEnumerable<GameObject> Self() { yield return this; }
         IEnumerable<GameObject> Up() { for (var t = tr; t != null; t = t.parent) yield return t.gameObject; }
-        IEnumerable<GameObject> Down() => tr.Walk().Select(t => t.gameObject);
 
         public void SendMessage(string methodName) => Send(Self(), methodName, null, false, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => Send(Self(), methodName, value, true, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => Send(Self(), methodName, null, false, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => Send(Self(), methodName, value, true, options);
         public void SendMessageUpwards(string methodName) => Send(Up(), methodName, null, false, SendMessageOptions.RequireReceiver);
-        public void SendMessageUpwards(string methodName, object value) => Send(Up(), methodName, value, true, SendMessageOptions.RequireReceiver);
         public void SendMessageUpwards(string methodName, SendMessageOptions options) => Send(Up(), methodName, null, false, options);
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => Send(Up(), methodName, value, true, options);
-        public void BroadcastMessage(string methodName) => Send(Down(), methodName, null, false, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object value) => Send(Down(), methodName, value, true, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options) => Send(Down(), methodName, value, true, options);
 
         // ---- finding ----
         public static GameObject Find(string name)

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
         public static float unscaledDeltaTime => udt;
         public static float unscaledTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup { get; internal set; }
@@ -209,7 +209,7 @@ namespace UnityEngine
             startQueue.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
             fixedAccum = 0f; tick = phaseTick = 0;
             Time.time = Time.unscaledTime = Time.fixedTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0f;
-            Time.dt = Time.udt = 0f; Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
+            Time.dt = Time.udt = 0f; Time.frameCount = 0; Time.timeScale = 1f;
             PlayerPrefs.ResetMemory();
             Resources.ResetCache();
             Input.Reset();

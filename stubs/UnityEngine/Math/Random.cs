@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         static readonly System.Random s_Rng = new System.Random();
 
-
         public static int Range(int min, int max) => max <= min ? min : s_Rng.Next(min, max);
 
         public static float Range(float min, float max) => min + (max - min) * (float)s_Rng.NextDouble();

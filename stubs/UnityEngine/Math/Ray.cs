@@ -6,7 +6,7 @@ namespace UnityEngine
         Vector3 m_Direction;
         public Vector3 origin;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_Direction = direction.normalized; }
-        public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+        public Vector3 direction => m_Direction;
         public Vector3 GetPoint(float distance) => origin + m_Direction * distance;
     }
 
@@ -15,6 +15,5 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and the Animator: plain state (which clip plays, speeds, times; Animator parameters are not kept); nothing is sampled.
+// Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and the Animator: plain state (which clip plays, speeds, times; the Animator keeps nothing); nothing is sampled.
 // Playing states advance each frame after Update by deltaTime * speed (Loop wraps, ClampForever holds the end, Default/Once stops at the end);
 // only what the game plays plays: the default clip starts on the first frame the component is live only where its view sets
 // playAutomatically (false here, so a component a test adds plays nothing on its own).
@@ -88,7 +88,6 @@ namespace UnityEngine
             }
         }
 
-
         public bool isPlaying
         {
             get { foreach (var s in m_States) if (s.enabled) return true; return false; }
@@ -143,11 +142,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-
-        public string currentState { get; private set; }
-
         public void SetBool(string name, bool value) { }
-
-        public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
+        public void Play(string stateName, int layer, float normalizedTime) { }
     }
 }

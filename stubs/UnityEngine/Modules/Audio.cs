@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; set; }
+        public float length { get; }
     }
 
     public class AudioSource : Behaviour
@@ -14,7 +14,7 @@ namespace UnityEngine
         public float time { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
+        public bool playOnAwake { get; } = true;
         public float dopplerLevel { get; set; } = 1f;
         public bool isPlaying { get; private set; }
 

@@ -18,7 +18,7 @@ namespace UnityEngine
             }
         }
 
-        public float fieldOfView { get; set; } = 60f;
+        public float fieldOfView { get; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;

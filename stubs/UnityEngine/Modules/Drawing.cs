@@ -5,7 +5,7 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Material material { get; set; }
+        public Material material { get; }
     }
 
     public class GUIStyleState
@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
         public TextAnchor alignment { get; set; }
         public bool wordWrap { get; set; }
         public Font font { get; set; }

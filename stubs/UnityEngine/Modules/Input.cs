@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: keys, touches and acceleration that the host sets; no mouse button, button or axis is ever held.
+// Stand-in for Unity's Input: keys that the host sets; no touch, mouse button, button or axis is ever held, the device never moves.
 // A press reported by the host (SetKey(k, true)) reads as "Down" during the first frame that asks for it; a release likewise reads as "Up".
 using System;
 using System.Collections.Generic;
@@ -20,9 +20,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public int fingerId { get; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
     }
 
     public static class Input
@@ -61,7 +61,6 @@ namespace UnityEngine
             return s;
         }
 
-
         static KeyCode KeyNamed(string name) =>
             Enum.TryParse(name, true, out KeyCode k) ? k : throw new ArgumentException("Input Key named: " + name + " is unknown");
 
@@ -78,9 +77,9 @@ namespace UnityEngine
         public static bool GetButton(string buttonName) => false;
         public static float GetAxis(string axisName) => 0f;
 
-        public static Vector3 mousePosition { get; set; }
-        public static Vector3 acceleration { get; set; }
-        public static Touch[] touches { get; set; } = new Touch[0];
+        public static Vector3 mousePosition { get; }
+        public static Vector3 acceleration { get; }
+        public static Touch[] touches { get; } = new Touch[0];
 
         // The host's part.
         public static void SetKey(KeyCode key, bool pressed) => Key(key).Set(pressed);
@@ -88,8 +87,6 @@ namespace UnityEngine
         public static void Reset()
         {
             s_Keys.Clear();
-
-            mousePosition = Vector3.zero; acceleration = Vector3.zero; touches = new Touch[0];
         }
     }
 }

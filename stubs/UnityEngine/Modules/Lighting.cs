@@ -4,7 +4,6 @@ namespace UnityEngine
     public enum ColorSpace { Gamma = 0, Linear = 1 }
     public enum QualityLevel { Good = 3 }
 
-
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
@@ -30,11 +29,10 @@ namespace UnityEngine
         public static LightProbes lightProbes { get; set; }
     }
 
-    // activeColorSpace and currentLevel are host-settable.
     public static class QualitySettings
     {
         public static float lodBias { get; set; } = 1f;
-        public static ColorSpace activeColorSpace { get; set; } = ColorSpace.Gamma;
-        public static QualityLevel currentLevel { get; set; } = QualityLevel.Good;
+        public static ColorSpace activeColorSpace { get; } = ColorSpace.Gamma;
+        public static QualityLevel currentLevel { get; } = QualityLevel.Good;
     }
 }

@@ -7,14 +7,13 @@ namespace UnityEngine
 
     public enum ConnectionTesterStatus { Error = -2 }
 
-
     public class HostData
     {
-        public string gameName { get; set; } = "";
-        public string comment { get; set; } = "";
-        public string[] ip { get; set; } = new string[0];
-        public int connectedPlayers { get; set; }
-        public int playerLimit { get; set; }
+        public string gameName { get; } = "";
+        public string comment { get; } = "";
+        public string[] ip { get; } = new string[0];
+        public int connectedPlayers { get; }
+        public int playerLimit { get; }
     }
 
     public static class Network

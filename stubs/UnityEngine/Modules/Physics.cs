@@ -16,7 +16,6 @@ namespace UnityEngine
             if (!colliders.Contains(collider)) colliders.Add(collider);
         }
 
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) =>
             Cast(ray.origin, ray.direction, 0f, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) =>
@@ -43,7 +42,7 @@ namespace UnityEngine
                 if (!b.IntersectRay(ray, out float d) || d > maxDistance || d >= best) continue;
                 best = d;
                 Vector3 p = ray.GetPoint(d);
-                hitInfo = new RaycastHit { collider = c, point = p, distance = d, normal = FaceNormal(b, p) };
+                hitInfo = new RaycastHit { collider = c, point = p, normal = FaceNormal(b, p) };
             }
             return hitInfo.collider != null;
         }

@@ -9,7 +9,7 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
+        public Material[] sharedMaterials => m_Materials;
         public Material[] materials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
 
         public Material sharedMaterial
@@ -41,22 +41,20 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public readonly List<Vector3> positions = new List<Vector3>();
-        public float startWidth { get; private set; }
-        public float endWidth { get; private set; }
 
         public void SetPosition(int index, Vector3 position)
         {
             while (positions.Count <= index) positions.Add(Vector3.zero);
             positions[index] = position;
         }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        public void SetWidth(float start, float end) { }
     }
 
     public class TrailRenderer : Renderer { }
 
     public class Projector : Behaviour
     {
-        public Material material { get; set; }
+        public Material material { get; }
     }
 
     public class LensFlare : Behaviour { }
@@ -74,8 +72,7 @@ namespace UnityEngine
         public int[] triangles { get; set; } = new int[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
-        public Bounds bounds { get; set; }
-        public int subMeshCount { get; set; } = 1;
+        public int subMeshCount { get; } = 1;
 
         public void Clear()
         {
@@ -85,17 +82,7 @@ namespace UnityEngine
         public void RecalculateNormals() { }
         public void Optimize() { }
 
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            Vector3 lo = vertices[0], hi = vertices[0];
-            foreach (var v in vertices)
-            {
-                lo = new Vector3(Mathf.Min(lo.x, v.x), Mathf.Min(lo.y, v.y), Mathf.Min(lo.z, v.z));
-                hi = new Vector3(Mathf.Max(hi.x, v.x), Mathf.Max(hi.y, v.y), Mathf.Max(hi.z, v.z));
-            }
-            bounds = new Bounds((lo + hi) * 0.5f, hi - lo);
-        }
+        public void RecalculateBounds() { }
     }
 
     public class MeshFilter : Component

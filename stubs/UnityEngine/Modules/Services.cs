@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public static CrashReport[] reports => new CrashReport[0];
         public static void RemoveAll() { }
-
     }
 }
 
