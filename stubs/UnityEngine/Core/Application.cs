@@ -95,14 +95,10 @@ namespace UnityEngine
 
     public static class Debug
     {
-        // Host API: set false to keep the log off the console (callbacks still get it).
-        public static bool writeToConsole = true;
-
         static void Write(object message, LogType type, string stack)
         {
             string text = message?.ToString() ?? "Null";
-            if (writeToConsole)
-                Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
             Application.RaiseLog(text, stack ?? Trace(), type);
         }
 

@@ -190,8 +190,6 @@ namespace UnityEngine
             coroutines.Remove(co);
         }
 
-        // Host API: sends OnApplicationPause(paused) to every running MonoBehaviour.
-
         internal static void Broadcast(string method, object arg, bool hasArg)
         {
             foreach (var go in GameObject.scene.ToArray())
