@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application and Debug: host-set paths and platform, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
+// Stand-in for Unity's Application and Debug: host-set paths, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,15 +6,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew,
-        Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak,
-        Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
-    }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
+    public enum RuntimePlatform { OSXWebPlayer = 3, WindowsWebPlayer = 5, IPhonePlayer = 8, Android = 11 }
+    public enum NetworkReachability { ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum SystemLanguage { Arabic = 1, English = 10 }
 
     public static class Application
     {
@@ -22,19 +17,16 @@ namespace UnityEngine
 
         // ---- host-set state ----
         public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "persistent");
-        public static string dataPath { get; set; } = AppContext.BaseDirectory;
-        public static string temporaryCachePath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-cache");
-        public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static string dataPath { get; } = AppContext.BaseDirectory;
+        public static string temporaryCachePath { get; } = Path.Combine(Path.GetTempPath(), "unity-cache");
+        public static string streamingAssetsPath { get; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static RuntimePlatform platform { get; } = RuntimePlatform.Android;
+        public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static string unityVersion => "4.6.9f1";
-        public static string version { get; set; } = "1.0";
-        public static string bundleIdentifier { get; set; } = "com.example.game";
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
 
         // Level names for index lookups (host may fill); levels loaded by name are appended.
         public static readonly List<string> levelNames = new List<string>();
@@ -45,42 +37,33 @@ namespace UnityEngine
         // Raised when a level loads, after the old scene's objects are destroyed: the host builds that scene's objects here.
         public static event Action<string> SceneLoading;
 
-        public static int loadedLevel { get; private set; } = -1;
         public static string loadedLevelName { get; private set; } = "";
-        public static int levelCount => levelNames.Count;
-        public static bool isLoadingLevel => pending.Count > 0;
 
-        static readonly List<(string name, bool additive, AsyncOperation op)> pending = new List<(string, bool, AsyncOperation)>();
+        static readonly List<(string name, AsyncOperation op)> pending = new List<(string, AsyncOperation)>();
 
         static string NameOf(int index) => index >= 0 && index < levelNames.Count ? levelNames[index] : "Level" + index;
-        public static void LoadLevel(string name) => pending.Add((name, false, null));
+        public static void LoadLevel(string name) => pending.Add((name, null));
         public static void LoadLevel(int index) => LoadLevel(NameOf(index));
-        public static AsyncOperation LoadLevelAsync(string levelName) { var op = new AsyncOperation(); pending.Add((levelName, false, op)); return op; }
-        public static AsyncOperation LoadLevelAsync(int index) => LoadLevelAsync(NameOf(index));
-        public static void LoadLevelAdditive(string name) => pending.Add((name, true, null));
-        public static void LoadLevelAdditive(int index) => LoadLevelAdditive(NameOf(index));
+        public static AsyncOperation LoadLevelAsync(string levelName) { var op = new AsyncOperation(); pending.Add((levelName, op)); return op; }
 
         // Levels requested during a frame load at its end.
         internal static void DoPendingLoad()
         {
             var now = pending.ToArray();
             pending.Clear();
-            foreach (var (name, additive, op) in now)
+            foreach (var (name, op) in now)
             {
                 int index = levelNames.IndexOf(name);
                 if (index < 0) { levelNames.Add(name); index = levelNames.Count - 1; }
-                if (!additive)
-                {
-                    foreach (var go in GameObject.scene.ToArray())
-                        if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) Object.DestroyNow(go);
-                    loadedLevel = index; loadedLevelName = name;
-                    Time.timeSinceLevelLoad = 0f;
-                }
+                foreach (var go in GameObject.scene.ToArray())
+                    if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) Object.DestroyNow(go);
+                loadedLevelName = name;
+                Time.timeSinceLevelLoad = 0f;
                 loadedLevels.Add(name);
                 Debug.Log("Loaded level " + name);
                 SceneLoading?.Invoke(name);
-                if (op != null) { op.progress = 1f; op.isDone = true; }
-                if (!additive) PlayerLoop.Broadcast("OnLevelWasLoaded", index, true);
+                if (op != null) op.isDone = true;
+                PlayerLoop.Broadcast("OnLevelWasLoaded", index, true);
             }
         }
 
@@ -105,23 +88,17 @@ namespace UnityEngine
         internal static void ResetState()
         {
             pending.Clear(); loadedLevels.Clear(); openedURLs.Clear();
-            loadedLevel = -1; loadedLevelName = ""; quitRequested = false;
+            loadedLevelName = ""; quitRequested = false;
             SceneLoading = null; logMessageReceived = null; registered = null;
-            platform = RuntimePlatform.Android; systemLanguage = SystemLanguage.English;
-            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
     }
 
     public static class Debug
     {
-        // Host API: set false to keep the log off the console (callbacks still get it).
-        public static bool writeToConsole = true;
-
         static void Write(object message, LogType type, string stack)
         {
             string text = message?.ToString() ?? "Null";
-            if (writeToConsole)
-                Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
             Application.RaiseLog(text, stack ?? Trace(), type);
         }
 
@@ -144,19 +121,12 @@ namespace UnityEngine
             return sb.ToString();
         }
         public static void Log(object message) => Write(message, LogType.Log, null);
-        public static void Log(object message, Object context) => Write(message, LogType.Log, null);
         public static void LogWarning(object message) => Write(message, LogType.Warning, null);
-        public static void LogWarning(object message, Object context) => Write(message, LogType.Warning, null);
         public static void LogError(object message) => Write(message, LogType.Error, null);
         public static void LogError(object message, Object context) => Write(message, LogType.Error, null);
         public static void LogException(Exception exception) => Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
     }
 }

@@ -2,7 +2,7 @@
 namespace UnityEngine
 {
     public enum ColorSpace { Gamma = 0, Linear = 1 }
-    public enum QualityLevel { Fastest = 0, Fast = 1, Simple = 2, Good = 3, Beautiful = 4, Fantastic = 5 }
+    public enum QualityLevel { Good = 3 }
 
     public class Light : Behaviour
     {
@@ -29,11 +29,10 @@ namespace UnityEngine
         public static LightProbes lightProbes { get; set; }
     }
 
-    // activeColorSpace and currentLevel are host-settable.
     public static class QualitySettings
     {
         public static float lodBias { get; set; } = 1f;
-        public static ColorSpace activeColorSpace { get; set; } = ColorSpace.Gamma;
-        public static QualityLevel currentLevel { get; set; } = QualityLevel.Good;
+        public static ColorSpace activeColorSpace { get; } = ColorSpace.Gamma;
+        public static QualityLevel currentLevel { get; } = QualityLevel.Good;
     }
 }
