@@ -525,7 +525,7 @@ public class RecordsTests : GameTest
         go2.AddComponent<AvatarManager>().defaultAvatar = avatars.defaultAvatar;
         go2.SetActive(true);
         Assert.True(RunUntil(() => Server.RequestsTo("avatar").Count == 3 && AvatarManager.myAvatarLarge != avatars.defaultAvatar
-            && AvatarManager.myAvatarMedium != avatars.defaultAvatar && AvatarManager.myAvatarSmall != picture));
+            && AvatarManager.myAvatarMedium != avatars.defaultAvatar && AvatarManager.myAvatarSmall != avatars.defaultAvatar && AvatarManager.myAvatarSmall != picture));
         Assert.Equal(new[] { "32", "64", "128" }, Server.RequestsTo("avatar").Select(r => r.Field("size")).OrderBy(x => x.Length).ThenBy(x => x));
         Assert.Equal(6, Server.RequestsTo("get_player_info.jsp").Count);    // 3 sizes at each launch
 
