@@ -498,6 +498,16 @@ public class DrivingTests : GameTest
         Assert.Equal(1f, car.handbrakeInput);
         Assert.Equal("Joypad", PlayerPrefsWrapper.GetString("ControlType"));
 
+        // Tilt (the accelerometer layout): the steering follows the device's roll.
+        scene.Main.SendMessage("doTurnRight", false);
+        input.SetControlType("Accelerometer");
+        Input.acceleration = new Vector3(-0.4f, 0, 0);
+        PlayerLoop.Run(1f);
+        Assert.InRange(car.steerInput, -1f, -0.3f);
+        Input.acceleration = new Vector3(0.4f, 0, 0);
+        PlayerLoop.Run(1f);
+        Assert.InRange(car.steerInput, 0.3f, 1f);
+
         // The drone drains a unit a second while up, and is saved when it lands.
         input.SendMessage("ToggleDroneMode");
         PlayerLoop.Run(10f);

@@ -50,6 +50,21 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void J01_Boot_NoNetworkOpensGarageThenFetchesConfigWhenItReturns()
+    {
+        LanguageChosen();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Host.Start();
+
+        Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuGarage"));
+        Assert.True(NetworkChecker.StartedOffline);
+        Assert.Empty(Server.RequestsTo("get_config.jsp"));
+        // It polls the connection; once the network is back, the config is fetched.
+        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        Assert.True(RunUntil(() => Server.RequestsTo("get_config.jsp").Count == 1, 30));
+    }
+
+    [Fact]
     public void J01_Boot_OldVersionShowsUpdatePromptAndStops()
     {
         LanguageChosen();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application and Debug: host-set paths, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
+// Stand-in for Unity's Application and Debug: host-set paths, language and reachability, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
     public enum RuntimePlatform { OSXWebPlayer = 3, WindowsWebPlayer = 5, IPhonePlayer = 8, Android = 11 }
-    public enum NetworkReachability { ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum SystemLanguage { Arabic = 1, English = 10 }
 
     public static class Application
@@ -21,8 +21,8 @@ namespace UnityEngine
         public static string temporaryCachePath { get; } = Path.Combine(Path.GetTempPath(), "unity-cache");
         public static string streamingAssetsPath { get; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static RuntimePlatform platform { get; } = RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static string unityVersion => "4.6.9f1";
@@ -89,6 +89,7 @@ namespace UnityEngine
         {
             pending.Clear(); loadedLevels.Clear(); openedURLs.Clear();
             loadedLevelName = ""; quitRequested = false;
+            systemLanguage = SystemLanguage.English; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             SceneLoading = null; logMessageReceived = null; registered = null;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: keys that the host sets; no touch, mouse button, button or axis is ever held, the device never moves.
+// Stand-in for Unity's Input: keys (mouse buttons are KeyCode.Mouse0 + n), buttons, axes, touches, pointer and tilt, all set by the host.
 // A press reported by the host (SetKey(k, true)) reads as "Down" during the first frame that asks for it; a release likewise reads as "Up".
 using System;
 using System.Collections.Generic;
@@ -20,9 +20,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; }
-        public Vector2 position { get; }
-        public TouchPhase phase { get; }
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public TouchPhase phase { get; set; }
     }
 
     public static class Input
@@ -54,6 +54,8 @@ namespace UnityEngine
         }
 
         static readonly Dictionary<KeyCode, Switch> s_Keys = new Dictionary<KeyCode, Switch>();
+        static readonly Dictionary<string, bool> s_Buttons = new Dictionary<string, bool>();
+        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
         static Switch Key(KeyCode key)
         {
@@ -70,23 +72,27 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => Key(key).Up();
         public static bool GetKeyUp(string name) => GetKeyUp(KeyNamed(name));
 
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
-        public static bool GetButton(string buttonName) => false;
-        public static float GetAxis(string axisName) => 0f;
+        public static bool GetButton(string buttonName) => s_Buttons.TryGetValue(buttonName, out bool held) && held;
+        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float value) ? value : 0f;
 
-        public static Vector3 mousePosition { get; }
-        public static Vector3 acceleration { get; }
-        public static Touch[] touches { get; } = new Touch[0];
+        // The host's part: the pointer, the device's tilt, the touches of this frame.
+        public static Vector3 mousePosition { get; set; }
+        public static Vector3 acceleration { get; set; }
+        public static Touch[] touches { get; set; } = new Touch[0];
 
-        // The host's part.
         public static void SetKey(KeyCode key, bool pressed) => Key(key).Set(pressed);
+        public static void SetButton(string buttonName, bool pressed) => s_Buttons[buttonName] = pressed;
+        public static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
 
         public static void Reset()
         {
-            s_Keys.Clear();
+            s_Keys.Clear(); s_Buttons.Clear(); s_Axes.Clear();
+            mousePosition = acceleration = Vector3.zero;
+            touches = new Touch[0];
         }
     }
 }
