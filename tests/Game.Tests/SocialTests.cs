@@ -155,11 +155,21 @@ public class SocialTests : GameTest
     [Fact]
     public void J63_Club_NotCreatedUnpaid_PrivateJoinNeedsPin()
     {
-        Server.WithState(s => s.Clubs.Add(new GameServer.Club
+        Server.WithState(s =>
         {
-            ID = 77, Name = "Kings", OwnerId = "owner1", IsPublic = false, Password = "4321",
-            Members = { new GameServer.ClubMember { ProfileID = "owner1", Name = "Boss" } },
-        }));
+            s.Clubs.Add(new GameServer.Club
+            {
+                ID = 77, Name = "Kings", OwnerId = "owner1", IsPublic = false, Password = "4321", Point = 900,
+                Members =
+                {
+                    new GameServer.ClubMember { ProfileID = "owner1", Name = "Boss", Xp = 300 },
+                    new GameServer.ClubMember { ProfileID = "m2", Name = "Ann", Xp = 200 },
+                    new GameServer.ClubMember { ProfileID = "m3", Name = "Cid", Xp = 100 },
+                },
+            });
+            s.Clubs.Add(new GameServer.Club { ID = 78, Name = "Queens", OwnerId = "owner2", Point = 500, Members = { new GameServer.ClubMember { ProfileID = "owner2", Name = "Dee" } } });
+            s.Clubs.Add(new GameServer.Club { ID = 79, Name = "Jacks", OwnerId = "owner3", Point = 100, Members = { new GameServer.ClubMember { ProfileID = "owner3", Name = "Eli" } } });
+        });
         var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
         Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
         new GameObject("Store").AddComponent<ToggleUnlockButton>();
@@ -178,18 +188,23 @@ public class SocialTests : GameTest
         create.transform.Find("Back").SendMessage("OnClick");
 
         var join = hub.joinClub;
-        ClubItem row = null;
-        Assert.True(RunUntil(() => (row = join.GetComponentsInChildren<ClubItem>().SingleOrDefault(r => r.name.text == "Kings")) != null));
+        ClubItem[] shown = null;
+        Assert.True(RunUntil(() => (shown = join.GetComponentsInChildren<ClubItem>().Where(r => r.transform.localScale.y > 0).ToArray()).Length == 3));
+        Assert.Equal(new[] { "Kings", "Queens", "Jacks" }, shown.Select(r => r.name.text));
+        var row = shown[0];
         Assert.Equal("lock", row.locker.File);
         row.joinButton.SendMessage("OnClick");
         Answer(Dialog("Messages/EnterPassword"), "0000");
         Assert.True(RunUntil(() => Dialog("Messages/WrongPassMessage") != null));
-        Assert.Single(Server.WithState(s => s.Clubs[0].Members.ToList()));
+        Assert.Equal(3, Server.WithState(s => s.Clubs[0].Members.Count));
 
         row.joinButton.SendMessage("OnClick");
         Answer(Dialog("Messages/EnterPassword"), "4321");
         Assert.True(RunUntil(() => clubs.joinedClub?.club_info.name == "Kings" && hub.myClub.gameObject.activeSelf));
         Assert.Contains(Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToList()), id => id == "me1");
+        Assert.True(RunUntil(() => hub.myClub.GetComponentsInChildren<MemberItem>().Count(r => r.transform.localScale.y > 0) == 4));
+        Assert.Equal(new[] { "Ann", "Boss", "Cid", "Me" },
+            hub.myClub.GetComponentsInChildren<MemberItem>().Where(r => r.transform.localScale.y > 0).Select(r => r.name.text).OrderBy(n => n));
         // The chat, up since before the join, takes the club's channel.
         Assert.True(RunUntil(() => chat.JoinedChannels.Contains("Kings")));
     }
@@ -216,6 +231,10 @@ public class SocialTests : GameTest
         return inbox;
     }
 
+    // The friends' names a page's rows show, sorted.
+    static string[] Listed(Component page) =>
+        page.GetComponentsInChildren<InboxItem>().Where(r => r.friend != null).Select(r => r.name.text).OrderBy(n => n).ToArray();
+
     static GameObject RowButton(Component page, string friendName, string button) =>
         page.GetComponentsInChildren<InboxItem>().Single(r => r.friend?.name == friendName).transform.Find(button).gameObject;
 
@@ -223,12 +242,20 @@ public class SocialTests : GameTest
     public void J60_Inbox_TabsChatDeleteAcceptUnblockProfile()
     {
         SeedFriends();
-        var inbox = InboxConnected(3);
+        Server.GetPlayer("f4").Name = "Dan";
+        Server.GetPlayer("f5").Name = "Eve";
+        Server.WithState(s =>
+        {
+            Server.Inbox.Friendships.Add(new GameServer.Friendship { A = "f4", B = "me1" });
+            Server.Inbox.Friendships.Add(new GameServer.Friendship { A = "f5", B = "me1" });
+        });
+        var inbox = InboxConnected(5);
         InboxUIHandler.isVisible = false;
         var ui = Open<InboxUIHandler>("Inbox");
         ui.Show();
         PlayerLoop.Frame();
         Assert.True(ui.inbox.gameObject.activeSelf);
+        Assert.Equal(new[] { "Alice", "Dan", "Eve" }, Listed(ui.inbox));
         var alice = ui.inbox.GetComponentsInChildren<InboxItem>().Single(r => r.friend?.name == "Alice");
         Assert.Equal("1", alice.unreadCount.text);
         Assert.True(RunUntil(() => alice.shortMsg.text == "yo"));   // the messages come on their own line after the friends
@@ -252,9 +279,13 @@ public class SocialTests : GameTest
         ui.tabs.Find("SettingsTab").SendMessage("OnClick");
         RowButton(ui.settings, "Carl", "deleteButton").SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.WithState(s => !Server.Inbox.Friendships.Any(f => f.B == "f3"))));
-        Assert.True(RunUntil(() => string.Join(",", inbox.friends.Select(f => f.name).OrderBy(n => n)) == "Alice,Bob"));
+        Assert.True(RunUntil(() => string.Join(",", inbox.friends.Select(f => f.name).OrderBy(n => n)) == "Alice,Bob,Dan,Eve"));
 
+        // Four friends in three rows: a drag on a row brings the fourth.
         ui.inboxButton.SendMessage("OnClick");
+        Assert.Equal(3, Listed(ui.inbox).Length);
+        ui.inbox.list.transform.Find("Row1").SendMessage("OnDrag", new Vector2(0f, 0.3f));
+        Assert.Equal(new[] { "Alice", "Bob", "Dan", "Eve" }, Listed(ui.inbox));
         RowButton(ui.inbox, "Alice", "profile").SendMessage("OnClick");
         var profile = Object.FindObjectOfType<UserInfo>();
         Assert.True(RunUntil(() => profile.PlayerName.text == "Alice"));
@@ -268,6 +299,8 @@ public class SocialTests : GameTest
         {
             Server.Inbox.ItemsOf("me1")["car_lc"] = 1;
             Server.Inbox.Gifts.Add(new GameServer.Gift { id = 50, from = "f2", fromName = "Bob", to = "me1", toName = "Me", productID = "car_x", time = NetworkLobby.ServerTime.ToString() });
+            Server.Inbox.Gifts.Add(new GameServer.Gift { id = 51, from = "f1", fromName = "Alice", to = "me1", toName = "Me", productID = "car_lc", status = 1, time = (NetworkLobby.ServerTime - 60000).ToString() });
+            Server.Inbox.Gifts.Add(new GameServer.Gift { id = 52, from = "me1", fromName = "Me", to = "f3", toName = "Carl", productID = "car_lc", status = 2, time = (NetworkLobby.ServerTime - 120000).ToString() });
         });
         var inbox = InboxConnected(3);
         // The garage: camera rig, cars grid, and the gifting page it holds hidden with the button that shows it.
@@ -281,9 +314,11 @@ public class SocialTests : GameTest
         giftsButton.go = gifting.gameObject;
         giftsButton.enable = true;
         giftsButton.SendMessage("OnClick");
-        Assert.True(RunUntil(() => inbox.gifts.Count == 1 && inbox.items.Count == 1));
+        Assert.True(RunUntil(() => inbox.gifts.Count == 3 && inbox.items.Count == 1));
         PlayerLoop.Frame();
-        var received = gifting.GetComponentsInChildren<GiftRequestIcon>().Single(r => r.gift != null);
+        var rows = gifting.GetComponentsInChildren<GiftRequestIcon>().Where(r => r.gift != null).ToArray();
+        Assert.Equal(new[] { "Alice", "Bob", "Carl" }, rows.Select(r => r.nameLabel.text).OrderBy(n => n));
+        var received = rows.Single(r => r.gift.id == 50);
         Assert.Equal("Bob", received.nameLabel.text);
         Assert.True(received.acceptButton.activeSelf);
         received.acceptButton.SendMessage("OnClick");
@@ -300,7 +335,7 @@ public class SocialTests : GameTest
         RowButton(ui.inbox, "Alice", "giftButton").SendMessage("OnClick");
         Dialog("Messages/GiftSendConfirmation").Buttons[0].SendMessage("OnPress", true);
         Assert.True(RunUntil(() => Server.WithState(s => Server.Inbox.Gifts.Any(g => g.from == "me1" && g.to == "f1" && g.productID == "car_lc" && g.status == 0))));
-        Assert.True(RunUntil(() => gifting.IsGiftPending("f1") && inbox.gifts.Count == 2));
+        Assert.True(RunUntil(() => gifting.IsGiftPending("f1") && inbox.gifts.Count == 4));
     }
 
     [Fact]
