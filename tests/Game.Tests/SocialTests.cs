@@ -529,8 +529,13 @@ public class SocialTests : GameTest
     public void J66_Review_RefusedWhileReviewBanned()
     {
         Server.GetPlayer("me1").ReviewBan = true;
+        Server.GetPlayer("f1").Name = "Alice";
         var page = ReviewPanel();
-        FriendProfile("f1").transform.Find("Reviews").SendMessage("OnClick");
+        var profile = FriendProfile("f1");
+        Assert.True(RunUntil(() => profile.PlayerName.text == "Alice"));
+        // Renaming is the player's own ProfilePage's: a friend's profile has no EditName.
+        Assert.Null(profile.transform.Find("EditName"));
+        profile.transform.Find("Reviews").SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.RequestsTo("get_review.jsp").Count == 1 && page.noReview.activeSelf));
         Assert.True(page.WriteAReview.activeSelf);
 
