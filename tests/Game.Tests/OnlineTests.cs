@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-// J56 (joining as a watcher, from the leaderboard) and J58 (auto-restart, cycling maps, liking the winner)
+// J56 (joining as a watcher, from the garage's and the in-race leaderboard) and J58 (auto-restart, cycling maps, liking the winner)
 // on the Photon stand-in; the scene-building helpers are LobbyTest's (Scenes.cs).
 public class OnlineTests : LobbyTest
 {
@@ -66,6 +66,29 @@ public class OnlineTests : LobbyTest
         Assert.Equal("g77", Server.State.Tokens[(string)PhotonNetwork.player.customProperties["SessionToken"]]);
         // Bob's race counts its players by Photon, 3 of 12: he joins to race, not to watch.
         Assert.Null(PhotonNetwork.player.customProperties["watcher"]);
+    }
+
+    [Fact]
+    public void J56_JoinRoom_FromTheInRaceBoardWithTheRaceScenesTokenManager()
+    {
+        // Rooms come from the game server (the in-race board lists no Photon rooms); Cem races on track1.
+        NetworkLobby.UseWebRooms = true;
+        PhotonCloud.AddRemoteRoom("r-cem", 12, RoomProps("Cem", "track1", playing: true), 3);
+        StartRace(cycleMaps: false);
+        Server.WithState(st => { var p = Server.GetPlayer("c55"); p.Name = "Cem"; p.Scores["score"] = 500; });
+        var chat = new GameObject("ChatManager").AddComponent<ChatManager>();
+        Assert.True(RunUntil(() => chat.JoinedChannels.Contains(ChatManager.GlobalChannel)));
+        new JoinTests.Friend("c55", "r-cem");
+
+        new GameObject("LeaderboardButton").AddComponent<MultiplayerLeaderboard2>().SendMessage("OnClick");
+        Assert.NotNull(GameObject.Find("DriftKingBoard_ingame"));
+        JoinWatchButton button = null;
+        Assert.True(RunUntil(() => (button = Object.FindObjectsOfType<LeaderBoardItemIcon>().FirstOrDefault(r => r.CurrentProfileId == "c55" && r.joinWatchButton.gameObject.activeSelf)?.joinWatchButton) != null));
+        button.SendMessage("OnPress", true);
+        button.SendMessage("OnClick");
+        Assert.True(RunUntil(() => PhotonNetwork.inRoom && PhotonNetwork.room.name == "r-cem"));
+        Assert.Single(Server.RequestsTo("token_request_3.jsp"));
+        Assert.Equal("g77", Server.State.Tokens[(string)PhotonNetwork.player.customProperties["SessionToken"]]);
     }
 
     // The master creates a room on Marina (maps cycling or not), Bob joins, and the race starts.

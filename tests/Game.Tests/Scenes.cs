@@ -12,7 +12,7 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 // mode initializers, intro proxy), the GUI (with the spectate button and its label, the launch power and
 // XP labels), the camera rig with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street) and the
 // interior switch, the main camera with the nitro's BoostCamera, the spawn points, the cars' parent and the
-// skidmarks with their smoke; every inspector reference set to an object of its own, the rank boards with three
+// skidmarks with their smoke, the InAppRecieptManager; every inspector reference set to an object of its own, the rank boards with three
 // rows each. With launch (WatcherTests): between rig and main camera the launch camera with its shake, and the
 // held launch button's messages to MAIN. With watcher (WatcherTests): the GUI's player controls and the spectator
 // panel (WatcherGui). gameType: "multi player" for an online race; user: a fresh player id of that prefix (null:
@@ -47,6 +47,7 @@ public sealed class RaceScene
         Root("carSpawnPoint");
         Root("coneSpawnPoint").transform.position = new Vector3(0, 0, 40);
         Root("cars");
+        Root("InAppRecieptManager").AddComponent<InAppRecieptManager>();   // the server's tokens for a join from the in-race board
         var skid = Root("Skidmarks"); skid.AddComponent<Skidmarks>(); Child(skid, "Smoke").AddComponent<ParticleAnimator>();
 
         Rig = Root("CameraRig");
