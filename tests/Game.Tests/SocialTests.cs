@@ -96,6 +96,11 @@ public class SocialTests : GameTest
         Assert.DoesNotContain(shown, t => t.Contains("psst"));
 
         room.muteBtn.SendMessage("OnClick");
+        var howTo = Dialog("Messages/HowToUseMute");
+        Assert.Equal("Press the mute button beside a player's message in the chat to mute him", howTo.GetComponent<UILabel>().text);
+        howTo.Buttons[0].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
+        Assert.Null(Dialog("Messages/HowToUseMute"));
         var row = room.chatView.children.First(c => c.currentChatMessage?.SenderId == "f1");
         Assert.True(row.LeftToRight.mute.activeSelf);
         row.LeftToRight.mute.SendMessage("OnClick");
