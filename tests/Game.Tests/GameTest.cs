@@ -20,7 +20,7 @@ public abstract class GameTest : IDisposable
         Host.Reset(Server.Url, DataPath);
     }
 
-    // A test is a fresh start of the game: its static fields holding plain values or objects start as they did.
+    // A test is a fresh start of the game: its static fields holding plain values, objects or coroutines start as they did.
     static List<(FieldInfo field, object value)> statics;
     static void RestoreGameStatics()
     {
@@ -34,7 +34,7 @@ public abstract class GameTest : IDisposable
                 {
                     if (field.IsLiteral || field.IsInitOnly) continue;
                     Type t = field.FieldType;
-                    if (!(t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t))) continue;
+                    if (!(t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t) || t == typeof(Coroutine))) continue;
                     try { statics.Add((field, field.GetValue(null))); } catch (TypeInitializationException) { }
                 }
             }
