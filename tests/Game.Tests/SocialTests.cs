@@ -96,6 +96,11 @@ public class SocialTests : GameTest
         Assert.DoesNotContain(shown, t => t.Contains("psst"));
 
         room.muteBtn.SendMessage("OnClick");
+        var howTo = Dialog("Messages/HowToUseMute");
+        Assert.Equal("Press the mute button beside a player's message in the chat to mute him", howTo.GetComponent<UILabel>().text);
+        howTo.Buttons[0].SendMessage("OnPress", true);
+        PlayerLoop.Frame();
+        Assert.Null(Dialog("Messages/HowToUseMute"));
         var row = room.chatView.children.First(c => c.currentChatMessage?.SenderId == "f1");
         Assert.True(row.LeftToRight.mute.activeSelf);
         row.LeftToRight.mute.SendMessage("OnClick");
@@ -564,8 +569,13 @@ public class SocialTests : GameTest
     public void J66_Review_RefusedWhileReviewBanned()
     {
         Server.GetPlayer("me1").ReviewBan = true;
+        Server.GetPlayer("f1").Name = "Alice";
         var page = ReviewPanel();
-        FriendProfile("f1").transform.Find("Reviews").SendMessage("OnClick");
+        var profile = FriendProfile("f1");
+        Assert.True(RunUntil(() => profile.PlayerName.text == "Alice"));
+        // Renaming is the player's own ProfilePage's: a friend's profile has no EditName.
+        Assert.Null(profile.transform.Find("EditName"));
+        profile.transform.Find("Reviews").SendMessage("OnClick");
         Assert.True(RunUntil(() => Server.RequestsTo("get_review.jsp").Count == 1 && page.noReview.activeSelf));
         Assert.True(page.WriteAReview.activeSelf);
 
