@@ -97,7 +97,7 @@ public class SocialTests : GameTest
 
         room.muteBtn.SendMessage("OnClick");
         var howTo = Dialog("Messages/HowToUseMute");
-        Assert.Equal("Press the mute button beside a player's message in the chat to mute him", howTo.GetComponent<UILabel>().text);
+        Assert.Equal("Press the mute button beside a player's message in the chat to mute that player", howTo.GetComponent<UILabel>().text);
         howTo.Buttons[0].SendMessage("OnPress", true);
         PlayerLoop.Frame();
         Assert.Null(Dialog("Messages/HowToUseMute"));
