@@ -75,6 +75,7 @@ public class CreateClub : MonoBehaviour {
     void purchaseFailedAndroid(string error, int response)
     {
         // A failed purchase shows Buy again so the player can retry.
+        buyInProgress = false;
         utiles.findChildByName(registerationInfoPage, "Buy").gameObject.SetActive(true);
     }
 

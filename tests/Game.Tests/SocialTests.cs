@@ -175,6 +175,11 @@ public class SocialTests : GameTest
         Assert.True(buy.activeSelf);
         Assert.False(create.createClubPage.activeSelf);
         Assert.Empty(Server.RequestsTo("club_create.jsp"));
+        // Back on the list and into the create page again: Buy is still there.
+        create.transform.Find("Back").SendMessage("OnClick");
+        Assert.True(RunUntil(() => hub.joinClub.gameObject.activeSelf));
+        hub.joinClub.createButton.SendMessage("OnClick");
+        Assert.True(buy.activeSelf);
         create.transform.Find("Back").SendMessage("OnClick");
 
         var join = hub.joinClub;

@@ -228,7 +228,7 @@ public class StoreTests : GameTest
         Assert.True(arena.locked.activeSelf);
 
         buyCar.SendMessage("OnClick");
-        arena.SendMessage("OnBuy");
+        arena.SendMessage("OnClick");
         UILabel nosCount = BuyNos();
         PlayerLoop.Run(2);
 
@@ -278,7 +278,7 @@ public class StoreTests : GameTest
         Assert.True(unlockedSign.activeSelf);
         Assert.Equal(0, arenaCallbacks);
 
-        arena.SendMessage("OnBuy");
+        arena.SendMessage("OnClick");
         Assert.True(RunUntil(() => arenaCallbacks == 1));
         Assert.True(ToggleUnlockButton.SoccerArena);
         BuyArena reopened = ArenaPage();
