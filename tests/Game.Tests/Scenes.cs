@@ -416,6 +416,15 @@ static class GarageScene
         return car;
     }
 
+    // The gifting page the garage holds hidden (its gifts button shows it), with its Instance set: the
+    // bundle tiles ask it for the gifts again after a purchase.
+    public static GiftingPage HiddenGiftingPage()
+    {
+        var page = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("GiftingPage"))).GetComponent<GiftingPage>();
+        GiftingPage.Instance = page;
+        return page;
+    }
+
     // The garage camera rig (its height animation below it, the garage GUI it shows; car buttons answer
     // clicks only when it is there).
     public static CameraRotate CameraRig()

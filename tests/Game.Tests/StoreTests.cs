@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using LitJson;
 using UnityEngine;
@@ -46,10 +48,11 @@ public class StoreTests : GameTest
     }
 
     // The garage scene: receipt manager, camera rig, the cars grid forwarding its selection to the
-    // stats panel and the unlock button, and one grid button per car.
+    // stats panel and the unlock button, one grid button per car, and the hidden gifting page.
     void BuildGarage()
     {
         Go("InAppRecieptManager").AddComponent<InAppRecieptManager>();
+        GarageScene.HiddenGiftingPage();
 
         GameObject rig = Go("CameraRig", null, false);
         GameObject holder = Go("CameraHolder", rig.transform);
@@ -284,6 +287,34 @@ public class StoreTests : GameTest
         BuyArena reopened = ArenaPage();
         Assert.True(reopened.unlocked.activeSelf);
         Assert.False(reopened.locked.activeSelf);
+    }
+
+    [Fact]
+    public void J07_PaidBundle_UnlocksItsCarsAndTheTileShowsOwned()
+    {
+        // The server offers a bundle of both garage cars and holds the player's verified receipt for it.
+        Server.Settings["ProductBundles"] = new JsonArray(new JsonObject { ["id"] = "bundle_offroad", ["items"] = new JsonArray("landcruiser", "patrol"), ["available"] = true });
+        ServerKnows("bundle_offroad", (int)VerificationStatus.Verified, "Verified");
+        var exceptions = new List<string>();
+        Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) exceptions.Add(c); };
+        BuildGarage();
+        BundleIcon bundlesButton = Go("BundlesButton").AddComponent<BundleIcon>();
+        Go("BundleManager").AddComponent<BundleManager>();
+        // The bundles button shows once the server's bundles are in; it opens the bundles page, one tile a bundle.
+        Assert.True(RunUntil(() => bundlesButton.gameObject.activeSelf && BundleManager.Instance.AllBundles.Count == 1));
+        bundlesButton.SendMessage("OnClick");
+        PlayerLoop.Frame();
+        BundleCarIcon tile = Object.FindObjectOfType<BundleCarIcon>();
+        Assert.False(tile.owned.activeSelf);
+
+        // Paid and verified: both cars unlock, the tile shows owned and takes no more taps.
+        Prime31.GoogleIAB.TestMarkPaid("bundle_offroad");
+        tile.buyButton.SendMessage("OnClick");
+        Assert.True(RunUntil(() => !Locked("LandCruiser") && !Locked("Patrol")));
+        PlayerLoop.Frame();
+        Assert.True(tile.owned.activeSelf);
+        Assert.False(tile.buyButton.collider.enabled);
+        Assert.Empty(exceptions);
     }
 
     [Fact]
