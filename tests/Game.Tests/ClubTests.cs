@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J63 (rest): the joined club's page (MyClub) - lock, kick, rename, event results, report, leave - and club info polling.
+// J63 (rest): the joined club's page (MyClub) - lock, kick, rename, event results, report, leave - club info polling,
+// and the club's events page (CreateEvent with its purchase page, BuyEventPage).
 public class ClubTests : GameTest
 {
     public ClubTests()
@@ -82,6 +84,39 @@ public class ClubTests : GameTest
         Assert.Equal(new[] { "m2" }, Server.WithState(s => s.Clubs[0].Members.Select(m => m.ProfileID).ToArray()));
         Assert.Empty(Rows(page));
         Assert.Equal("Kings", clubs.ownedClub.club_info.name);
+    }
+
+    [Fact]
+    public void J63_ClubOwner_EventsPage_PaidTierRefusedUnpaid_FreeTierCreatesTheEvent()
+    {
+        SeedClub("me1");
+        var purchases = new List<string>();
+        Application.logMessageReceived += (c, st, t) => { if (c.StartsWith("ToggleUnlockButton : buying ")) purchases.Add(c.Substring(28)); };
+        var (clubs, page) = ClubHub.OpenMyClub();
+        CreateEvent events = Object.FindObjectOfType<DriftClubUIHandler>().createEvent;
+
+        // The owner opens the events page from the club page: no event yet, so the purchase page shows.
+        Click(page, "Event");
+        Assert.True(events.gameObject.activeSelf && events.registerationInfoPage.activeSelf);
+        Assert.False(page.gameObject.activeSelf || events.createEventPage.activeSelf);
+        Transform tiers = events.registerationInfoPage.transform;
+
+        // Gold picked, Buy starts its purchase; the store answers unpaid, so the setup page stays shut.
+        tiers.Find("Gold").SendMessage("OnClick");
+        Assert.True(tiers.Find("GoldReward").gameObject.activeSelf);
+        tiers.Find("Buy").SendMessage("OnClick");
+        PlayerLoop.Run(1);
+        Assert.Equal(new[] { InAppProducts.goldEventInApp }, purchases);
+        Assert.True(events.registerationInfoPage.activeSelf);
+        Assert.False(events.createEventPage.activeSelf);
+
+        // The free tier needs no purchase: the server creates the event.
+        tiers.Find("Free").SendMessage("OnClick");
+        tiers.Find("Buy").SendMessage("OnClick");
+        Assert.True(RunUntil(() => clubs.joinedClub.club_event?.title == "Free Event" && !clubs.isCooking()));
+        Assert.Equal((0, "Free Event"), Server.WithState(s => (s.Clubs[0].Event.Type, s.Clubs[0].Event.Title)));
+        Assert.Single(purchases);
+        Assert.Empty(Server.RequestsTo("VerifyReceipts"));
     }
 
     [Fact]
