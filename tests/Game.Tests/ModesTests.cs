@@ -382,8 +382,40 @@ public class ModesTests : RaceTest
         Assert.NotNull(scene.Rig.GetComponent<Rigidbody>());      // the camera flies free
         Assert.False(hud[0].activeSelf);
 
-        director.SendMessage("ToggleTimeX");                       // half speed
-        director.SendMessage("TogglePlayPause");
+        // The view's own buttons: NGUI sends OnClick, or OnPress while a button is held, to visible ones only.
+        Transform view = director.transform;
+        void Press(string button) => view.Find(button).SendMessage("OnClick");
+        static void Frames(int n) { for (int i = 0; i < n; i++) PlayerLoop.Frame(); }
+        Press("gestureButton");                                   // the arrows instead of finger gestures
+        GameObject left = view.Find("moveLeftButton").gameObject;
+        Vector3 start = scene.Rig.transform.position;
+        left.SendMessage("OnPress", true);                        // held: the camera flies left
+        Frames(20);
+        Vector3 moved = scene.Rig.transform.position - start;
+        Assert.True(Vector3.Dot(moved, scene.Rig.transform.right) < -1f, moved + "\n" + Errors);
+        left.SendMessage("OnPress", false);                       // released: it settles and stays
+        Frames(90);
+        Vector3 settled = scene.Rig.transform.position;
+        Frames(30);
+        Assert.True((scene.Rig.transform.position - settled).magnitude < 0.01f);
+
+        Press("lookatButton");                                    // a toggle: look at the car, kept for next time
+        Assert.True(view.Find("lookatButton/icon_d").gameObject.activeSelf);
+        Assert.Equal(1, PlayerPrefsWrapper.GetInt("DirectorShouldLookAt", 0));
+
+        var effects = scene.Cam.GetComponent<EffectsManager>();
+        Press("effectsPanel/dof");                                // depth of field, with its slider
+        Assert.True(effects.fects[9].enabled);
+        GameObject slider = view.Find("DOFsliderObject").gameObject;
+        slider.SendMessage("OnPress", true);
+        slider.GetComponent<UISlider>().sliderValue = 0.5f;
+        slider.SendMessage("OnPress", false);
+        Assert.Equal("15", view.Find("dofValueLabel").GetComponent<UILabel>().text);
+        Assert.Equal(15f, scene.Cam.GetComponent<DepthOfFieldScatter>().focalLength);
+
+        Press("timeXGui");                                        // half speed
+        Assert.Equal("0.5x", view.Find("timeXGui/label").GetComponent<UILabelDynamic>().TextKey);
+        Press("playpauseButton");
         Assert.Equal(0.5f, Time.timeScale);
         Assert.True(hud[0].activeSelf);
 

@@ -11,7 +11,8 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 // The race scene as its scene file holds it: MAIN (its body and Photon view, session, input, car selection,
 // mode initializers, intro proxy), the GUI (with the spectate button and its label, the launch power and
 // XP labels), the camera rig with Edy's cameras (0 follow, 1 look-at, 2 fixed-to-car, 3 street) and the
-// interior switch, the main camera with the nitro's BoostCamera, the spawn points, the cars' parent and the
+// interior switch, the main camera with the nitro's BoostCamera and the photo mode's image effects (EffectsManager's
+// ten, the depth of field last), the spawn points, the cars' parent and the
 // skidmarks with their smoke, the InAppRecieptManager; every inspector reference set to an object of its own, the rank boards with three
 // rows each. With launch (WatcherTests): between rig and main camera the launch camera with its shake, and the
 // held launch button's messages to MAIN. With watcher (WatcherTests): the GUI's player controls and the spectator
@@ -73,6 +74,8 @@ public sealed class RaceScene
         Cam.AddComponent<Camera>();
         var look = Cam.AddComponent<LookAtTheTarget>();
         var boost = Cam.AddComponent<BoostCamera>();
+        var dof = Cam.AddComponent<DepthOfFieldScatter>();
+        Cam.AddComponent<EffectsManager>().fects = Enumerable.Range(0, 9).Select(i => (MonoBehaviour)Cam.AddComponent<NoiseEffect>()).Append(dof).ToArray();
         fixTo.Pos = Cam.transform;
 
         Gui = Root("GUI");

@@ -1,7 +1,11 @@
 // Stand-in for Unity Standard Assets and wiki scripts (image effects, MirrorReflection, DontGoThroughThings, MeshCombineUtility): components that hold the values the game sets.
 using UnityEngine;
 
-public class DepthOfFieldScatter : MonoBehaviour { }
+public class DepthOfFieldScatter : MonoBehaviour
+{
+    public float focalLength = 10f;
+}
+
 public class ColorCorrectionEffect : MonoBehaviour { }
 public class Generate2DReflection : MonoBehaviour { }
 public class GlowEffectThreshold_26 : MonoBehaviour { }
