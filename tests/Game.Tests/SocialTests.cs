@@ -95,6 +95,22 @@ public class SocialTests : GameTest
         Assert.Contains(shown, t => t.EndsWith(" : hi there"));
         Assert.DoesNotContain(shown, t => t.Contains("psst"));
 
+        // Eight messages: five rows show below the blank first one, and the wheel, notch by notch,
+        // scrolls at most a line at a time down to the oldest.
+        foreach (var n in new[] { "3", "4", "5", "6", "7", "8" })
+            f1.Say("Global", Said("f1", "line " + n));
+        var view = room.chatView;
+        Assert.True(RunUntil(() => Shown(view).Count == 5 && Shown(view)[0].EndsWith(" : line 8")));
+        for (int notch = 0; notch < 20 && !Shown(view).Last().EndsWith(" : hello all"); notch++)
+        {
+            int before = view.index;
+            Input.SetAxis("Mouse ScrollWheel", -0.1f);
+            PlayerLoop.Frame();
+            Input.SetAxis("Mouse ScrollWheel", 0f);
+            Assert.InRange(view.index - before, 0, 1);
+        }
+        Assert.EndsWith(" : hello all", Shown(view).Last());
+
         room.muteBtn.SendMessage("OnClick");
         var howTo = Dialog("Messages/HowToUseMute");
         Assert.Equal("Press the mute button beside a player's message in the chat to mute that player", howTo.GetComponent<UILabel>().text);
@@ -291,10 +307,13 @@ public class SocialTests : GameTest
         Assert.True(RunUntil(() => Server.WithState(s => !Server.Inbox.Friendships.Any(f => f.B == "f3"))));
         Assert.True(RunUntil(() => string.Join(",", inbox.friends.Select(f => f.name).OrderBy(n => n)) == "Alice,Bob,Dan,Eve"));
 
-        // Four friends in three rows: a drag on a row brings the fourth.
+        // Four friends in three rows: a drag shorter than a row keeps them, a row's length brings the fourth.
         ui.inboxButton.SendMessage("OnClick");
         Assert.Equal(3, Listed(ui.inbox).Length);
-        ui.inbox.list.transform.Find("Row1").SendMessage("OnDrag", new Vector2(0f, 0.3f));
+        var row1 = ui.inbox.list.transform.Find("Row1");
+        row1.SendMessage("OnDrag", new Vector2(0f, 30f));
+        Assert.Equal(3, Listed(ui.inbox).Length);
+        row1.SendMessage("OnDrag", new Vector2(0f, 40f));
         Assert.Equal(new[] { "Alice", "Bob", "Dan", "Eve" }, Listed(ui.inbox));
         RowButton(ui.inbox, "Alice", "profile").SendMessage("OnClick");
         var profile = Object.FindObjectOfType<UserInfo>();
