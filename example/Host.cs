@@ -12,6 +12,7 @@ public static class Host
         VendorStandIns.Sdks.Reset();
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         Social.Active = null;
+        FingerGestures.Touches.Clear();
         Application.persistentDataPath = dataPath;
         Directory.CreateDirectory(dataPath);
         Application.SceneLoading += BuildScene;
@@ -34,12 +35,12 @@ public static class Host
             // The game's manager prefab: Manager, GuiManager and its message label.
             Object.Instantiate(Resources.Load("manager", typeof(GameObject)));
             new GameObject("ConfigManager").AddComponent<ConfigManager>();
-            new GameObject("GetToken").AddComponent<GetToken>();
             new GameObject("InAppRecieptManager").AddComponent<InAppRecieptManager>();
             new GameObject("AdManager").AddComponent<AdManager>();
             new GameObject("InternetReachableChecker").AddComponent<InternetReachableChecker>();
             new GameObject("PlayerHeartbeat").AddComponent<PlayerHeartbeat>();
-            new GameObject("NetworkChecker").AddComponent<NetworkChecker>();
+            // GetToken answers NetworkChecker's sign-ins, so it rides on its object, which is kept across scenes.
+            new GameObject("NetworkChecker", typeof(NetworkChecker), typeof(GetToken));
             // The services kept across scenes that the game finds through their static instance: the chat (with its word
             // filter and the clubs, which ride on its object), the inbox (with the badges it signs in for), its clock check
             // and the multiplayer lobby.

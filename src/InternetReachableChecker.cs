@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps track of whether the device has a network, so a failed request can be told apart from a
-/// server that is down. The server's config may switch it off (its object is then destroyed and
-/// the last answer stays).
+/// server that is down. It is kept across scenes. The server's config may switch it off (its
+/// object is then destroyed and the last answer stays).
 /// </summary>
 public class InternetReachableChecker : MonoBehaviour
 {
@@ -14,7 +14,13 @@ public class InternetReachableChecker : MonoBehaviour
 
 	void Awake()
 	{
+		if (instance != null && instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	void Start()

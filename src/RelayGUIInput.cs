@@ -208,7 +208,7 @@ public class RelayGUIInput : MonoBehaviour
 
         // sensitivity values
         // -------------------------------- //
-        accelerometerSensitivity = PlayerPrefsWrapper.GetFloat("AccelerometerSensitivity", 1f);
+        accelerometerSensitivity = PlayerPrefsWrapper.GetFloat("AccelerometerSensitivity", 0.5f);
         steeringSensitivity = PlayerPrefsWrapper.GetFloat("SteeringSensitivity", 0.5f);
         joypadSensitivity = PlayerPrefsWrapper.GetFloat("JoypadSensitivity", 0.5f);
         // Both keyboard axes reuse the steering sensitivity. There is no separate keyboard

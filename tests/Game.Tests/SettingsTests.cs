@@ -184,6 +184,7 @@ public class SettingsTests : GameTest
         Assert.True(options.Find("Controller/Joypad/selected").gameObject.activeSelf);
         Assert.False(options.Find("Controller/Steering/selected").gameObject.activeSelf);
         Assert.True(Checkbox(options, "AutoAccelerate").isChecked);
+        Assert.Equal(0.5f, Slider(options, "TiltSensitivity").sliderValue);   // never set: the default
 
         // The player moves the volume sliders and turns auto-accelerate off.
         Slider(options, "Music").sliderValue = 0.8f;
@@ -200,6 +201,14 @@ public class SettingsTests : GameTest
         Assert.Equal("0.8", saved.GetProperty("MusicVolume")[1].GetString());
         Assert.Equal("0.4", saved.GetProperty("SFXVolume")[1].GetString());
         Assert.Equal("false", saved.GetProperty("AutoAccelerate")[1].GetString());
+
+        // In a race, tilt steers by the sensitivity the slider showed: x 0.25 at 0.5 steers 0.25 (twice the sensitivity).
+        var race = new RaceScene("Free Mode", user: "tilt");
+        Assert.True(PlayerLoop.RunUntil(() => race.Input.enableControls, 30));
+        race.Input.SetControlType("Accelerometer");
+        Input.acceleration = new Vector3(0.25f, 0, 0);
+        PlayerLoop.Run(1f);
+        Assert.Equal(0.25f, race.Session.PlayerCar.GetComponent<CarControl>().steerInput, 2);
     }
 
     [Fact]

@@ -53,15 +53,20 @@ public class StartTests : GameTest
     public void J01_Boot_NoNetworkOpensGarageThenFetchesConfigWhenItReturns()
     {
         LanguageChosen();
+        GooglePlayGames.PlayGamesPlatform.LocalPlayerId = "g77";
         Application.internetReachability = NetworkReachability.NotReachable;
         Host.Start();
 
         Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuGarage"));
         Assert.True(NetworkChecker.StartedOffline);
+        Assert.False(InternetReachableChecker.internetIsReachable);
         Assert.Empty(Server.RequestsTo("get_config.jsp"));
-        // It polls the connection; once the network is back, the config is fetched.
+        // It polls the connection; once the network is back, the config is fetched and the player signed in and verified.
         Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
         Assert.True(RunUntil(() => Server.RequestsTo("get_config.jsp").Count == 1, 30));
+        Assert.True(RunUntil(() => ConfigFile.UserId == "g77", 30));
+        Assert.Equal("serverauth-g77", Server.RequestsTo("verify_id.jsp").Single().Field("token"));
+        Assert.True(RunUntil(() => InternetReachableChecker.internetIsReachable));   // its checker outlived the splash scene
     }
 
     [Fact]
