@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application and Debug: host-set paths, language and reachability, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
+// Stand-in for Unity's Application and Debug: host-set paths, platform, language and reachability, level loading without scene files, recorded URLs/quit, log callbacks (with the stack trace, as a player build gives it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +20,7 @@ namespace UnityEngine
         public static string dataPath { get; } = AppContext.BaseDirectory;
         public static string temporaryCachePath { get; } = Path.Combine(Path.GetTempPath(), "unity-cache");
         public static string streamingAssetsPath { get; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static RuntimePlatform platform { get; } = RuntimePlatform.Android;
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isEditor => false;
@@ -89,7 +89,7 @@ namespace UnityEngine
         {
             pending.Clear(); loadedLevels.Clear(); openedURLs.Clear();
             loadedLevelName = ""; quitRequested = false;
-            systemLanguage = SystemLanguage.English; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            platform = RuntimePlatform.Android; systemLanguage = SystemLanguage.English; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             SceneLoading = null; logMessageReceived = null; registered = null;
         }
     }

@@ -6,17 +6,17 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; } = 1280;
-        public static int height { get; } = 720;
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
     }
 
     public static class SystemInfo
     {
         public static string deviceModel { get; set; } = "StandIn Device";
-        public static string deviceName { get; } = "StandIn";
-        public static DeviceType deviceType { get; } = DeviceType.Handheld;
-        public static string operatingSystem { get; } = System.Runtime.InteropServices.RuntimeInformation.OSDescription;
-        public static bool supportsImageEffects { get; } = true;
+        public static string deviceName { get; set; } = "StandIn";
+        public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
+        public static string operatingSystem { get; set; } = System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+        public static bool supportsImageEffects { get; set; } = true;
     }
 
     public static class Handheld

@@ -14,7 +14,7 @@ namespace UnityEngine
         RightShift = 303, LeftShift = 304, Menu = 319, Mouse0 = 323
     }
 
-    public enum TouchPhase { Began = 0, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
     public enum DeviceOrientation { Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4 }
 

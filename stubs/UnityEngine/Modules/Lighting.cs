@@ -32,7 +32,7 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static float lodBias { get; set; } = 1f;
-        public static ColorSpace activeColorSpace { get; } = ColorSpace.Gamma;
-        public static QualityLevel currentLevel { get; } = QualityLevel.Good;
+        public static ColorSpace activeColorSpace { get; set; } = ColorSpace.Gamma;
+        public static QualityLevel currentLevel { get; set; } = QualityLevel.Good;
     }
 }

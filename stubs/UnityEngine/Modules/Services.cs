@@ -1,4 +1,4 @@
-// Stand-in for Unity's crash reports, Unity Crash Reporting and Unity Analytics SDK calls: there are no crash reports; calls are recorded.
+// Stand-in for Unity's crash reports, Unity Crash Reporting and Unity Analytics SDK calls: the device's reports are host-added; calls are recorded.
 using System;
 using System.Collections.Generic;
 
@@ -9,8 +9,15 @@ namespace UnityEngine
         public readonly DateTime time;
         public readonly string text;
 
-        public static CrashReport[] reports => new CrashReport[0];
-        public static void RemoveAll() { }
+        static readonly List<CrashReport> s_Reports = new List<CrashReport>();
+
+        CrashReport(DateTime time, string text) { this.time = time; this.text = text; }
+
+        public static CrashReport[] reports => s_Reports.ToArray();
+        public static void RemoveAll() => s_Reports.Clear();
+
+        // The host's part: a crash report left by an earlier run.
+        public static void Add(string text, DateTime time) => s_Reports.Add(new CrashReport(time, text));
     }
 }
 

@@ -4,9 +4,9 @@ using UnityEngine;
 
 public class FingerGestures : MonoBehaviour
 {
-    public enum FingerPhase { None, Moving }
+    public enum FingerPhase { None, Begin, Moving, Stationary }
 
-    public enum SwipeDirection { Right, Left, RIGHT = Right, LEFT = Left }
+    public enum SwipeDirection { Right, Left, Up, Down, RIGHT = Right, LEFT = Left }
 
     public class Finger
     {
@@ -42,7 +42,14 @@ public class FingerGestures : MonoBehaviour
 
     static bool Off => Instance != null && !Instance.enabled;
 
+    public static void RaiseFingerDown(int finger, Vector2 pos) { if (!Off && OnFingerDown != null) OnFingerDown(finger, pos); }
+    public static void RaiseFingerUp(int finger, Vector2 pos, float timeHeldDown) { if (!Off && OnFingerUp != null) OnFingerUp(finger, pos, timeHeldDown); }
+    public static void RaiseFingerTap(int finger, Vector2 pos) { if (!Off && OnFingerTap != null) OnFingerTap(finger, pos); }
+    public static void RaiseFingerSwipe(int finger, Vector2 startPos, SwipeDirection direction, float velocity) { if (!Off && OnFingerSwipe != null) OnFingerSwipe(finger, startPos, direction, velocity); }
     public static void RaiseFingerDragBegin(int finger, Vector2 pos, Vector2 startPos) { if (!Off && OnFingerDragBegin != null) OnFingerDragBegin(finger, pos, startPos); }
     public static void RaiseFingerDragMove(int finger, Vector2 pos, Vector2 delta) { if (!Off && OnFingerDragMove != null) OnFingerDragMove(finger, pos, delta); }
     public static void RaiseFingerDragEnd(int finger, Vector2 pos) { if (!Off && OnFingerDragEnd != null) OnFingerDragEnd(finger, pos); }
+    public static void RaiseFingerMoveBegin(int finger, Vector2 pos) { if (!Off && OnFingerMoveBegin != null) OnFingerMoveBegin(finger, pos); }
+    public static void RaiseFingerMove(int finger, Vector2 pos) { if (!Off && OnFingerMove != null) OnFingerMove(finger, pos); }
+    public static void RaiseFingerMoveEnd(int finger, Vector2 pos) { if (!Off && OnFingerMoveEnd != null) OnFingerMoveEnd(finger, pos); }
 }

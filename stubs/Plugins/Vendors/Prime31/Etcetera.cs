@@ -78,5 +78,11 @@ namespace Prime31
         {
             if (albumChooserSucceededEvent != null) albumChooserSucceededEvent(imagePath);
         }
+
+        // The host's part: the player opened a notification carrying this extra data.
+        public static void RaiseNotificationReceived(string extraData)
+        {
+            if (notificationReceivedEvent != null) notificationReceivedEvent(extraData);
+        }
     }
 }
