@@ -21,6 +21,7 @@ public class LobbyTests : LobbyTest
         PhotonCloud.AddRemoteRoom("r-bob", 8, RoomProps("Bob", "Desert", 2), 1);
         PhotonCloud.AddRemoteRoom("r-cem", 8, RoomProps("Cem", "Marina", 1), 8);
         PhotonCloud.AddRemoteRoom("r-dan", 8, RoomProps("Dan", "track1", 1, blocked: true), 5);
+        PhotonCloud.AddRemoteRoom("r-eve", 8, RoomProps("Eve", "Desert", 2), 3);
         PhotonStartMultiPlayer button = BuildGarage();
         PlayerLoop.Frame();
 
@@ -29,13 +30,20 @@ public class LobbyTests : LobbyTest
 
         PhotonHostIcon[] rows = Rows();
         Assert.Equal(ClientState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
-        Assert.Equal("4", GameObject.Find("ServersCount").GetComponent<UILabel>().text);
+        Assert.Equal("5", GameObject.Find("ServersCount").GetComponent<UILabel>().text);
         // Own version first, rooms with places before full ones, the fullest first; the first row stays empty.
-        Assert.Equal(new[] { "Dan", "Ali", "Cem", "Bob" }, rows.Skip(1).Select(r => r.hostLabel.text).ToArray());
+        Assert.Equal(new[] { "Dan", "Ali", "Cem", "Eve" }, rows.Skip(1).Select(r => r.hostLabel.text).ToArray());
         Assert.Equal("5/8", rows[1].playersLabel.text);
         // Only Ali's room can be joined: Dan's is blocked, Cem's full, Bob's of a newer version.
         Assert.Equal(new[] { false, false, true, false, false }, rows.Select(r => r.joinRoomButton.gameObject.activeSelf).ToArray());
         Assert.True(rows[4].newClient.activeSelf);
+
+        // Five rooms, four rows: a finger pushes a row (on its join button) up a cell and the fifth room comes into view.
+        GameObject touched = rows[2].joinRoomButton.gameObject;
+        touched.SendMessage("OnPress", true);
+        for (int px = 0; px < 51; px++) touched.SendMessage("OnDrag", new Vector2(0f, 1f));
+        touched.SendMessage("OnPress", false);
+        Assert.Equal(new[] { "Ali", "Cem", "Eve", "Bob" }, Rows().Skip(1).Select(r => r.hostLabel.text).ToArray());
 
         // The player types a filter into the list's input and submits it.
         Object.FindObjectOfType<HostsFilter>().SendMessage("OnInput", "marina\n");

@@ -101,6 +101,17 @@ public class SocialTests : GameTest
             f1.Say("Global", Said("f1", "line " + n));
         var view = room.chatView;
         Assert.True(RunUntil(() => Shown(view).Count == 5 && Shown(view)[0].EndsWith(" : line 8")));
+        // A finger pushed up a line on a shown row, a pixel at a time, brings an older line into view; pulled back further, it stops at the newest.
+        GameObject touched = view.children.First(c => c.currentChatMessage != null).gameObject;
+        touched.SendMessage("OnPress", true);
+        for (int px = 0; px < 31; px++) touched.SendMessage("OnDrag", new Vector2(0f, 1f));
+        touched.SendMessage("OnPress", false);
+        Assert.EndsWith(" : line 3", Shown(view).Last());
+        touched.SendMessage("OnPress", true);
+        for (int px = 0; px < 40; px++) touched.SendMessage("OnDrag", new Vector2(0f, -1f));
+        touched.SendMessage("OnPress", false);
+        Assert.Equal(5, Shown(view).Count);
+        Assert.EndsWith(" : line 4", Shown(view).Last());
         for (int notch = 0; notch < 20 && !Shown(view).Last().EndsWith(" : hello all"); notch++)
         {
             int before = view.index;
