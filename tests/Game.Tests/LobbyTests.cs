@@ -34,7 +34,7 @@ public class LobbyTests : LobbyTest
         // Own version first, rooms with places before full ones, the fullest first; the first row stays empty.
         Assert.Equal(new[] { "Dan", "Ali", "Cem", "Eve" }, rows.Skip(1).Select(r => r.hostLabel.text).ToArray());
         Assert.Equal("5/8", rows[1].playersLabel.text);
-        // Only Ali's room can be joined: Dan's is blocked, Cem's full, Bob's of a newer version.
+        // Only Ali's room can be joined: Dan's is blocked, Cem's full, Eve's (as Bob's) of a newer version.
         Assert.Equal(new[] { false, false, true, false, false }, rows.Select(r => r.joinRoomButton.gameObject.activeSelf).ToArray());
         Assert.True(rows[4].newClient.activeSelf);
 
