@@ -62,7 +62,7 @@ public class AdManager : MonoBehaviour
 
     /// <summary>
     /// Provider names in priority order, filled from the server. It stays null until
-    /// GetServerAdConfig succeeds, so calling isVideoAdAvailable or ShowAd before then throws.
+    /// GetServerAdConfig succeeds, and until then isVideoAdAvailable and ShowAd report no ad.
     /// </summary>
     public string[] adList;
 
@@ -367,7 +367,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     private bool _IsVideoAdAvailable()
     {
-        for (int i = 0; i < adList.Length; i++)
+        for (int i = 0; adList != null && i < adList.Length; i++)
         {
             string adProvider = adList[i];
             switch (adProvider)
@@ -421,7 +421,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     private bool ShowAd()
     {
-        for (int i = 0; i < adList.Length; i++)
+        for (int i = 0; adList != null && i < adList.Length; i++)
         {
             string adProvider = adList[i];
             switch (adProvider)
