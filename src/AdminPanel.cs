@@ -51,6 +51,17 @@ public class AdminPanel : MonoBehaviour
     /// </summary>
     private void Setup ()
     {
+        name.gameObject.SetActive (true);
+        playerId.gameObject.SetActive (true);
+        country.gameObject.SetActive (true);
+        ip.gameObject.SetActive (true);
+        device.gameObject.SetActive (true);
+        reviewBanBtn.SetActive (true);
+        avatarBanBtn.SetActive (true);
+        giftBanBtn.SetActive (true);
+        warningBtn.SetActive (true);
+        pmBanBtn.SetActive (true);
+
         name.text = player.name;
         playerId.text = player.playerId;
         country.text = player.countryCode;
