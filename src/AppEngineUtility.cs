@@ -192,7 +192,7 @@ public class AppEngineUtility {
 		city = city.Substring(0, city.IndexOf("<"));
 		city = city.Substring(0, city.IndexOf(" in"));
 		
-		country = country.Substring(country.IndexOf("<img src=\"/flags/ae.png\" alt=\"ip address flag\" width=\"16\" height=\"11\">"), country.IndexOf("</h3>"));
+		country = country.Substring(country.IndexOf("<img src=\"/flags/"), country.IndexOf("</h3>"));
 		country = country.Substring(0,country.IndexOf("</h3>"));
 		country = country.Substring(country.IndexOf(">")+2);
 		
