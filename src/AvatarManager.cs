@@ -69,6 +69,9 @@ public class AvatarManager : MonoBehaviour {
 		}
 		else
 		{
+			myAvatarSmall = defaultAvatar;
+			myAvatarMedium = defaultAvatar;
+			myAvatarLarge = defaultAvatar;
 			SetAvatar(defaultAvatar);
 		}
 	}
