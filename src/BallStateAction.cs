@@ -102,8 +102,8 @@ public class BallStateAction : GameAction
             // scrubbing outside that window ends the coroutine.
             while (session.CurrentTime >= ball.TimeStart && session.CurrentTime <= Next.TimeStart)
             {
-                // rangeInv is the field, which Start never sets, so t depends on whatever value
-                // that field already holds.
+                // rangeInv is the field, which Start sets to the inverse of the time to the next
+                // snapshot.
                 float t = (session.CurrentTime - TimeStart) * rangeInv;
                 Update01(session, true, t);
                 yield return null;
@@ -121,7 +121,7 @@ public class BallStateAction : GameAction
         // 0.5 s gives 20, truncated to an int.
         Vector3 v = Vector3.zero;
         float delta = 1;
-        float rangeInv = 1;
+        rangeInv = 1;
         if (Next != null)
         {
             delta = Next.TimeStart - TimeStart;
