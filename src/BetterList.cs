@@ -23,7 +23,7 @@ public class BetterList : MonoBehaviour
         {
             // Each whole cell of offset shifts index by one. For example, with cellSize.y = 40 and
             // y = 95, index goes up by 2 and y becomes 15.
-            while (Mathf.Abs(y) > cellSize.y)
+            while (cellSize.y > 0f && Mathf.Abs(y) > cellSize.y)
             {
                 index += (y > 0f) ? 1 : -1;
                 y = Mathf.MoveTowards(y, 0f, cellSize.y);

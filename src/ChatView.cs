@@ -580,7 +580,7 @@ public class ChatView : MonoBehaviour
 		float num = base.transform.localPosition.y + vector.y;
 		if (count > rowsCount)
 		{
-			while (Mathf.Abs(num) > cellSize.y)
+			while (cellSize.y > 0f && Mathf.Abs(num) > cellSize.y)
 			{
 				int num2 = index;
 				index = Mathf.Clamp(index + ((!(num > 0f)) ? (-1) : 1), 0, count - rowsCount);

@@ -251,7 +251,7 @@ public class PhotonNetworkHostsFiller : MonoBehaviour
         {
 			
 
-			while (Mathf.Abs(y) > cellSize.y)
+			while (cellSize.y > 0 && Mathf.Abs(y) > cellSize.y)
             {
 				index += (y > 0) ? 1 : -1;
 				y = Mathf.MoveTowards(y, 0, cellSize.y);

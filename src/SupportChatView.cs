@@ -266,7 +266,7 @@ public class SupportChatView : MonoBehaviour
 
 				if (count > rowsCount) {
 
-						while (Mathf.Abs (height) > cellSize.y) {
+						while (cellSize.y > 0f && Mathf.Abs (height) > cellSize.y) {
 								int prevIndex = index;
 								// index stays within 0 to count - rowsCount, so the last page
 								// never scrolls past the final message.
