@@ -40,6 +40,7 @@ public class BezierCurve {
 		if (index < 0 || index >= points.Count)
 			return;
 		points[index] = v;
+		pathLengthIsDirty = true;
 	}
 	
 	public void GetInterpolatedPoint(float t, out Vector3 v)
