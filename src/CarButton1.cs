@@ -91,7 +91,8 @@ public class CarButton1 : MonoBehaviour
         for (int i = 0; i < grid.SortedChilds.Count; i++)
         {
 
-            // Unlike CarButton, null children are not skipped here, so a destroyed child throws.
+            // As in CarButton, null or destroyed children are skipped.
+            if (grid.SortedChilds[i] == null) continue;
             GameObject item = grid.SortedChilds[i].gameObject;
             CarInformations carInformations = item.GetComponent<CarInformations>();
             if (carInformations.carID.ToLower() == CarId.ToLower())
