@@ -249,7 +249,8 @@ public partial class CarInformations : MonoBehaviour {
 	
 	void OnUnSelectItem()
 	{
-		foreach (Transform t in transform) {
+		for (int i = transform.childCount - 1; i >= 0; i--) {
+			Transform t = transform.GetChild(i);
 			string name = t.name.ToLower();
 			if (name == "label")
 				continue;
