@@ -157,6 +157,14 @@ public class CarSelector : MonoBehaviour
 	{
 	}
 	
+	void OnDestroy()
+	{
+		if(loaded != null)
+		{
+			UnLoad();
+		}
+	}
+	
 	/// <summary>
 	/// Matches current_body_model; the name argument is not used.
 	/// </summary>
