@@ -130,6 +130,8 @@ public class CarStateAction : GameAction
         Start(session, true);
         if (this.Next != null)
         {
+            range = Next.TimeStart - TimeStart;
+            rangeInv = range > 0 ? 1f / range : 0f;
             // Same window test as the ball: interpolation runs only while CurrentTime is between
             // this TimeStart and Next.TimeStart.
             while (session.CurrentTime <= Next.TimeStart && session.CurrentTime >= TimeStart)
