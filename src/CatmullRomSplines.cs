@@ -45,8 +45,8 @@ public class CatmullRomSplines {
         pnt.distance = d;
         pathLength = d;
         vp.Add(pnt);
-        // delta_t treats points as evenly spaced in t. With 4 points it is 0.25.
-        delta_t = 1.0f / vp.Count;
+        // delta_t treats segments as evenly spaced in t. With 4 points it is 1/3.
+        delta_t = 1.0f / (vp.Count > 1 ? vp.Count - 1 : 1);
         // Appending changes the total length, so every dt is renormalised.
         for (int i=0;i<vp.Count;++i) {
             vp[i].dt = vp[i].distance / pathLength;
@@ -92,7 +92,7 @@ public class CatmullRomSplines {
         int p2 = nearestKnown + 1; p2 = bound(p2);
         int p3 = nearestKnown + 2; p3 = bound(p3);
 
-        // With 4 points, t=0.6 gives nearestKnown 2 and at = (0.6-0.5)/0.25 = 0.4.
+        // With 4 points, t=0.6 gives nearestKnown 1 and at = (0.6-1/3)/(1/3) = 0.8.
         float at = (t - delta_t * (float)nearestKnown) / delta_t;
 
         eq(at, vp[p0], vp[p1], vp[p2], vp[p3], out v);
