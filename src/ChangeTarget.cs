@@ -33,6 +33,7 @@ public class ChangeTarget : MonoBehaviour
 	public void SwitchToNormal()
 	{
 		Target = null;
+		TargetCar = null;
 		targetName.text = string.Empty;
 		
 		if(camLookAt != null)
@@ -82,6 +83,11 @@ public class ChangeTarget : MonoBehaviour
 		else if(Target == PlayerCarControllers[PlayerCarControllers.Count-1])
 		{		
 			SwitchToNormal();
+			// With no target left the chase camera has nothing to follow, so the street camera takes over.
+			if(session.cameraControl.m_currCamera == (int)CamSelection.CHASE_CAM)
+			{
+				session.cameraControl.SwitchTo(CamSelection.STREET_CAM);
+			}
 		}
 		else
 		{
