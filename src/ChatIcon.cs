@@ -402,7 +402,7 @@ public class ChatIcon : MonoBehaviour
     private void SetElapsedTime(ChatMessage chatMessage)
     {
 
-        if (chatMessage.TimeInSeconds == null)
+        if (string.IsNullOrEmpty(chatMessage.TimeInSeconds) || chatMessage.TimeInSeconds == "0")
         {
             Currect.messageTime.text = string.Empty;
             return;
