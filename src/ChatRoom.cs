@@ -433,7 +433,7 @@ public class ChatRoom : MonoBehaviour
     {
         elapsed += Time.deltaTime;
 
-        // Unlike OnEnable, this does not check chatClient for null before reading CanChat.
+        // Like OnEnable, this checks chatClient for null before reading CanChat.
         if (elapsed > interval)
         {
             elapsed = 0.0f;
@@ -441,7 +441,7 @@ public class ChatRoom : MonoBehaviour
             if (ChatManager.Instance != null)
             {
                 bool isBlocked = true;
-                if (isBlocked == true && !ChatManager.Instance.chatClient.CanChat)
+                if (isBlocked == true && ChatManager.Instance.chatClient != null && !ChatManager.Instance.chatClient.CanChat)
                 {
                     ChatManager.Instance.Init();
                     SetState(false); 
@@ -595,8 +595,8 @@ public class ChatRoom : MonoBehaviour
                 lastSender = ((ChatMessage)msg).SenderName;
             }
             // For channels other than Global, join and leave notices reload the view with the
-            // selected channel, even when the notice came from another channel.
-            if (lastMsg.Contains("[00FF00]has joined the room!") || lastMsg.Contains("[FF0000]has left the room!"))
+            // selected channel, only when the notice came from that channel.
+            if ((lastMsg.Contains("[00FF00]has joined the room!") || lastMsg.Contains("[FF0000]has left the room!")) && channelName.Equals(selectedChannelName))
             {
                 chatView.LoadChat(selectedChannelName, senders, messages, lastSelectedLanguage);
             }            
