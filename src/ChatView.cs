@@ -590,8 +590,8 @@ public class ChatView : MonoBehaviour
 					num2 = Mathf.Clamp(index, 0, count - rowsCount);
 					// Rows rotate only when the new top slot holds a message, not a placeholder
 					// line.
-					selectedIsNull = supportMessages[num2] == null;
-					if (supportMessages[num2] != null)
+					selectedIsNull = num2 >= supportMessages.Count || supportMessages[num2] == null;
+					if (!selectedIsNull)
 					{
 						if (num3 > 0)
 						{

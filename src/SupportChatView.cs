@@ -275,10 +275,10 @@ public class SupportChatView : MonoBehaviour
 								if (diff != 0) {
 										int selectedIndex = Mathf.Clamp (index, 0, count - rowsCount);
 
-										selectedIsNull = supportMessages [selectedIndex] == null;
+										selectedIsNull = selectedIndex >= supportMessages.Count || supportMessages [selectedIndex] == null;
 										// Icons rotate only when landing on a real message,
 										// because placeholder slots have no icon of their own.
-										if (supportMessages [selectedIndex] != null) {
+										if (!selectedIsNull) {
 												if (diff > 0) {
 														SupportChatIcon t = children [0];
 														children.Remove (t);
