@@ -99,15 +99,15 @@ public class CombineSkinnedMeshes : MonoBehaviour {
             myBones[goIndex].localRotation = Quaternion.identity;
             myBones[goIndex].localPosition = Vector3.zero;
             // The bind pose is taken while the bone sits at the combiner's origin, before the
-            // copied local pose is applied below, so each part's vertices start where its original
+            // copied pose is applied below, so each part's vertices start where its original
             // child stood.
             myBp[goIndex] = myBones[goIndex].worldToLocalMatrix * transform.localToWorldMatrix;
 
-            // Copies the child's local pose, which lands the part correctly only when the child's
-            // parent is this object.
-            gameObjects[goIndex].transform.localPosition = transforms[goIndex].localPosition;
-            gameObjects[goIndex].transform.localRotation = transforms[goIndex].localRotation;
-            gameObjects[goIndex].transform.localScale = transforms[goIndex].localScale;
+            // Copies the child's world pose, so the part lands correctly at any nesting depth.
+            gameObjects[goIndex].transform.position = transforms[goIndex].position;
+            gameObjects[goIndex].transform.rotation = transforms[goIndex].rotation;
+            gameObjects[goIndex].transform.localScale = Vector3.Scale(transforms[goIndex].lossyScale,
+                new Vector3(1f / transform.lossyScale.x, 1f / transform.lossyScale.y, 1f / transform.lossyScale.z));
 
             goIndex++;
         }
