@@ -165,8 +165,8 @@ public class CommandsPool {
         }
     }
     /// <summary>
-    /// Searches newest first. Snapshots newer than the match are dropped with it, and each restored
-    /// command runs Do again, which re-creates its prefabs.
+    /// Searches newest first. Snapshots newer than the match are dropped with it. Live commands missing
+    /// from the snapshot are stopped, and restored commands that were not live run Do again.
     /// </summary>
     public void Undo(string undoName) {
         for (int i = undoList.Count - 1; i >= 0; i--) {
@@ -175,11 +175,20 @@ public class CommandsPool {
                     undoList.RemoveRange(i + 1, undoList.Count - i - 1);
                 }
 
+                List<CreatePrefabCommand> restored = undoList[i].poolState.Commands;
+                List<CreatePrefabCommand> live = new List<CreatePrefabCommand>(commands);
+                for (int j = 0; j < live.Count; j++) {
+                    if (!restored.Contains(live[j])) {
+                        live[j].Stop();
+                    }
+                }
                 commands.Clear();
-                commands.AddRange(undoList[i].poolState.Commands);
+                commands.AddRange(restored);
                 undoList.RemoveAt(i);
                 for (int j = 0; j < commands.Count; j++) {
-                    commands[j].Do();
+                    if (!live.Contains(commands[j])) {
+                        commands[j].Do();
+                    }
                 }
                 break;
             }
