@@ -430,7 +430,7 @@ public class CompetitionManager : MonoBehaviour
 
 				// Start stays at its default "-1" when there is no current contest. In that case
 				// the last ID in list is fetched instead, reusing the same form with id added.
-				if (lastSuccees.Detail.Start.Equals("-1"))
+				if (lastSuccees.Detail.Start.Equals("-1") && getReply.list.Count > 0)
 				{
 					int
 						lastCompetitionId = getReply.list[getReply.list.Count - 1];
@@ -463,7 +463,7 @@ public class CompetitionManager : MonoBehaviour
 						EncryptedPlayerPrefs.Save();
 					}
 				}
-				else
+				else if (lastSuccees.Detail.Start.Equals("-1") == false)
 				{
 					EncryptedPlayerPrefs.SetString("get_competition_2", json);
 
