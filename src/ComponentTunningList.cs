@@ -129,11 +129,6 @@ public class ComponentTunningList : ScriptableObject
 			if(objectComponent != null)
 				return true;
 			
-			// In the editor a lookup goes ahead only when Random.Range(0,10) returns 0 or 1, about
-			// 2 calls in 10.
-			if(Application.isEditor && Random.Range(0,10)>1)
-				return false;
-
 			Transform targetTransform = utiles.Find(fullPathObject);
 
 			if(targetTransform == null)
