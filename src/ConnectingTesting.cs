@@ -25,7 +25,10 @@ public class ConnectingTesting : MonoBehaviour {
 		message.text = "checking connection";
 		
 		var status = Network.TestConnection();
-		yield return new WaitForSeconds(0.1f);
+		while (status == ConnectionTesterStatus.Undetermined) {
+			yield return new WaitForSeconds(0.1f);
+			status = Network.TestConnection();
+		}
 		message.text = status.ToString();
 		Debug.Log("ConnectingTesting : " + status.ToString());
 		

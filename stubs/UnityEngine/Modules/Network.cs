@@ -5,7 +5,7 @@ namespace UnityEngine
 
     public enum NetworkDisconnection { }
 
-    public enum ConnectionTesterStatus { Error = -2 }
+    public enum ConnectionTesterStatus { Error = -2, Undetermined = -1 }
 
     public class HostData
     {
