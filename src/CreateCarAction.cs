@@ -218,9 +218,9 @@ public class CreateCarAction : GameAction
 
             FollowCone.NewCone(session.nextCone);
 
-            // For a non-AI car or a failed prefab load car is still null here, and this line then
-            // throws.
-            if (session.IsReplay)
+            // For a non-AI car or a failed prefab load car is still null here, so the interpolation
+            // change is skipped.
+            if (session.IsReplay && car != null)
             {
                 // Interpolation is off during replay because positions are set directly each
                 // frame.
