@@ -24,6 +24,9 @@ public class CustomAdboard : MonoBehaviour
 	private bool
 		isAdDisplaying = false;
 
+	private Texture2D
+		downloadedTexture;
+
 	// Use this for initialization
 	void Start ()
 	{
@@ -63,7 +66,16 @@ public class CustomAdboard : MonoBehaviour
 
 			yield return getPic;
 			
-			renderer.material.mainTexture = getPic.texture;
+			Texture2D
+				tex = getPic.texture;
+
+			if (downloadedTexture != null)
+			{
+				Destroy(downloadedTexture);
+			}
+			downloadedTexture = tex;
+
+			renderer.material.mainTexture = tex;
 		}
 		else
 		{
