@@ -219,9 +219,9 @@ public class DataChunk
 	}
 
 	public   Texture2D GetIcon(string key,Texture2D defaultValue){
-		// Stored icons are strings, so this cast throws for an existing key; only the default
-		// comes back as a texture.
-		return (Texture2D)GetValue(key,defaultValue);
+		// Stored icons are strings, so an existing key is decoded through GetIcon; only a missing
+		// key returns the default.
+		return HasKey(key) ? GetIcon(key) : defaultValue;
 	}
 
 	/// <summary>
@@ -274,7 +274,7 @@ public class DataChunk
 				// Format per entry: key + ".type." + type number + "=value=" + value + "-key-",
 				// e.g. "score.type.2=value=10-key-". Each entry ends with the separator, so a dump
 				// ends with one too.
-				dump+= key+keyTypeSeperator+val.type+keyValueSeperator+val.value.ToString()+typedKeysSeperator;
+				dump+= key+keyTypeSeperator+val.type+keyValueSeperator+val.value+typedKeysSeperator;
 			}
 		}
 
