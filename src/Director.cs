@@ -209,7 +209,8 @@ public class Director : MonoBehaviour
 			return ;
 		
 		
-		Close();
+		if (IsVisible)
+			Close();
 		
 		Settings.DirectorTimeScale = 1;	
 		snapShotMode = false ;
@@ -754,8 +755,15 @@ public class Director : MonoBehaviour
 			TogglePlayPause();
 		}
 		
+		if (Settings.DirectorTimeScale != 1)
+		{
+			Settings.DirectorTimeScale = 1;
+			Time.timeScale = 1;
+		}
+		
 		// The stick object goes back under the car so it is found again by name on the next Open.
-		SelfieStickObject.parent = Target.transform ;
+		if (SelfieStickObject != null && Target != null)
+			SelfieStickObject.parent = Target.transform ;
 		for(int i = 0 ; i < toEnableOnClose.Count;i++)
 		{
 			toEnableOnClose[i].SetActive(true);
