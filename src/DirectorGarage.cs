@@ -99,6 +99,13 @@ public class DirectorGarage : MonoBehaviour
 		if(EffectsManager.instance != null)
 			EffectsManager.instance.ResetAll ();
 
+		focusToggled = false;
+		blurToggled = false;
+		utiles.findChildByName (defaultEffects [0], "icon_d", false).SetActive (false);
+		utiles.findChildByName (defaultEffects [0], "icon", false).SetActive (true);
+		utiles.findChildByName (defaultEffects [1], "icon_d", false).SetActive (false);
+		utiles.findChildByName (defaultEffects [1], "icon", false).SetActive (true);
+
 
 		if(CameraRotate.instance != null) {
 			targetCam = CameraRotate.instance.cameraObject.transform; 
