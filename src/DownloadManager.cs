@@ -306,6 +306,7 @@ public class DownloadManager : MonoBehaviour {
         if (string.IsNullOrEmpty(d.url))
         {
             Debug.LogError("url is null for " + d.userData);
+            toDownload.Remove(d);
             yield break;
         }
 
@@ -323,10 +324,10 @@ public class DownloadManager : MonoBehaviour {
             d.error = string.Empty;
             d.texture = www.texture;
             DownloadSize += www.bytesDownloaded;
-            if (www.texture != null)
+            if (d.texture != null)
             {
                 // Example: a 256x256 texture adds 262144.
-                TextureSize += www.texture.width * www.texture.height * 4;
+                TextureSize += d.texture.width * d.texture.height * 4;
             }
         }
         else
