@@ -142,12 +142,13 @@ public class DriftClubManager : MonoBehaviour
 
 	public void SearchClub (string searchText)
 	{
+		Stop_SearchClub ();
 		StartCoroutine (wwwSearchClub (searchText));
 	}
 
 	private void _SearchClub ()
 	{
-		SearchClub (lastSearchText);
+		StartCoroutine (wwwSearchClub (lastSearchText));
 	}
 
 	/// <summary>
@@ -593,6 +594,8 @@ public class DriftClubManager : MonoBehaviour
 			yield return www;
 			if (www != null && !string.IsNullOrEmpty (www.error)) {
 				Debug.LogError (www.error);
+				GuiManager.DestroyLastProgress ();
+				GuiManager.ShowJoinClubError (www.error);
 			}
 			
 			if (www != null && www.isDone && string.IsNullOrEmpty (www.error)) {
@@ -667,6 +670,9 @@ public class DriftClubManager : MonoBehaviour
 			}
 		}
 
+		if (!shouldRefresh)
+			GuiManager.DestroyLastProgress();
+
 		if (shouldRefresh)
 		{
 			if (DriftClubUIHandler.instance != null)
@@ -713,7 +719,7 @@ public class DriftClubManager : MonoBehaviour
 
     private IEnumerator wwwSearchClub(string searchText)
     {
-        Stop_SearchClub();
+        CancelInvoke("_SearchClub");
 
         bool shouldRefresh = false;
         if (global::JoinClub.instance != null && global::JoinClub.instance.gameObject.activeSelf)
