@@ -83,5 +83,6 @@ public class FadeOutLabel : MonoBehaviour {
     public void disableAnimatedText()
     {
         utiles.SetCompnentEnable<UILabelAnimated>(target, false);
+        Destroy(target.GetComponent<TweenColor>());
     }
 }
