@@ -74,11 +74,11 @@ public class FadeOutLabel : MonoBehaviour {
     }
     void startFading()
     {
-        // Each Begin call returns the same tweener on target, so the three calls configure one
-        // tween.
-        TweenColor.Begin(target, fadeSpeed, fadeColor).method = UITweener.Method.EaseOut;
-        TweenColor.Begin(target, fadeSpeed, fadeColor).callWhenFinished = "disableAnimatedText";
-        TweenColor.Begin(target, fadeSpeed, fadeColor).eventReceiver = gameObject;
+        // Begin is called once, since each call restarts the tweener; the returned one is then set up.
+        TweenColor tween = TweenColor.Begin(target, fadeSpeed, fadeColor);
+        tween.method = UITweener.Method.EaseOut;
+        tween.callWhenFinished = "disableAnimatedText";
+        tween.eventReceiver = gameObject;
     }
     public void disableAnimatedText()
     {

@@ -8,9 +8,10 @@ public class FadeOutTexture : MonoBehaviour {
     {
         // Falls back to this object when no target is set; each Begin call returns the same
         // tweener.
-        TweenColor.Begin(target == null ? this.gameObject : target, fadeSpeed, fadeColor).method = UITweener.Method.EaseOut;
-        TweenColor.Begin(target == null ? this.gameObject : target, fadeSpeed, fadeColor).callWhenFinished = "OnFadeOutDone";
-        TweenColor.Begin(target == null ? this.gameObject : target, fadeSpeed, fadeColor).eventReceiver = gameObject;
+        TweenColor tween = TweenColor.Begin(target == null ? this.gameObject : target, fadeSpeed, fadeColor);
+        tween.method = UITweener.Method.EaseOut;
+        tween.callWhenFinished = "OnFadeOutDone";
+        tween.eventReceiver = gameObject;
     }
     public void OnFadeOutDone()
     {
