@@ -77,6 +77,8 @@ public class DestroyCarAction : GameAction
 }
 public class EffectButtonAction : GameAction
 {
+    bool spent = false;
+
     public EffectButtonAction()
     {
         TypeId = 13;
@@ -181,15 +183,30 @@ public class EffectButtonAction : GameAction
     }
 
     /// <summary>
-    /// Spends one charge only while some remain; with none left it returns before the effect is
-    /// shown or removed, so a backward call also needs a charge.
+    /// Going backwards gives back the charge this action spent and removes its effect. Going
+    /// forwards spends one charge only while some remain; with none left it returns before the
+    /// effect is shown.
     /// </summary>
     public override void Start(GameSession session, bool forward)
     {
+        if (!forward)
+        {
+            if (spent)
+            {
+                spent = false;
+                session.consumedEffect--;
+                if (session.effectIns != null)
+                    GameObject.Destroy(session.effectIns);
+            }
+
+            return;
+        }
+
         int left = session.availableEffect - session.consumedEffect;
         if (left > 0)
         {
             session.consumedEffect++;
+            spent = true;
             GameData.EffectUsed();
             left = session.availableEffect - session.consumedEffect;
             // Disables the button as soon as the last charge is used, while the effect still
