@@ -148,8 +148,7 @@ public class GameData
 
 		if(!profiles[guid].loaded)
 		{
-			// Load reads ConfigFile.UserId's profile, not the guid argument. Both are the same
-			// only when called through Current.
+			// Load reads the profile stored for the guid argument.
 			profiles[guid].Load();
 			profiles[guid].loaded = true;
 		}
@@ -218,7 +217,7 @@ public class GameData
 		this.guid = guid;
 		try
 		{
-			writer = new BinaryWriter(new FileStream(Application.persistentDataPath + "/" + guid + ".data", FileMode.OpenOrCreate));
+			writer = new BinaryWriter(new FileStream(Application.persistentDataPath + "/" + guid + ".data", FileMode.Append));
 			// Length of the existing log, reported for display or upload decisions.
 			FileSize = writer.BaseStream.Length;
 			workerThread = new Thread(DoWriting);
@@ -520,7 +519,7 @@ public class GameData
 	void onSuccess()
 	{
 		Uploading = false;
-		writer = new BinaryWriter(new FileStream(Application.persistentDataPath + "/" + guid + ".data", FileMode.OpenOrCreate));
+		writer = new BinaryWriter(new FileStream(Application.persistentDataPath + "/" + guid + ".data", FileMode.Append));
 		FileSize = writer.BaseStream.Length;
 	}
 
@@ -530,7 +529,7 @@ public class GameData
 	void onFailed()
 	{
 		Uploading = false;
-		writer = new BinaryWriter(new FileStream(Application.persistentDataPath + "/" + guid + ".data", FileMode.OpenOrCreate));
+		writer = new BinaryWriter(new FileStream(Application.persistentDataPath + "/" + guid + ".data", FileMode.Append));
 		FileSize = writer.BaseStream.Length;
 	}
 
@@ -802,7 +801,7 @@ public class GameData
 		string p;
 		try
 		{
-			p = ConfigFile.UserId;
+			p = guid;
 			fileStream = new FileStream(Application.persistentDataPath + "/" + p + ".profile", FileMode.Open);
 		}
 		catch (Exception e)
@@ -955,7 +954,7 @@ public class GameData
 		string p;
 		try
 		{
-			p = ConfigFile.UserId;
+			p = guid;
 			fileStream = new FileStream(Application.persistentDataPath + "/" + p + ".profile", FileMode.Create);
 		}
 		catch (System.Exception ex)
