@@ -44,8 +44,11 @@ public class GetMonthlyReturnCars : MonoBehaviour
 		var item = RequestManager.Get(ConfigFile.InAppVerificationServer + "get_daily_rewards.jsp", form);
 		yield return item;
 		
-		if (item != null && !string.IsNullOrEmpty(item.error))
-			Debug.LogError(item.error);
+		if (item == null || !string.IsNullOrEmpty(item.error))
+		{
+			Debug.LogError(item != null ? item.error : "empty replay");
+			yield break;
+		}
 		// Only the first response line is parsed as JSON.
 		var response = item.text.Split('\n');
 		var result = JsonMapper.ToObject<DailyRewardsReturn>(response[0]);
