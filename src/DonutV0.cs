@@ -27,6 +27,11 @@ public class DonutV0 : ActionV0
         count = reader.ReadUInt16();
     }
 
+    public override int GetBytesSize()
+    {
+        return base.GetBytesSize() + 2; //count
+    }
+
     public override void Dump()
     {   
         // Time holds an OLE Automation date, so FromOADate turns it into a readable timestamp.

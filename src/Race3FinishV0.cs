@@ -63,6 +63,12 @@ public class Race3FinishV0 : ActionV0
         }
     }
 
+    public override int GetBytesSize()
+    {
+        // The count, then 12 bytes for each position and each velocity.
+        return base.GetBytesSize() + 2 + recordCount * 24;
+    }
+
     public override void Dump()
     {
         // Logs the timestamp only; the samples are not printed.

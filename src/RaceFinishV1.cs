@@ -62,6 +62,12 @@ public class RaceFinishV1 : ActionV0
         }
     }
 
+    public override int GetBytesSize()
+    {
+        // The count, then 12 bytes for each position and each velocity.
+        return base.GetBytesSize() + 2 + recordCount * 24;
+    }
+
     public override void Dump()
     {
         // Logs the timestamp only; the samples are not printed.

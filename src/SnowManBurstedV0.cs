@@ -24,6 +24,11 @@ public class SnowManBurstedV0 : ActionV0
         count = reader.ReadUInt16();
     }
 
+    public override int GetBytesSize()
+    {
+        return base.GetBytesSize() + 2; //count
+    }
+
     public override void Dump()
     {
         // Logs the converted timestamp together with the count.

@@ -23,4 +23,9 @@ public class TyreBurstV0 : ActionV0
         // Must read 2 bytes here to match the ushort written in Write.
         count = reader.ReadUInt16();
     }
+
+    public override int GetBytesSize()
+    {
+        return base.GetBytesSize() + 2; //count
+    }
 }
