@@ -40,7 +40,8 @@ public class ItemSpawnedV0 : ActionV0
 		return bytesize 
 			+ 4 //pos.x
 			+ 4 //pos.y
-			+ 4; //pos.z
+			+ 4 //pos.z
+			+ 4; //item
     }
     public override void Dump()
     {
