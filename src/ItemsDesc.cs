@@ -90,7 +90,7 @@ public class ItemsDesc : MonoBehaviour
 		if(itemsDesc!=null){
 			ItemsDesc iDesc = itemsDesc.GetComponent<ItemsDesc>();
 			if (iDesc != null){
-				int spawnRandomIndex = Random.Range( 0, iDesc.items.Length - 1);
+				int spawnRandomIndex = Random.Range( 0, iDesc.items.Length);
 				allItems t = iDesc.items[spawnRandomIndex];
 				obj.itemName = t.name;
 				GameObject item = (GameObject)Instantiate(t.itemObject, obj.transform.position, obj.transform.rotation);
