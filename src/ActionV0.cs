@@ -23,6 +23,17 @@ public class ActionV0
         return System.Runtime.InteropServices.Marshal.SizeOf(typeof(double));
     }
 
+    /// <summary>
+    /// Bytes that BinaryWriter.Write(string) takes: a 7-bit encoded length, then the UTF-8 bytes.
+    /// </summary>
+    protected static int GetStringSize(string value)
+    {
+        int n = System.Text.Encoding.UTF8.GetByteCount(value ?? string.Empty);
+        int prefix = 1;
+        for (uint v = (uint)n; v >= 0x80; v >>= 7) prefix++;
+        return prefix + n;
+    }
+
     public virtual void Dump()
     {
         // Time is read as an OLE Automation date.

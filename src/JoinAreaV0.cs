@@ -30,6 +30,7 @@ public class JoinAreaV0 : ActionV0
     public override int GetBytesSize()
     {
         int bytesize = base.GetBytesSize();
+		bytesize += GetStringSize(area);
 
 		return bytesize; 
     }
