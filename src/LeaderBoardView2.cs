@@ -268,9 +268,17 @@ public class LeaderBoardView2 : MonoBehaviour
     downloadedScoresText = PlayerPrefsWrapper.GetString(storeInPrefKey(), string.Empty);
     if (!string.IsNullOrEmpty(downloadedScoresText))
     {
-      ScoreReplay r = LitJson.JsonMapper.ToObject<ScoreReplay>(downloadedScoresText.Split('\n')[0]);
+      try
+      {
+        ScoreReplay r = LitJson.JsonMapper.ToObject<ScoreReplay>(downloadedScoresText.Split('\n')[0]);
+      }
+      catch (Exception)
+      {
+        downloadedScoresText = string.Empty;
+      }
 
-      DoFilling();
+      if (!string.IsNullOrEmpty(downloadedScoresText))
+        DoFilling();
     }
 
     // StopCoroutine with a string stops only coroutines started with the same string. So DoFill
@@ -323,6 +331,7 @@ public class LeaderBoardView2 : MonoBehaviour
     if (friends != null && friends.Count > 0)
     {
       ChatManager.Instance.chatClient.RemoveFriends(friends.ToArray());
+      friends.Clear();
     }
   }
 
