@@ -98,8 +98,8 @@ public class LocalNotificationWrapper : MonoBehaviour
                                 string.Empty);
                         }
                     }
-                    currentWeek = currentWeek.AddMonths(1);
-                    dt = currentWeek;
+                    dt = dt.AddMonths(1);
+                    currentWeek = dt;
                 }
             }
 
