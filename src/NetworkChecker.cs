@@ -486,11 +486,11 @@ public class NetworkChecker : MonoBehaviour
                         StartedOffline = false;
                         variablesFetched = true;
 
-                        // string.Compare returns -1 when the installed version sorts before the
-                        // server's AndroidVersion, for example "1.2" against "1.3". The update
+                        // CompareVersions returns -1 when the installed version is numerically
+                        // older than the server's AndroidVersion, for example "1.9" against "1.10". The update
                         // prompt then replaces the ad and sign-in flow. A missing AndroidVersion
                         // (null) compares as smaller, so no prompt is shown.
-                        var vresult = string.Compare(GameConfig.bundleVersion, andVersion);
+                        var vresult = CompareVersions(GameConfig.bundleVersion, andVersion);
                         if(vresult == -1)
                         {
                             AskForUpdate();
@@ -530,7 +530,7 @@ public class NetworkChecker : MonoBehaviour
         }
 
         // Sign-in happens on first launch, when defaultSignIn is 0, or when the previous session
-        // ended signed in. Otherwise the splash ad is fetched directly.
+        // ended signed in. Otherwise, on the splash screen only, the splash ad is fetched directly.
         int defaultSignIn = PlayerPrefs.GetInt("defaultSignIn", 0);
         Debug.Log("------------------default signin : " + defaultSignIn);
 
@@ -551,7 +551,7 @@ public class NetworkChecker : MonoBehaviour
                 SignIn();
             }
         }
-        else
+        else if (Application.loadedLevelName.Equals("SplashScene"))
         {
             StartCoroutine(GetAd());
         }
@@ -858,6 +858,29 @@ public class NetworkChecker : MonoBehaviour
 	private void AskForUpdate()
 	{
         CreateGUI(false);
+	}
+
+	private static int CompareVersions(string a, string b)
+	{
+		if (a == null || b == null)
+			return Math.Sign(string.Compare(a, b));
+		string[] pa = a.Split('.');
+		string[] pb = b.Split('.');
+		int count = Math.Max(pa.Length, pb.Length);
+		for (int i = 0; i < count; i++)
+		{
+			string sa = i < pa.Length ? pa[i].Trim() : "0";
+			string sb = i < pb.Length ? pb[i].Trim() : "0";
+			int na, nb;
+			int r;
+			if (int.TryParse(sa, out na) && int.TryParse(sb, out nb))
+				r = na.CompareTo(nb);
+			else
+				r = string.Compare(sa, sb);
+			if (r != 0)
+				return Math.Sign(r);
+		}
+		return 0;
 	}
 
 	private void DestroyGUI()
