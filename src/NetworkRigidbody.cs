@@ -1041,10 +1041,9 @@ public class NetworkRigidbody : Photon.MonoBehaviour
             stream.Serialize(ref timeSinceLevelLoad);
             stream.Serialize(ref msgCount);
 
-            // msgCount and timeSinceLevelLoad are read from the stream, so a packet is only ever
-            // checked for staleness when its counter is zero and an earlier state exists; any
-            // other counter value goes straight through and replaces the current state.
-            if (m_HasState && msgCount == 0)
+            // msgCount and timeSinceLevelLoad are read from the stream, and once an earlier state
+            // exists every packet is checked for staleness before it replaces the current state.
+            if (m_HasState)
             {
                 // A packet counts as stale when its sender time is older than the stored one or
                 // its counter has gone backwards. A stale packet restores the last accepted inputs
