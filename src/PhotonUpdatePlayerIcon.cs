@@ -60,7 +60,8 @@ public class PhotonUpdatePlayerIcon : MonoBehaviour {
 
             if(info.readyToStart)
             {
-                background.File += "_d";
+                if (background.File == null || !background.File.EndsWith("_d"))
+                    background.File += "_d";
                 if(info.player.isMasterClient)
                 {
                     waitingLabel.gameObject.SetActive(false);
