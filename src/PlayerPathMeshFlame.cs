@@ -72,9 +72,8 @@ public class PlayerPathMeshFlame : MonoBehaviour
 	private List<Flame> flames = new List<Flame>();
 	public void FireItUp(int index, Vector3 position)
 	{		
-		// An index at or past the end adds only one new trail, so indexes must grow one at a time
-		// from 0.
-		if(index >= flames.Count)
+		// An index at or past the end adds new trails until that index exists.
+		while(index >= flames.Count)
 		{
 			flames.Add(new Flame());
 		}
@@ -260,9 +259,9 @@ public class PlayerPathMeshFlame : MonoBehaviour
 		for(int i = 0;i < flames.Count;i++)
 		{
 			
-			// At most one finished trail is removed per frame. Removing one shifts the indexes of
-			// later trails used by FireItUp.
-			if(!flames[i].update() && !first)
+			// At most one finished trail is removed per frame, and only the last one, so the
+			// indexes of other trails used by FireItUp stay the same.
+			if(!flames[i].update() && !first && i == flames.Count - 1)
 			{
 				first = true;
 				flames.RemoveAt(i);
