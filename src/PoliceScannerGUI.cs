@@ -35,8 +35,8 @@ public class PoliceScannerGUI : MonoBehaviour {
             }
         }
 
-        nameLabel.Text = car.owner.name;
         PhotonPlayer player = car.owner;
+        nameLabel.Text = player != null ? player.name : string.Empty;
         
         // set the player rank
 		if(player !=null && player.customProperties.ContainsKey("rank")){
