@@ -108,6 +108,7 @@ public class ProgressLoadingMultiLevel : MonoBehaviour
 		if (progressCom.levelToLoad == "EmptyScene")
 		{
 			progressCom.levelToLoad = levelName;
+			progressCom.enableUpdate = true;
 		}
 		else if (progressCom.levelToLoad != levelName)
 		{
