@@ -116,6 +116,10 @@ public class RacingHUD : MonoBehaviour
 		
 		hudMoveVec = Vector3.zero;
 		
+		if (cameraObject != null) {
+			orginalCameraPosition = cameraObject.transform.localPosition;
+		}
+		
 		if (shakingObjects.Length > 0) {
 			originalShakingPositions = new Vector3[shakingObjects.Length];
 			for (int ii = 0; ii < shakingObjects.Length; ii++) {
