@@ -240,6 +240,7 @@ public class RadioChanger : MonoBehaviour
 			}
 			
 			
+			shouldRepeat = false;
 			StopAllCoroutines();
 			StartCoroutine(this.LoadAudio(audioFile));
 		}
