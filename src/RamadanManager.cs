@@ -129,22 +129,21 @@ public class RamadanManager : MonoBehaviour
 							// time.
 							if (repeat == 4) //Yearly
 							{ //Adjust the actual date
-								time_ = new DateTime(now.Year, month, day, hour, min, sec);
+								time_ = new DateTime(now.Year, month, Math.Min(day, DateTime.DaysInMonth(now.Year, month)), hour, min, sec);
 							}
 							else if (repeat == 3) //Monthly
 							{
-								time_ = new DateTime(now.Year, now.Month, day, hour, min, sec);
+								time_ = new DateTime(now.Year, now.Month, Math.Min(day, DateTime.DaysInMonth(now.Year, now.Month)), hour, min, sec);
 							}
 							else if (repeat == 2) //Weekly
 							{
-								var d = now.Day;
-								// Steps the current day back by whole weeks until it is within 7
-								// days of the start day, e.g. start day 3, today 19 gives 17.
-								while (d - day >= 7)
+								// Moves the start forward by whole weeks to the latest occurrence
+								// that is not after now.
+								var weeks = (long)Math.Floor((now - time_).TotalDays / 7);
+								if (weeks > 0)
 								{
-									d -= 7;
+									time_ = time_.AddDays(weeks * 7);
 								}
-								time_ = new DateTime(now.Year, now.Month, d, hour, min, sec);
 							}
 							
 							
