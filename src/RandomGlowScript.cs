@@ -35,7 +35,10 @@ public class RandomGlowScript : MonoBehaviour {
 					if( uiTexture )
 					{
 						if( Application.isPlaying )
+						{
+							_material = new Material( uiTexture.material );
 							uiTexture.material = _material;
+						}
 						else
 							_material = uiTexture.material;
 					}
