@@ -1412,7 +1412,7 @@ public class RelayGUIInput : MonoBehaviour
 
     Vector3 lowPassFilter(Vector3 v3, float filteringFactor)
     {
-        Vector3 returnVal = new Vector3(v3.x, v3.y, v3.z);
+        Vector3 returnVal = new Vector3(filteredVector.x, filteredVector.y, filteredVector.z);
 
         returnVal.x = v3.x * filteringFactor + returnVal.x * (1.0f - filteringFactor);
         returnVal.y = v3.y * filteringFactor + returnVal.y * (1.0f - filteringFactor);
