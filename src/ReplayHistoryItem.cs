@@ -36,6 +36,8 @@ public class ReplayHistoryItem : MonoBehaviour
 
     private string replayNameStr;
 
+    private float savedScaleY;
+
     private void Start()
     {
         session = GameSession.instance;
@@ -51,6 +53,10 @@ public class ReplayHistoryItem : MonoBehaviour
     {
         this.item = item;
         _index = index;
+        if ((item != null || index != -1) && base.transform.localScale.y == 0f)
+        {
+            base.transform.localScale = new Vector3(base.transform.localScale.x, savedScaleY, base.transform.localScale.z);
+        }
         if (this.index != null)
         {
             // The shown number is one-based.
@@ -115,6 +121,11 @@ public class ReplayHistoryItem : MonoBehaviour
         {
             // Index -1 means no slot; the row is flattened to zero height instead of being
             // disabled.
+            if (base.transform.localScale.y != 0f)
+            {
+                savedScaleY = base.transform.localScale.y;
+            }
+
             base.transform.localScale = new Vector3(base.transform.localScale.x, 0f, base.transform.localScale.z);
         }
     }
