@@ -161,12 +161,12 @@ public class NewsItem: BetterListItem {
 			{
 				Material material = new Material(Shader.Find("Unlit/Transparent Colored"));
 				material.mainTexture = www.texture;
-				tex.material = material;				
 				
 				// Rows are recycled; the texture is applied only if this row still shows the same
 				// entry.
 				if(newsItem==news)
 				{
+					tex.material = material;
 					SetAvatar(www.texture);
 				}
 				

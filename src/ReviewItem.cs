@@ -161,7 +161,9 @@ public class ReviewItem : BetterListItem {
 		{
 			Material mtrl = new Material(Shader.Find("Unlit/Transparent Colored"));
 			mtrl.mainTexture = wwwImage.texture;
-			tex.material = mtrl;
+			if(r== review) {
+				tex.material = mtrl;
+			}
 			// The row may have been rebound while waiting; only the matching review updates the
 			// visible icon.
 			if(r== review) {
