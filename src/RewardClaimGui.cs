@@ -227,8 +227,10 @@ public class RewardClaimGui : MonoBehaviour                                     
 		if (cb.grid==null)
 			cb.grid=this.carsGrid;
 		this.selectedCar=cb.getCarInfo();
-		this.selectedCar.Data=cb.Data;
-		Debug.Log("car "+this.selectedCar.carName+" selected ");
+		if (this.selectedCar) {
+			this.selectedCar.Data=cb.Data;
+			Debug.Log("car "+this.selectedCar.carName+" selected ");
+		}
 		
 	}
 	
