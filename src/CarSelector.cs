@@ -31,10 +31,11 @@ public class CarSelector : MonoBehaviour
 		
 		loadingLabel.text = "start Loading Cars";
 		
-		// The second assignment wins, so the android bundle extension is always used.
+		// Android has its own bundle extension.
 		extension = "assetBundle";
-		extension = "assetBundle_android";
-		string base_path = Application.dataPath+"/StreamingAssets/";
+		if (Application.platform == RuntimePlatform.Android)
+			extension = "assetBundle_android";
+		string base_path = Application.streamingAssetsPath+"/";
 		
 		if(Application.platform != RuntimePlatform.OSXWebPlayer &&
 			Application.platform != RuntimePlatform.WindowsWebPlayer &&

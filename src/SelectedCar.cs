@@ -28,25 +28,27 @@ public class SelectedCar : MonoBehaviour {
 
 		extension = "assetBundle";
 
-		extension = "assetBundle_android";
+		if (Application.platform == RuntimePlatform.Android)
+			extension = "assetBundle_android";
 
 
-		string path = Application.dataPath + "/StreamingAssets/";
+		string path = Application.streamingAssetsPath + "/";
 		
-		if( // If we are running on an embedded device or in the editor, we don't use www.
-		   Application.platform == RuntimePlatform.IPhonePlayer ||
-		   Application.platform == RuntimePlatform.Android ||
+		if( // A plain local path needs the file scheme; Android's path already carries one.
 		   !path.Contains("://")){
 			path = "file://" + path;
 		}
 
-		// For example, a saved name "carA" gives ".../StreamingAssets/carA.assetBundle_android".
+		// For example, a saved name "carA" on Android gives ".../carA.assetBundle_android".
 		string file = path + selected + "." + extension;
 
 		WWW archive = RequestManager.Get(file);
 
 		while(!archive.isDone)
 			yield return archive;
+
+		if(!string.IsNullOrEmpty(archive.error) || archive.assetBundle == null)
+			yield break;
 
 
 		if(car != null)
