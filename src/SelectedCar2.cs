@@ -25,14 +25,14 @@ public class SelectedCar2 : MonoBehaviour {
 		
 		GameObject spawnPointsList = GameObject.Find("spawnPoints");
 		NetworkLobby networkLobby = FindObjectOfType(typeof(NetworkLobby)) as NetworkLobby;
-		// Online each player takes the spawn child whose index is parsed from the player's string
-		// form; offline the first child is used.
+		// Online each player takes the spawn child indexed by the player's one-based id, wrapped to
+		// the child count; offline the first child is used.
 		if( spawnPointsList != null && spawnPointsList.transform.childCount > 0)
 		{
 			if(PhotonNetwork.connected){
 				
 				obstacleTransform = spawnPointsList.transform.GetChild(
-					int.Parse(PhotonNetwork.player.ToString()));
+					(PhotonNetwork.player.ID - 1) % spawnPointsList.transform.childCount);
 				
 				
 			}else{
