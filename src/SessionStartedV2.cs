@@ -48,6 +48,8 @@ public class SessionStartedV2 : ActionV0
 		return bytesize 
 			+ 1//mode
 			+ 1//difficulty
+			+ GetStringSize(car)//car
+			+ 1//isPrivate
 			;
     }
     public override void Dump()
