@@ -21,9 +21,8 @@ public class ShareCarPage : MonoBehaviour
 	
     void onDDShareClicked()
     {
-        // productStr stays empty unless the bundle identifier matches, in which case it becomes
-        // just "DWS_".
-        string productStr = string.Empty;
+        // productStr holds the car id, prefixed with "DWS_" when the bundle identifier matches.
+        string productStr = carId;
         if (GameConfig.bundleIdentifier == "com.norvotor.driftwars")
         {
             productStr = "DWS_" + productStr;
@@ -49,7 +48,7 @@ public class ShareCarPage : MonoBehaviour
     void onTLShareClicked()
     {
         
-        string productStr = string.Empty;
+        string productStr = carId;
         if (GameConfig.bundleIdentifier == "com.norvotor.driftwars")
         {
             productStr = "DWS_" + productStr;
