@@ -28,7 +28,7 @@ public class ShareV1 : ActionV0
     public override int GetBytesSize()
     {
         int s = base.GetBytesSize();
-        s += 4;
+        s += GetStringSize(product);
         return s;
     }
 
