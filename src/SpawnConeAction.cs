@@ -75,8 +75,7 @@ public class SpawnConeAction : GameAction
 	private IEnumerator spawnMulti(GameSession session, Vector3 position, Vector3 direction)
 	{
 		// In non-free mode with a football controller present, no cone is placed at all.
-		if (session.isFreeMode == false)
-			if(FootballGameController.Instance != null)
+		if (session.isFreeMode == false && FootballGameController.Instance != null)
 		{
 			Debug.LogError("=================== No cone in soccer mode");
 		}else
