@@ -203,9 +203,11 @@ public class SupportChatView : MonoBehaviour
 										index = count - rowsCount;
 										Drag (new Vector2 (1000, 1000));
 								}
-								if (respond.Messages.Length > 0) {
+								if (respond.Messages != null && respond.Messages.Length > 0) {
 										for (int i = 0; i < respond.Messages.Length; i++) {
-												respond.Messages [i].TimeInSeconds = long.Parse (respond.Messages [i].Time) / 1000;
+												long timeMs;
+												long.TryParse (respond.Messages [i].Time, out timeMs);
+												respond.Messages [i].TimeInSeconds = timeMs / 1000;
 
 												// Icon 0 is used as a scratch row to measure how
 												// many lines each new message wraps to before
