@@ -40,7 +40,7 @@ public class ThreadTasks : MonoBehaviour
 	// Use this for initialization
 	void Awake () {
 		// A second copy destroys its own object, so only the first instance keeps running.
-		if (instance != null)
+		if (instance != null && instance != this)
 			GameObject.Destroy(this.gameObject);
 		GameObject.DontDestroyOnLoad(this.gameObject);
 	}
@@ -108,15 +108,14 @@ public class ThreadTasks : MonoBehaviour
 					while (toDo.Count > 0)
 					{
 						var task = toDo[0];
+						// The task is removed before it runs, so a task that throws is not
+						// run again and does not hold up the tasks behind it.
+						toDo.RemoveAt(0);
 						
 						lock (task)
 						{
 							task.DoThreadJob();
 						}
-						
-						// The task is removed only after it finishes, so a task that throws stays
-						// first and runs again on the next pass.
-						toDo.RemoveAt(0);
 					}				
 				}
 			}
