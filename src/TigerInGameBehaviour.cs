@@ -182,8 +182,8 @@ public class TigerInGameBehaviour : TigerTask {
     public override void Update()
     {
         base.Update();
-        // Only the head event is examined each frame; any other event at the front is never
-        // removed, so clicks behind it are not reached.
+        // Only the head event is examined each frame; any other event at the front is dropped,
+        // so clicks behind it are reached on later frames.
         if (this.Owner.Events.Count > 0)
         {
             if (this.Owner.Events [0] == "left_window_clicked") 
@@ -202,6 +202,10 @@ public class TigerInGameBehaviour : TigerTask {
                 this.Owner.StopAllCoroutines();
                 this.Owner.StartCoroutine(this.doHandOutRight());
                 this.Owner.StartCoroutine(this.start());
+            }
+            else
+            {
+                this.Owner.Events.RemoveAt(0);
             }
         }
         

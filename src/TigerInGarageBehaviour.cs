@@ -332,6 +332,12 @@ public class TigerInGarageBehaviour : TigerTask
 				Owner.StartCoroutine(doRoar());
 				Owner.StartCoroutine(doLoopIdle());
 			}
+			else
+			{
+				// An event no branch handles (a head click) is dropped, so it does not block the
+				// events behind it.
+				Owner.Events.RemoveAt(0);
+			}
 		}
 	}
 
