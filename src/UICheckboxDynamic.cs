@@ -18,9 +18,10 @@ public class UICheckboxDynamic : MonoBehaviour
 		if(!string.IsNullOrEmpty(checkKey))
 		{
 			string val = PlayerPrefsWrapper.GetString(checkKey, defaultValue);
-			// A stored "true" can only turn the flag on. Any other value leaves isChecked as it
-			// was, including its inspector value.
+			// A stored "true" or "false" sets the flag. With no stored value, only a "true"
+			// default turns it on; otherwise isChecked keeps its inspector value.
 			if(val == "true") isChecked = true;
+			else if(val == "false" && PlayerPrefsWrapper.GetString(checkKey, "") == "false") isChecked = false;
 		}
 		else
 		{
