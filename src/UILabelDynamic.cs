@@ -202,7 +202,7 @@ public class UILabelDynamic : MonoBehaviour
     }
     void Set()
     {
-        LanguageCode defLang = LanguageCode.EN;
+        LanguageCode defLang = Translations.CurrentLanguage;
         string fontName = string.Empty;
         if (language == LanguageCode.None)     
             fontName = getFont(defLang);        
