@@ -95,7 +95,7 @@ public class UILabelInGameNews : MonoBehaviour
 				// Under the Arabic language, localized or shaped skins scroll left-to-right only
 				// in Auto mode; other skins switch direction whenever the text itself holds Arabic
 				// letters.
-				if (skin.FixArabic || skin.type == UILabelSkin.Type.Localization) {
+				if (skin && (skin.FixArabic || skin.type == UILabelSkin.Type.Localization)) {
 					if (Translations.CurrentLanguage == LanguageCode.AR) {
 						if (AnimationDirection == AnimationDir.Auto)
 							LeftToRight = true;
@@ -169,6 +169,9 @@ public class UILabelInGameNews : MonoBehaviour
             if (lineIndex >= DownLoadedList.Length)
                 lineIndex = 0;
                 
+            // The same line again does not pass through the setters, so its start position is set here.
+            if (text == DownLoadedList[lineIndex])
+                Move = LeftToRight ? -Range - label.relativeSize.x*0.5f : Range + label.relativeSize.x*0.5f;
             Text = DownLoadedList[lineIndex];
         }
     }
@@ -268,7 +271,11 @@ public class UILabelInGameNews : MonoBehaviour
                 {
                     DownLoadedText = ww.text;
                     
-					NewsRespond respond = JsonMapper.ToObject<NewsRespond>(DownLoadedText);
+					NewsRespond respond = null;
+					try { respond = JsonMapper.ToObject<NewsRespond>(DownLoadedText); }
+					catch (Exception e) { Debug.LogError("news error " + e.Message); }
+                    if (respond != null)
+                    {
                     if (respond.News == null)
                         DownLoadedList = null;
                     else
@@ -277,6 +284,7 @@ public class UILabelInGameNews : MonoBehaviour
 					// The server's NextUpdate becomes the seconds between downloads on this
 					// instance only.
 					updateInterval = respond.NextUpdate;
+                    }
                     
                 }
             }
