@@ -96,7 +96,7 @@ public class UILabelNews : MonoBehaviour
 				this.Direction = (this.AnimationDirection == UILabelNews.AnimationDir.LeftToRight);
 				// Skins that fix Arabic or translate follow the current language; other skins look
 				// at the text itself.
-				if (this.skin.FixArabic || this.skin.type == UILabelSkin.Type.Localization)
+				if (this.skin && (this.skin.FixArabic || this.skin.type == UILabelSkin.Type.Localization))
 				{
 					if (Translations.CurrentLanguage == LanguageCode.AR)
 					{
@@ -286,17 +286,24 @@ public class UILabelNews : MonoBehaviour
 				if (www.text != this.DownLoadedText)
 				{
 					this.DownLoadedText = www.text;
-					UILabelNews.NewsRespond newsRespond = LitJson.JsonMapper.ToObject<UILabelNews.NewsRespond>(this.DownLoadedText);
-					// A missing News field leaves the list null, which LineIndex turns into empty
-					// text.
-					this.DownLoadedList = ((newsRespond.News == null) ? null : newsRespond.News.Split(new char[]
+					try
 					{
-						'\n'
-					}));
-					this.LineIndex = 0;
-					// The server decides the next poll delay in seconds; a value of 0 polls again
-					// on the next frame.
-					this.updateInterval = (float)newsRespond.NextUpdate;
+						UILabelNews.NewsRespond newsRespond = LitJson.JsonMapper.ToObject<UILabelNews.NewsRespond>(this.DownLoadedText);
+						// A missing News field leaves the list null, which LineIndex turns into empty
+						// text.
+						this.DownLoadedList = ((newsRespond.News == null) ? null : newsRespond.News.Split(new char[]
+						{
+							'\n'
+						}));
+						this.LineIndex = 0;
+						// The server decides the next poll delay in seconds; a value of 0 polls again
+						// on the next frame.
+						this.updateInterval = (float)newsRespond.NextUpdate;
+					}
+					catch (Exception ex)
+					{
+						Debug.LogError("news error " + ex.Message);
+					}
 				}
 			}
 		}

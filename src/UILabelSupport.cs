@@ -39,7 +39,7 @@ public class UILabelSupport : MonoBehaviour
 				this.text = value;
 				this.textIsArabic = utiles.IsArabic(this.text);
 				string text = this.Text;
-				if (this.skin.FixArabic || this.skin.type == UILabelSkin.Type.Localization)
+				if (this.skin && (this.skin.FixArabic || this.skin.type == UILabelSkin.Type.Localization))
 				{
 					if (Translations.CurrentLanguage == LanguageCode.AR)
 					{
