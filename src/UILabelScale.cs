@@ -37,7 +37,7 @@ public class UILabelScale : MonoBehaviour
 		float num2 = this.MaxHeight / this.debugSize.y;
 		Vector3 vector = base.transform.localScale * num;
 		Vector3 vector2 = base.transform.localScale * num2;
-		if (vector.y > this.MaxHeight)
+		if (this.debugSize.y * num > this.MaxHeight)
 		{
 			base.transform.localScale = vector2;
 		}
