@@ -189,7 +189,10 @@ public class SupportChatView : MonoBehaviour
 								Debug.LogError ("error Unexpected unswer from server!");
 						} else {
 								DownLoadedText = www.text;
-								SupportRespond respond = LitJson.JsonMapper.ToObject<SupportRespond> (DownLoadedText);
+								SupportRespond respond = null;
+								try { respond = LitJson.JsonMapper.ToObject<SupportRespond> (DownLoadedText); }
+								catch (System.Exception e) { Debug.LogError ("news error " + e.Message); }
+								if (respond != null) {
 								// The server sets the poll interval; a NextUpdate of 0 polls on
 								// every frame after each reply.
 								updateInterval = respond.NextUpdate;
@@ -236,6 +239,7 @@ public class SupportChatView : MonoBehaviour
 										DoFilling ();
 										index = count - rowsCount;
 										Drag (new Vector2 (1000, 1000));
+								}
 								}
 						}
 						www = null;

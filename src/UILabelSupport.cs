@@ -167,13 +167,20 @@ public class UILabelSupport : MonoBehaviour
 			else if (www.text != this.DownLoadedText)
 			{
 				this.DownLoadedText = www.text;
-				UILabelSupport.SupportRespond supportRespond = LitJson.JsonMapper.ToObject<UILabelSupport.SupportRespond>(this.DownLoadedText);
-				if (supportRespond.SupportMessages != null && supportRespond.SupportMessages.Length > 0)
+				try
 				{
-					this.Text = supportRespond.SupportMessages[0].Text;
+					UILabelSupport.SupportRespond supportRespond = LitJson.JsonMapper.ToObject<UILabelSupport.SupportRespond>(this.DownLoadedText);
+					if (supportRespond.SupportMessages != null && supportRespond.SupportMessages.Length > 0)
+					{
+						this.Text = supportRespond.SupportMessages[0].Text;
+					}
+					// The server sets the next poll delay; 0 makes it poll every frame.
+					this.updateInterval = (float)supportRespond.NextUpdate;
 				}
-				// The server sets the next poll delay; 0 makes it poll every frame.
-				this.updateInterval = (float)supportRespond.NextUpdate;
+				catch (Exception ex)
+				{
+					Debug.LogError("news error " + ex.Message);
+				}
 			}
 		}
 		this.downloadingNews = false;
