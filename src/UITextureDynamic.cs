@@ -214,9 +214,9 @@ public class UITextureDynamic : MonoBehaviour
         {
 
            
-            // Only creates a material when none exists, so an existing shared material gets its
-            // mainTexture replaced too.
-            if (texture.material == null)
+            // Creates a material when none exists or the current one is shared, so only this
+            // widget's own material gets its mainTexture replaced.
+            if (texture.material == null || sharedMaterials.ContainsValue(texture.material))
             {
                 texture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
             }
