@@ -45,6 +45,8 @@ public class VideoAdWatchedV1 : ActionV0
     public override int GetBytesSize()
     {
         int s = base.GetBytesSize();
+        s += GetStringSize(car);
+        s += 1;
         return s;
     }
 
