@@ -65,6 +65,7 @@ public class WalkAtClick : MonoBehaviour {
 					// goal turns them off.
 					agent.updateRotation = true;
 					agent.updatePosition = true;
+					agent.Resume();
 					agent.SetDestination(pointObject.transform.position);
 				}
 			}

@@ -10,5 +10,6 @@ namespace UnityEngine
 
         public bool SetDestination(Vector3 target) => true;
         public void Stop() => velocity = Vector3.zero;
+        public void Resume() { }
     }
 }
