@@ -209,6 +209,7 @@ public class WatcherGui : MonoBehaviour
                 }
             }
 
+            targetHelmet = utiles.findChildByName<Transform>(Target.transform, "HelmetLookat", false);
             if (TargetCar != null)
             {
                 TargetLabel.text = TargetCar.playerId;
