@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class activePause : MonoBehaviour {
+	[SerializeField]
 	private GameObject pauseMenu;
 	// Use this for initialization
 	void Awake () {
