@@ -161,6 +161,7 @@ public class carTyrePuncher : MonoBehaviour {
 			// A spring of 1 leaves the punctured corner with almost no suspension.
 			suspensionSpring.spring = 1;
 			wheelCollider.suspensionSpring = suspensionSpring;
+			oldDrift = cc.ForwardWheelFriction.drift;
 			cc.ForwardWheelFriction.drift = pt.drift;
 			
 			oldWmLocalScale = wm.localScale;
@@ -200,6 +201,7 @@ public class carTyrePuncher : MonoBehaviour {
 	float oldWheelRadius;
 	JointSpring oldSpring;
 	Vector3 oldWmLocalScale;
+	float oldDrift;
 	internal void Reset ()
 	{
 		wm.GetComponent<MeshRenderer> ().enabled = true;
@@ -216,6 +218,7 @@ public class carTyrePuncher : MonoBehaviour {
 		WheelCollider wheelCollider = cw.getWheelCollider ();
 		wheelCollider.radius = oldWheelRadius;
 		wheelCollider.suspensionSpring = oldSpring;
+		cc.ForwardWheelFriction.drift = oldDrift;
 
 		wm.localScale = oldWmLocalScale;
 
