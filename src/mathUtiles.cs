@@ -30,18 +30,17 @@ public static class mathUtiles
 
 
     /// <summary>
-    /// Compares r2's far edges against r1's width and height, not its xMax and yMax, so the result
-    /// is only right when r1 sits at the origin.
+    /// Compares r2's far edges against r1's xMax and yMax, so the result holds wherever r1 sits.
     /// </summary>
     public static bool Contains(this Rect r1, Rect r2)
     {
         if (r2.x < r1.x || r2.y < r1.y)
             return false;
 
-        if (r2.width + r2.x > r1.width)
+        if (r2.width + r2.x > r1.xMax)
             return false;
 
-        if (r2.height + r2.y > r1.height)
+        if (r2.height + r2.y > r1.yMax)
             return false;
 
 
