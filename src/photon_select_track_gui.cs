@@ -45,7 +45,9 @@ public class photon_select_track_gui : MonoBehaviour {
 			// Clearing the NGUI selection first keeps the camera's own selected object from also
 			// reacting to Return.
 			UICamera.selectedObject = null;	
-			grid.Selected.SendMessage("OnClick");
+			if(grid.Selected!=null){
+				grid.Selected.SendMessage("OnClick");
+			}
 		}
 	}
 }

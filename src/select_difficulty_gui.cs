@@ -37,8 +37,9 @@ public class select_difficulty_gui : MonoBehaviour {
 		}
 		else if (Input.GetKeyDown(KeyCode.Return)){
 			UICamera.selectedObject = null;	
-			// Throws if Return is pressed while the grid has no selection.
-			grid.Selected.SendMessage("OnClick");
+			if(grid.Selected!=null){
+				grid.Selected.SendMessage("OnClick");
+			}
 		}
 	}
 }

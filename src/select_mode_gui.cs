@@ -41,7 +41,9 @@ public class select_mode_gui : MonoBehaviour {
 		else if (Input.GetKeyDown(KeyCode.Return)){
 			// Clears NGUI's selected object so the synthetic click is the only one delivered.
 			UICamera.selectedObject = null;	
-			grid.Selected.SendMessage("OnClick");
+			if(grid.Selected!=null){
+				grid.Selected.SendMessage("OnClick");
+			}
 		}
 	}
 }

@@ -35,7 +35,9 @@ public class select_track_gui : MonoBehaviour {
 		else if (Input.GetKeyDown(KeyCode.Return)){
 			UICamera.selectedObject = null;	
 			// SendMessage reaches every component on the selected object that has OnClick.
-			grid.Selected.SendMessage("OnClick");
+			if(grid.Selected!=null){
+				grid.Selected.SendMessage("OnClick");
+			}
 		}
 	}
 }
