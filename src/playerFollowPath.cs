@@ -148,7 +148,7 @@ public class playerFollowPath : MonoBehaviour {
         {
             if (paths[i] == aPath)
                 break;
-            if (paths[i].transform == aPath.transform.parent)
+            if (paths[i] && paths[i].transform == aPath.transform.parent)
                aPath = paths[i];
         }
         aPath.SetActiveRecursively( val);
@@ -173,7 +173,7 @@ public class playerFollowPath : MonoBehaviour {
             for (int i = 0; i < paths.Length; i++)
             {
                 // The path can be matched either as a listed entry itself or as a child of one.
-                if (paths[i] == crntPath || paths[i].transform ==  crntPath.transform.parent)
+                if (paths[i] == crntPath || (paths[i] && paths[i].transform ==  crntPath.transform.parent))
                 {
                     return this.getNextPath(i);
                 }
@@ -222,7 +222,10 @@ public class playerFollowPath : MonoBehaviour {
 
     public void setEnabled(bool val) {
         isEnabled = val;
-        activatePath(path, val);
+        if (path)
+        {
+            activatePath(path, val);
+        }
     }
 
     private void checkScore()
