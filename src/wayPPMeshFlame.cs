@@ -114,8 +114,8 @@ public class wayPPMeshFlame : MonoBehaviour
         Mesh mesh = GetComponent<MeshFilter>().mesh;
         mesh.Clear();
 
-        // Each segment uses 4 triangles, or 12 vertices. The loop starts at 1, so it fills at most
-        // (lastPathCount - 1) * 12 entries, and the unused tail stays at zero.
+        // Each segment uses 4 triangles, or 12 vertices. With scoring on the loop fills
+        // lastPathCount * 12 entries; otherwise it fills (lastPathCount - 1) * 12 and the unused tail stays at zero.
         int planeCount = lastPathCount * 12;
 
         Vector3[] newVertices = new Vector3[planeCount];
@@ -129,7 +129,7 @@ public class wayPPMeshFlame : MonoBehaviour
         float u1 = 0;
         float u2 = 0;
         float lScore = 0;
-        for (int i = 1; i < lastPathCount; i++)
+        for (int i = 1; i < (checkScore ? lastPathCount + 1 : lastPathCount); i++)
         {
 
             
@@ -266,6 +266,7 @@ public class wayPPMeshFlame : MonoBehaviour
         // The mesh is also rebuilt in the editor, so the flame can be previewed without entering
         // play mode.
         lastUTime = Time.time;
+        if (wpp == null) wpp = GetComponent<wayPointsPath>();
         generateMesh();
 
     }
