@@ -95,6 +95,14 @@ public class SocialTests : GameTest
         Assert.Contains(shown, t => t.EndsWith(" : hi there"));
         Assert.DoesNotContain(shown, t => t.Contains("psst"));
 
+        // A join notice in the player's country channel leaves the global view as it was.
+        var c1 = new RemoteChatter("c1");
+        c1.Client.Subscribe(new[] { ChatManager.MyCountry });
+        c1.Client.Service();
+        c1.Say(ChatManager.MyCountry, Said("c1", "[00FF00]has joined the room!"));
+        PlayerLoop.Run(0.5f);
+        Assert.Equal(shown, Shown(room.chatView));
+
         // Eight messages: five rows show below the blank first one, and the wheel, notch by notch,
         // scrolls at most a line at a time down to the oldest.
         foreach (var n in new[] { "3", "4", "5", "6", "7", "8" })
