@@ -65,6 +65,13 @@ public class RecordsTests : GameTest
         Assert.Equal(77, GameData.Current.week_xp);
         Assert.Equal(2, GameData.Current.gold_medals);
         Assert.Equal(0, new FileInfo(file).Length);  // sent file deleted, log reopened empty
+
+        // A log left on disk by an earlier run is added to, not written over.
+        string next = Path.Combine(DataPath, NewUser("j42r") + ".data");
+        File.WriteAllBytes(next, bytes);
+        GameData.CreditVisited();
+        Assert.True(RunUntil(() => ReadShared(next).Length == bytes.Length + 10));
+        Assert.Equal(bytes, ReadShared(next).Take(bytes.Length));
     }
 
     [Fact]
