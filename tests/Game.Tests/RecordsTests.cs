@@ -98,6 +98,10 @@ public class RecordsTests : GameTest
         GameData.Enable = true;
         Assert.Equal(10, ReadShared(file).Length);
         Assert.Null(GameObject.Find("uploader"));
+
+        // The log reopened after the failure takes new records after the kept one.
+        GameData.CreditVisited();
+        Assert.True(RunUntil(() => ReadShared(file).Length == 20));
     }
 
     [Fact]
