@@ -424,5 +424,6 @@ public class ModesTests : RaceTest
         Assert.False(Director.IsVisible);
         Assert.True(Director.instance == null);                  // destroyed
         Assert.True(scene.Rig.GetComponent<Rigidbody>() == null);
+        Assert.Equal(1f, Time.timeScale);                        // the slow motion ends with it
     }
 }
