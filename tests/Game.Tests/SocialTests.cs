@@ -441,7 +441,8 @@ public class SocialTests : GameTest
     {
         var dan = Server.GetPlayer("f4");   // Dan plays the other edition
         dan.Name = "Dan"; dan.Bundle = "com.norvotor.driftwars"; dan.Scores["score"] = 400;
-        var view = LeaderboardScene.Open(Server, () => Chat());
+        // A cached reply that is no JSON (a proxy's error page) is skipped and the board still loads.
+        var view = LeaderboardScene.Open(Server, () => { Chat(); PlayerPrefsWrapper.SetString("DownloadedScoresText", "<html>502 Bad Gateway</html>"); });
         Assert.True(RunUntil(() => BoardRows(view, "Overall")[0].StartsWith("1 ")));
         Assert.Equal(new[] { "1 Alice 900", "2 Me 600", "3 Bob 300", "- - -" }, BoardRows(view, "Overall").Take(4));
         Assert.Equal(new[] { "1 Me 80", "2 Alice 50", "- - -" }, BoardRows(view, "Daily").Take(3));
