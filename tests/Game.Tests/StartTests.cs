@@ -70,6 +70,23 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void J01_Boot_NoNetworkSignedOutPlayerStaysInGarageWhenItReturns()
+    {
+        LanguageChosen();
+        PlayerPrefs.SetInt("defaultSignIn", 1);      // signed out last time: no automatic sign-in
+        PlayerPrefs.SetInt("lastTimeLoggedIn", 0);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Host.Start();
+        Assert.True(RunUntil(() => Application.loadedLevelName == "MainmenuGarage"));
+
+        // The config is fetched when the network is back; the splash ad, which then loads the garage, is for the splash only.
+        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        Assert.True(RunUntil(() => Server.RequestsTo("get_config.jsp").Count == 1 && !NetworkChecker.StartedOffline, 30));
+        Assert.False(RunUntil(() => Server.RequestsTo("get_splash_ad.jsp").Count > 0 || Application.loadedLevels.Count > 2, 2));
+        Assert.Equal("MainmenuGarage", Application.loadedLevelName);
+    }
+
+    [Fact]
     public void J01_Boot_OldVersionShowsUpdatePromptAndStops()
     {
         LanguageChosen();
