@@ -353,6 +353,22 @@ public class RecordsTests : GameTest
         Server.Settings["News"] = "Servers back online";      // next poll picks up the change
         Assert.True(RunUntil(() => label.text == "Servers back online"));
         Assert.True(Server.RequestsTo("get_news.jsp").Count >= 2);
+
+        // The in-game ticker with a one-line news: once the line has scrolled off, it comes in again.
+        Server.Settings["InGameNews"] = "Drift cup tonight";
+        var inGameGo = new GameObject("InGameNews");
+        inGameGo.SetActive(false);
+        var inGame = inGameGo.AddComponent<UILabelInGameNews>();
+        inGame.GuiCamera = camera;
+        inGame.skin = ScriptableObject.CreateInstance<UILabelSkin>();
+        inGame.Range = 10;
+        inGame.ScrollSpeed = 20;
+        inGame.updateInterval = 0;
+        inGameGo.SetActive(true);
+        Assert.True(RunUntil(() => inGameGo.GetComponent<UILabel>().text == "Drift cup tonight"));
+        float enter = inGameGo.transform.position.x;          // one pass: 2 x 10 range + 8.5 text width, at 20 a second
+        PlayerLoop.Run(2.2f);
+        Assert.InRange(inGameGo.transform.position.x, enter - 28.5f, enter);
     }
 
     [Fact]
