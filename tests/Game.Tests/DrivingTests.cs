@@ -676,6 +676,17 @@ public class DrivingTests : GameTest
         // Back on the menu the Loop path is open.
         Assert.Equal("", LockText(PathMenu("Telvabex"), "Loop"));
         Assert.True(log.Count == 0, Errors);
+
+        // A path list with an empty slot, which Start skips: the follower still shows its path.
+        var gapPlayer = new GameObject("GapPathPlayer");
+        gapPlayer.SetActive(false);
+        var gapFollow = gapPlayer.AddComponent<playerFollowPath>();
+        GameObject drift = TrackPath("Drift", 150);
+        gapFollow.paths = new[] { null, drift };
+        gapFollow.path = drift.transform.Find("Drift Path").gameObject;
+        gapPlayer.SetActive(true);
+        PlayerLoop.Frame();
+        Assert.True(drift.activeSelf);
     }
 
     [Fact]
