@@ -354,6 +354,14 @@ public class RecordsTests : GameTest
         Assert.True(RunUntil(() => label.text == "Servers back online"));
         Assert.True(Server.RequestsTo("get_news.jsp").Count >= 2);
 
+        // A ticker without a skin shows the news too.
+        var plainGo = new GameObject("PlainNews");
+        plainGo.transform.parent = cam.transform;
+        plainGo.transform.localScale = new Vector3(30, 30, 1);
+        var plainLabel = plainGo.AddComponent<UILabel>();
+        plainGo.AddComponent<UILabelNews>();
+        Assert.True(RunUntil(() => plainLabel.text == "Servers back online"));
+
         // The in-game ticker with a one-line news: once the line has scrolled off, it comes in again.
         Server.Settings["InGameNews"] = "Drift cup tonight";
         var inGameGo = new GameObject("InGameNews");
