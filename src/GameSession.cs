@@ -582,15 +582,15 @@ public class GameSession : Photon.MonoBehaviour
 		{
 			// The check is >= 0, so the action is still recorded when the remaining count is
 			// exactly zero.
-			int num = availableEffect - consumedEffect;
-			if (num >= 0)
+			int remainingEffects = availableEffect - consumedEffect;
+			if (remainingEffects >= 0)
 			{
-				float num2 = 1f;
-				float num3 = 1f;
+				float drainRate = 1f;
+				float refillRate = 1f;
 				EffectButtonAction effectButtonAction = new EffectButtonAction
 				{
 					TimeStart = CurrentTime,
-					TimeEnd = CurrentTime + effectTankMax / num2 + effectTankMax / num3
+					TimeEnd = CurrentTime + effectTankMax / drainRate + effectTankMax / refillRate
 				};
 				actions.AddLast(effectButtonAction);
 				StartCoroutine(effectButtonAction.Apply(this));
@@ -602,10 +602,10 @@ public class GameSession : Photon.MonoBehaviour
 	{
 		if (effectIns != null)
 		{
-			ShatterScreen component = effectIns.GetComponent<ShatterScreen>();
-			if (component != null)
+			ShatterScreen shatterScreen = effectIns.GetComponent<ShatterScreen>();
+			if (shatterScreen != null)
 			{
-				component.OnCarHit(PlayerCar, rigidPlayer);
+				shatterScreen.OnCarHit(PlayerCar, rigidPlayer);
 			}
 			// Effects with "tnt" or "default" in their name also shake the camera when they end.
 			if (effectIns.name.ToLower().Contains("tnt") || effectIns.name.ToLower().Contains("default"))
@@ -620,12 +620,12 @@ public class GameSession : Photon.MonoBehaviour
 	public void AddEffect(int count)
 	{
 		availableEffect += count;
-		int num = availableEffect - consumedEffect;
-		if (num < 0)
+		int remainingEffects = availableEffect - consumedEffect;
+		if (remainingEffects < 0)
 		{
-			num = 0;
+			remainingEffects = 0;
 		}
-		effectsButton.SetLabel(num.ToString());
+		effectsButton.SetLabel(remainingEffects.ToString());
 	}
 
 	internal void SetMyEffect(string effect)
@@ -650,8 +650,8 @@ public class GameSession : Photon.MonoBehaviour
 						return;
 					}
 				}
-				GameObject gameObject = utiles.findChildByName(preloadedEffect, effect);
-				if (gameObject == null)
+				GameObject effectTemplate = utiles.findChildByName(preloadedEffect, effect);
+				if (effectTemplate == null)
 				{
 					Debug.LogError("Can not find effect object : + " + effect);
 				}
@@ -663,17 +663,17 @@ public class GameSession : Photon.MonoBehaviour
 						// before the new one is created.
 						UnityEngine.Object.Destroy(effectIns);
 					}
-					effectIns = (GameObject)UnityEngine.Object.Instantiate(gameObject);
+					effectIns = (GameObject)UnityEngine.Object.Instantiate(effectTemplate);
 					effectIns.SetActive(true);
 					effectIns.transform.position = nextCone.transform.position;
 					if (nextConePickable != null)
 					{
 						nextConePickable.shatterEffect = effectIns.GetComponent<ShatterScreen>();
 					}
-					LookAtTheTarget component = effectIns.GetComponent<LookAtTheTarget>();
-					if ((bool)component)
+					LookAtTheTarget effectLookAt = effectIns.GetComponent<LookAtTheTarget>();
+					if ((bool)effectLookAt)
 					{
-						component.target = camLookAt.transform;
+						effectLookAt.target = camLookAt.transform;
 					}
 				}
 			}
@@ -810,8 +810,8 @@ public class GameSession : Photon.MonoBehaviour
 				// FlameCreator is added on every assignment with no existence check, unlike the
 				// components above.
 				playerCar.AddComponent<FlameCreator>();
-				string @string = PlayerPrefsWrapper.GetString("DriftBehaviour");
-				if (@string == "true")
+				string driftBehaviour = PlayerPrefsWrapper.GetString("DriftBehaviour");
+				if (driftBehaviour == "true")
 				{
 					playerCar.AddComponent<DriftBehaviour>();
 				}
@@ -828,8 +828,8 @@ public class GameSession : Photon.MonoBehaviour
 				}
 				if (IsReplay)
 				{
-					AudioSource[] componentsInChildren = playerCar.GetComponentsInChildren<AudioSource>();
-					foreach (AudioSource audioSource in componentsInChildren)
+					AudioSource[] audioSources = playerCar.GetComponentsInChildren<AudioSource>();
+					foreach (AudioSource audioSource in audioSources)
 					{
 						// Doppler is turned off in replays, where playback speed changes would
 						// otherwise bend the car's audio pitch.
@@ -841,18 +841,18 @@ public class GameSession : Photon.MonoBehaviour
 				{
 					// The NOS kit is fitted only when the player has boosts left and the model has
 					// a "nostank" mount.
-					GameObject gameObject = utiles.findChildByName(playerCar, "nostank");
-					if (gameObject != null)
+					GameObject nosTankMount = utiles.findChildByName(playerCar, "nostank");
+					if (nosTankMount != null)
 					{
-						GameObject gameObject2 = Resources.Load("NOS_kit") as GameObject;
-						if (gameObject2 != null)
+						GameObject nosKitPrefab = Resources.Load("NOS_kit") as GameObject;
+						if (nosKitPrefab != null)
 						{
-							GameObject gameObject3 = UnityEngine.Object.Instantiate(gameObject2) as GameObject;
-							gameObject3.transform.parent = gameObject.transform;
-							gameObject3.transform.localPosition = gameObject2.transform.localPosition;
-							gameObject3.transform.localScale = gameObject2.transform.localScale;
-							gameObject3.transform.localRotation = gameObject2.transform.localRotation;
-							utiles.ExecludeFromBlur(gameObject);
+							GameObject nosKit = UnityEngine.Object.Instantiate(nosKitPrefab) as GameObject;
+							nosKit.transform.parent = nosTankMount.transform;
+							nosKit.transform.localPosition = nosKitPrefab.transform.localPosition;
+							nosKit.transform.localScale = nosKitPrefab.transform.localScale;
+							nosKit.transform.localRotation = nosKitPrefab.transform.localRotation;
+							utiles.ExecludeFromBlur(nosTankMount);
 						}
 					}
 				}
@@ -864,8 +864,7 @@ public class GameSession : Photon.MonoBehaviour
 				// Every laser in the scene is pointed at the new car and cached for LaserOnPlayer
 				// and LaserOnCone.
 				laserLookAtTarget = UnityEngine.Object.FindObjectsOfType<LookAtTarget>();
-				LookAtTarget[] array = laserLookAtTarget;
-				foreach (LookAtTarget lookAtTarget in array)
+				foreach (LookAtTarget lookAtTarget in laserLookAtTarget)
 				{
 					lookAtTarget.target = PlayerCar.transform;
 				}
