@@ -926,7 +926,6 @@ public class GameSession : Photon.MonoBehaviour
 		{
 			return;
 		}
-		RelayGUIInput instance = RelayGUIInput.instance;
 		if (!isWatcher)
 		{
 			if (gameMode == GameMode.MultiplayerMode)
@@ -936,31 +935,31 @@ public class GameSession : Photon.MonoBehaviour
 			if (gameMode == GameMode.TimetrialMode)
 			{
 				string key = "Cone" + currentDifficulty + "Count";
-				int @int = PlayerPrefsWrapper.GetInt("temp" + key, 0);
-				PlayerPrefsWrapper.SetInt("temp" + key, @int + rigidPlayer.ConeCollected);
+				int savedConeCount = PlayerPrefsWrapper.GetInt("temp" + key, 0);
+				PlayerPrefsWrapper.SetInt("temp" + key, savedConeCount + rigidPlayer.ConeCollected);
 			}
-			int int2 = PlayerPrefsWrapper.GetInt("NOS", 0);
-			int int3 = PlayerPrefsWrapper.GetInt("ConsumedNos", 0);
+			int purchasedNos = PlayerPrefsWrapper.GetInt("NOS", 0);
+			int savedConsumedNos = PlayerPrefsWrapper.GetInt("ConsumedNos", 0);
 			// The consumed total is written only if it would not exceed the purchased count.
 			// Otherwise the whole session's usage for that item is discarded, not clamped.
-			int num = int3 + consumedNos;
-			if (num <= int2)
+			int consumedNosTotal = savedConsumedNos + consumedNos;
+			if (consumedNosTotal <= purchasedNos)
 			{
-				PlayerPrefsWrapper.SetInt("ConsumedNos", num);
+				PlayerPrefsWrapper.SetInt("ConsumedNos", consumedNosTotal);
 			}
-			int int4 = PlayerPrefsWrapper.GetInt("SMOKE", 0);
-			int int5 = PlayerPrefsWrapper.GetInt("ConsumedSmoke", 0);
-			int num2 = int5 + consumedSmoke;
-			if (num2 <= int4)
+			int purchasedSmoke = PlayerPrefsWrapper.GetInt("SMOKE", 0);
+			int savedConsumedSmoke = PlayerPrefsWrapper.GetInt("ConsumedSmoke", 0);
+			int consumedSmokeTotal = savedConsumedSmoke + consumedSmoke;
+			if (consumedSmokeTotal <= purchasedSmoke)
 			{
-				PlayerPrefsWrapper.SetInt("ConsumedSmoke", num2);
+				PlayerPrefsWrapper.SetInt("ConsumedSmoke", consumedSmokeTotal);
 			}
-			int int6 = PlayerPrefsWrapper.GetInt("EFFECT", 0);
-			int int7 = PlayerPrefsWrapper.GetInt("ConsumedEffect", 0);
-			int num3 = int7 + consumedEffect;
-			if (num3 <= int6)
+			int purchasedEffects = PlayerPrefsWrapper.GetInt("EFFECT", 0);
+			int savedConsumedEffects = PlayerPrefsWrapper.GetInt("ConsumedEffect", 0);
+			int consumedEffectsTotal = savedConsumedEffects + consumedEffect;
+			if (consumedEffectsTotal <= purchasedEffects)
 			{
-				PlayerPrefsWrapper.SetInt("ConsumedEffect", num3);
+				PlayerPrefsWrapper.SetInt("ConsumedEffect", consumedEffectsTotal);
 			}
 		}
 		statsRegistered = true;
@@ -987,16 +986,16 @@ public class GameSession : Photon.MonoBehaviour
 
 	public float GetMemSize()
 	{
-		float num = 0f;
+		float totalSize = 0f;
 		LinkedListNode<GameAction> linkedListNode = actions.First;
 		while (linkedListNode != null)
 		{
-			GameAction value = linkedListNode.Value;
-			num += value.GetMemSize();
+			GameAction action = linkedListNode.Value;
+			totalSize += action.GetMemSize();
 			linkedListNode = linkedListNode.Next;
 		}
 		// Returns the summed size of the recorded actions divided by 1024.
-		return num / 1024f;
+		return totalSize / 1024f;
 	}
 
 	public void ShowStyleGuiForGoal()
@@ -1244,10 +1243,10 @@ public class GameSession : Photon.MonoBehaviour
 	{
 		if (coneSpawnPoint == null)
 		{
-			GameObject gameObject = GameObject.Find("coneSpawnPoint");
-			if ((bool)gameObject)
+			GameObject spawnPointObject = GameObject.Find("coneSpawnPoint");
+			if ((bool)spawnPointObject)
 			{
-				coneSpawnPoint = gameObject.transform;
+				coneSpawnPoint = spawnPointObject.transform;
 			}
 		}
 		if (!(coneSpawnPoint == null))
@@ -1256,17 +1255,17 @@ public class GameSession : Photon.MonoBehaviour
 			Gizmos.DrawRay(coneSpawnPoint.position, coneSpawnPoint.TransformDirection(Vector3.down));
 			// Draws the square cone spawn area. With radius 50 it spans 100 by 100 units around
 			// the spawn point.
-			Vector3 vector = Vector3.right * coneSpawnRadius;
-			Vector3 vector2 = Vector3.forward * coneSpawnRadius;
-			Vector3 vector3 = coneSpawnPoint.position - vector - vector2;
-			Vector3 vector4 = coneSpawnPoint.position - vector + vector2;
-			Vector3 vector5 = coneSpawnPoint.position + vector + vector2;
-			Vector3 vector6 = coneSpawnPoint.position + vector - vector2;
+			Vector3 rightExtent = Vector3.right * coneSpawnRadius;
+			Vector3 forwardExtent = Vector3.forward * coneSpawnRadius;
+			Vector3 backLeft = coneSpawnPoint.position - rightExtent - forwardExtent;
+			Vector3 frontLeft = coneSpawnPoint.position - rightExtent + forwardExtent;
+			Vector3 frontRight = coneSpawnPoint.position + rightExtent + forwardExtent;
+			Vector3 backRight = coneSpawnPoint.position + rightExtent - forwardExtent;
 			Gizmos.color = Color.red;
-			Gizmos.DrawLine(vector3, vector4);
-			Gizmos.DrawLine(vector4, vector5);
-			Gizmos.DrawLine(vector5, vector6);
-			Gizmos.DrawLine(vector6, vector3);
+			Gizmos.DrawLine(backLeft, frontLeft);
+			Gizmos.DrawLine(frontLeft, frontRight);
+			Gizmos.DrawLine(frontRight, backRight);
+			Gizmos.DrawLine(backRight, backLeft);
 		}
 	}
 
@@ -1282,28 +1281,28 @@ public class GameSession : Photon.MonoBehaviour
 		}
 	}
 
-	internal GameObject setMarker(GameObject pathObject, bool flag)
+	internal GameObject setMarker(GameObject pathObject, bool active)
 	{
-		GameObject gameObject = null;
+		GameObject startMarker = null;
 		foreach (Transform item in pathObject.transform)
 		{
 			if (item.gameObject.name == "StartMarker")
 			{
-				gameObject = item.gameObject;
+				startMarker = item.gameObject;
 				break;
 			}
 		}
-		if (gameObject != null)
+		if (startMarker != null)
 		{
-			gameObject.SetActiveRecursively(flag);
+			startMarker.SetActiveRecursively(active);
 		}
-		return gameObject;
+		return startMarker;
 	}
 
 	internal void InitCameraFlyBy()
 	{
-		PlayMakerProxy instance = PlayMakerProxy.Instance;
-		if (instance == null)
+		PlayMakerProxy playMaker = PlayMakerProxy.Instance;
+		if (playMaker == null)
 		{
 			return;
 		}
@@ -1312,55 +1311,54 @@ public class GameSession : Photon.MonoBehaviour
 		{
 			if (timetrialTutorials.Length > 0)
 			{
-				int @int = PlayerPrefsWrapper.GetInt("TutorialEasy", 0);
-				int int2 = PlayerPrefsWrapper.GetInt("TutorialMedium", 0);
-				int int3 = PlayerPrefsWrapper.GetInt("TutorialHard", 0);
-				int int4 = PlayerPrefsWrapper.GetInt("TutorialWars", 0);
+				int easyTutorialShown = PlayerPrefsWrapper.GetInt("TutorialEasy", 0);
+				int mediumTutorialShown = PlayerPrefsWrapper.GetInt("TutorialMedium", 0);
+				int hardTutorialShown = PlayerPrefsWrapper.GetInt("TutorialHard", 0);
+				int warsTutorialShown = PlayerPrefsWrapper.GetInt("TutorialWars", 0);
 				// The easy tutorial goes before any difficulty-specific one, and each is shown
 				// once per install through its pref flag. Drift War runs its own check last, so
 				// its tutorial wins when its flag is unset.
-				if (!isDriftWar && @int != 1)
+				if (!isDriftWar && easyTutorialShown != 1)
 				{
 					PlayerPrefsWrapper.SetInt("TutorialEasy", 1);
-					instance.tutorialObject = timetrialTutorials[0];
+					playMaker.tutorialObject = timetrialTutorials[0];
 				}
-				else if (!isDriftWar && currentDifficulty == "Medium" && int2 != 1)
+				else if (!isDriftWar && currentDifficulty == "Medium" && mediumTutorialShown != 1)
 				{
 					PlayerPrefsWrapper.SetInt("TutorialMedium", 1);
-					instance.tutorialObject = timetrialTutorials[1];
+					playMaker.tutorialObject = timetrialTutorials[1];
 				}
-				else if (!isDriftWar && currentDifficulty == "Hard" && int3 != 1)
+				else if (!isDriftWar && currentDifficulty == "Hard" && hardTutorialShown != 1)
 				{
 					PlayerPrefsWrapper.SetInt("TutorialHard", 1);
-					instance.tutorialObject = timetrialTutorials[2];
+					playMaker.tutorialObject = timetrialTutorials[2];
 				}
-				if (isDriftWar && int4 != 1)
+				if (isDriftWar && warsTutorialShown != 1)
 				{
 					PlayerPrefsWrapper.SetInt("TutorialWars", 1);
-					instance.tutorialObject = timetrialTutorials[3];
+					playMaker.tutorialObject = timetrialTutorials[3];
 				}
 			}
 		}
 		else if (gameLogicType == "free" && freeModeTutorials.Length > 0)
 		{
-			int int5 = PlayerPrefsWrapper.GetInt("TutorialFree", 0);
-			if (int5 != 1)
+			int freeTutorialShown = PlayerPrefsWrapper.GetInt("TutorialFree", 0);
+			if (freeTutorialShown != 1)
 			{
 				PlayerPrefsWrapper.SetInt("TutorialFree", 1);
-				instance.tutorialObject = freeModeTutorials[UnityEngine.Random.Range(0, freeModeTutorials.Length)];
+				playMaker.tutorialObject = freeModeTutorials[UnityEngine.Random.Range(0, freeModeTutorials.Length)];
 			}
 		}
 		if (carAnim != null)
 		{
-			instance.AnimationObject = carAnim.gameObject;
+			playMaker.AnimationObject = carAnim.gameObject;
 		}
-		instance.StartFlyBy();
+		playMaker.StartFlyBy();
 	}
 
 	public void LaserOnPlayer()
 	{
-		LookAtTarget[] array = laserLookAtTarget;
-		foreach (LookAtTarget lookAtTarget in array)
+		foreach (LookAtTarget lookAtTarget in laserLookAtTarget)
 		{
 			if (lookAtTarget != null)
 			{
@@ -1377,8 +1375,7 @@ public class GameSession : Photon.MonoBehaviour
 	{
 		if (!(nextCone == null) && laserLookAtTarget != null)
 		{
-			LookAtTarget[] array = laserLookAtTarget;
-			foreach (LookAtTarget lookAtTarget in array)
+			foreach (LookAtTarget lookAtTarget in laserLookAtTarget)
 			{
 				lookAtTarget.target = nextCone.transform;
 			}
@@ -1395,27 +1392,27 @@ public class GameSession : Photon.MonoBehaviour
 			GameData.Current.OnAddXP += onXPAdded;
 			return;
 		}
-		GUIManager instance = GUIManager.instance;
-		if (instance == null)
+		GUIManager guiManager = GUIManager.instance;
+		if (guiManager == null)
 		{
 			Debug.LogError("GUIManager is null");
 			return;
 		}
-		if (instance.xpAnimation == null)
+		if (guiManager.xpAnimation == null)
 		{
 			Debug.LogError("XpAnimation is null");
 			return;
 		}
 		if (!isPrivate)
 		{
-			instance.xpAnimation.SetActive(true);
+			guiManager.xpAnimation.SetActive(true);
 			// Restarts the 1.5-second hide timer, so back-to-back XP gains keep the popup visible.
 			StopCoroutine("disableXpAnimation");
-			StartCoroutine("disableXpAnimation", instance);
-			UILabel uILabel = utiles.findChildByName<UILabel>(instance.xpAnimation, "Xpcount");
-			if (uILabel != null)
+			StartCoroutine("disableXpAnimation", guiManager);
+			UILabel xpCountLabel = utiles.findChildByName<UILabel>(guiManager.xpAnimation, "Xpcount");
+			if (xpCountLabel != null)
 			{
-				uILabel.text = ((int)data).ToString() + "XP";
+				xpCountLabel.text = ((int)data).ToString() + "XP";
 			}
 		}
 	}
@@ -1451,7 +1448,7 @@ public class GameSession : Photon.MonoBehaviour
 		relayGUIInput.enabled = true;
 		checkButtons();
 		string key = Application.loadedLevelName + "_Score";
-		float @float = PlayerPrefsWrapper.GetFloat(key, 0f);
+		float savedScore = PlayerPrefsWrapper.GetFloat(key, 0f);
 		// In multiplayer the camera only follows the car before the start; the fly-by, session
 		// stats and area join below are for single-player modes.
 		if (gameLogicType == "multiplayer")
@@ -1534,61 +1531,61 @@ public class GameSession : Photon.MonoBehaviour
 				radioChanger.LoadSong("StillDR");
 			}
 		}
-		GameObject gameObject = (GameObject)Resources.Load(carModel);
-		if (gameObject == null)
+		GameObject carPrefab = (GameObject)Resources.Load(carModel);
+		if (carPrefab == null)
 		{
 			Debug.LogError("Can not load prefab " + carModel);
 			return;
 		}
-		PhotonView component = gameObject.GetComponent<PhotonView>();
-		if ((bool)component)
+		PhotonView prefabView = carPrefab.GetComponent<PhotonView>();
+		if ((bool)prefabView)
 		{
-			component.enabled = false;
+			prefabView.enabled = false;
 			// The prefab's PhotonView is disabled during Instantiate and given a view id in 2..99,
 			// then re-enabled, so the offline copy does not register with the network on creation.
-			component.viewID = UnityEngine.Random.Range(2, 100);
+			prefabView.viewID = UnityEngine.Random.Range(2, 100);
 		}
-		PlayerCar = (GameObject)UnityEngine.Object.Instantiate(gameObject, spawnPosition.position, spawnPosition.rotation);
-		if ((bool)component)
+		PlayerCar = (GameObject)UnityEngine.Object.Instantiate(carPrefab, spawnPosition.position, spawnPosition.rotation);
+		if ((bool)prefabView)
 		{
-			component.enabled = true;
+			prefabView.enabled = true;
 		}
 		// PlayerCar's setter has already run at this point and filled rigidPlayer from the new
 		// instance.
 		cars.Add(rigidPlayer);
 		if (FootballGameController.Instance != null)
 		{
-			GameObject original = Resources.Load<GameObject>("SoccerBall");
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(original);
-			if (gameObject2 != null)
+			GameObject soccerBallPrefab = Resources.Load<GameObject>("SoccerBall");
+			GameObject soccerBall = (GameObject)UnityEngine.Object.Instantiate(soccerBallPrefab);
+			if (soccerBall != null)
 			{
-				gameObject2.name = "SoccerBall";
-				NetworkBall.MyBall = gameObject2.GetComponent<NetworkBall>();
+				soccerBall.name = "SoccerBall";
+				NetworkBall.MyBall = soccerBall.GetComponent<NetworkBall>();
 			}
 			else
 			{
 				Debug.LogError("ball is null");
 			}
 		}
-		bool flag = SceneParameters.ParamExist("Snow");
-		bool flag2 = SceneParameters.ParamExist("Sand");
-		utiles.enableChildrenByName(PlayerCar.transform, flag || flag2, "Projector_Dirt");
-		if (flag || flag2)
+		bool hasSnow = SceneParameters.ParamExist("Snow");
+		bool hasSand = SceneParameters.ParamExist("Sand");
+		utiles.enableChildrenByName(PlayerCar.transform, hasSnow || hasSand, "Projector_Dirt");
+		if (hasSnow || hasSand)
 		{
 			Projector projector = utiles.findChildByName<Projector>(PlayerCar.transform, "Projector_Dirt");
 			if ((bool)projector && projector.material != null)
 			{
-				if (flag)
+				if (hasSnow)
 				{
 					// Snow takes precedence when both Snow and Sand are set. The fixed-colour
 					// branch cannot run, because the outer check requires one of the two.
-					Color color = (Color)SceneParameters.ParamValue("Snow", ParamError.DebugError);
-					projector.material.color = color;
+					Color snowColor = (Color)SceneParameters.ParamValue("Snow", ParamError.DebugError);
+					projector.material.color = snowColor;
 				}
-				else if (flag2)
+				else if (hasSand)
 				{
-					Color color2 = (Color)SceneParameters.ParamValue("Sand", ParamError.DebugError);
-					projector.material.color = color2;
+					Color sandColor = (Color)SceneParameters.ParamValue("Sand", ParamError.DebugError);
+					projector.material.color = sandColor;
 				}
 				else
 				{
@@ -1598,8 +1595,8 @@ public class GameSession : Photon.MonoBehaviour
 		}
 		rigidPlayer.IsPlayer = true;
 		rigidPlayer.IsMultiplayer = NetworkLobby.IsMultiplayer();
-		Transform transform = PlayerCar.transform.FindChild("Neon");
-		if (transform != null && transform.light != null)
+		Transform neon = PlayerCar.transform.FindChild("Neon");
+		if (neon != null && neon.light != null)
 		{
 			Color neonColor = default(Color);
 			neonColor.a = PlayerPrefsWrapper.GetFloat("NeonColor_a", 1f);
