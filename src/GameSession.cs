@@ -1679,59 +1679,58 @@ public class GameSession : Photon.MonoBehaviour
 		{
 			return;
 		}
-		List<PhotonPlayer> list = new List<PhotonPlayer>();
+		List<PhotonPlayer> redPlayers = new List<PhotonPlayer>();
 		// Three lists hold red, blue and unassigned players; only red and blue get boards.
-		List<PhotonPlayer> list2 = new List<PhotonPlayer>();
-		List<PhotonPlayer> list3 = new List<PhotonPlayer>();
-		bool flag = false;
-		foreach (PhotonPlayer playerList in PhotonNetwork.playerList)
+		List<PhotonPlayer> bluePlayers = new List<PhotonPlayer>();
+		List<PhotonPlayer> unassignedPlayers = new List<PhotonPlayer>();
+		foreach (PhotonPlayer player in PhotonNetwork.playerList)
 		{
-			if (!playerList.customProperties.ContainsKey("FootballTeam"))
+			if (!player.customProperties.ContainsKey("FootballTeam"))
 			{
 				continue;
 			}
-			NetworkRigidbody networkRigidbody = NetworkRigidbody.Get(playerList);
+			NetworkRigidbody networkRigidbody = NetworkRigidbody.Get(player);
 			if (networkRigidbody == null)
 			{
 				continue;
 			}
 			// Players without a team property or a spawned car are skipped and appear on no board.
-			FootballTeam footballTeam = (FootballTeam)(int)playerList.customProperties["FootballTeam"];
+			FootballTeam footballTeam = (FootballTeam)(int)player.customProperties["FootballTeam"];
 			if (footballTeam == FootballTeam.Red)
 			{
-				list.Add(playerList);
-				if (playerList.isLocal)
+				redPlayers.Add(player);
+				if (player.isLocal)
 				{
 					// A red player is pointed at the blue goal, and a blue player at the red goal.
 					GoalMarker.instance.targetToLookAt = FootballGameController.Instance.blueGoal.transform;
 					GoalMarker.instance.ShowRedMarker();
 				}
 				networkRigidbody.footballTeam = FootballTeam.Red;
-				PrepareRacer componentInChildren = networkRigidbody.gameObject.GetComponentInChildren<PrepareRacer>();
-				if (componentInChildren != null)
+				PrepareRacer prepareRacer = networkRigidbody.gameObject.GetComponentInChildren<PrepareRacer>();
+				if (prepareRacer != null)
 				{
-					componentInChildren.SetTeamFlag("RED");
+					prepareRacer.SetTeamFlag("RED");
 				}
 			}
 			else if (footballTeam == FootballTeam.Blue)
 			{
-				list2.Add(playerList);
-				if (playerList.isLocal)
+				bluePlayers.Add(player);
+				if (player.isLocal)
 				{
 					GoalMarker.instance.targetToLookAt = FootballGameController.Instance.redGoal.transform;
 					GoalMarker.instance.ShowBlueMarker();
 				}
 				networkRigidbody.footballTeam = FootballTeam.Blue;
-				PrepareRacer componentInChildren2 = networkRigidbody.gameObject.GetComponentInChildren<PrepareRacer>();
-				if (componentInChildren2 != null)
+				PrepareRacer prepareRacer = networkRigidbody.gameObject.GetComponentInChildren<PrepareRacer>();
+				if (prepareRacer != null)
 				{
-					componentInChildren2.SetTeamFlag("BLUE");
+					prepareRacer.SetTeamFlag("BLUE");
 				}
 			}
 			else
 			{
-				list3.Add(playerList);
-				if (playerList.isLocal)
+				unassignedPlayers.Add(player);
+				if (player.isLocal)
 				{
 					GoalMarker.instance.targetToLookAt = null;
 					GoalMarker.instance.targetToFollow = null;
@@ -1741,21 +1740,21 @@ public class GameSession : Photon.MonoBehaviour
 			}
 			networkRigidbody.SetFlagOut();
 		}
-		string text = "Red Team";
-		string text2 = "Blue Team";
-		int num = 0;
-		int num2 = 0;
-		// The blue score is read into num and the red into num2. The red board and red score
-		// update both use num2.
+		string redTitle = "Red Team";
+		string blueTitle = "Blue Team";
+		int blueScore = 0;
+		int redScore = 0;
+		// The blue score is read into blueScore and the red into redScore. The red board and red
+		// score update both use redScore.
 		if (PhotonNetwork.room.customProperties.ContainsKey("BlueTeamScore"))
 		{
-			num = (int)PhotonNetwork.room.customProperties["BlueTeamScore"];
+			blueScore = (int)PhotonNetwork.room.customProperties["BlueTeamScore"];
 		}
 		if (PhotonNetwork.room.customProperties.ContainsKey("RedTeamScore"))
 		{
-			num2 = (int)PhotonNetwork.room.customProperties["RedTeamScore"];
+			redScore = (int)PhotonNetwork.room.customProperties["RedTeamScore"];
 		}
-		if (list != null && list.Count > 0)
+		if (redPlayers != null && redPlayers.Count > 0)
 		{
 			// Boards are not re-shown while paused, so the pause menu keeps them hidden; their
 			// content is still refreshed.
@@ -1763,25 +1762,25 @@ public class GameSession : Photon.MonoBehaviour
 			{
 				rankObject.gameObject.SetActive(true);
 			}
-			rankObject.GetComponent<RankBoard>().RefreshBoardWithTeam(text, list, num2);
+			rankObject.GetComponent<RankBoard>().RefreshBoardWithTeam(redTitle, redPlayers, redScore);
 		}
 		else
 		{
 			rankObject.gameObject.SetActive(false);
 		}
-		if (list2 != null && list2.Count > 0)
+		if (bluePlayers != null && bluePlayers.Count > 0)
 		{
 			if (carMain == null || !gamePaused)
 			{
 				rankObject2.gameObject.SetActive(true);
 			}
-			rankObject2.GetComponent<RankBoard>().RefreshBoardWithTeam(text2, list2, num);
+			rankObject2.GetComponent<RankBoard>().RefreshBoardWithTeam(blueTitle, bluePlayers, blueScore);
 		}
 		else
 		{
 			rankObject2.gameObject.SetActive(false);
 		}
-		FootballGameController.Instance.UpdateScoreBoard(num, num2);
+		FootballGameController.Instance.UpdateScoreBoard(blueScore, redScore);
 	}
 
 	public void updateRankLabel()
@@ -1803,16 +1802,16 @@ public class GameSession : Photon.MonoBehaviour
 			}
 			return;
 		}
-		List<PhotonPlayer> ranking2 = NetworkLobby.Instance.GetRanking();
-		Dictionary<string, List<RankBoard.RankedPlayer>> dictionary = new Dictionary<string, List<RankBoard.RankedPlayer>>();
-		string key = null;
+		List<PhotonPlayer> playerRanking = NetworkLobby.Instance.GetRanking();
+		Dictionary<string, List<RankBoard.RankedPlayer>> clubGroups = new Dictionary<string, List<RankBoard.RankedPlayer>>();
+		string sharedClub = null;
 		// Players are iterated from the end of the ranking, and rank is i + 1 in that reversed
 		// order.
-		for (int i = 0; i < ranking2.Count; i++)
+		for (int i = 0; i < playerRanking.Count; i++)
 		{
 			RankBoard.RankedPlayer rankedPlayer = new RankBoard.RankedPlayer();
-			int index = ranking2.Count - i - 1;
-			rankedPlayer.player = ranking2[index];
+			int index = playerRanking.Count - i - 1;
+			rankedPlayer.player = playerRanking[index];
 			rankedPlayer.rank = i + 1;
 			if (rankedPlayer.player.customProperties.ContainsKey("clubID"))
 			{
@@ -1822,132 +1821,132 @@ public class GameSession : Photon.MonoBehaviour
 			{
 				rankedPlayer.clubID = "NO CLUB";
 			}
-			// key records the last club seen twice; a club with two or more players becomes the
-			// "home" board.
-			if (dictionary.ContainsKey(rankedPlayer.clubID))
+			// sharedClub records the last club seen twice; a club with two or more players becomes
+			// the "home" board.
+			if (clubGroups.ContainsKey(rankedPlayer.clubID))
 			{
-				List<RankBoard.RankedPlayer> list = dictionary[rankedPlayer.clubID];
-				list.Add(rankedPlayer);
+				List<RankBoard.RankedPlayer> clubPlayers = clubGroups[rankedPlayer.clubID];
+				clubPlayers.Add(rankedPlayer);
 				if (rankedPlayer.clubID != "NO CLUB")
 				{
-					key = rankedPlayer.clubID;
+					sharedClub = rankedPlayer.clubID;
 				}
 			}
 			else
 			{
-				List<RankBoard.RankedPlayer> list2 = new List<RankBoard.RankedPlayer>();
-				list2.Add(rankedPlayer);
-				dictionary.Add(rankedPlayer.clubID, list2);
+				List<RankBoard.RankedPlayer> clubPlayers = new List<RankBoard.RankedPlayer>();
+				clubPlayers.Add(rankedPlayer);
+				clubGroups.Add(rankedPlayer.clubID, clubPlayers);
 			}
 		}
-		List<RankBoard.RankedPlayer> list3 = new List<RankBoard.RankedPlayer>();
-		List<RankBoard.RankedPlayer> list4 = new List<RankBoard.RankedPlayer>();
-		string roomTitle = string.Empty;
-		string text = string.Empty;
+		List<RankBoard.RankedPlayer> secondBoardPlayers = new List<RankBoard.RankedPlayer>();
+		List<RankBoard.RankedPlayer> firstBoardPlayers = new List<RankBoard.RankedPlayer>();
+		string secondBoardTitle = string.Empty;
+		string firstBoardTitle = string.Empty;
 		// A single group fills one board: "Free 4 All" if no one has a club, otherwise "Practice".
-		if (dictionary.Count == 1)
+		if (clubGroups.Count == 1)
 		{
-			text = "Practice";
-			if (dictionary.ContainsKey("NO CLUB"))
+			firstBoardTitle = "Practice";
+			if (clubGroups.ContainsKey("NO CLUB"))
 			{
-				text = "Free 4 All";
+				firstBoardTitle = "Free 4 All";
 			}
-			foreach (KeyValuePair<string, List<RankBoard.RankedPlayer>> item in dictionary)
+			foreach (KeyValuePair<string, List<RankBoard.RankedPlayer>> club in clubGroups)
 			{
-				list4.AddRange(item.Value);
+				firstBoardPlayers.AddRange(club.Value);
 			}
 		}
-		else if (dictionary.Count > 1)
+		else if (clubGroups.Count > 1)
 		{
-			bool num = dictionary.ContainsKey("NO CLUB");
-			string text2 = "Lone Ranger";
-			if (num && dictionary["NO CLUB"].Count > 1)
+			bool hasClubless = clubGroups.ContainsKey("NO CLUB");
+			string clublessTitle = "Lone Ranger";
+			if (hasClubless && clubGroups["NO CLUB"].Count > 1)
 			{
-				text2 = "Free 4 All";
+				clublessTitle = "Free 4 All";
 			}
-			if (utiles.IsNullOrEmpty(key))
+			if (utiles.IsNullOrEmpty(sharedClub))
 			{
 				// With no shared club and more than two groups, everyone goes on one board. With
 				// exactly two groups, the first fills board one and the second fills board two.
-				if (dictionary.Count > 2)
+				if (clubGroups.Count > 2)
 				{
-					text = ((!num) ? "Club War" : "Free 4 All");
-					foreach (KeyValuePair<string, List<RankBoard.RankedPlayer>> item2 in dictionary)
+					firstBoardTitle = ((!hasClubless) ? "Club War" : "Free 4 All");
+					foreach (KeyValuePair<string, List<RankBoard.RankedPlayer>> club in clubGroups)
 					{
-						list4.AddRange(item2.Value);
+						firstBoardPlayers.AddRange(club.Value);
 					}
 				}
 				else
 				{
-					foreach (KeyValuePair<string, List<RankBoard.RankedPlayer>> item3 in dictionary)
+					foreach (KeyValuePair<string, List<RankBoard.RankedPlayer>> club in clubGroups)
 					{
-						string text3 = item3.Key;
-						if (item3.Key == "NO CLUB")
+						string clubTitle = club.Key;
+						if (club.Key == "NO CLUB")
 						{
-							text3 = text2;
+							clubTitle = clublessTitle;
 						}
-						if (list4.Count == 0)
+						if (firstBoardPlayers.Count == 0)
 						{
-							text = text3;
-							list4.AddRange(item3.Value);
+							firstBoardTitle = clubTitle;
+							firstBoardPlayers.AddRange(club.Value);
 						}
 						else
 						{
-							roomTitle = text3;
-							list3.AddRange(item3.Value);
+							secondBoardTitle = clubTitle;
+							secondBoardPlayers.AddRange(club.Value);
 						}
 					}
 				}
 			}
 			else
 			{
-				text = key;
-				list4.AddRange(dictionary[key]);
-				foreach (KeyValuePair<string, List<RankBoard.RankedPlayer>> item4 in dictionary)
+				firstBoardTitle = sharedClub;
+				firstBoardPlayers.AddRange(clubGroups[sharedClub]);
+				foreach (KeyValuePair<string, List<RankBoard.RankedPlayer>> club in clubGroups)
 				{
-					if (item4.Key != key)
+					if (club.Key != sharedClub)
 					{
 						// The other groups are titled by count: with two groups, the other club's
 						// name or "Lone Ranger"; with more, "Club Mix" or "Free 4 All".
-						roomTitle = ((dictionary.Count == 2) ? ((!num) ? item4.Key : "Lone Ranger") : ((!num) ? "Club Mix" : "Free 4 All"));
-						list3.AddRange(item4.Value);
+						secondBoardTitle = ((clubGroups.Count == 2) ? ((!hasClubless) ? club.Key : "Lone Ranger") : ((!hasClubless) ? "Club Mix" : "Free 4 All"));
+						secondBoardPlayers.AddRange(club.Value);
 					}
 				}
 			}
 		}
-		bool flag = false;
-		if (list3.Count > 0 && roomTitle != string.Empty)
+		bool showTotalScore = false;
+		if (secondBoardPlayers.Count > 0 && secondBoardTitle != string.Empty)
 		{
-			flag = true;
+			showTotalScore = true;
 		}
-		if (list4 != null && list4.Count > 0)
+		if (firstBoardPlayers != null && firstBoardPlayers.Count > 0)
 		{
-			if (list4.Count > 1)
+			if (firstBoardPlayers.Count > 1)
 			{
 				// Sorted by rank, highest number first.
-				list4 = list4.OrderByDescending((RankBoard.RankedPlayer x) => x.rank).ToList();
+				firstBoardPlayers = firstBoardPlayers.OrderByDescending((RankBoard.RankedPlayer x) => x.rank).ToList();
 			}
 			if (carMain == null || !gamePaused)
 			{
 				rankObject.gameObject.SetActive(true);
 			}
-			rankObject.GetComponent<RankBoard>().RefreshBoardWith(text, list4, flag, list3.Count > 0);
+			rankObject.GetComponent<RankBoard>().RefreshBoardWith(firstBoardTitle, firstBoardPlayers, showTotalScore, secondBoardPlayers.Count > 0);
 		}
 		else
 		{
 			rankObject.gameObject.SetActive(false);
 		}
-		if (list3 != null && list3.Count > 0)
+		if (secondBoardPlayers != null && secondBoardPlayers.Count > 0)
 		{
-			if (list3.Count > 1)
+			if (secondBoardPlayers.Count > 1)
 			{
-				list3 = list3.OrderByDescending((RankBoard.RankedPlayer x) => x.rank).ToList();
+				secondBoardPlayers = secondBoardPlayers.OrderByDescending((RankBoard.RankedPlayer x) => x.rank).ToList();
 			}
 			if (carMain == null || !gamePaused)
 			{
 				rankObject2.gameObject.SetActive(true);
 			}
-			rankObject2.GetComponent<RankBoard>().RefreshBoardWith(roomTitle, list3, flag, list4.Count > 0);
+			rankObject2.GetComponent<RankBoard>().RefreshBoardWith(secondBoardTitle, secondBoardPlayers, showTotalScore, firstBoardPlayers.Count > 0);
 		}
 		else
 		{
@@ -1974,8 +1973,8 @@ public class GameSession : Photon.MonoBehaviour
 			RelayGUIInput.instance.ToggleDirectorMode();
 		}
 		bool result = false;
-		CarMain component = gameObject.GetComponent<CarMain>();
-		if (component != null)
+		CarMain attachedCarMain = gameObject.GetComponent<CarMain>();
+		if (attachedCarMain != null)
 		{
 			if (!gamePaused)
 			{
@@ -2030,7 +2029,7 @@ public class GameSession : Photon.MonoBehaviour
 
 	private void PauseGame()
 	{
-		bool flag = TogglePause();
+		TogglePause();
 	}
 
 	public void ResetActions()
