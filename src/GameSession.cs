@@ -2164,17 +2164,17 @@ public class GameSession : Photon.MonoBehaviour
 		}
 		if (nosIsDone)
 		{
-			int num = availableNos - consumedNos;
-			if (num >= 0)
+			int remainingNos = availableNos - consumedNos;
+			if (remainingNos >= 0)
 			{
-				// Time to drain the tank at 2 plus time to refill at 2.5. With nosTankMax 5, a
+				// Time to refill the tank at 2 plus time to drain it at 2.5. With nosTankMax 5, a
 				// boost at 10 ends at 10 + 2.5 + 2 = 14.5.
-				float num2 = 2.5f;
-				float num3 = 2f;
+				float drainRate = 2.5f;
+				float refillRate = 2f;
 				NosButtonAction nosButtonAction = new NosButtonAction
 				{
 					TimeStart = CurrentTime,
-					TimeEnd = CurrentTime + nosTankMax / num3 + nosTankMax / num2
+					TimeEnd = CurrentTime + nosTankMax / refillRate + nosTankMax / drainRate
 				};
 				actions.AddLast(nosButtonAction);
 				StartCoroutine(nosButtonAction.Apply(this));
@@ -2200,12 +2200,12 @@ public class GameSession : Photon.MonoBehaviour
 	internal void AddNos(int count)
 	{
 		availableNos += count;
-		int num = availableNos - consumedNos;
-		if (num < 0)
+		int remainingNos = availableNos - consumedNos;
+		if (remainingNos < 0)
 		{
-			num = 0;
+			remainingNos = 0;
 		}
-		nosButton.SetLabel(num.ToString());
+		nosButton.SetLabel(remainingNos.ToString());
 	}
 
 	internal void NosOff(bool forward)
@@ -2216,19 +2216,19 @@ public class GameSession : Photon.MonoBehaviour
 			// A forward state ends the boost; otherwise the car is switched to reverse and
 			// nosIsUse stays set.
 			PlayerCar.SendMessage("ChangeState", (!forward) ? CarPhysicsController.CarPhysicsState.Reverse : CarPhysicsController.CarPhysicsState.Forward);
-			CarSound component = playerCar.GetComponent<CarSound>();
-			if (component != null && forward)
+			CarSound carSound = playerCar.GetComponent<CarSound>();
+			if (carSound != null && forward)
 			{
-				component.NosOff();
+				carSound.NosOff();
 			}
 			boostCamera.Boost(0f);
 		}
 	}
 
-	internal void doBoost(bool flag)
+	internal void doBoost(bool boosting)
 	{
-		PlayerCar.SendMessage("applyBoost", flag, SendMessageOptions.DontRequireReceiver);
-		RelayGUIInput.instance.doAccelerate(flag);
+		PlayerCar.SendMessage("applyBoost", boosting, SendMessageOptions.DontRequireReceiver);
+		RelayGUIInput.instance.doAccelerate(boosting);
 	}
 
 	internal void resetNos()
@@ -2310,17 +2310,17 @@ public class GameSession : Photon.MonoBehaviour
 			yield break;
 		}
 		portalButton.SetActive(true);
-		string value = PlayerPrefsWrapper.GetString("portal_last_use", "0");
-		lastPortalUseTime = long.Parse(value);
+		string portalLastUse = PlayerPrefsWrapper.GetString("portal_last_use", "0");
+		lastPortalUseTime = long.Parse(portalLastUse);
 		int staytime = portalRefillTime;
 		bool ready = false;
 		while (true)
 		{
 			// ServerTime and lastPortalUseTime are in milliseconds and staytime is in seconds.
 			// With a refill time of 28800, 14400 s elapsed gives 50%.
-			float num = (float)(NetworkLobby.ServerTime - lastPortalUseTime);
-			num /= 1000f;
-			float portalRefillProgress = num / (float)staytime * 100f;
+			float elapsedSeconds = (float)(NetworkLobby.ServerTime - lastPortalUseTime);
+			elapsedSeconds /= 1000f;
+			float portalRefillProgress = elapsedSeconds / (float)staytime * 100f;
 			if (portalRefillProgress >= 100f)
 			{
 				// Before the button is marked ready, server time is fetched again and progress is
@@ -2328,9 +2328,9 @@ public class GameSession : Photon.MonoBehaviour
 				if (!ready)
 				{
 					yield return StartCoroutine(NetworkLobby.getServerTime());
-					num = (float)(NetworkLobby.ServerTime - lastPortalUseTime);
-					num /= 1000f;
-					portalRefillProgress = num / (float)staytime * 100f;
+					elapsedSeconds = (float)(NetworkLobby.ServerTime - lastPortalUseTime);
+					elapsedSeconds /= 1000f;
+					portalRefillProgress = elapsedSeconds / (float)staytime * 100f;
 					if (portalRefillProgress < 100f)
 					{
 						Debug.LogError("Hack detected");
@@ -2357,13 +2357,13 @@ public class GameSession : Photon.MonoBehaviour
 				portalButton.collider.enabled = false;
 				// Seconds left, split into hours, minutes and seconds with no zero padding. For
 				// example, 3725 s shows as 1:2:5.
-				float num2 = (int)((long)staytime - (NetworkLobby.ServerTime - lastPortalUseTime) / 1000);
-				int num3 = (int)(num2 / 3600f);
-				num2 %= 3600f;
-				int num4 = (int)(num2 / 60f);
-				num2 %= 60f;
-				int num5 = (int)num2;
-				portalLabel.text = num3 + ":" + num4 + ":" + num5;
+				float secondsLeft = (int)((long)staytime - (NetworkLobby.ServerTime - lastPortalUseTime) / 1000);
+				int hours = (int)(secondsLeft / 3600f);
+				secondsLeft %= 3600f;
+				int minutes = (int)(secondsLeft / 60f);
+				secondsLeft %= 60f;
+				int seconds = (int)secondsLeft;
+				portalLabel.text = hours + ":" + minutes + ":" + seconds;
 			}
 			portalProgress.progress = (int)portalRefillProgress;
 			yield return new WaitForSeconds(1f);
@@ -2471,10 +2471,10 @@ public class GameSession : Photon.MonoBehaviour
 		carMain.Reset();
 		GUIManager.instance.leaderboardButton.SetActive(!IsReplay);
 		HideGUI();
-		GameObject gameObject = Array.Find(GUIManager.instance.restoreObjects, (GameObject x) => x.name == "CarHealthMobile");
-		if (gameObject != null)
+		GameObject carHealthMobile = Array.Find(GUIManager.instance.restoreObjects, (GameObject x) => x.name == "CarHealthMobile");
+		if (carHealthMobile != null)
 		{
-			gameObject.SetActive(false);
+			carHealthMobile.SetActive(false);
 		}
 		if (ReplayGUI.instance != null)
 		{
@@ -2495,56 +2495,56 @@ public class GameSession : Photon.MonoBehaviour
 		string gameType = GameManager.gameType;
 		string gameMode = GameManager.gameMode;
 		string gameDifficulty = GameManager.gameDifficulty;
-		string text = GameManager.gameLogicType;
+		string logicType = GameManager.gameLogicType;
 		double date = DateTime.Now.ToOADate();
 		bool isWatcher = GameManager.isWatcher;
-		string empty = string.Empty;
+		string currentRoomType = string.Empty;
 		bool isPrivate = false;
 		if (PhotonNetwork.connected)
 		{
-			text = "multiplayer";
+			logicType = "multiplayer";
 		}
-		if (text == "multiplayer")
+		if (logicType == "multiplayer")
 		{
 			if (PhotonNetwork.room.customProperties.ContainsKey("RoomType"))
 			{
-				empty = (string)PhotonNetwork.room.customProperties["RoomType"];
+				currentRoomType = (string)PhotonNetwork.room.customProperties["RoomType"];
 			}
 			if (PhotonNetwork.room.customProperties.ContainsKey("room_password"))
 			{
-				string text2 = (string)PhotonNetwork.room.customProperties["room_password"];
-				isPrivate = !string.IsNullOrEmpty(text2);
+				string roomPassword = (string)PhotonNetwork.room.customProperties["room_password"];
+				isPrivate = !string.IsNullOrEmpty(roomPassword);
 			}
 		}
-		string @string = PlayerPrefsWrapper.GetString("car_body_model", defaultCar);
-		int int2 = PlayerPrefsWrapper.GetInt("ConsumedSmoke", 0);
-		int int3 = PlayerPrefsWrapper.GetInt("SMOKE", 0);
+		string carBodyModel = PlayerPrefsWrapper.GetString("car_body_model", defaultCar);
+		int savedConsumedSmoke = PlayerPrefsWrapper.GetInt("ConsumedSmoke", 0);
+		int purchasedSmoke = PlayerPrefsWrapper.GetInt("SMOKE", 0);
 		// Remaining stock is purchased minus consumed. It can be negative if the stored counts
 		// disagree, and the button handlers allow use down to zero remaining.
-		int availableSmoke = int3 - int2;
-		int int4 = PlayerPrefsWrapper.GetInt("ConsumedNos", 0);
-		int int5 = PlayerPrefsWrapper.GetInt("NOS", 0);
-		int availableNos = int5 - int4;
-		string @string2 = EncryptedPlayerPrefs.GetString("EffectPrefab", "TNT");
-		int int7 = PlayerPrefsWrapper.GetInt("ConsumedEffect", 0);
-		int int8 = PlayerPrefsWrapper.GetInt("EFFECT", 0);
-		availableEffect = int8 - int7;
+		int availableSmoke = purchasedSmoke - savedConsumedSmoke;
+		int savedConsumedNos = PlayerPrefsWrapper.GetInt("ConsumedNos", 0);
+		int purchasedNos = PlayerPrefsWrapper.GetInt("NOS", 0);
+		int availableNos = purchasedNos - savedConsumedNos;
+		string effectPrefabName = EncryptedPlayerPrefs.GetString("EffectPrefab", "TNT");
+		int savedConsumedEffects = PlayerPrefsWrapper.GetInt("ConsumedEffect", 0);
+		int purchasedEffects = PlayerPrefsWrapper.GetInt("EFFECT", 0);
+		availableEffect = purchasedEffects - savedConsumedEffects;
 		CurrentTime = 0f;
 		// The action list is cleared before SessionInit records the new session's initialize
 		// action, so that action is always the first entry of a fresh recording.
 		ResetActions();
-		int num = mainCarId;
+		int carId = mainCarId;
 		// In multiplayer the first car gets a Photon view id allocated by the network; otherwise
 		// the stored mainCarId is reused.
-		if (text == "multiplayer" && playerCar == null)
+		if (logicType == "multiplayer" && playerCar == null)
 		{
-			num = PhotonNetwork.AllocateViewID();
+			carId = PhotonNetwork.AllocateViewID();
 		}
 		string supplyLastUse = PlayerPrefsWrapper.GetString("supply_last_use", "0");
 		lastSupplyUseTime = long.Parse(supplyLastUse);
 		// Every input that can differ between runs is captured in one recorded action, so a replay
 		// rebuilds the same session without reading prefs or network state again.
-		SessionInit(num, loadedLevelName, @string, gameType, gameMode, gameDifficulty, text, empty, @string2, date, isWatcher, isPrivate, availableSmoke, availableNos, availableEffect, lastSupplyUseTime);
+		SessionInit(carId, loadedLevelName, carBodyModel, gameType, gameMode, gameDifficulty, logicType, currentRoomType, effectPrefabName, date, isWatcher, isPrivate, availableSmoke, availableNos, availableEffect, lastSupplyUseTime);
 	}
 
 	public void SessionInit(int mainCarId, string scene, string carModel, string gameType, string gameMode, string gameDifficulty, string gameLogicType, string roomType, string effectToUse, double date, bool isWatcher, bool isPrivate, int availableSmoke, int availableNos, int availableEffect, long lastSupplyUseTime)
@@ -2588,19 +2588,19 @@ public class GameSession : Photon.MonoBehaviour
 				Quaternion identity = Quaternion.identity;
 				if (isDriftWar)
 				{
-					GameObject original = Resources.Load<GameObject>("ConeMulti");
-					nextCone = (GameObject)UnityEngine.Object.Instantiate(original, position, identity);
+					GameObject conePrefab = Resources.Load<GameObject>("ConeMulti");
+					nextCone = (GameObject)UnityEngine.Object.Instantiate(conePrefab, position, identity);
 				}
 				else
 				{
-					GameObject original2 = (GameObject)Resources.Load("Cone" + currentDifficulty);
-					nextCone = (GameObject)UnityEngine.Object.Instantiate(original2, position, identity);
+					GameObject conePrefab = (GameObject)Resources.Load("Cone" + currentDifficulty);
+					nextCone = (GameObject)UnityEngine.Object.Instantiate(conePrefab, position, identity);
 				}
 			}
 			else if (gameLogicType == "multiplayer" & !isFreeMode)
 			{
-				GameObject original3 = Resources.Load<GameObject>("ConeMulti");
-				nextCone = (GameObject)UnityEngine.Object.Instantiate(original3, Vector3.zero, Quaternion.Euler(-90f, 0f, 0f));
+				GameObject conePrefab = Resources.Load<GameObject>("ConeMulti");
+				nextCone = (GameObject)UnityEngine.Object.Instantiate(conePrefab, Vector3.zero, Quaternion.Euler(-90f, 0f, 0f));
 			}
 		}
 	}
@@ -2625,19 +2625,17 @@ public class GameSession : Photon.MonoBehaviour
 		{
 		case GameMode.FreeMode:
 		{
-			LookAtTarget[] array2 = laserLookAtTarget;
-			foreach (LookAtTarget lookAtTarget2 in array2)
+			foreach (LookAtTarget lookAtTarget in laserLookAtTarget)
 			{
-				lookAtTarget2.target = null;
+				lookAtTarget.target = null;
 			}
 			break;
 		}
 		case GameMode.TimetrialMode:
 		{
-			LookAtTarget[] array2 = laserLookAtTarget;
-			foreach (LookAtTarget lookAtTarget3 in array2)
+			foreach (LookAtTarget lookAtTarget in laserLookAtTarget)
 			{
-				lookAtTarget3.target = null;
+				lookAtTarget.target = null;
 			}
 			if (!IsReplay)
 			{
@@ -2720,13 +2718,13 @@ public class GameSession : Photon.MonoBehaviour
 			yield return new WaitForSeconds(1f);
 		}
 		string track = Application.loadedLevelName;
-		string text = (string)PhotonNetwork.room.customProperties["gameTrack"];
-		string text2 = (string)PhotonNetwork.room.customProperties["cycle_map"];
+		string roomTrack = (string)PhotonNetwork.room.customProperties["gameTrack"];
+		string cycleMap = (string)PhotonNetwork.room.customProperties["cycle_map"];
 		// With map cycling on, the next track is stored in the room properties before clients are
 		// told to reload, so late readers see the same track.
-		if (text2 == "true")
+		if (cycleMap == "true")
 		{
-			track = TrackListData.GetNextTrack(text);
+			track = TrackListData.GetNextTrack(roomTrack);
 			ExitGames.Client.Photon.Hashtable hashtable = new ExitGames.Client.Photon.Hashtable();
 			hashtable["gameTrack"] = track;
 			PhotonNetwork.room.SetCustomProperties(hashtable, null, NetworkLobby.UseWebRooms);
@@ -2743,13 +2741,13 @@ public class GameSession : Photon.MonoBehaviour
 		resultLikeButton.SetActive(false);
 		if (winnerPlayer != null)
 		{
-			string num = (string)winnerPlayer.customProperties["ID"];
-			string text = "com.sollanor.uaedrifting";
+			string winnerId = (string)winnerPlayer.customProperties["ID"];
+			string winnerBundle = "com.sollanor.uaedrifting";
 			if (winnerPlayer.customProperties.ContainsKey("bundle"))
 			{
-				text = (string)winnerPlayer.customProperties["bundle"];
+				winnerBundle = (string)winnerPlayer.customProperties["bundle"];
 			}
-			GameData.LikeUsed(num, text);
+			GameData.LikeUsed(winnerId, winnerBundle);
 			photonView.RPC("IGotLike", winnerPlayer, PlayerPrefsWrapper.GetString("playerName", string.Empty), GameConfig.bundleIdentifier);
 		}
 	}
