@@ -2839,22 +2839,22 @@ public class GameSession : Photon.MonoBehaviour
 			smokeButton.MakeEnabled();
 			smokeButton.SetLabel(availableSmoke.ToString());
 		}
-		float num = 1f;
+		float firstAlpha = 1f;
 		if (ppGuiSmoke.colors != null && ppGuiSmoke.colors.Length > 0)
 		{
-			num = ppGuiSmoke.colors[0].a;
+			firstAlpha = ppGuiSmoke.colors[0].a;
 		}
 		ppGuiSmoke.colors = loadSmokeColors();
 		// Loaded colours take the previous first alpha and are reversed end for end. With 5
 		// colours, 0↔4 and 1↔3 swap and the middle stays.
 		for (int i = 0; i < ppGuiSmoke.colors.Length / 2; i++)
 		{
-			ppGuiSmoke.colors[i].a = num;
-			int num2 = ppGuiSmoke.colors.Length - i - 1;
-			ppGuiSmoke.colors[num2].a = num;
+			ppGuiSmoke.colors[i].a = firstAlpha;
+			int mirrorIndex = ppGuiSmoke.colors.Length - i - 1;
+			ppGuiSmoke.colors[mirrorIndex].a = firstAlpha;
 			Color color = ppGuiSmoke.colors[i];
-			ppGuiSmoke.colors[i] = ppGuiSmoke.colors[num2];
-			ppGuiSmoke.colors[num2] = color;
+			ppGuiSmoke.colors[i] = ppGuiSmoke.colors[mirrorIndex];
+			ppGuiSmoke.colors[mirrorIndex] = color;
 		}
 	}
 
@@ -2868,29 +2868,29 @@ public class GameSession : Photon.MonoBehaviour
 		// smokeTankMax.
 		if (nosIsDone)
 		{
-			int num = availableSmoke - consumedSmoke;
-			if (num < 0)
+			int remainingSmoke = availableSmoke - consumedSmoke;
+			if (remainingSmoke < 0)
 			{
 				return;
 			}
-			Color[] array = loadSmokeColors();
-			float num2 = 1f;
-			float num3 = 1f;
+			Color[] smokeColors = loadSmokeColors();
+			float drainRate = 1f;
+			float refillRate = 1f;
 			SmokeButtonAction smokeButtonAction = new SmokeButtonAction
 			{
 				TimeStart = CurrentTime,
-				TimeEnd = CurrentTime + nosTankMax / num3 + nosTankMax / num2,
+				TimeEnd = CurrentTime + nosTankMax / refillRate + nosTankMax / drainRate,
 				CarId = rigidPlayer.sessionId,
-				Colors = array
+				Colors = smokeColors
 			};
 			actions.AddLast(smokeButtonAction);
 			StartCoroutine(smokeButtonAction.Apply(this));
 			if (PhotonNetwork.connected)
 			{
-				PhotonView component = GetComponent<PhotonView>();
-				if (component != null && component.isMine && array == null)
+				PhotonView view = GetComponent<PhotonView>();
+				if (view != null && view.isMine && smokeColors == null)
 				{
-					array = loadSmokeColors();
+					smokeColors = loadSmokeColors();
 				}
 			}
 		}
@@ -2905,12 +2905,12 @@ public class GameSession : Photon.MonoBehaviour
 	public void AddSmoke(int count)
 	{
 		availableSmoke += count;
-		int num = availableSmoke - consumedSmoke;
-		if (num < 0)
+		int remainingSmoke = availableSmoke - consumedSmoke;
+		if (remainingSmoke < 0)
 		{
-			num = 0;
+			remainingSmoke = 0;
 		}
-		smokeButton.SetLabel(num.ToString());
+		smokeButton.SetLabel(remainingSmoke.ToString());
 	}
 
 	internal void resetSmoke()
@@ -2927,14 +2927,14 @@ public class GameSession : Photon.MonoBehaviour
 
 	internal Color[] loadSmokeColors()
 	{
-		Color[] array = null;
+		Color[] colors = null;
 		try
 		{
-			string @string = EncryptedPlayerPrefs.GetString("SmokeColor", string.Empty);
-			if (string.IsNullOrEmpty(@string))
+			string encodedColors = EncryptedPlayerPrefs.GetString("SmokeColor", string.Empty);
+			if (string.IsNullOrEmpty(encodedColors))
 			{
 				// Default five-colour gradient, used when no custom smoke colour is saved.
-				array = new Color[5]
+				colors = new Color[5]
 				{
 					new Color(0.3019608f, 0.8235294f, 0f, 0.7529412f),
 					new Color(0.59607846f, 0.9137255f, 0.5372549f, 0.7254902f),
@@ -2945,8 +2945,8 @@ public class GameSession : Photon.MonoBehaviour
 			}
 			else
 			{
-				byte[] data = Convert.FromBase64String(@string);
-				array = utiles.DeserializeColor(data);
+				byte[] data = Convert.FromBase64String(encodedColors);
+				colors = utiles.DeserializeColor(data);
 			}
 		}
 		catch (Exception exception)
@@ -2955,7 +2955,7 @@ public class GameSession : Photon.MonoBehaviour
 			// array.
 			Debug.LogException(exception);
 		}
-		return array;
+		return colors;
 	}
 
 	[PunRPC]
@@ -3025,12 +3025,12 @@ public class GameSession : Photon.MonoBehaviour
 				supplyLabel.color = Color.white;
 				utiles.enableChildrenByName(supplyButton.transform, false, "icon");
 				supplyButton.collider.enabled = false;
-				float num2 = (int)((long)staytime - (NetworkLobby.ServerTime - lastSupplyUseTime) / 1000);
-				int num3 = (int)(num2 / 3600f);
-				num2 %= 3600f;
-				int num4 = (int)(num2 / 60f);
-				int num5 = (int)(num2 % 60f);
-				supplyLabel.text = num3 + ":" + num4 + ":" + num5;
+				float secondsLeft = (int)((long)staytime - (NetworkLobby.ServerTime - lastSupplyUseTime) / 1000);
+				int hours = (int)(secondsLeft / 3600f);
+				secondsLeft %= 3600f;
+				int minutes = (int)(secondsLeft / 60f);
+				int seconds = (int)(secondsLeft % 60f);
+				supplyLabel.text = hours + ":" + minutes + ":" + seconds;
 			}
 			supplyProgress.progress = (int)supplyRefillProgress;
 			yield return new WaitForSeconds(1f);
@@ -3064,11 +3064,11 @@ public class GameSession : Photon.MonoBehaviour
 		if (carTyrePuncher.all.Count > 0)
 		{
 			// Iterates over a copy, since a Reset may change carTyrePuncher.all.
-			List<carTyrePuncher> list = new List<carTyrePuncher>(carTyrePuncher.all);
-			for (int i = 0; i < list.Count; i++)
+			List<carTyrePuncher> punchers = new List<carTyrePuncher>(carTyrePuncher.all);
+			for (int i = 0; i < punchers.Count; i++)
 			{
-				carTyrePuncher carTyrePuncher = list[i];
-				carTyrePuncher.Reset();
+				carTyrePuncher puncher = punchers[i];
+				puncher.Reset();
 			}
 		}
 	}
