@@ -1284,11 +1284,11 @@ public class GameSession : Photon.MonoBehaviour
 	internal GameObject setMarker(GameObject pathObject, bool active)
 	{
 		GameObject startMarker = null;
-		foreach (Transform item in pathObject.transform)
+		foreach (Transform child in pathObject.transform)
 		{
-			if (item.gameObject.name == "StartMarker")
+			if (child.gameObject.name == "StartMarker")
 			{
-				startMarker = item.gameObject;
+				startMarker = child.gameObject;
 				break;
 			}
 		}
