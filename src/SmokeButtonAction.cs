@@ -20,60 +20,60 @@ public class SmokeButtonAction : GameAction
 		w.Write(CarId);
 		// The count is written as 0 for both null and empty color arrays, so Read leaves Colors
 		// unchanged in either case.
-		int num = 0;
+		int colorCount = 0;
 		if (Colors != null && Colors.Length > 0)
 		{
-			num = Colors.Length;
+			colorCount = Colors.Length;
 		}
-		w.Write(num);
-		for (int i = 0; i < num; i++)
+		w.Write(colorCount);
+		for (int i = 0; i < colorCount; i++)
 		{
-			Color val = Colors[i];
-			byte r = DataCompressor.Compress(val.r);
+			Color color = Colors[i];
+			byte red = DataCompressor.Compress(color.r);
 			// Green uses the S variant of the compressor; Read must use the matching
 			// DecompressSFloat.
-			byte g = DataCompressor.CompressS(val.g);
-			byte b = DataCompressor.Compress(val.b);
-			byte a = DataCompressor.Compress(val.a);
-			int value = DataCompressor.MakeInt(r, g, b, a);
-			w.Write(value);
+			byte green = DataCompressor.CompressS(color.g);
+			byte blue = DataCompressor.Compress(color.b);
+			byte alpha = DataCompressor.Compress(color.a);
+			int packedColor = DataCompressor.MakeInt(red, green, blue, alpha);
+			w.Write(packedColor);
 		}
 	}
 
 	public override string WriteDebug()
 	{
-		string text = base.WriteDebug();
-		return text + Environment.NewLine;
+		string result = base.WriteDebug();
+		return result + Environment.NewLine;
 	}
 
 	public override void Read(BinaryReader r, float version)
 	{
 		base.Read(r, version);
 		CarId = r.ReadInt32();
-		int num = r.ReadInt32();
-		System.Collections.Generic.List<Color> list = null;
-		if (num > 0)
+		int colorCount = r.ReadInt32();
+		System.Collections.Generic.List<Color> colorList = null;
+		if (colorCount > 0)
 		{
-			list = new System.Collections.Generic.List<Color>();
+			colorList = new System.Collections.Generic.List<Color>();
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < colorCount; i++)
 		{
-			int value = r.ReadInt32();
-			byte r2 = 0;
-			byte g = 0;
-			byte b = 0;
-			byte b2 = 0;
-			DataCompressor.DecodeFromInt(value, out r2, out g, out b, out b2);
+			int packedColor = r.ReadInt32();
+			byte red = 0;
+			byte green = 0;
+			byte blue = 0;
+			byte alpha = 0;
+			DataCompressor.DecodeFromInt(packedColor, out red, out green, out blue, out alpha);
 			Color color = default(Color);
-			color.r = DataCompressor.DecompressFloat(r2);
-			color.g = DataCompressor.DecompressSFloat(g);
-			color.b = DataCompressor.DecompressFloat(b);
-			color.a = DataCompressor.DecompressFloat(b2);
-			list.Add(color);
+			color.r = DataCompressor.DecompressFloat(red);
+			color.g = DataCompressor.DecompressSFloat(green);
+			color.b = DataCompressor.DecompressFloat(blue);
+			color.a = DataCompressor.DecompressFloat(alpha);
+			colorList.Add(color);
 		}
-		if (list != null)
+		if (colorList != null)
 		{
-			Colors = list.ToArray();
+			Colors = colorList.ToArray();
 		}
 	}
 
@@ -91,10 +91,10 @@ public class SmokeButtonAction : GameAction
 	public override IEnumerator Apply(GameSession session, bool invokedByUser = false)
 	{
 		// Tank drain and refill rates are both 1, so each phase lasts smokeTankMax seconds.
-		float num = 1f;
-		float num2 = 1f;
-		float smokeDuration = session.smokeTankMax / num;
-		float refillDuration = session.smokeTankMax / num2;
+		float drainRate = 1f;
+		float refillRate = 1f;
+		float smokeDuration = session.smokeTankMax / drainRate;
+		float refillDuration = session.smokeTankMax / refillRate;
 		Start(session, true);
 		while (!session.isGameOver && !session.smokeIsDone)
 		{
@@ -111,32 +111,32 @@ public class SmokeButtonAction : GameAction
 		session.smokeIsDone = !forward;
 		session.smokeInUse = forward;
 		// Shows the remaining smoke count after this use, never below zero.
-		int num = session.availableSmoke - session.consumedSmoke;
+		int remainingSmoke = session.availableSmoke - session.consumedSmoke;
 		session.consumedSmoke++;
 		GameData.SmokeUsed();
-		num = session.availableSmoke - session.consumedSmoke;
-		if (num < 0)
+		remainingSmoke = session.availableSmoke - session.consumedSmoke;
+		if (remainingSmoke < 0)
 		{
-			num = 0;
+			remainingSmoke = 0;
 		}
-		session.smokeButton.SetLabel(num.ToString());
+		session.smokeButton.SetLabel(remainingSmoke.ToString());
 		session.carSmoke.ApplySmoke((!forward) ? 0f : session.smokeTankMax);
 		session.smokeButton.InUse();
 	}
 
 	public override void Update01(GameSession session, bool forward, float t)
 	{
-		float num = 1f;
-		float num2 = 1f;
-		float num3 = session.smokeTankMax / num;
-		float num4 = session.smokeTankMax / num2;
-		float num5 = 0f;
+		float drainRate = 1f;
+		float refillRate = 1f;
+		float smokeDuration = session.smokeTankMax / drainRate;
+		float refillDuration = session.smokeTankMax / refillRate;
+		float gauge = 0f;
 		// The split point is 0.5 with equal rates: t=0.25 gives a gauge of 50% while draining, and
 		// t=0.75 gives 50% while refilling.
-		float num6 = num3 / (num3 + num4);
-		if (t <= num6)
+		float drainShare = smokeDuration / (smokeDuration + refillDuration);
+		if (t <= drainShare)
 		{
-			num5 = 1f - t / num6;
+			gauge = 1f - t / drainShare;
 		}
 		else if (t <= 1f)
 		{
@@ -145,16 +145,16 @@ public class SmokeButtonAction : GameAction
 				session.smokeButton.NotInUse();
 				session.smokeInUse = false;
 			}
-			num5 = (t - num6) / (1f - num6);
+			gauge = (t - drainShare) / (1f - drainShare);
 		}
 		else
 		{
 			// Once t passes 1, the smoke is marked done, which ends the loop in Apply.
 			session.smokeIsDone = true;
-			num5 = 1f;
+			gauge = 1f;
 		}
-		float num7 = num5 * 100f;
-		session.ppGuiSmoke.progress = Mathf.RoundToInt(num7);
+		float gaugePercent = gauge * 100f;
+		session.ppGuiSmoke.progress = Mathf.RoundToInt(gaugePercent);
 	}
 
 	public override void End(GameSession session, bool forward)
