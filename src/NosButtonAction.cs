@@ -45,13 +45,13 @@ public class NosButtonAction : GameAction
         float plusSpeed = 2f;
         // The tank drains at 2.5 per second and refills at 2, so a full cycle lasts tank/2.5 +
         // tank/2; a tank of 10 gives 4 s plus 5 s.
-        float nosTimeMax = session.nosTankMax / minusSpeed;
-        float nosTimeMin = session.nosTankMax / plusSpeed;
+        float nosDuration = session.nosTankMax / minusSpeed;
+        float refillDuration = session.nosTankMax / plusSpeed;
         Start(session, true);
         // Runs one step per frame until Update01 sees t past 1 or something else sets nosIsDone.
         while (!session.nosIsDone)
         {
-            float t = (session.CurrentTime - TimeStart) / (nosTimeMax + nosTimeMin);
+            float t = (session.CurrentTime - TimeStart) / (nosDuration + refillDuration);
             Update01(session, true, t);
             yield return null;
         }
@@ -69,22 +69,22 @@ public class NosButtonAction : GameAction
         session.nosIsDone = !forward;
         session.nosIsUse = forward;
         session.nosButton.InUse();
-        int num = session.availableNos - session.consumedNos;
+        int remainingNos = session.availableNos - session.consumedNos;
         session.consumedNos++;
         GameData.NosUsed();
-        num = session.availableNos - session.consumedNos;
+        remainingNos = session.availableNos - session.consumedNos;
         // The label never shows a negative count when more charges were used than were available.
-        if (num < 0)
+        if (remainingNos < 0)
         {
-            num = 0;
+            remainingNos = 0;
         }
 
-        session.nosButton.SetLabel(num.ToString());
+        session.nosButton.SetLabel(remainingNos.ToString());
         session.PlayerCar.SendMessage("ChangeState", (!forward) ? CarPhysicsController.CarPhysicsState.FadeOutBoostSound : CarPhysicsController.CarPhysicsState.Boost);
-        CarSound component = session.PlayerCar.GetComponent<CarSound>();
-        if (component != null)
+        CarSound carSound = session.PlayerCar.GetComponent<CarSound>();
+        if (carSound != null)
         {
-            component.NosOn();
+            carSound.NosOn();
         }
 
         session.nosButton.InUse();
@@ -97,17 +97,17 @@ public class NosButtonAction : GameAction
 
     public override void Update01(GameSession session, bool forward, float t)
     {
-        float num = 2.5f;
-        float num2 = 2f;
-        float num3 = 0f;
-        float num4 = session.nosTankMax / num;
-        float num5 = session.nosTankMax / num2;
+        float minusSpeed = 2.5f;
+        float plusSpeed = 2f;
+        float gauge = 0f;
+        float nosDuration = session.nosTankMax / minusSpeed;
+        float refillDuration = session.nosTankMax / plusSpeed;
         // Fraction of the cycle spent draining; with the rates above it is 4/9, about 0.44.
-        float num6 = num4 / (num4 + num5);
+        float drainShare = nosDuration / (nosDuration + refillDuration);
         // Drain phase: the gauge falls from 1 to 0 across the first part of t.
-        if (t <= num6)
+        if (t <= drainShare)
         {
-            num3 = 1f - t / num6;
+            gauge = 1f - t / drainShare;
         }
         else if (t <= 1f)
         {
@@ -120,29 +120,29 @@ public class NosButtonAction : GameAction
             }
 
             // Refill phase: the gauge rises back from 0 to 1 by t equal to 1.
-            num3 = (t - num6) / (1f - num6);
+            gauge = (t - drainShare) / (1f - drainShare);
         }
         else
         {
             session.nosIsDone = true;
-            num3 = 1f;
+            gauge = 1f;
         }
 
-        session.boostCamera.Boost(1f - num3);
+        session.boostCamera.Boost(1f - gauge);
         // Gauge progress is shown as a whole percentage from 0 to 100.
-        float num7 = num3 * 100f;
-        session.ppGuiNos.progress = Mathf.RoundToInt(num7);
+        float gaugePercent = gauge * 100f;
+        session.ppGuiNos.progress = Mathf.RoundToInt(gaugePercent);
         if (turbo != null)
         {
-            turbo.SetHeat(1f - num3);
+            turbo.SetHeat(1f - gauge);
         }
     }
 
     public override void End(GameSession session, bool forward)
     {
-        int num = session.availableNos - session.consumedNos;
+        int remainingNos = session.availableNos - session.consumedNos;
         // The button is enabled again only while charges remain.
-        if (num > 0)
+        if (remainingNos > 0)
         {
             session.nosButton.MakeEnabled();
         }
