@@ -73,14 +73,14 @@ public class PhotonRoomGui : MonoBehaviour
 
     public void CheckVisibility()
     {
-        bool activeSelf = base.gameObject.activeSelf;
+        bool wasActive = base.gameObject.activeSelf;
         // Hides rows the player cannot join, so the list only ever shows joinable rooms for the
         // active room source.
-        bool flag = !NetworkLobby.UseWebRooms ? this.roomIsJoinable() : this.webRoomIsJoinable();
-        base.gameObject.SetActive(flag);
+        bool isJoinable = !NetworkLobby.UseWebRooms ? this.roomIsJoinable() : this.webRoomIsJoinable();
+        base.gameObject.SetActive(isJoinable);
         // Only a row that has just turned visible forces the parent panel to refresh, avoiding a
         // refresh on every check.
-        if (base.gameObject.activeSelf && !activeSelf)
+        if (base.gameObject.activeSelf && !wasActive)
         {
             base.gameObject.GetComponentInParent<UIPanel>().Refresh();
         }
@@ -93,32 +93,32 @@ public class PhotonRoomGui : MonoBehaviour
     {
         if (this.isHangout)
         {
-            bool flag = this.playerCount >= this.maxPlayers;
-            this.joinMe.gameObject.SetActive(!flag);
+            bool isFull = this.playerCount >= this.maxPlayers;
+            this.joinMe.gameObject.SetActive(!isFull);
             this.watchMe.gameObject.SetActive(false);
         }
         else if (this.isSoccer)
         {
-            bool flag = this.playerCount >= this.maxPlayers;
-            this.joinMe.gameObject.SetActive(!flag);
+            bool isFull = this.playerCount >= this.maxPlayers;
+            this.joinMe.gameObject.SetActive(!isFull);
             this.watchMe.gameObject.SetActive(false);
         }
         else
         {
-            bool flag = false;
+            bool isFull = false;
             // A "Full" custom property, when present, overrides the count comparison, so a room
             // can be marked full below capacity or open at capacity.
-            bool flag2 = !NetworkLobby.UseWebRooms ? this.room.customProperties.ContainsKey("Full") : this.WebRoom.CreateOptions.CustomProperties.ContainsKey("Full");
-            if (flag2)
+            bool hasFullProperty = !NetworkLobby.UseWebRooms ? this.room.customProperties.ContainsKey("Full") : this.WebRoom.CreateOptions.CustomProperties.ContainsKey("Full");
+            if (hasFullProperty)
             {
-                flag = (!NetworkLobby.UseWebRooms ? ((bool)this.room.customProperties["Full"]) : ((bool)this.WebRoom.CreateOptions.CustomProperties["Full"]));
+                isFull = (!NetworkLobby.UseWebRooms ? ((bool)this.room.customProperties["Full"]) : ((bool)this.WebRoom.CreateOptions.CustomProperties["Full"]));
             }
             else
             {
-                flag = (this.playerCount >= this.maxPlayers);
+                isFull = (this.playerCount >= this.maxPlayers);
             }
-            this.joinMe.gameObject.SetActive(!flag);
-            this.watchMe.gameObject.SetActive(flag);
+            this.joinMe.gameObject.SetActive(!isFull);
+            this.watchMe.gameObject.SetActive(isFull);
         }
     }
 
@@ -130,13 +130,13 @@ public class PhotonRoomGui : MonoBehaviour
         }
         // The version property is cast unboxed to double, so it must be stored as a double; any
         // other type throws here.
-        double num = (double)this.room.customProperties["version"];
+        double roomVersion = (double)this.room.customProperties["version"];
         // Only an exact version match is joinable; older and newer rooms are both hidden.
-        if (num < NetworkLobby.version)
+        if (roomVersion < NetworkLobby.version)
         {
             return false;
         }
-        if (num > NetworkLobby.version)
+        if (roomVersion > NetworkLobby.version)
         {
             return false;
         }
@@ -150,8 +150,8 @@ public class PhotonRoomGui : MonoBehaviour
         {
             this.room.customProperties["sessionIsBlocked"] = false;
         }
-        bool flag = (bool)this.room.customProperties["sessionIsBlocked"];
-        return !flag;
+        bool sessionIsBlocked = (bool)this.room.customProperties["sessionIsBlocked"];
+        return !sessionIsBlocked;
     }
 
     private bool webRoomIsJoinable()
@@ -160,12 +160,12 @@ public class PhotonRoomGui : MonoBehaviour
         {
             return false;
         }
-        double num = (double)this.WebRoom.CreateOptions.CustomProperties["version"];
-        if (num < NetworkLobby.version)
+        double roomVersion = (double)this.WebRoom.CreateOptions.CustomProperties["version"];
+        if (roomVersion < NetworkLobby.version)
         {
             return false;
         }
-        if (num > NetworkLobby.version)
+        if (roomVersion > NetworkLobby.version)
         {
             return false;
         }
@@ -178,8 +178,8 @@ public class PhotonRoomGui : MonoBehaviour
         {
             this.WebRoom.CreateOptions.CustomProperties["sessionIsBlocked"] = false;
         }
-        bool flag = (bool)this.WebRoom.CreateOptions.CustomProperties["sessionIsBlocked"];
-        return !flag;
+        bool sessionIsBlocked = (bool)this.WebRoom.CreateOptions.CustomProperties["sessionIsBlocked"];
+        return !sessionIsBlocked;
     }
 
     private void OnClick()
