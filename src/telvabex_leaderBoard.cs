@@ -168,10 +168,10 @@ public class telvabex_leaderBoard : MonoBehaviour
 	{
 				// The players container is found by a fixed path, so renaming any part of the
 				// hierarchy breaks the clearing.
-				Transform transform = base.transform.Find ("Camera/Anchor/Panel/window/playersView/Anchor/players");
-		foreach (Transform transform2 in transform)
+				Transform players = base.transform.Find ("Camera/Anchor/Panel/window/playersView/Anchor/players");
+		foreach (Transform child in players)
 		{
-			UnityEngine.Object.Destroy(transform2.gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
 		this.recordsCount = 0;
 	}
@@ -180,70 +180,70 @@ public class telvabex_leaderBoard : MonoBehaviour
 	{
 		// Each call adds one row; recordsCount sets both the rank shown and the row's offset, e.g.
 		// the third record sits 2 * cellHeight below the column headers.
-		GameObject gameObject = Resources.Load("leaderBoardLabel") as GameObject;
+		GameObject labelPrefab = Resources.Load("leaderBoardLabel") as GameObject;
 		this.recordsCount++;
-		Vector3 gameObject_position = this.colomns[0].position;
-		Vector3 localScale = gameObject.transform.localScale;
-		gameObject_position.y -= (float)(this.recordsCount - 1) * this.cellHeight;
-		GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(gameObject, gameObject_position, Quaternion.identity);
-		gameObject3.GetComponent<UILabel>().text = this.recordsCount.ToString();
-		gameObject3.transform.parent = parent;
+		Vector3 labelPosition = this.colomns[0].position;
+		Vector3 localScale = labelPrefab.transform.localScale;
+		labelPosition.y -= (float)(this.recordsCount - 1) * this.cellHeight;
+		GameObject rankLabel = (GameObject)UnityEngine.Object.Instantiate(labelPrefab, labelPosition, Quaternion.identity);
+		rankLabel.GetComponent<UILabel>().text = this.recordsCount.ToString();
+		rankLabel.transform.parent = parent;
 		// The prefab's scale is restored because reparenting under the UI changes it.
-		gameObject3.transform.localScale = localScale;
+		rankLabel.transform.localScale = localScale;
 
-				 gameObject_position = this.colomns[1].position;
-				 localScale = gameObject.transform.localScale;
-				gameObject_position.y -= (float)(this.recordsCount - 1) * this.cellHeight;
-				GameObject gameObject4 = (GameObject)UnityEngine.Object.Instantiate(gameObject, gameObject_position, Quaternion.identity);
+				 labelPosition = this.colomns[1].position;
+				 localScale = labelPrefab.transform.localScale;
+				labelPosition.y -= (float)(this.recordsCount - 1) * this.cellHeight;
+				GameObject nameLabel = (GameObject)UnityEngine.Object.Instantiate(labelPrefab, labelPosition, Quaternion.identity);
 			
-				gameObject4.GetComponent<UILabel>().text = sr.name;
-				gameObject4.transform.parent = parent;
-				gameObject4.transform.localScale = localScale;
-				 gameObject_position = this.colomns[2].position;
-				 localScale = gameObject.transform.localScale;
-				gameObject_position.y -= (float)(this.recordsCount - 1) * this.cellHeight;
+				nameLabel.GetComponent<UILabel>().text = sr.name;
+				nameLabel.transform.parent = parent;
+				nameLabel.transform.localScale = localScale;
+				 labelPosition = this.colomns[2].position;
+				 localScale = labelPrefab.transform.localScale;
+				labelPosition.y -= (float)(this.recordsCount - 1) * this.cellHeight;
 			
-				GameObject gameObject5 = (GameObject)UnityEngine.Object.Instantiate(gameObject, gameObject_position, Quaternion.identity);
-				gameObject5.GetComponent<UILabel>().text = sr.score.ToString();
-				gameObject5.transform.parent = parent;
-				gameObject5.transform.localScale = localScale;
-				 gameObject_position = this.colomns[3].position;
-				 localScale = gameObject.transform.localScale;
-				gameObject_position.y -= (float)(this.recordsCount - 1) * this.cellHeight;
+				GameObject scoreLabel = (GameObject)UnityEngine.Object.Instantiate(labelPrefab, labelPosition, Quaternion.identity);
+				scoreLabel.GetComponent<UILabel>().text = sr.score.ToString();
+				scoreLabel.transform.parent = parent;
+				scoreLabel.transform.localScale = localScale;
+				 labelPosition = this.colomns[3].position;
+				 localScale = labelPrefab.transform.localScale;
+				labelPosition.y -= (float)(this.recordsCount - 1) * this.cellHeight;
 			
-				GameObject gameObject6 = (GameObject)UnityEngine.Object.Instantiate(gameObject, gameObject_position, Quaternion.identity);
-				gameObject6.GetComponent<UILabel>().text = sr.mode;
-				gameObject6.transform.parent = parent;
-				gameObject6.transform.localScale = localScale;
-				 gameObject_position = this.colomns[4].position;
-				 localScale = gameObject.transform.localScale;
-				gameObject_position.y -= (float)(this.recordsCount - 1) * this.cellHeight;
-				GameObject gameObject7 = (GameObject)UnityEngine.Object.Instantiate(gameObject, gameObject_position, Quaternion.identity);
+				GameObject modeLabel = (GameObject)UnityEngine.Object.Instantiate(labelPrefab, labelPosition, Quaternion.identity);
+				modeLabel.GetComponent<UILabel>().text = sr.mode;
+				modeLabel.transform.parent = parent;
+				modeLabel.transform.localScale = localScale;
+				 labelPosition = this.colomns[4].position;
+				 localScale = labelPrefab.transform.localScale;
+				labelPosition.y -= (float)(this.recordsCount - 1) * this.cellHeight;
+				GameObject arenaLabel = (GameObject)UnityEngine.Object.Instantiate(labelPrefab, labelPosition, Quaternion.identity);
 			
-				gameObject7.GetComponent<UILabel>().text = sr.arena;
-				gameObject7.transform.parent = parent;
-				gameObject7.transform.localScale = localScale;
-				gameObject_position = this.colomns[5].position;
-		localScale = gameObject.transform.localScale;
-		gameObject_position.y -= (float)(this.recordsCount - 1) * this.cellHeight;
+				arenaLabel.GetComponent<UILabel>().text = sr.arena;
+				arenaLabel.transform.parent = parent;
+				arenaLabel.transform.localScale = localScale;
+				labelPosition = this.colomns[5].position;
+		localScale = labelPrefab.transform.localScale;
+		labelPosition.y -= (float)(this.recordsCount - 1) * this.cellHeight;
 			
 		// The sixth column shows the level in path mode or the time in time mode; this match is
 		// case-sensitive, unlike changeModeLabels.
 		if (this.selectedMode[0] == "path")
 		{
-						GameObject gameObject8 = (GameObject)UnityEngine.Object.Instantiate(gameObject, gameObject_position, Quaternion.identity);
+						GameObject levelLabel = (GameObject)UnityEngine.Object.Instantiate(labelPrefab, labelPosition, Quaternion.identity);
 			
-			gameObject8.GetComponent<UILabel>().text = sr.level;
-			gameObject8.transform.parent = parent;
-			gameObject8.transform.localScale = localScale;
+			levelLabel.GetComponent<UILabel>().text = sr.level;
+			levelLabel.transform.parent = parent;
+			levelLabel.transform.localScale = localScale;
 		}
 		else if (this.selectedMode[0] == "time")
 		{
-						GameObject gameObject9 = (GameObject)UnityEngine.Object.Instantiate(gameObject, gameObject_position, Quaternion.identity);
+						GameObject timeLabel = (GameObject)UnityEngine.Object.Instantiate(labelPrefab, labelPosition, Quaternion.identity);
 			
-			gameObject9.GetComponent<UILabel>().text = sr.time;
-			gameObject9.transform.parent = parent;
-			gameObject9.transform.localScale = localScale;
+			timeLabel.GetComponent<UILabel>().text = sr.time;
+			timeLabel.transform.parent = parent;
+			timeLabel.transform.localScale = localScale;
 		}
 
 	}
