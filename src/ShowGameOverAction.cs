@@ -17,8 +17,8 @@ public class ShowGameOverAction : GameAction
 
 	public override string WriteDebug()
 	{
-		string text = base.WriteDebug();
-		return text + Environment.NewLine;
+		string result = base.WriteDebug();
+		return result + Environment.NewLine;
 	}
 
 	public override void Read(BinaryReader r, float version)
@@ -78,12 +78,11 @@ public class ShowGameOverAction : GameAction
 					session.SlowButtonClicked();
 				}
 				((Component)session.gameOverLabel).gameObject.SetActive(true);
-				LeaderBoardView instance = LeaderBoardView.instance;
-				if ((bool)instance)
+				LeaderBoardView leaderBoardView = LeaderBoardView.instance;
+				if ((bool)leaderBoardView)
 				{
-					instance.HideRows = true;
-					GUIManager instance2 = GUIManager.instance;
-					instance2.leaderboardMenuObject = ((Component)((Component)instance).transform.root).gameObject;
+					leaderBoardView.HideRows = true;
+					GUIManager.instance.leaderboardMenuObject = ((Component)((Component)leaderBoardView).transform.root).gameObject;
 				}
 				session.timeLeftLabel.text = GameSessionUtil.toTimeString(session.totalTime);
 				((Component)session.restartSingle).gameObject.SetActiveRecursively(true);
@@ -107,13 +106,13 @@ public class ShowGameOverAction : GameAction
 	/// </summary>
 	private void showMultiGameOver(GameSession session)
 	{
-		ExitGames.Client.Photon.Hashtable hashtable = new ExitGames.Client.Photon.Hashtable();
-		hashtable["levelIsLoaded"] = false;
-		PhotonNetwork.player.SetCustomProperties(hashtable, null, false);
-		PlayMakerProxy instance = PlayMakerProxy.Instance;
-		if ((UnityEngine.Object)instance != (UnityEngine.Object)null)
+		ExitGames.Client.Photon.Hashtable playerProperties = new ExitGames.Client.Photon.Hashtable();
+		playerProperties["levelIsLoaded"] = false;
+		PhotonNetwork.player.SetCustomProperties(playerProperties, null, false);
+		PlayMakerProxy playMakerProxy = PlayMakerProxy.Instance;
+		if ((UnityEngine.Object)playMakerProxy != (UnityEngine.Object)null)
 		{
-			((Behaviour)instance).enabled = false;
+			((Behaviour)playMakerProxy).enabled = false;
 		}
 		// A failure while finding or focusing the winner car is logged and does not stop the
 		// results from showing.
@@ -131,18 +130,18 @@ public class ShowGameOverAction : GameAction
 		session.winnerPlayer = ranking[ranking.Count - 1];
 		if ((bool)FootballGameController.Instance)
 		{
-			int num = 0;
+			int blueTeamScore = 0;
 			if (PhotonNetwork.room.customProperties.ContainsKey("BlueTeamScore"))
 			{
-				num = (int)PhotonNetwork.room.customProperties["BlueTeamScore"];
+				blueTeamScore = (int)PhotonNetwork.room.customProperties["BlueTeamScore"];
 			}
-			int num2 = 0;
+			int redTeamScore = 0;
 			if (PhotonNetwork.room.customProperties.ContainsKey("RedTeamScore"))
 			{
-				num2 = (int)PhotonNetwork.room.customProperties["RedTeamScore"];
+				redTeamScore = (int)PhotonNetwork.room.customProperties["RedTeamScore"];
 			}
-			bool flag = false;
-			bool flag2 = false;
+			bool hasBluePlayer = false;
+			bool hasRedPlayer = false;
 			for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
 			{
 				PhotonPlayer photonPlayer = PhotonNetwork.playerList[i];
@@ -151,30 +150,30 @@ public class ShowGameOverAction : GameAction
 					FootballTeam footballTeam = (FootballTeam)(int)photonPlayer.customProperties["FootballTeam"];
 					if (footballTeam == FootballTeam.Blue)
 					{
-						flag = true;
+						hasBluePlayer = true;
 					}
 					else if (footballTeam == FootballTeam.Red)
 					{
-						flag2 = true;
+						hasRedPlayer = true;
 					}
 				}
 			}
 			// A team with no players in the room scores zero, so a departed team's stored score
 			// cannot win.
-			if (!flag)
+			if (!hasBluePlayer)
 			{
-				num = 0;
+				blueTeamScore = 0;
 			}
-			if (!flag2)
+			if (!hasRedPlayer)
 			{
-				num2 = 0;
+				redTeamScore = 0;
 			}
 			// Equal scores, including 0 to 0, show a draw.
-			if (num > num2)
+			if (blueTeamScore > redTeamScore)
 			{
 				session.winnerLabel.text = "[0000ff]Blue team Wins!!!";
 			}
-			else if (num2 > num)
+			else if (redTeamScore > blueTeamScore)
 			{
 				session.winnerLabel.text = "[ff0000]Red team Wins!!!";
 			}
@@ -212,17 +211,17 @@ public class ShowGameOverAction : GameAction
 			session.StartCoroutine("AutoRestart");
 			if (SceneParameters.ParamExist("UseOneLocator"))
 			{
-				ExitGames.Client.Photon.Hashtable hashtable2 = new ExitGames.Client.Photon.Hashtable();
-				int num3 = 0;
+				ExitGames.Client.Photon.Hashtable roomProperties = new ExitGames.Client.Photon.Hashtable();
+				int coneLocatorIndex = 0;
 				if (PhotonNetwork.room.customProperties.ContainsKey("ConeLocatorIndex"))
 				{
-					num3 = (int)PhotonNetwork.room.customProperties["ConeLocatorIndex"];
+					coneLocatorIndex = (int)PhotonNetwork.room.customProperties["ConeLocatorIndex"];
 				}
 				// Advances the shared cone locator index and wraps around: with 3 locators, index
 				// 2 becomes 0. An empty ConeLocator.all throws a divide-by-zero.
-				int num4 = (num3 + 1) % ConeLocator.all.Count;
-				hashtable2["ConeLocatorIndex"] = num4;
-				PhotonNetwork.room.SetCustomProperties(hashtable2, null, NetworkLobby.UseWebRooms);
+				int nextConeLocatorIndex = (coneLocatorIndex + 1) % ConeLocator.all.Count;
+				roomProperties["ConeLocatorIndex"] = nextConeLocatorIndex;
+				PhotonNetwork.room.SetCustomProperties(roomProperties, null, NetworkLobby.UseWebRooms);
 			}
 		}
 		// The like button appears only outside football and only for players who did not win.
@@ -242,9 +241,8 @@ public class ShowGameOverAction : GameAction
 	private void switchToWinnerCam(GameSession session)
 	{
 		System.Collections.Generic.List<PhotonPlayer> ranking = NetworkLobby.Instance.GetRanking();
-		System.Collections.Generic.List<NetworkRigidbody> all = NetworkRigidbody.all;
-		GameObject gameObject = null;
-		System.Collections.Generic.List<NetworkRigidbody>.Enumerator enumerator = all.GetEnumerator();
+		GameObject winnerObject = null;
+		System.Collections.Generic.List<NetworkRigidbody>.Enumerator enumerator = NetworkRigidbody.all.GetEnumerator();
 		try
 		{
 			while (enumerator.MoveNext())
@@ -253,7 +251,7 @@ public class ShowGameOverAction : GameAction
 				if ((object)current.owner == (object)ranking[ranking.Count - 1])
 				{
 					Debug.Log((object)"Winner found.");
-					gameObject = ((Component)current).gameObject;
+					winnerObject = ((Component)current).gameObject;
 					break;
 				}
 			}
@@ -263,14 +261,14 @@ public class ShowGameOverAction : GameAction
 			enumerator.Dispose();
 		}
 		// Controls are turned off unless this player's own car is the winner.
-		if ((UnityEngine.Object)gameObject != (UnityEngine.Object)session.PlayerCar || (UnityEngine.Object)session.PlayerCar == (UnityEngine.Object)null)
+		if ((UnityEngine.Object)winnerObject != (UnityEngine.Object)session.PlayerCar || (UnityEngine.Object)session.PlayerCar == (UnityEngine.Object)null)
 		{
 			session.rlInput.enableControls = false;
 		}
-		if ((UnityEngine.Object)gameObject != (UnityEngine.Object)null)
+		if ((UnityEngine.Object)winnerObject != (UnityEngine.Object)null)
 		{
-			((Component)session.interiorCam).SendMessage("SwitchToEndCam", gameObject, SendMessageOptions.DontRequireReceiver);
-			gameObject.GetComponent<NetworkRigidbody>().SetFlagOut();
+			((Component)session.interiorCam).SendMessage("SwitchToEndCam", winnerObject, SendMessageOptions.DontRequireReceiver);
+			winnerObject.GetComponent<NetworkRigidbody>().SetFlagOut();
 		}
 		else
 		{
