@@ -71,14 +71,11 @@ public class SessionInitializeAction : GameAction
 
     public override string WriteDebug()
     {
-        string str = base.WriteDebug();
-        string str2 = str;
-        str = str2 + "    CarId : " + MainCarId + ", Scene : " + Scene + ", CarModel : " + CarModel + ", GameType " + GameType + ", GameMode " + GameMode + " ,GameDifficulty : " + GameDifficulty;
-        str2 = str;
-        str = str2 + ",GameLogicType : " + GameLogicType + " ,RoomType : " + RoomType + " ,EffectToUse : " + EffectToUse + " IsWatcher : " + IsWatcher;
-        str2 = str;
-        str = str2 + ", IsPrivate " + IsPrivate + " , AvailableSmoke : " + AvailableSmoke + ", AvailableNos" + AvailableNos + ", AvailableEffect : " + AvailableEffect;
-        return str + System.Environment.NewLine;
+        string result = base.WriteDebug();
+        result = result + "    CarId : " + MainCarId + ", Scene : " + Scene + ", CarModel : " + CarModel + ", GameType " + GameType + ", GameMode " + GameMode + " ,GameDifficulty : " + GameDifficulty;
+        result = result + ",GameLogicType : " + GameLogicType + " ,RoomType : " + RoomType + " ,EffectToUse : " + EffectToUse + " IsWatcher : " + IsWatcher;
+        result = result + ", IsPrivate " + IsPrivate + " , AvailableSmoke : " + AvailableSmoke + ", AvailableNos" + AvailableNos + ", AvailableEffect : " + AvailableEffect;
+        return result + System.Environment.NewLine;
     }
 
     public override void Read(BinaryReader r, float version)
@@ -193,27 +190,27 @@ public class SessionInitializeAction : GameAction
         PlayMakerProxy.Instance.Init();
 
         session.switchTo(session.gameMode);
-        GameObject gameObject = GameObject.Find("MainCamera");
+        GameObject mainCameraObject = GameObject.Find("MainCamera");
         DistortionMobileCamera distortionMobileCamera = Object.FindObjectOfType(typeof(DistortionMobileCamera)) as DistortionMobileCamera;
         if ((bool)distortionMobileCamera)
         {
-            distortionMobileCamera.mainCamera = gameObject.camera;
+            distortionMobileCamera.mainCamera = mainCameraObject.camera;
         }
 
         ReflectionCamera reflectionCamera = Object.FindObjectOfType(typeof(ReflectionCamera)) as ReflectionCamera;
         if ((bool)reflectionCamera)
         {
-            reflectionCamera.currentCamera = gameObject.camera;
+            reflectionCamera.currentCamera = mainCameraObject.camera;
         }
 
         // The launch power label and launch button are only shown in hangout or free mode.
         GUIManager.instance.acceleratePowerLabel.transform.parent.gameObject.SetActive(session.isHangout || session.isFreeMode);
         session.launchButton.gameObject.SetActive(session.isHangout || session.isFreeMode);
         // The scene must contain carSpawnPoint and coneSpawnPoint; without them this throws.
-        GameObject gameObject2 = GameObject.Find("carSpawnPoint");
-        session.spawnPosition = gameObject2.transform;
-        gameObject2 = GameObject.Find("coneSpawnPoint");
-        session.coneSpawnPoint = gameObject2.transform;
+        GameObject spawnPoint = GameObject.Find("carSpawnPoint");
+        session.spawnPosition = spawnPoint.transform;
+        spawnPoint = GameObject.Find("coneSpawnPoint");
+        session.coneSpawnPoint = spawnPoint.transform;
         if (session.roomType == "Free")
         {
             session.isHangout = true;
@@ -238,10 +235,10 @@ public class SessionInitializeAction : GameAction
 
         // Subscribes on every forward start, so starting again adds a second handler.
         GameData.Current.OnAddXP += session.onXPAdded;
-        GameObject gameObject3 = GameObject.Find("Laser");
-        if (gameObject3 != null)
+        GameObject laser = GameObject.Find("Laser");
+        if (laser != null)
         {
-            session.allLasers = gameObject3.GetComponentsInChildren<LookAtTarget>(true);
+            session.allLasers = laser.GetComponentsInChildren<LookAtTarget>(true);
         }
 
         session.coneIcon.SetActive(false);
