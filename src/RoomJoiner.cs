@@ -24,8 +24,8 @@ public class RoomJoiner : MonoBehaviour
     /// </summary>
     public static void Join(RoomInfo room, WebRoomInfo webRoom, bool joinAsWatcher = false)
     {
-        GameObject gameObject = new GameObject("RoomJoiner");
-        RoomJoiner roomJoiner = gameObject.AddComponent<RoomJoiner>();
+        GameObject joinerObject = new GameObject("RoomJoiner");
+        RoomJoiner roomJoiner = joinerObject.AddComponent<RoomJoiner>();
         roomJoiner.join(room, webRoom, joinAsWatcher);
         GameManager.IsFullReplay = false;
     }
@@ -99,7 +99,7 @@ public class RoomJoiner : MonoBehaviour
         // instead of joining now.
         if (NetworkLobby.IsRoomPasswordProtected(room, webRoom))
         {
-            GameObject gameObject = GuiManager.ShowEnterPasswordMessage(base.gameObject);
+            GuiManager.ShowEnterPasswordMessage(base.gameObject);
         }
         else if (NetworkLobby.UseWebRooms)
         {
@@ -120,13 +120,13 @@ public class RoomJoiner : MonoBehaviour
         }
         // The same checks as the room list row, repeated here because the room data may have
         // changed since the list was drawn; each failure shows its own message.
-        double num = (double)this.room.customProperties["version"];
-        if (num < NetworkLobby.version)
+        double roomVersion = (double)this.room.customProperties["version"];
+        if (roomVersion < NetworkLobby.version)
         {
             GuiManager.ShowGameIsOldVersion();
             return;
         }
-        if (num > NetworkLobby.version)
+        if (roomVersion > NetworkLobby.version)
         {
             GuiManager.ShowUpdateToJoin();
             return;
@@ -140,8 +140,8 @@ public class RoomJoiner : MonoBehaviour
         {
             this.room.customProperties["sessionIsBlocked"] = false;
         }
-        bool flag = (bool)this.room.customProperties["sessionIsBlocked"];
-        if (flag)
+        bool sessionIsBlocked = (bool)this.room.customProperties["sessionIsBlocked"];
+        if (sessionIsBlocked)
         {
             GuiManager.ShowLessThanTwoMinutesLeft();
             return;
@@ -159,13 +159,13 @@ public class RoomJoiner : MonoBehaviour
             Debug.LogError("null custom_room");
             return;
         }
-        double num = (double)this.webRoom.CreateOptions.CustomProperties["version"];
-        if (num < NetworkLobby.version)
+        double roomVersion = (double)this.webRoom.CreateOptions.CustomProperties["version"];
+        if (roomVersion < NetworkLobby.version)
         {
             GuiManager.ShowGameIsOldVersion();
             return;
         }
-        if (num > NetworkLobby.version)
+        if (roomVersion > NetworkLobby.version)
         {
             GuiManager.ShowUpdateToJoin();
             return;
@@ -179,8 +179,8 @@ public class RoomJoiner : MonoBehaviour
         {
             this.webRoom.CreateOptions.CustomProperties["sessionIsBlocked"] = false;
         }
-        bool flag = (bool)this.webRoom.CreateOptions.CustomProperties["sessionIsBlocked"];
-        if (flag)
+        bool sessionIsBlocked = (bool)this.webRoom.CreateOptions.CustomProperties["sessionIsBlocked"];
+        if (sessionIsBlocked)
         {
             GuiManager.ShowLessThanTwoMinutesLeft();
             return;
@@ -298,19 +298,19 @@ public class RoomJoiner : MonoBehaviour
         {
             Debug.Log("TakeTheToken : " + tokenReply.Token);
             // A player without a saved name gets "guest" plus 0 to 998, for example "guest417".
-            string @string = PlayerPrefsWrapper.GetString("playerName", "guest" + UnityEngine.Random.Range(0, 999));
-            PhotonNetwork.playerName = @string;
+            string playerName = PlayerPrefsWrapper.GetString("playerName", "guest" + UnityEngine.Random.Range(0, 999));
+            PhotonNetwork.playerName = playerName;
             PhotonNetwork.player.customProperties["version"] = NetworkLobby.version;
-            ExitGames.Client.Photon.Hashtable hashtable = new ExitGames.Client.Photon.Hashtable();
-            hashtable["SessionToken"] = tokenReply.Token;
-            hashtable["SessionVip"] = tokenReply.Vip;
-            hashtable["SessionSandKing"] = tokenReply.SandKing;
-            hashtable["SessionBeast"] = tokenReply.Beast;
-            hashtable["SessionClubCar"] = tokenReply.ClubCar;
-            hashtable["CarID"] = CarInformations.GetSelectedCarID();
-            hashtable["platform"] = NetworkLobby.DevicePlatform;
-            PhotonNetwork.player.SetCustomProperties(hashtable, null, false);
-            // These fields are written only to the local property table, unlike the hashtable
+            ExitGames.Client.Photon.Hashtable playerProperties = new ExitGames.Client.Photon.Hashtable();
+            playerProperties["SessionToken"] = tokenReply.Token;
+            playerProperties["SessionVip"] = tokenReply.Vip;
+            playerProperties["SessionSandKing"] = tokenReply.SandKing;
+            playerProperties["SessionBeast"] = tokenReply.Beast;
+            playerProperties["SessionClubCar"] = tokenReply.ClubCar;
+            playerProperties["CarID"] = CarInformations.GetSelectedCarID();
+            playerProperties["platform"] = NetworkLobby.DevicePlatform;
+            PhotonNetwork.player.SetCustomProperties(playerProperties, null, false);
+            // These fields are written only to the local property table, unlike the playerProperties
             // above sent through SetCustomProperties.
             PhotonNetwork.player.customProperties["ID"] = ConfigFile.UserId;
             PhotonNetwork.player.customProperties["rank"] = (float)GameData.Current.rank;
@@ -331,9 +331,9 @@ public class RoomJoiner : MonoBehaviour
                 PhotonNetwork.player.customProperties["watcher"] = true;
                 PhotonNetwork.player.customProperties["score"] = -1;
             }
-            string name = (!NetworkLobby.UseWebRooms) ? this.room.name : this.webRoom.GameId;
+            string roomName = (!NetworkLobby.UseWebRooms) ? this.room.name : this.webRoom.GameId;
             NetworkLobby.WebRoom = this.webRoom;
-            PhotonNetwork.JoinRoom(name);
+            PhotonNetwork.JoinRoom(roomName);
             GuiManager.PushGui("photon_multiplayer_players", "photon_multiplayer_menu");
         }
         else if (tokenReply.Error == "offline")
