@@ -55,25 +55,25 @@ public class MultiplayerUpdateHostIcon : MonoBehaviour
 
 	public void Fix()
 	{
-		HostInformation component = base.gameObject.GetComponent<HostInformation>();
-		if (component.hostData == null)
+		HostInformation hostInfo = base.gameObject.GetComponent<HostInformation>();
+		if (hostInfo.hostData == null)
 		{
 			return;
 		}
-		string gameName = component.hostData.gameName;
+		string gameName = hostInfo.hostData.gameName;
 		if (gameName.Length > 10)
 		{
 			// Names longer than 10 characters are cut to their first 10.
 			gameName = gameName.Remove(10);
 		}
 		this.hostLabel.TextKey = gameName;
-		this.trackIcon.File = TrackListData.GetDataOf(component.level).icon;
+		this.trackIcon.File = TrackListData.GetDataOf(hostInfo.level).icon;
 		this.modeIcon.enabled = false;
 		this.difficultyIcon.enabled = false;
-		this.playersLabel.TextKey = string.Concat(component.hostData.connectedPlayers.ToString(), "/", component.hostData.playerLimit.ToString());
+		this.playersLabel.TextKey = string.Concat(hostInfo.hostData.connectedPlayers.ToString(), "/", hostInfo.hostData.playerLimit.ToString());
 		this.pingLabel.TextKey = " ";
 		// Only the first address of the host is pinged and used as the cache key.
-		this.ipAdress = component.hostData.ip[0];
+		this.ipAdress = hostInfo.hostData.ip[0];
 		if (!MultiplayerUpdateHostIcon.allPings.ContainsKey(this.ipAdress))
 		{
 			// Awake always adds the row to allHostIcons, so for a live row this test finds it and
@@ -91,18 +91,18 @@ public class MultiplayerUpdateHostIcon : MonoBehaviour
 
 	private bool isPorxyAddress(HostData host)
 	{
-		string str = host.comment;
-		int num = str.IndexOf("[");
-		if (num < 0)
+		string rest = host.comment;
+		int separatorIndex = rest.IndexOf("[");
+		if (separatorIndex < 0)
 		{
 			return false;
 		}
-		str = str.Remove(0, num + 1);
-		num = str.IndexOf(":");
-		string str1 = str.Remove(num);
-		str = str.Remove(0, num + 1);
-		num = str.IndexOf("]");
-		int num1 = int.Parse(str.Remove(num));
+		rest = rest.Remove(0, separatorIndex + 1);
+		separatorIndex = rest.IndexOf(":");
+		string proxyIp = rest.Remove(separatorIndex);
+		rest = rest.Remove(0, separatorIndex + 1);
+		separatorIndex = rest.IndexOf("]");
+		int proxyPort = int.Parse(rest.Remove(separatorIndex));
 		return true;
 	}
 
