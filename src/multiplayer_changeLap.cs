@@ -33,20 +33,19 @@ public class multiplayer_changeLap : MonoBehaviour
         // by the first entry and saved back.
         if (this.lapes.Length > 0)
         {
-            bool flag = false;
-            int @int = PlayerPrefsWrapper.GetInt(this.pref, 1);
-            int num = @int;
+            bool isListed = false;
+            int storedLaps = PlayerPrefsWrapper.GetInt(this.pref, 1);
             for (int i = 0; i < this.lapes.Length; i++)
             {
-                if (this.lapes[i] == num)
+                if (this.lapes[i] == storedLaps)
                 {
-                    flag = true;
+                    isListed = true;
                     break;
                 }
             }
-            if (flag)
+            if (isListed)
             {
-                this.label.text = @int.ToString();
+                this.label.text = storedLaps.ToString();
             }
             else
             {
@@ -87,13 +86,13 @@ public class multiplayer_changeLap : MonoBehaviour
             // form.
             if (this.lapes[i].ToString() == this.label.text)
             {
-                int num = i + 1;
-                if (num >= this.lapes.Length)
+                int nextIndex = i + 1;
+                if (nextIndex >= this.lapes.Length)
                 {
-                    num = 0;
+                    nextIndex = 0;
                 }
-                this.label.text = this.lapes[num].ToString();
-                PlayerPrefsWrapper.SetInt(this.pref, this.lapes[num]);
+                this.label.text = this.lapes[nextIndex].ToString();
+                PlayerPrefsWrapper.SetInt(this.pref, this.lapes[nextIndex]);
                 break;
             }
         }
