@@ -11,14 +11,14 @@ public class ObjectsPadding : MonoBehaviour {
 	/// "FlagPrefab". If that object is missing, nothing is built.
 	/// </summary>
 	void Start() {		
-		GameObject go = GameObject.Find("FlagPrefab");
-		if(go == null)
+		GameObject flagPrefab = GameObject.Find("FlagPrefab");
+		if(flagPrefab == null)
 			return;
-		for(int b = 0; b < transform.childCount; b++)
+		for(int i = 0; i < transform.childCount; i++)
 		{
-			flagInformation fI = transform.GetChild(b).GetComponent<flagInformation>();
-			if(fI)
-				fI.createContent(go);
+			flagInformation flagInfo = transform.GetChild(i).GetComponent<flagInformation>();
+			if(flagInfo)
+				flagInfo.createContent(flagPrefab);
 		}
 	
 	}
