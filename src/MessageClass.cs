@@ -1,24 +1,34 @@
-/// <summary>
-/// Accept and Reject both start false; Show does nothing.
-/// </summary>
-public class AddFriendMessage : MessageClass
-{
-	public string Sender;
-	public bool Accept = false,Reject = false;
-	public override string getString() {return "AddFriendMessage";}
-	public override void Show ()
-	{
-	}
-}
+using UnityEngine;
 
 /// <summary>
-/// getString returns the type name as a fixed string.
+/// Base chat message. Subclasses override getString and Show; isLoaded is reached only through its
+/// accessors.
 /// </summary>
-public class ChallengeMessage : MessageClass
-{
-	public string ServerName;
-	public override string getString() {return "ChallengeMessage";}
-	public override void Show ()
-	{
+public class MessageClass : IThreadTask {
+    public int Type;
+    public string SenderId;
+    public string SenderName;
+    public string Message;
+    public string ChannelName;
+    public string Time;
+
+    private bool isLoaded;
+
+	public virtual string getString(){
+		return "";
 	}
+	
+	public virtual void Show (){
+
+	}
+
+    public void SetIsLoaded(bool value)
+    {
+        isLoaded = value;
+    }
+
+    public bool GetIsLoaded()
+    {
+        return isLoaded;
+    }
 }
