@@ -263,32 +263,31 @@ public class ChatView : MonoBehaviour
 	/// </summary>
 	private void updateMessagesList()
 	{
-		int num2 = index - 1;
-		int num3 = -1;
+		int messageIndex = index - 1;
+		int rowOffset = -1;
 		for (int i = 0; i < children.Count; i++)
 		{
-			if (supportMessages.Count > num2 && num2 >= 0)
+			if (supportMessages.Count > messageIndex && messageIndex >= 0)
 			{
-				ChatMessage chatMessage = supportMessages[num2];
+				ChatMessage chatMessage = supportMessages[messageIndex];
 				if (chatMessage == null)
 				{
 					i--;
 				}
 				else
 				{
-					children[i].setChatMessage(chatMessage, num2 + 1);
-					float num4 = 0f;
+					children[i].setChatMessage(chatMessage, messageIndex + 1);
 					// Rows are offset by half their line count, so a message of several lines is
 					// centred over the placeholder slots reserved above it.
-					children[i].transform.localPosition = new Vector3(cellSize.x, (0f - cellSize.y) * ((float)num3 - (float)chatMessage.linesCount * 0.5f) + num4, children[i].transform.localPosition.z);
+					children[i].transform.localPosition = new Vector3(cellSize.x, (0f - cellSize.y) * ((float)rowOffset - (float)chatMessage.linesCount * 0.5f), children[i].transform.localPosition.z);
 				}
 			}
 			else
 			{
-				children[i].setChatMessage(null, num2 + 1);
+				children[i].setChatMessage(null, messageIndex + 1);
 			}
-			num2++;
-			num3++;
+			messageIndex++;
+			rowOffset++;
 		}
 		if ((bool)scrollbar)
 		{
@@ -348,25 +347,25 @@ public class ChatView : MonoBehaviour
 	public void LoadChat(string chatName, ChatChannel chatChannel1, ChatChannel chatChannel2)
 	{
 		supportMessages.Clear();
-		List<string> list = new List<string>();
+		List<string> senders = new List<string>();
 		if (chatChannel1 != null && chatChannel1.Senders != null)
 		{
-			list.AddRange(chatChannel1.Senders);
+			senders.AddRange(chatChannel1.Senders);
 		}
 		if (chatChannel2 != null && chatChannel2.Senders != null)
 		{
-			list.AddRange(chatChannel2.Senders);
+			senders.AddRange(chatChannel2.Senders);
 		}
-		List<object> list2 = new List<object>();
+		List<object> messages = new List<object>();
 		if (chatChannel1 != null && chatChannel1.Messages != null)
 		{
-			list2.AddRange(chatChannel1.Messages);
+			messages.AddRange(chatChannel1.Messages);
 		}
 		if (chatChannel2 != null && chatChannel2.Messages != null)
 		{
-			list2.AddRange(chatChannel2.Messages);
+			messages.AddRange(chatChannel2.Messages);
 		}
-		StartCoroutine(waitLoading(chatName, list.ToArray(), list2.ToArray()));
+		StartCoroutine(waitLoading(chatName, senders.ToArray(), messages.ToArray()));
 	}
 
 	/// <summary>
@@ -422,32 +421,32 @@ public class ChatView : MonoBehaviour
 				{
 					continue;
 				}
-				string text = ConfigFile.UserId;
+				string ownChatId = ConfigFile.UserId;
 				if (GameConfig.bundleIdentifier == "com.norvotor.driftwars")
 				{
-					text += "_#$_com.norvotor.driftwars";
+					ownChatId += "_#$_com.norvotor.driftwars";
 				}
 				// Messages with no receiver are public; a message with a receiver shows only when
 				// this user sent it or received it.
-				if (string.IsNullOrEmpty(cmsg.ReceiverId) || cmsg.SenderId == text || cmsg.ReceiverId == text)
+				if (string.IsNullOrEmpty(cmsg.ReceiverId) || cmsg.SenderId == ownChatId || cmsg.ReceiverId == ownChatId)
 				{
 					lock (cmsg)
 					{
-						ChatMessageV2 chatMessageV = new ChatMessageV2();
-						chatMessageV.SetIsLoaded(cmsg.GetIsLoaded());
-						chatMessageV.SenderId = cmsg.SenderId;
-						chatMessageV.SenderName = cmsg.SenderName;
-						chatMessageV.Message = cmsg.Message;
+						ChatMessageV2 chatMessage = new ChatMessageV2();
+						chatMessage.SetIsLoaded(cmsg.GetIsLoaded());
+						chatMessage.SenderId = cmsg.SenderId;
+						chatMessage.SenderName = cmsg.SenderName;
+						chatMessage.Message = cmsg.Message;
 						// Time is parsed as milliseconds and stored as seconds, e.g. "1500000"
 						// becomes "1500"; non-numeric text throws and stops the load.
-						chatMessageV.TimeInSeconds = (long.Parse(cmsg.Time) / 1000L).ToString();
-						children[0].setChatMessage(chatMessageV, i);
-						chatMessageV.linesCount = mathUtiles.ToInt(children[0].linesCount);
-						chatMessageV.ReceiverId = cmsg.ReceiverId;
-						chatMessageV.ReceiverName = cmsg.ReceiverName;
-						chatMessageV.badge = cmsg.badge;
-						chatMessageV.Type = cmsg.Type;
-						chatMessageV.RefreshJoinMessage(false, false);
+						chatMessage.TimeInSeconds = (long.Parse(cmsg.Time) / 1000L).ToString();
+						children[0].setChatMessage(chatMessage, i);
+						chatMessage.linesCount = mathUtiles.ToInt(children[0].linesCount);
+						chatMessage.ReceiverId = cmsg.ReceiverId;
+						chatMessage.ReceiverName = cmsg.ReceiverName;
+						chatMessage.badge = cmsg.badge;
+						chatMessage.Type = cmsg.Type;
+						chatMessage.RefreshJoinMessage(false, false);
 						// A join-game invite from another player adds the sender as a chat-client
 						// friend so their status can be tracked.
 						if (cmsg.Type == ChatMessageType.JoinGameMessage && cmsg.SenderId != ConfigFile.UserId)
@@ -456,31 +455,31 @@ public class ChatView : MonoBehaviour
 						}
 						// Inserting at the front reverses arrival order, so the newest message
 						// ends up first in the list.
-						supportMessages.Insert(0, chatMessageV);
+						supportMessages.Insert(0, chatMessage);
 					}
 				}
 				continue;
 			}
 			if (obj.GetType() == typeof(ChatMessage))
 			{
-				ChatMessage cmsg2 = (ChatMessage)obj;
-				lock (cmsg2)
+				ChatMessage cmsg = (ChatMessage)obj;
+				lock (cmsg)
 				{
-					if (ChatManager.Instance.MutedFriends.Contains(cmsg2.SenderId))
+					if (ChatManager.Instance.MutedFriends.Contains(cmsg.SenderId))
 					{
 						continue;
 					}
 					ChatMessage chatMessage = new ChatMessage();
-					chatMessage.SetIsLoaded(cmsg2.GetIsLoaded());
-					chatMessage.SenderId = cmsg2.SenderId;
-					chatMessage.SenderName = cmsg2.SenderName;
-					chatMessage.Message = cmsg2.Message;
-					chatMessage.badge = cmsg2.badge;
-					chatMessage.TimeInSeconds = (long.Parse(cmsg2.Time) / 1000L).ToString();
+					chatMessage.SetIsLoaded(cmsg.GetIsLoaded());
+					chatMessage.SenderId = cmsg.SenderId;
+					chatMessage.SenderName = cmsg.SenderName;
+					chatMessage.Message = cmsg.Message;
+					chatMessage.badge = cmsg.badge;
+					chatMessage.TimeInSeconds = (long.Parse(cmsg.Time) / 1000L).ToString();
 					children[0].setChatMessage(chatMessage, i);
 					chatMessage.linesCount = mathUtiles.ToInt(children[0].linesCount);
 					supportMessages.Insert(0, chatMessage);
-					chatMessage.SetData(cmsg2.GetData());
+					chatMessage.SetData(cmsg.GetData());
 					continue;
 				}
 			}
@@ -488,20 +487,20 @@ public class ChatView : MonoBehaviour
 			{
 				continue;
 			}
-			IMMessage iMMessage = (IMMessage)obj;
-			lock (iMMessage)
+			IMMessage imMessage = (IMMessage)obj;
+			lock (imMessage)
 			{
 				ChatMessage chatMessage = new ChatMessage
 				{
-					SenderId = iMMessage.userID,
-					SenderName = iMMessage.name
+					SenderId = imMessage.userID,
+					SenderName = imMessage.name
 				};
 				if (chatMessage.SenderId.Equals(ConfigFile.UserId))
 				{
 					chatMessage.SenderName = myProfileName;
 				}
-				chatMessage.Message = iMMessage.message;
-				chatMessage.TimeInSeconds = (long.Parse(iMMessage.time) / 1000L).ToString();
+				chatMessage.Message = imMessage.message;
+				chatMessage.TimeInSeconds = (long.Parse(imMessage.time) / 1000L).ToString();
 				children[0].setChatMessage(chatMessage, i);
 				chatMessage.linesCount = mathUtiles.ToInt(children[0].linesCount);
 				supportMessages.Insert(0, chatMessage);
@@ -509,8 +508,8 @@ public class ChatView : MonoBehaviour
 		}
 		// Example: messages of 2 and 1 lines become [null, null, A, null, B]; previewsLines of A
 		// is 0 and of B is 2.
-		List<ChatMessage> list = new List<ChatMessage>();
-		int num = 0;
+		List<ChatMessage> expandedMessages = new List<ChatMessage>();
+		int previousLines = 0;
 		for (int j = 0; j < supportMessages.Count; j++)
 		{
 			if (supportMessages[j] == null)
@@ -519,14 +518,14 @@ public class ChatView : MonoBehaviour
 			}
 			for (int k = 0; k < supportMessages[j].linesCount; k++)
 			{
-				list.Add(null);
+				expandedMessages.Add(null);
 			}
-			list.Add(supportMessages[j]);
-			supportMessages[j].previewsLines = num;
-			num += supportMessages[j].linesCount;
+			expandedMessages.Add(supportMessages[j]);
+			supportMessages[j].previewsLines = previousLines;
+			previousLines += supportMessages[j].linesCount;
 		}
 		supportMessages.Clear();
-		supportMessages.AddRange(list);
+		supportMessages.AddRange(expandedMessages);
 		DoFilling();
 	}
 
@@ -576,55 +575,55 @@ public class ChatView : MonoBehaviour
 	/// </summary>
 	public void Drag(Vector2 delta)
 	{
-		Vector2 vector = Vector2.Scale(delta, uiScale);
-		float num = base.transform.localPosition.y + vector.y;
+		Vector2 scaledDelta = Vector2.Scale(delta, uiScale);
+		float offsetY = base.transform.localPosition.y + scaledDelta.y;
 		if (count > rowsCount)
 		{
-			while (cellSize.y > 0f && Mathf.Abs(num) > cellSize.y)
+			while (cellSize.y > 0f && Mathf.Abs(offsetY) > cellSize.y)
 			{
-				int num2 = index;
-				index = Mathf.Clamp(index + ((!(num > 0f)) ? (-1) : 1), 0, count - rowsCount);
-				int num3 = index - num2;
-				if (num3 != 0)
+				int topSlot = index;
+				index = Mathf.Clamp(index + ((!(offsetY > 0f)) ? (-1) : 1), 0, count - rowsCount);
+				int step = index - topSlot;
+				if (step != 0)
 				{
-					num2 = Mathf.Clamp(index, 0, count - rowsCount);
+					topSlot = Mathf.Clamp(index, 0, count - rowsCount);
 					// Rows rotate only when the new top slot holds a message, not a placeholder
 					// line.
-					selectedIsNull = num2 >= supportMessages.Count || supportMessages[num2] == null;
+					selectedIsNull = topSlot >= supportMessages.Count || supportMessages[topSlot] == null;
 					if (!selectedIsNull)
 					{
-						if (num3 > 0)
+						if (step > 0)
 						{
-							ChatIcon item = children[0];
-							children.Remove(item);
-							children.Add(item);
+							ChatIcon firstRow = children[0];
+							children.Remove(firstRow);
+							children.Add(firstRow);
 						}
 						else
 						{
-							ChatIcon item2 = children[children.Count - 1];
-							children.Remove(item2);
-							children.Insert(0, item2);
+							ChatIcon lastRow = children[children.Count - 1];
+							children.Remove(lastRow);
+							children.Insert(0, lastRow);
 						}
 					}
 				}
-				num = Mathf.MoveTowards(num, 0f, cellSize.y);
+				offsetY = Mathf.MoveTowards(offsetY, 0f, cellSize.y);
 			}
 			// Stops elastic overscroll past the first and last page.
 			if (index == 0)
 			{
-				num = Mathf.Max(num, 0f);
+				offsetY = Mathf.Max(offsetY, 0f);
 			}
 			if (index >= count - rowsCount)
 			{
-				num = Mathf.Min(num, 0f);
+				offsetY = Mathf.Min(offsetY, 0f);
 			}
 		}
 		else
 		{
 			index = 0;
-			num = 0f;
+			offsetY = 0f;
 		}
-		base.transform.localPosition = new Vector3(base.transform.localPosition.x, num, base.transform.localPosition.z);
+		base.transform.localPosition = new Vector3(base.transform.localPosition.x, offsetY, base.transform.localPosition.z);
 		updateMessagesList();
 	}
 
