@@ -63,11 +63,10 @@ public class UILabelNews : MonoBehaviour
 	/// </summary>
 	public bool IsArabic(string strCompare)
 	{
-		char[] array = strCompare.ToCharArray();
-		char[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		char[] characters = strCompare.ToCharArray();
+		for (int i = 0; i < characters.Length; i++)
 		{
-			char c = array2[i];
+			char c = characters[i];
 			if (c >= '\u0627' && c <= '\u0649')
 			{
 				return true;
@@ -90,7 +89,7 @@ public class UILabelNews : MonoBehaviour
 			{
 				this.text = value;
 				this.textIsArabic = this.IsArabic(this.text);
-				string text = this.Text;
+				string displayText = this.Text;
 				// Direction true means the text moves toward larger x, starting at startPos; Auto
 				// falls back to false unless the text or language is Arabic.
 				this.Direction = (this.AnimationDirection == UILabelNews.AnimationDir.LeftToRight);
@@ -104,15 +103,15 @@ public class UILabelNews : MonoBehaviour
 						{
 							this.Direction = true;
 						}
-						text = utiles.ToArabic(text);
+						displayText = utiles.ToArabic(displayText);
 					}
 				}
 				else if (this.textIsArabic)
 				{
 					this.Direction = true;
-					text = utiles.ToArabic(text);
+					displayText = utiles.ToArabic(displayText);
 				}
-				this.ProccesedText = text;
+				this.ProccesedText = displayText;
 				this.label.text = this.ProccesedText;
 			}
 		}
@@ -132,22 +131,22 @@ public class UILabelNews : MonoBehaviour
 				// measure the scroll range.
 				this.mProccesedText = value;
 				this.label.text = this.mProccesedText;
-				Vector3 vector = this.GuiCamera.WorldToScreenPoint(base.transform.position);
-				Vector3 position = this.GuiCamera.WorldToScreenPoint(base.transform.position + base.transform.localToWorldMatrix.MultiplyVector(new Vector3(this.label.relativeSize.x, this.label.relativeSize.y, 0f)));
+				Vector3 screenPoint = this.GuiCamera.WorldToScreenPoint(base.transform.position);
+				Vector3 cornerPoint = this.GuiCamera.WorldToScreenPoint(base.transform.position + base.transform.localToWorldMatrix.MultiplyVector(new Vector3(this.label.relativeSize.x, this.label.relativeSize.y, 0f)));
 				// Screen y is flipped so both corners use top-down coordinates before the size is
 				// taken.
-				vector.y = (float)Screen.height - vector.y;
-				position.y = (float)Screen.height - position.y;
-				Vector2 vector2 = new Vector2(Mathf.Abs(vector.x - position.x), Mathf.Abs(vector.y - position.y));
+				screenPoint.y = (float)Screen.height - screenPoint.y;
+				cornerPoint.y = (float)Screen.height - cornerPoint.y;
+				Vector2 labelSize = new Vector2(Mathf.Abs(screenPoint.x - cornerPoint.x), Mathf.Abs(screenPoint.y - cornerPoint.y));
 				// Each end sits 0.55 label-widths past a screen edge, so the line starts and ends
 				// fully off screen; a 400 px label on an 800 px screen gives -220 and 1020.
-				vector.x = -vector2.x * 0.55f;
-				vector.y -= vector2.y / 2f;
-				Vector3 vector3 = this.GuiCamera.ScreenToWorldPoint(vector);
-				this.startPos = vector3.x;
-				vector.x = (float)Screen.width + vector2.x * 0.55f;
-				vector3 = this.GuiCamera.ScreenToWorldPoint(vector);
-				this.endPos = vector3.x;
+				screenPoint.x = -labelSize.x * 0.55f;
+				screenPoint.y -= labelSize.y / 2f;
+				Vector3 worldPoint = this.GuiCamera.ScreenToWorldPoint(screenPoint);
+				this.startPos = worldPoint.x;
+				screenPoint.x = (float)Screen.width + labelSize.x * 0.55f;
+				worldPoint = this.GuiCamera.ScreenToWorldPoint(screenPoint);
+				this.endPos = worldPoint.x;
 				// World units per screen pixel, used to turn drag, swipe and speed values from
 				// pixels into world movement.
 				this.pixelSize = (this.GuiCamera.ScreenToWorldPoint(new Vector3((float)Screen.width, 0f, 0f)).x - this.GuiCamera.ScreenToWorldPoint(Vector3.zero).x) / (float)Screen.width;
@@ -327,7 +326,7 @@ public class UILabelNews : MonoBehaviour
 
 	public void Update()
 	{
-		float num = 0f;
+		float swipeStep = 0f;
 		if (this.pressed)
 		{
 			// While pressed, the label follows the pointer's x movement and auto scroll stops.
@@ -339,7 +338,7 @@ public class UILabelNews : MonoBehaviour
 		{
 			// Swipe speed falls by 50 pixels per second each second and stops counting at 0.1.
 			this.swipeVelocity = Mathf.MoveTowards(this.swipeVelocity, 0f, Time.deltaTime * 50f);
-			num = this.swipeVelocity * this.pixelSize;
+			swipeStep = this.swipeVelocity * this.pixelSize;
 		}
 		// Movement builds up until it passes stepSize pixels, so the label moves in steps and not
 		// every frame.
@@ -348,7 +347,7 @@ public class UILabelNews : MonoBehaviour
 		{
 			if (this.MoveStack > this.stepSize * this.pixelSize)
 			{
-				base.transform.position += new Vector3(this.MoveStack + num, 0f, 0f);
+				base.transform.position += new Vector3(this.MoveStack + swipeStep, 0f, 0f);
 				// A swipe back past the start shows the previous line from the other edge.
 				if (base.transform.position.x < this.startPos)
 				{
@@ -381,7 +380,7 @@ public class UILabelNews : MonoBehaviour
 		{
 			if (this.MoveStack > this.stepSize * this.pixelSize)
 			{
-				base.transform.position -= new Vector3(this.MoveStack + num, 0f, 0f);
+				base.transform.position -= new Vector3(this.MoveStack + swipeStep, 0f, 0f);
 				if (base.transform.position.x > this.endPos)
 				{
 					base.transform.position = new Vector3(this.endPos, base.transform.position.y, base.transform.position.z);
@@ -421,12 +420,11 @@ public class UILabelNews : MonoBehaviour
 	public static void Refresh()
 	{
 		// Reapplies the skin on every ticker, for example after a language or theme change.
-		UILabelNews[] array = UnityEngine.Object.FindObjectsOfType(typeof(UILabelNews)) as UILabelNews[];
-		UILabelNews[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		UILabelNews[] newsLabels = UnityEngine.Object.FindObjectsOfType(typeof(UILabelNews)) as UILabelNews[];
+		for (int i = 0; i < newsLabels.Length; i++)
 		{
-			UILabelNews uILabelNews = array2[i];
-			uILabelNews.Set();
+			UILabelNews newsLabel = newsLabels[i];
+			newsLabel.Set();
 		}
 	}
 
