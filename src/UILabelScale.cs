@@ -33,17 +33,17 @@ public class UILabelScale : MonoBehaviour
 			return;
 		}
 		this.debugSize = this.label.TextSize;
-		float num = this.TargetWidth / this.debugSize.x;
-		float num2 = this.MaxHeight / this.debugSize.y;
-		Vector3 vector = base.transform.localScale * num;
-		Vector3 vector2 = base.transform.localScale * num2;
-		if (this.debugSize.y * num > this.MaxHeight)
+		float widthScale = this.TargetWidth / this.debugSize.x;
+		float heightScale = this.MaxHeight / this.debugSize.y;
+		Vector3 scaledToWidth = base.transform.localScale * widthScale;
+		Vector3 scaledToHeight = base.transform.localScale * heightScale;
+		if (this.debugSize.y * widthScale > this.MaxHeight)
 		{
-			base.transform.localScale = vector2;
+			base.transform.localScale = scaledToHeight;
 		}
 		else
 		{
-			base.transform.localScale = vector;
+			base.transform.localScale = scaledToWidth;
 		}
 	}
 }
