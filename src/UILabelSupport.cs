@@ -38,19 +38,19 @@ public class UILabelSupport : MonoBehaviour
 			{
 				this.text = value;
 				this.textIsArabic = utiles.IsArabic(this.text);
-				string text = this.Text;
+				string displayText = this.Text;
 				if (this.skin && (this.skin.FixArabic || this.skin.type == UILabelSkin.Type.Localization))
 				{
 					if (Translations.CurrentLanguage == LanguageCode.AR)
 					{
-						text = utiles.ToArabic(text);
+						displayText = utiles.ToArabic(displayText);
 					}
 				}
 				else if (this.textIsArabic)
 				{
-					text = utiles.ToArabic(text);
+					displayText = utiles.ToArabic(displayText);
 				}
-				this.ProccesedText = text;
+				this.ProccesedText = displayText;
 				this.label.text = this.ProccesedText;
 			}
 		}
@@ -204,12 +204,11 @@ public class UILabelSupport : MonoBehaviour
 
 	public static void Refresh()
 	{
-		UILabelSupport[] array = UnityEngine.Object.FindObjectsOfType(typeof(UILabelSupport)) as UILabelSupport[];
-		UILabelSupport[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		UILabelSupport[] supportLabels = UnityEngine.Object.FindObjectsOfType(typeof(UILabelSupport)) as UILabelSupport[];
+		for (int i = 0; i < supportLabels.Length; i++)
 		{
-			UILabelSupport uILabelSupport = array2[i];
-			uILabelSupport.Set();
+			UILabelSupport supportLabel = supportLabels[i];
+			supportLabel.Set();
 		}
 	}
 
