@@ -70,15 +70,15 @@ public class ReplayHistoryItem : MonoBehaviour
             // this throws.
             SessionInitializeAction firstAction = item.GetFirstAction<SessionInitializeAction>();
             // The date is stored as an OLE Automation date, a day count held in a double.
-            double num = firstAction.Date;
-            DateTime dateTime = DateTime.FromOADate(num);
+            double oaDate = firstAction.Date;
+            DateTime dateTime = DateTime.FromOADate(oaDate);
             date.text = dateTime.ToShortDateString();
             time.text = dateTime.ToShortTimeString();
-            TrackData dataOf = TrackListData.GetDataOf(firstAction.Scene);
-            if (dataOf != null)
+            TrackData trackData = TrackListData.GetDataOf(firstAction.Scene);
+            if (trackData != null)
             {
-                thumb.File = dataOf.icon;
-                arenaName.text = dataOf.readableName;
+                thumb.File = trackData.icon;
+                arenaName.text = trackData.readableName;
             }
             else
             {
@@ -144,8 +144,8 @@ public class ReplayHistoryItem : MonoBehaviour
     {
         GameManager.Delete(item);
         // The slot is set to null, not removed, so the indexes of other rows do not shift.
-        int index = ReplayHistory.instance.replaies.IndexOf(item);
-        ReplayHistory.instance.replaies[index] = null;
+        int replayIndex = ReplayHistory.instance.replaies.IndexOf(item);
+        ReplayHistory.instance.replaies[replayIndex] = null;
         item = null;
         ReplayHistory.instance.Refresh();
     }
@@ -156,17 +156,17 @@ public class ReplayHistoryItem : MonoBehaviour
 
     private void onOverrideYes()
     {
-        GameObject gameObject = GuiManager.ShowEnterNameMessage(base.gameObject, "replay");
-        UIInput componentInChildren = gameObject.GetComponentInChildren<UIInput>();
+        GameObject nameDialog = GuiManager.ShowEnterNameMessage(base.gameObject, "replay");
+        UIInput nameInput = nameDialog.GetComponentInChildren<UIInput>();
         // The first name comes from the dialog label; onNameChanged updates it as the player
         // types.
-        replayNameStr = componentInChildren.GetComponent<UILabel>().text;
+        replayNameStr = nameInput.GetComponent<UILabel>().text;
     }
 
     private void onNameChanged(MessageInput input)
     {
-        UIInput component = input.GetComponent<UIInput>();
-        replayNameStr = component.text;
+        UIInput nameInput = input.GetComponent<UIInput>();
+        replayNameStr = nameInput.text;
     }
 
     private void OnOK()
