@@ -31,19 +31,19 @@ public class ReplayHistory : MonoBehaviour
     {
         replaies = GameManager.GetReplaies();
         // The list counts as empty only when every entry is null, including when it has none.
-        bool flag = true;
-        foreach (GameSessionData replaie in replaies)
+        bool isEmpty = true;
+        foreach (GameSessionData replay in replaies)
         {
-            if (replaie != null)
+            if (replay != null)
             {
-                flag = false;
+                isEmpty = false;
                 break;
             }
         }
 
         // The empty notice appears only in the garage scene; elsewhere the list is shown even with
         // nothing in it.
-        if (flag && NetworkChecker.IsGarage(Application.loadedLevelName))
+        if (isEmpty && NetworkChecker.IsGarage(Application.loadedLevelName))
         {
             emptyObj.SetActive(true);
             betterList.gameObject.SetActive(false);
@@ -61,12 +61,12 @@ public class ReplayHistory : MonoBehaviour
         {
             // Rows are offset by one from the scroll index, so index 1 puts the first replay in
             // the first row.
-            int num = i + index;
-            num--;
-            if (replaies != null && replaies.Count > num && num >= 0)
+            int replayIndex = i + index;
+            replayIndex--;
+            if (replaies != null && replaies.Count > replayIndex && replayIndex >= 0)
             {
-                GameSessionData item = replaies[num];
-                items[i].SetItem(item, num);
+                GameSessionData item = replaies[replayIndex];
+                items[i].SetItem(item, replayIndex);
             }
             else
             {
