@@ -72,22 +72,22 @@ public class multiplayer_changeDifficultyButton : MonoBehaviour
             {
                 // Wraps to the first entry after the last, e.g. with three entries index 2 goes to
                 // 0.
-                int num = i + 1;
-                if (num >= this.difficulties.Length)
+                int nextIndex = i + 1;
+                if (nextIndex >= this.difficulties.Length)
                 {
-                    num = 0;
+                    nextIndex = 0;
                 }
                 if (this.lastSelected != null && this.lastSelected.activate != null)
                 {
                     this.lastSelected.activate.SetActiveRecursively(false);
                 }
-                this.label.text = this.difficulties[num].name;
-                if (this.difficulties[num].activate)
+                this.label.text = this.difficulties[nextIndex].name;
+                if (this.difficulties[nextIndex].activate)
                 {
-                    this.difficulties[num].activate.SetActiveRecursively(true);
+                    this.difficulties[nextIndex].activate.SetActiveRecursively(true);
                 }
-                this.lastSelected = this.difficulties[num];
-                PlayerPrefsWrapper.SetString(this.pref, this.difficulties[num].name);
+                this.lastSelected = this.difficulties[nextIndex];
+                PlayerPrefsWrapper.SetString(this.pref, this.difficulties[nextIndex].name);
                 break;
             }
         }
