@@ -67,9 +67,9 @@ public class WheelCtrl : MonoBehaviour
 		WheelCtrl wheelCtrl = Object.FindObjectOfType<WheelCtrl>();
 		if (wheelCtrl == null)
 		{
-			GameObject gameObject = new GameObject("Steering Wheel");
-			gameObject.hideFlags = HideFlags.HideInHierarchy;
-			wheelCtrl = gameObject.AddComponent<WheelCtrl>();
+			GameObject wheelObject = new GameObject("Steering Wheel");
+			wheelObject.hideFlags = HideFlags.HideInHierarchy;
+			wheelCtrl = wheelObject.AddComponent<WheelCtrl>();
 		}
 		return wheelCtrl;
 	}
