@@ -148,35 +148,35 @@ public class UILabelSkin : ScriptableObject
 	public void AssignDataToLabel(UILabel label, string textKey, string defaultValue)
 	{
 		LanguageCode currentLanguage = Translations.CurrentLanguage;
-		string text = string.Empty;
+		string fontName = string.Empty;
 		if (this._language == LanguageCode.AUTO)
 		{
-			text = this.getFont(currentLanguage);
+			fontName = this.getFont(currentLanguage);
 		}
 		else
 		{
-			text = this.getFont(this._language);
+			fontName = this.getFont(this._language);
 		}
 		// With no font the label keeps its current font, text and style.
-		if (text == string.Empty)
+		if (fontName == string.Empty)
 		{
 			return;
 		}
-		string @string = EncryptedPlayerPrefs.GetString("gui_theme", "theme1");
-		string string2 = EncryptedPlayerPrefs.GetString("gui_theme_reselution", "HD");
+		string theme = EncryptedPlayerPrefs.GetString("gui_theme", "theme1");
+		string resolution = EncryptedPlayerPrefs.GetString("gui_theme_reselution", "HD");
 		label.mFixArabic = this.FixArabic;
 		// Fonts load from Resources at theme/resolution/font; the defaults are theme1 and HD.
-		UIFont uIFont = (UIFont)Resources.Load(string.Concat(new string[]
+		UIFont font = (UIFont)Resources.Load(string.Concat(new string[]
 		{
-			@string,
+			theme,
 			"/",
-			string2,
+			resolution,
 			"/",
-			text
+			fontName
 		}), typeof(UIFont));
-		if (uIFont != null)
+		if (font != null)
 		{
-			label.font = uIFont;
+			label.font = font;
 			// For Localization textKey is a translation key; for None it is shown as given.
 			if (this.type == UILabelSkin.Type.Localization && textKey != string.Empty)
 			{
@@ -197,16 +197,16 @@ public class UILabelSkin : ScriptableObject
 			}
 			else if (this.type == UILabelSkin.Type.PlayerPrefInt)
 			{
-				int @int = PlayerPrefsWrapper.GetInt(textKey, -1);
+				int prefValue = PlayerPrefsWrapper.GetInt(textKey, -1);
 				// -1 marks a missing pref; defaultValue is then parsed, and a non-number throws
 				// FormatException.
-				if (@int == -1 && defaultValue != string.Empty)
+				if (prefValue == -1 && defaultValue != string.Empty)
 				{
 					label.text = int.Parse(defaultValue).ToString();
 				}
-				else if (@int != -1)
+				else if (prefValue != -1)
 				{
-					label.text = @int.ToString();
+					label.text = prefValue.ToString();
 				}
 				else
 				{
