@@ -377,7 +377,7 @@ public class UILabelInGameNews : MonoBehaviour
     public static void Refresh()
     {
         
-        UILabelInGameNews[] labels = (UILabelInGameNews[])(UnityEngine.Object.FindObjectsOfType(typeof(UILabelInGameNews)) as UILabelInGameNews[]);
+        UILabelInGameNews[] labels = UnityEngine.Object.FindObjectsOfType(typeof(UILabelInGameNews)) as UILabelInGameNews[];
         foreach(UILabelInGameNews L in labels)
             L.Set();
     }
