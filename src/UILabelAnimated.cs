@@ -148,7 +148,7 @@ public class UILabelAnimated : MonoBehaviour
     }
     public static void Refresh()
     {
-        UILabelAnimated[] labels = (UILabelAnimated[])(UnityEngine.Object.FindObjectsOfType(typeof(UILabelAnimated)) as UILabelAnimated[]);
+        UILabelAnimated[] labels = UnityEngine.Object.FindObjectsOfType(typeof(UILabelAnimated)) as UILabelAnimated[];
         foreach (UILabelAnimated L in labels)
             L.Set();
     }
