@@ -17,8 +17,8 @@ public class SlowButtonAction : GameAction
 
 	public override string WriteDebug()
 	{
-		string text = base.WriteDebug();
-		return text + Environment.NewLine;
+		string result = base.WriteDebug();
+		return result + Environment.NewLine;
 	}
 
 	public override void Read(BinaryReader r, float version)
@@ -74,8 +74,8 @@ public class SlowButtonAction : GameAction
 			}
 			else
 			{
-				float now2 = Time.realtimeSinceStartup;
-				session.slowElapsedTime += now2 - lastTime;
+				float now = Time.realtimeSinceStartup;
+				session.slowElapsedTime += now - lastTime;
 				if (session.slowElapsedTime > 0f)
 				{
 					if (slowTimeLeft < slowTimeMax)
@@ -91,7 +91,7 @@ public class SlowButtonAction : GameAction
 					}
 					session.slowElapsedTime = 0f;
 				}
-				lastTime = now2;
+				lastTime = now;
 			}
 			// Gauge percentage: 2.5 s left of 5 s gives 50.
 			float progress = slowTimeLeft / slowTimeMax * 100f;
