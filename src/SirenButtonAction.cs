@@ -24,8 +24,8 @@ public class SirenButtonAction : GameAction
 
 	public override string WriteDebug()
 	{
-		string text = base.WriteDebug();
-		return text + Environment.NewLine;
+		string result = base.WriteDebug();
+		return result + Environment.NewLine;
 	}
 
 	public override void Read(BinaryReader r, float version)
