@@ -25,9 +25,9 @@ public class SetTimeAction : GameAction
 
 	public override string WriteDebug()
 	{
-		string text = base.WriteDebug();
-		text = text + "    TimeLeft : " + GameTime;
-		return text + Environment.NewLine;
+		string result = base.WriteDebug();
+		result = result + "    TimeLeft : " + GameTime;
+		return result + Environment.NewLine;
 	}
 
 	public override void Read(BinaryReader r, float version)
