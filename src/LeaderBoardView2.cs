@@ -816,12 +816,12 @@ public class LeaderBoardView2 : MonoBehaviour
                       string roomName = !NetworkLobby.UseWebRooms ? rooms[i].name : webRooms[i].GameId;
                       if (roomName == room)
                       {
-                          int count1 = !NetworkLobby.UseWebRooms ? rooms[i].playerCount : webRooms[i].ActorNr;
+                          int playerCount = !NetworkLobby.UseWebRooms ? rooms[i].playerCount : webRooms[i].ActorNr;
                           int maxPlayers = !NetworkLobby.UseWebRooms ? rooms[i].maxPlayers : webRooms[i].CreateOptions.MaxPlayers;
                           // The button is shown only when the room has a free slot and its
                           // "gameIsPlaying" flag is true. If the room is found but full or not
                           // playing, the button keeps whatever state it had before.
-                          if (count1 < maxPlayers)
+                          if (playerCount < maxPlayers)
                           {
                               // The room must carry "gameIsPlaying" as a bool, or this cast fails.
                               bool gameIsPlaying = (bool)(!NetworkLobby.UseWebRooms
