@@ -506,8 +506,7 @@ public class GameSession : Photon.MonoBehaviour
 		carStateAction.MotorInput = car.carControl.motorInput;
 		carStateAction.SteerInput = car.carControl.steerInput;
 		carStateAction.BrakeInput = car.carControl.brakeInput;
-		// HandbrakeInput is filled from steerInput here.
-		carStateAction.HandbrakeInput = car.carControl.steerInput;
+		carStateAction.HandbrakeInput = car.carControl.handbrakeInput;
 		carStateAction.car = car;
 		actions.AddLast(linkedListNode);
 	}
@@ -1124,10 +1123,10 @@ public class GameSession : Photon.MonoBehaviour
 			}
 			return;
 		}
-		// deltaTime is taken from the previous frame's CurrentTime before the clock advances, and
-		// it is clamped to 0..1. A long stall therefore counts as at most one second.
-		deltaTime = Mathf.Clamp01(CurrentTime - lastCurrentTime);
+		// deltaTime is how far the clock moved since the previous frame, clamped to 0..1. A long
+		// stall therefore counts as at most one second.
 		CurrentTime += Time.deltaTime;
+		deltaTime = Mathf.Clamp01(CurrentTime - lastCurrentTime);
 		lastCurrentTime = CurrentTime;
 		// Samples every car each recordInterval and the tyres each recordTyreHealthInterval for the
 		// replay (balls sample themselves); a clock set back by a new round starts again.
