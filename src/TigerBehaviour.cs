@@ -18,7 +18,7 @@ public class TigerBehaviour : TigerTask {
 		if(NetworkChecker.IsGarage(Application.loadedLevelName)){
 			Owner.Behaviour = new TigerInGarageBehaviour();
 		}else{
-			Owner.Behaviour = new TigerInGarageBehaviour();
+			Owner.Behaviour = new TigerInGameBehaviour();
 		}
 	}
 	
