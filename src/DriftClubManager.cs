@@ -884,6 +884,10 @@ public class DriftClubManager : MonoBehaviour
             {
                 GuiManager.ShowClubKickError(reply.message);
             }
+            else
+            {
+                GuiManager.ShowClubKickError(reply.error);
+            }
 
             // Refreshing is turned back on for MyClub after any server reply, including a reply
             // that reports an error.

@@ -120,6 +120,20 @@ public class ClubTests : GameTest
     }
 
     [Fact]
+    public void Club_KickTheServerRefuses_ShowsItsError()
+    {
+        SeedClub("me1");
+        var (clubs, page) = ClubHub.OpenMyClub();
+        Click(page, "Settings");
+        PlayerLoop.Frame();
+        Row(page, "Carl").select.SendMessage("OnClick");
+        Server.WithState(s => s.Clubs[0].OwnerId = "m2");   // the club has passed to Bob meanwhile
+        Click(page, "Kick");
+        Assert.True(RunUntil(() => Dialog("Messages/OKMessage")?.Captions[0].Text == "Only the club owner can do this"));
+        Assert.Equal(3, Server.WithState(s => s.Clubs[0].Members.Count));
+    }
+
+    [Fact]
     public void Club_MemberCannotKickOrLock_ButReportsTheClub()
     {
         SeedClub("m2");
