@@ -180,7 +180,7 @@ public static class Translations
 
 	private static Dictionary<string, Translation> translations = new Dictionary<string, Translation> ();
 	/// <summary>
-	/// Maps each cell of the table back to that row's key so that Translate can go from shown text
+	/// Maps each translation cell of the table back to that row's key so that Translate can go from shown text
 	/// to key.
 	/// </summary>
 	private static Dictionary<string, string> keys = new Dictionary<string, string>();// saving the translations by value in other languages
@@ -291,20 +291,19 @@ public static class Translations
 				{
 					if (line.Count > 1) {
 						translation.translations [0] = line [1];//EN	english
-						// keys is indexed from line[0], one cell before the translation it is
-						// paired with; line[0] is not trimmed, so a reverse lookup on it needs its
+						// Each translation cell is stored untrimmed, so a reverse lookup needs its
 						// exact text.
-						keys [line[0]] = trim ;
+						keys [line[1]] = trim ;
 					}
 					if (line.Count > 2) {
 						translation.translations [1] = line [2];//AR	arabic
-						keys [line[1]] = trim;
+						keys [line[2]] = trim;
                     }
 					if (line.Count > 3) {
 						// The third column is read when the code is ES, although Languages names
 						// it RU.
 						translation.translations [2] = line [3];//ES spanish
-						keys [line[2]] = trim;
+						keys [line[3]] = trim;
                     }
 				}
 			}
@@ -545,8 +544,8 @@ public static class Translations
 			subTranslation.Insert (i++, sub);
 		} else {
 			if (!string.IsNullOrEmpty (sub.text)) {
-				// The remainder is appended at the end of the list, not next to piece i.
-				subTranslation.Add (new SubTranslate { 
+				// The remainder goes in right after the pieces taken from its entry.
+				subTranslation.Insert (i++, new SubTranslate { 
 					text = sub.text.Trim (new char[]{ ' ' })
 					, translate = true
 				});
@@ -571,7 +570,7 @@ public static class Translations
 
 
 	public static string Get(string key){
-		return Get(key, currentLanguage);
+		return Get(key, CurrentLanguage);
 	}
 
 	public static string Get(string key, LanguageCode code){
@@ -624,7 +623,7 @@ public static class Translations
 	}
 
 	public static string Translate(string sentece){
-		return Translate (sentece, currentLanguage);
+		return Translate (sentece, CurrentLanguage);
 	}
 
 	public static string Translate(string sentence,LanguageCode code){

@@ -160,6 +160,7 @@ public class MenuTests : GameTest
         const string arabic = "\u0627\u0644\u0625\u0639\u062f\u0627\u062f\u0627\u062a"; // "Settings" in the Translations data
         try
         {
+            Assert.Equal("Start", Translations.Get("Start"));   // a first run reads the saved language, English
             Translations.SwitchLanguageTo(LanguageCode.EN);
             // A label on screen with its English and Arabic layouts.
             var title = new GameObject("Title");
@@ -186,6 +187,8 @@ public class MenuTests : GameTest
             Assert.Equal(arabic, dynamicLabel.Label.text);
             Assert.True(dynamicLabel.Label.mFixArabic);
             Assert.Equal("Empezar", Translations.Get("Start", LanguageCode.ES));
+            Assert.Equal("Ready", Translations.Translate("Listo", LanguageCode.EN));   // shown text of any column back to its key
+            Assert.Equal("7 Start Ready", Translations.Get("_s7s_ Start _tReadyt_", LanguageCode.EN));   // kept piece, its text, then the next piece
         }
         finally
         {
