@@ -45,6 +45,7 @@ public class InitializeSystem : MonoBehaviour {
         if (!enabled) return;
 
         Debug.LogError("====================== is this used ======================== ", this.gameObject);
+        session = GameSession.instance;
     }
 	
 	// Update is called once per frame
