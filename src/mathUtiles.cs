@@ -71,8 +71,8 @@ public static class mathUtiles
 
 
     /// <summary>
-    /// True when either rect holds a corner of the other; each corner is tested with Unity's point
-    /// Contains, not the Rect overload above.
+    /// True when either rect holds a corner of the other, or the two cross; each corner is tested
+    /// with Unity's point Contains, not the Rect overload above.
     /// </summary>
     public static bool Collide(this Rect r1, Rect r2)
     {
@@ -92,6 +92,9 @@ public static class mathUtiles
         if (r2.Contains(r1.TopRight()))
             return true;
         if (r2.Contains(r1.buttomLeft()))
+            return true;
+        // Crossing rects hold no corner of each other, yet overlap on both axes.
+        if (r1.xMin < r2.xMax && r2.xMin < r1.xMax && r1.yMin < r2.yMax && r2.yMin < r1.yMax)
             return true;
 
         return false;
