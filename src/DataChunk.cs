@@ -274,7 +274,7 @@ public class DataChunk
 				// Format per entry: key + ".type." + type number + "=value=" + value + "-key-",
 				// e.g. "score.type.2=value=10-key-". Each entry ends with the separator, so a dump
 				// ends with one too.
-				dump+= key+keyTypeSeperator+val.type+keyValueSeperator+val.value+typedKeysSeperator;
+				dump+= key+keyTypeSeperator+val.type+keyValueSeperator+System.Convert.ToString(val.value, System.Globalization.CultureInfo.InvariantCulture)+typedKeysSeperator;
 			}
 		}
 
@@ -337,7 +337,7 @@ public class DataChunk
 			// string overload, which logs and skips them.
 			int dataType = int.Parse(typeKeyArray[1]);
 			// Calls the string overload, which converts int and float text with int.Parse and
-			// float.Parse under the current culture.
+			// float.Parse, floats in the invariant culture that Dump writes them in.
 			SetValue(key,(DataType)dataType,valueArray[1]);
 		}
 	}
@@ -448,7 +448,7 @@ public class DataChunk
 					}
 				}else if(dataType == DataType.FloatType){
 					if(memoryData[key].value!=(object)val){
-					memoryData[key].value = float.Parse(val);
+					memoryData[key].value = float.Parse(val, System.Globalization.CultureInfo.InvariantCulture);
 						dataChanged=true;
 						NotifyListeners(key,val);
 						
@@ -473,7 +473,7 @@ public class DataChunk
 				}else if(dataType == DataType.IntType){
 					dv.value = int.Parse(val);
 				}else if(dataType == DataType.FloatType){
-					dv.value = float.Parse(val);
+					dv.value = float.Parse(val, System.Globalization.CultureInfo.InvariantCulture);
 				}else if(dataType == DataType.TextureType){
 					dv.value = val;
 				}else{
