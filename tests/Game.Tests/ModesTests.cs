@@ -121,6 +121,7 @@ public class ModesTests : RaceTest
         Started(scene);
         GameSession s = scene.Session;
         float t0 = s.CurrentTime;
+        scene.Main.SendMessage("doHandbrake", true);
         Drive(s, 2f);
 
         var open = new GameObject("ReplayButton").AddComponent<CreateGuiButton>();
@@ -163,6 +164,7 @@ public class ModesTests : RaceTest
         Assert.Equal(10 * (t0 + 1.5f), r.PlayerCar.transform.position.z, 0.5f);
         GameManager.Seek(t0 + 0.6f);
         Assert.Equal(10 * (t0 + 0.6f), r.PlayerCar.transform.position.z, 0.5f);
+        Assert.Equal(1f, r.PlayerCar.GetComponent<CarControl>().handbrakeInput);   // the handbrake held while driving
     }
 
     [Fact]
@@ -304,6 +306,7 @@ public class ModesTests : RaceTest
         Assert.Equal("tigerhits", picture.File);
         Assert.Equal(xp + 500, GameData.Current.MYXP);          // the first tiger ever is worth 500 XP
         Assert.Equal(new[] { "left_window_clicked" }, s.PlayerCar.GetComponentInChildren<Tiger>().Events);
+        Assert.IsType<TigerInGameBehaviour>(s.PlayerCar.GetComponentInChildren<Tiger>().Behaviour);   // in a race, not the garage's
         s.PlayerCar.transform.Find("Tiger/RightWindow").gameObject.SendMessage("OnMouseDown");
         Assert.Equal(xp + 500, GameData.Current.MYXP);          // once a round
     }
