@@ -180,8 +180,8 @@ public static class Translations
 
 	private static Dictionary<string, Translation> translations = new Dictionary<string, Translation> ();
 	/// <summary>
-	/// Maps each translation cell of the table back to that row's key so that Translate can go from shown text
-	/// to key.
+	/// Maps each translation cell of the table back to that row's key so that Translate can go from
+	/// shown text to key.
 	/// </summary>
 	private static Dictionary<string, string> keys = new Dictionary<string, string>();// saving the translations by value in other languages
 
